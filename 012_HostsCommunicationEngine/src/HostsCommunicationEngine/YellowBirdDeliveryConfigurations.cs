@@ -1,0 +1,11 @@
+using Common.Constants;
+
+namespace SOLRANEX.HostsCommunicatorEngine
+{
+    public class YellowBirdDeliveryConfigurations : AdditionalConfigurations
+    {
+        
+        public YellowBirdDeliveryTransactionType TransactionType{ get; set; }
+    }
+   
+}

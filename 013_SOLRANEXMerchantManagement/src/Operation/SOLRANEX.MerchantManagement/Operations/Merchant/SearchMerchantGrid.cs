@@ -1,0 +1,9 @@
+using Common.Message.MerchantMessages;
+
+namespace SOLRANEX.MerchantManagement
+{
+    public class SearchMerchantGrid : SearchMerchantGrid<SearchMerchantReq, SearchMerchantGridRes>
+    {
+
+    }
+}

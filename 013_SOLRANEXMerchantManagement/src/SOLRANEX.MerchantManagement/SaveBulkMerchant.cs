@@ -1,0 +1,16 @@
+using Common.Exceptions;
+using Common.Message.MerchantMessages;
+using Framework.Core;
+using SOLRANEX.DBHelper;
+using SOLRANEX.EntityDBHelper.EntityModels;
+using SOLRANEX.TerminalManagement;
+using SOLRANEX.UserManagement;
+using System.Transactions;
+
+namespace SOLRANEX.MerchantManagement
+{
+    public class SaveBulkMerchant : SaveBulkMerchant<SaveBulkMerchantReq, SaveBulkMerchantRes>
+    {
+
+    }
+}

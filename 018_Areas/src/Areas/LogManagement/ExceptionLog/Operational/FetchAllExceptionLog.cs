@@ -1,0 +1,26 @@
+using Common.Constants;
+using Common.Constants.Resources;
+using Common.DbPropertyLayer;
+using Common.Exceptions;
+using Common.Message.BillMessages;
+using Common.Message.CommnuicationLogMessages;
+using Common.Message.ExecptionLogMessages;
+using Framework.Core;
+using Framework.Definitions;
+using Framework.Definitions.Configuration;
+using Framework.Manager;
+using Newtonsoft.Json;
+using SOLRANEX.DBHelper;
+using SOLRANEX.Utilities;
+
+
+
+namespace SOLRANEX.LogManagement
+{
+    public class FetchAllExceptionLog : FetchAllExceptionLog<FetchAllExceptionLogReq, FetchAllExceptionLogRes>
+    {
+		#region #Constructors
+
+		#endregion
+	}
+}

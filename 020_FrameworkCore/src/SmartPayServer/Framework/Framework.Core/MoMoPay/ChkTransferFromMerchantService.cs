@@ -1,0 +1,21 @@
+using Common.DbPropertyLayer;
+using Common.Exceptions;
+using Common.Message.MoMoPayManagement;
+using SOLRANEX.DBHelper;
+using SOLRANEX.HostsCommunicatorEngine;
+using SOLRANEX.Security;
+using SOLRANEX.Utilities;
+using System.Transactions;
+
+using Common.Message;
+using Framework.Interfaces;
+using Framework.Manager;
+using Newtonsoft.Json;
+using Common.Message.IntegrationMessages.Common;
+
+namespace Framework.Core
+{
+	public class ChkTransferFromMerchantService : ChkTransferFromMerchantService<ChkTransferFromMerchantReq, ChkTransferFromMerchantRes>
+	{
+	}
+}

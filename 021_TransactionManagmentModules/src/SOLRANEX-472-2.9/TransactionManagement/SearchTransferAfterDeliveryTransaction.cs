@@ -1,0 +1,7 @@
+namespace SOLRANEX.TransactionManagement
+{
+    public class SearchTransferAfterDeliveryTransaction : SearchTransferAfterDeliveryTransaction<Common.Message.TransactionMessages.SearchTransferAfterDeliveryTransactionReq, Common.Message.TransactionMessages.SearchTransferAfterDeliveryTransactionRes>
+    {
+
+    }
+}

@@ -1,0 +1,11 @@
+using SOLRANEX.MerchantManagement;
+using SOLRANEX.MerchantManagement.Validators;
+using Common.Message.YallaBillMessages;
+using Common.DbPropertyLayer;
+
+namespace SOLRANEX.YallaBillManagement
+{
+    public class SaveMerchant : SaveMerchant<SaveMerchantReq, SaveMerchantRes>
+    {
+    }
+}

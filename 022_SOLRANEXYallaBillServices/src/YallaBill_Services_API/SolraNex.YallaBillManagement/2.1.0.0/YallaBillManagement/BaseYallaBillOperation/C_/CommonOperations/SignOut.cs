@@ -1,0 +1,64 @@
+using Framework.Core;
+using Common.Constants;
+using Common.Validators;
+using Common.DbPropertyLayer;
+using Common.Exceptions;
+using Framework.Manager;
+using Common.Message;
+using Framework.Definitions;
+using Framework.Utilities;
+using Framework.Definitions.YallaBill;
+using Common.Message.YallaBillMessages;
+using SOLRANEX.DBHelper;
+
+namespace SOLRANEX.YallaBillManagement
+{
+    public class SignOut : SignOut<SignOutReq, SignOutRes>
+    {
+    }
+
+    public class SignOut<T, R> : YallaBillOperationBase<T, R>
+        where T : SignOutReq, new()
+        where R : SignOutRes, new()
+    {
+        #region Override Properties
+
+        public override bool AllowAnonymous
+        {
+            get
+            {
+                return true;
+            }
+        }
+
+        #endregion
+
+        #region Override Methods
+
+        protected override void Execute(T requestParameter, R responseParameter)
+        {
+            var user = UserProfileDBHelper.GetUserProfileByUserName(requestParameter.UserName);
+
+            if (requestParameter.UserId > 0)
+            {
+                if (user != null)
+                {
+                    UserProfileDBHelper.SaveUserProfileLoginData(requestParameter.UserId, null, false, user.FBToken, false);
+                }
+                else
+                {
+                    UserProfileDBHelper.SaveUserProfileLoginData(requestParameter.UserId, null, false, null, false);
+                }
+            }
+            else
+            {
+                UserProfileDBHelper.SaveUserProfileLoginData(user.UserId, null, false, user.FBToken, false);
+            }
+
+            responseParameter.Success = SuccessEnum.Valid;
+
+        }
+
+        #endregion
+    }
+}
