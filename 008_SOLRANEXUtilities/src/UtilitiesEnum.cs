@@ -89,7 +89,8 @@ namespace SOLRANEX.Utilities
         AggregatorCommission = 998,
         AutomaticWithdrawal = 999,
         ManualWithdrawal = 1000,
-        SaleMOTO = 1001
+        SaleMOTO = 1001,
+        SaleSVA = 1002
     } //end enum transaction type lookup
 
     /// <summary>

@@ -3,7 +3,6 @@
 using Common.Constants;
 using Common.DbPropertyLayer;
 using Common.Message.Framework.core;
-using Common.Utilities;
 using Framework.Interfaces;
 using Framework.Manager;
 using SOLRANEX.DBHelper;

@@ -5,7 +5,6 @@ using Common.Message.Framework.core;
 using Common.DbPropertyLayer;
 using KellermanSoftware.CompareNetObjects;
 using Framework.Manager;
-using SOLRANEX.ISOEngine;
 using SOLRANEX.Utilities;
 using System;
 using System.Threading.Tasks;

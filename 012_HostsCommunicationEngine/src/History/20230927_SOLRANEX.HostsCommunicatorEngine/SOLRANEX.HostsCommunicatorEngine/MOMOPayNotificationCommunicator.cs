@@ -1,14 +1,8 @@
 using Common.Message.IntegrationMessages;
 using Common.Constants;
 using Common.Exceptions;
-using Common.Interfaces;
 using Framework.Definitions;
 using Framework.Manager;
-using ISOEngine.Contices;
-using ISOEngine.Structures;
-using SOLRANEX.DBHelper.DAO;
-using SOLRANEX.DBHelper.Utility;
-using SOLRANEX.ISOEngine;
 using SOLRANEX.Security;
 using System;
 using System.Collections.Concurrent;

@@ -8,7 +8,6 @@ using Common.Message.IntegrationMessages;
 using Common.Message.IntegrationMessages.BankNotificationManagement;
 using Common.Message.IntegrationMessages.MOMOPay;
 using Common.Message.IntegrationMessages.MOMOPayNotification;
-using Common.Message.IntegrationMessages.NameEnquiry;
 using Framework.Definitions;
 using Framework.Interfaces;
 using Framework.Manager;

@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.Constants
+{
+    public class AMSConstants
+    {
+        public const string AMSBalanceAuditMessage = "AMSBalanceAuditMessage";
+        public const string AMSBalanceLimitAuditMessage = "AMSBalanceLimitAuditMessage";
+        public const string AMSTransactionAuditMessage = "AMSTransactionAuditMessage";
+    }
+}

@@ -1,0 +1,10 @@
+namespace Common.Constants
+{
+    public enum CUBELang
+    {
+        English = 0,
+        Arabic = 1,
+        EN = English,
+        ar = Arabic
+    }
+}

@@ -1,0 +1,11 @@
+namespace Common.Constants
+{
+    public enum EnvironmentName
+    {
+        CUBE,
+        IBCUBE,
+        Nasskin,
+        Production,
+        UAT,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Common.Constants
+{
+    public enum ErrorMessagesEnum
+    {
+        Err_SystemIsInMaintenanceMode,
+        Err_SystemIsInSettlementMode,
+        BalanceManagementError,
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.Constants
+{
+    public class KeyAuthConstants
+    {
+        public const string KeyAuth = "KeyAuth";
+        public const string KeyAuthValue = "KeyAuthValue";
+    }
+}

@@ -1,0 +1,10 @@
+namespace Common.Constants
+{
+    public enum MDRTypes
+    {
+        Credit,
+        Debit,
+        EDL,
+        POS,
+    }
+}

@@ -1,0 +1,35 @@
+namespace Common.Constants
+{
+    public enum MessageFormat
+    {
+        ACIWorldWide,
+        BankNotification,
+        CyberSource,
+        CyButeNGeniusOnline,
+        ECommerce,
+        EPG,
+        FSS,
+        InvoiceCloud,
+        MiGS,
+        MOMOPayNotification,
+        MPGS,
+        POS,
+        POS_NPS,
+        STC,
+        Telr,
+        Thawani,
+        VISA,
+        VisaBankNotification,
+        TXN_ApplePay_API,
+        TXN_Benefit_API,
+        TXN_CyberSource_API,
+        TXN_EPG_API,
+        TXN_FD_SOAP_WS,
+        TXN_MOMOPayAPI,
+        TXN_MOMOPayNotificationAPI,
+        TXN_RENMETECTouchPoints_API,
+        TXN_Samsung_API,
+        TXN_UPG_API,
+        TXN_YELLOWBIRDAPI,
+    }
+}

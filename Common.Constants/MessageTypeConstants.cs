@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.Constants
+{
+    public class MessageTypeConstants
+    {
+        public const string MT0320 = "0320";
+        public const string MT0500 = "0500";
+        public const string MT0800 = "0800";
+        public const int MT100 = 100;
+        public const int MT200 = 200;
+        public const int MT300 = 300;
+        public const int MT600 = 600;
+        public const int MT610 = 610;
+        public const int MT700 = 700;
+    }
+}

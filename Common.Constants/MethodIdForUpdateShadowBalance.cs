@@ -1,0 +1,10 @@
+namespace Common.Constants
+{
+    public enum MethodIdForUpdateShadowBalance
+    {
+        CheckBalanceLimit,
+        CompleteShadowBalance,
+        FailShadowBalance,
+        UpdateShadowBalance,
+    }
+}

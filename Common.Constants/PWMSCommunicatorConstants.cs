@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.Constants
+{
+    public class PWMSCommunicatorConstants
+    {
+        public const string InvalidServiceCode = "InvalidServiceCode";
+    }
+}

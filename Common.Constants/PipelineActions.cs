@@ -1,0 +1,17 @@
+namespace Common.Constants
+{
+    public enum PipelineActions
+    {
+        AcceptDispute,
+        Add,
+        Approve,
+        ChangeStatus,
+        Complete,
+        Create,
+        Delete,
+        Edit,
+        RejectDispute,
+        ResetPassword,
+        Update,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Common.Constants
+{
+    public enum PipelineOperations
+    {
+        DisputeResponse,
+        Merchant,
+        Terminal,
+        User,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Common.Constants
+{
+    public class RENMETECTouchPointConstants
+    {
+        public enum TrasnactionType
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Common.Constants
+{
+    public enum SMSAPIStatus
+    {
+        Failed,
+        FAILURE,
+        Success,
+        SUCCESS,
+    }
+}

@@ -1,0 +1,19 @@
+namespace Common.Constants
+{
+    public enum SMSAPIType
+    {
+        BankNotificationSMSManager,
+        Default,
+        IVAS,
+        IVas,
+        MOMOPay,
+        NPG,
+        PayfortSms,
+        SmartGateway,
+        SMTC,
+        Twilio,
+        TwilioRest,
+        UPG,
+        Vodafone,
+    }
+}

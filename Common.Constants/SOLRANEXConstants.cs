@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.Constants
+{
+    public class SOLRANEXConstants
+    {
+        public const string EGPCurrencyCode = "EGPCurrencyCode";
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.Constants
+{
+    public class TahweelConstants
+    {
+    
+        public enum IdentificationType
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Common.Constants
+{
+    public enum TerminalTypes
+    {
+        EcommerceDynamicQR,
+        EcommerceMonthly,
+        EcommercePOS,
+        EcommerceStaticQR,
+    }
+}

@@ -1,0 +1,13 @@
+namespace Common.Constants
+{
+    public enum TransactionType
+    {
+        ApplyMasterpassPayment,
+        CashOut,
+        CashOutAtMerchant,
+        CashOutInclusiveFee,
+        CashOutWithCrossBank,
+        DomesticFundTransferToWallet,
+        WithdrawalAtATM,
+    }
+}

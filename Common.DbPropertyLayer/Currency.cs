@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.DbPropertyLayer
+{
+    public class Currency
+    {
+        public string Describtion { get; set; }
+        public long Id { get; set; }
+        public string Name { get; set; }
+        public int? DecimalPlace { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.DbPropertyLayer
+{
+    public class MerchantBranch
+    {
+        public long Id { get; set; }
+        public string MerchantName { get; set; }
+    }
+}

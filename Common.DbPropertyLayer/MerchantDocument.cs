@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.DbPropertyLayer
+{
+    public class MerchantDocument
+    {
+        public string FileName { get; set; }
+        public string FilePath { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.DbPropertyLayer
+{
+    public class ShadowBalanceAudit
+    {
+        public string AuditMessage { get; set; }
+        public DateTime CreateDate { get; set; }
+        public int MerchantRefId { get; set; }
+        public int MethodId { get; set; }
+        public long OriginalTrxnId { get; set; }
+        public int TransactionTypeId { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.DbPropertyLayer
+{
+    public class Terminal
+    {
+        public long NodeId { get; set; }
+        public int? MerchantRefId { get; set; }
+        public string TerminalId { get; set; }
+        public string Name { get; set; }
+        public long? TerminalTypeId { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.DbPropertyLayer
+{
+    public class TransactionTypes
+    {
+        public bool IsRefund { get; set; }
+        public int TransactionTypeId { get; set; }
+        public string DisplayName { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using Common.DbPropertyLayer;
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.AuditLogMessagess
+{
+    public class LogAuditReq
+    {
+        public AuditactionLog UserAction { get; set; }
+        public Audit UserAudit { get; set; }
+    }
+}

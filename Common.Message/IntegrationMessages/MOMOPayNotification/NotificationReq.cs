@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.IntegrationMessages.MOMOPayNotification
+{
+    public class NotificationReq
+    {
+        public string body { get; set; }
+        public string to { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using Common.Message.IntegrationMessages;
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.IntegrationMessages.MPGS
+{
+    public class CardMagneticCaptureReq
+    {
+        public Expiry expiry { get; set; }
+        public string number { get; set; }
+    }
+}

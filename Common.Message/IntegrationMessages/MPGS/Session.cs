@@ -1,0 +1,12 @@
+using Common.Message.IntegrationMessages;
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.IntegrationMessages.MPGS
+{
+    public class Session
+    {
+        public string id { get; set; }
+        public string version { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+using Common.Message.IntegrationMessages;
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.IntegrationMessages.MPGS
+{
+    public class TransactionMagneticCaptureReq
+    {
+        public string amount { get; set; }
+        public string authorizationCode { get; set; }
+        public string source { get; set; }
+        public string currency { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+using Common.Message.BalanceManagement;
+
+namespace Framework.Core
+{
+    public class ValidateShadowBalance : ValidateShadowBalance<ValidateShadowBalanceReq, ValidateShadowBalanceRes>
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+
+namespace Framework.Definitions.Cube
+{
+    public class CubeRequestBase : RequestBase
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Framework.Definitions
+{
+    public enum LogSeverity
+    {
+        fatal,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Framework.Definitions
+{
+    public enum MessageEventTypes
+    {
+        Error,
+        Test,
+    }
+}

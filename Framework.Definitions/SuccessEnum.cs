@@ -1,0 +1,13 @@
+namespace Framework.Definitions
+{
+    public enum SuccessEnum
+    {
+        Success,
+        Fail,
+        BusinessException,
+        SystemError,
+        AccessException,
+        Yes = Success,
+        YES = Success,
+    }
+}

@@ -1,0 +1,45 @@
+using Common.Constants;
+using Common.DbPropertyLayer;
+using SOLRANEX.DBHelper;
+
+namespace Framework.Manager
+{
+    /// <summary>
+    /// Reads the configuration parameters: a bank's own value first, else the system-wide one
+    /// </summary>
+    public static class SysConfigurationManager
+    {
+        public static ConfParameter GetConfParameter(string paramName, long? bankId = null)
+        {
+            return DataAccess.QueryFirst<ConfParameter>(
+                "SELECT * FROM \"ConfParameter\" WHERE \"ParamName\" = @paramName AND (\"BankId\" = @bankId OR \"BankId\" IS NULL) ORDER BY \"BankId\" NULLS LAST LIMIT 1",
+                new { paramName, bankId });
+        }
+
+        public static string GetConfParameterValue(string paramName, long? bankId = null)
+        {
+            return GetConfParameter(paramName, bankId)?.ParamValue;
+        }
+
+        public static bool GetConfParamBool(string paramName, long? bankId = null)
+        {
+            bool value;
+            return bool.TryParse(GetConfParameterValue(paramName, bankId), out value) && value;
+        }
+
+        public static ConfParameter GetMaintenanceMode()
+        {
+            return GetConfParameter(ConfParameterConstants.MaintenanceMode);
+        }
+
+        public static ConfParameter GetSettlementMode(long bankId)
+        {
+            return GetConfParameter(ConfParameterConstants.SettlementMode, bankId);
+        }
+
+        public static ConfParameter GetDefaultCurrency(long bankId)
+        {
+            return GetConfParameter(ConfParameterConstants.DefaultCurrency, bankId);
+        }
+    }
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using Dapper;
+using Npgsql;
+
+namespace SOLRANEX.DBHelper
+{
+    /// <summary>
+    /// Runs SQL on the PostgreSQL database; tables and columns are named after the entity classes and their properties
+    /// </summary>
+    public static class DataAccess
+    {
+        public static string ConnectionString
+        {
+            get { return ConfigurationManager.ConnectionStrings["SOLRANEX"].ConnectionString; }
+        }
+
+        public static IDbConnection Open()
+        {
+            var connection = new NpgsqlConnection(ConnectionString);
+            connection.Open();
+            return connection;
+        }
+
+        public static List<T> Query<T>(string sql, object param = null)
+        {
+            using (var connection = Open())
+            {
+                return connection.Query<T>(sql, param).ToList();
+            }
+        }
+
+        public static T QueryFirst<T>(string sql, object param = null)
+        {
+            using (var connection = Open())
+            {
+                return connection.Query<T>(sql, param).FirstOrDefault();
+            }
+        }
+
+        public static int Execute(string sql, object param = null)
+        {
+            using (var connection = Open())
+            {
+                return connection.Execute(sql, param);
+            }
+        }
+
+        /// <summary>
+        /// Inserts the entity's columns, all but its key, and returns the key the database gave it
+        /// </summary>
+        public static long Insert<T>(T entity, string key)
+        {
+            var columns = Columns(typeof(T)).Where(c => c != key).ToList();
+            var sql = string.Format("INSERT INTO \"{0}\" ({1}) VALUES ({2}) RETURNING \"{3}\"", typeof(T).Name,
+                string.Join(", ", columns.Select(c => "\"" + c + "\"")), string.Join(", ", columns.Select(c => "@" + c)), key);
+            using (var connection = Open())
+            {
+                return Convert.ToInt64(connection.ExecuteScalar(sql, entity));
+            }
+        }
+
+        /// <summary>
+        /// Updates every column of the entity's row, found by its key
+        /// </summary>
+        public static int Update<T>(T entity, string key)
+        {
+            var columns = Columns(typeof(T)).Where(c => c != key);
+            var sql = string.Format("UPDATE \"{0}\" SET {1} WHERE \"{2}\" = @{2}", typeof(T).Name,
+                string.Join(", ", columns.Select(c => "\"" + c + "\" = @" + c)), key);
+            return Execute(sql, entity);
+        }
+
+        public static IEnumerable<string> Columns(Type type)
+        {
+            return type.GetProperties(BindingFlags.Public | BindingFlags.Instance)
+                .Where(p => p.CanWrite && IsColumnType(Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType))
+                .Select(p => p.Name);
+        }
+
+        private static bool IsColumnType(Type type)
+        {
+            return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal)
+                || type == typeof(DateTime) || type == typeof(byte[]) || type == typeof(Guid);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Common.DbPropertyLayer;
+
+namespace SOLRANEX.DBHelper
+{
+    public static class MerchantCategoryCodeDBHelper
+    {
+        public static MerchantCategoryCode GetMerchantCategoryCode(int id)
+        {
+            return DataAccess.QueryFirst<MerchantCategoryCode>("SELECT * FROM \"MerchantCategoryCode\" WHERE \"Id\" = @id", new { id });
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Linq;
+using System.Reflection;
+using System.ServiceModel;
+using System.ServiceModel.Web;
+using System.Threading;
+using Hangfire;
+using Hangfire.MemoryStorage;
+
+namespace SOLRANEX.Host
+{
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            SOLRANEX.DBHelper.SchemaManager.EnsureSchema();
+
+            GlobalConfiguration.Configuration.UseMemoryStorage();
+            var jobServer = new BackgroundJobServer();
+
+            var baseUrl = ConfigurationManager.AppSettings["BaseUrl"] ?? "http://127.0.0.1:8080/";
+            if (!baseUrl.EndsWith("/")) baseUrl += "/";
+
+            var services = PublicTypes(typeof(SOLRANEX.Services.SOLRANEXTransformServiceBase).Assembly)
+                .Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition)
+                .Where(t => t.Name.EndsWith("Service") || (t.Namespace ?? "").StartsWith("SOLRANEX.Services"))
+                .Select(t => new { Type = t, Contracts = t.GetInterfaces().Where(i => i.IsDefined(typeof(ServiceContractAttribute), false)).ToArray() })
+                .Where(s => s.Contracts.Length > 0)
+                .OrderBy(s => s.Type.FullName)
+                .ToList();
+
+            var hosts = new List<WebServiceHost>();
+            foreach (var s in services)
+            {
+                var name = s.Type.Name;
+                if (services.Count(o => o.Type.Name == name) > 1 && s.Type.Namespace != null)
+                    name = s.Type.Namespace.Substring(s.Type.Namespace.LastIndexOf('.') + 1) + "." + name;
+                try
+                {
+                    var host = new WebServiceHost(s.Type, new Uri(baseUrl + name + ".svc"));
+                    var binding = new WebHttpBinding { MaxReceivedMessageSize = 64 * 1024 * 1024 };
+                    foreach (var contract in s.Contracts)
+                        host.AddServiceEndpoint(contract, binding, "");
+                    host.Open();
+                    hosts.Add(host);
+                    Console.WriteLine(host.BaseAddresses[0] + " " + string.Join(", ", s.Contracts.Select(c => c.FullName)));
+                }
+                catch (Exception e)
+                {
+                    Console.Error.WriteLine("NOT OPENED " + s.Type.FullName + ": " + e.GetBaseException().Message);
+                }
+            }
+
+            Console.WriteLine(hosts.Count + " services open. Press Enter to stop.");
+            if (Console.ReadLine() == null)
+                Thread.Sleep(Timeout.Infinite);
+
+            foreach (var host in hosts)
+                host.Close();
+            jobServer.Dispose();
+        }
+
+        static IEnumerable<Type> PublicTypes(Assembly assembly)
+        {
+            Type[] types;
+            try { types = assembly.GetTypes(); }
+            catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+            return types.Where(t => t.IsPublic);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace SOLRANEX.HostsCommunicatorEngine
+{
+    public class ISOHostsCommunicator : HostsCommunicatorWithVariables
+    {
+    }
+}

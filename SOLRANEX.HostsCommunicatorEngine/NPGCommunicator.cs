@@ -1,0 +1,7 @@
+namespace SOLRANEX.HostsCommunicatorEngine
+{
+    public class NPGCommunicator : HostsCommunicatorWithVariables
+    {
+        public static HostsCommunicatorWithVariables Instance { get; set; }
+    }
+}

@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+
+namespace SOLRANEX.Utilities
+{
+    public static class DataUtility
+    {
+        /// <summary>
+        /// Writes the text to the file in the folder, making the folder where it is missing
+        /// </summary>
+        public static void SaveFile(string fileName, string directory, string content)
+        {
+            Directory.CreateDirectory(directory);
+            File.WriteAllText(Path.Combine(directory, fileName), content, Encoding.UTF8);
+        }
+
+        /// <summary>
+        /// Writes a ZIP archive at the path holding each named file
+        /// </summary>
+        public static void SaveFile(string fullPath, string directory, Dictionary<string, byte[]> files)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(fullPath));
+            using (var archive = ZipFile.Open(fullPath, ZipArchiveMode.Create))
+            {
+                foreach (var file in files)
+                {
+                    using (var entry = archive.CreateEntry(file.Key).Open())
+                    {
+                        entry.Write(file.Value, 0, file.Value.Length);
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace SOLRANEX.Utilities
+{
+    public class MailDocument
+    {
+        public string File { get; set; }
+        public string FileName { get; set; }
+    }
+}
