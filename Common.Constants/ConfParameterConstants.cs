@@ -18,6 +18,7 @@ namespace Common.Constants
         public const string MaintenanceMode = "MaintenanceMode";
         public const string SettlementMode = "SettlementMode";
         public const string DefaultCurrency = "DefaultCurrency";
+        public const string AcquirerFeesPercentage = "AcquirerFeesPercentage";
         public const string MailFrom = "MailFrom";
         public const string NotAllowedForPts = "NotAllowedForPts";
         public const string NPGSMSPassword = "NPGSMSPassword";

@@ -5,6 +5,7 @@ namespace Common.DbPropertyLayer
 {
     public class AMSTransactionsAudit
     {
+        public long Id { get; set; }
         public int AMSTxnID { get; set; }
         public string AuditMessage { get; set; }
         public DateTime CreateDateTime { get; set; }

@@ -5,6 +5,7 @@ namespace Common.DbPropertyLayer
 {
     public class AggTransactionMDR
     {
+        public long Id { get; set; }
         public decimal? CalculatedValue { get; set; }
         public string MDRValue { get; set; }
         public long TransactionId { get; set; }

@@ -5,6 +5,7 @@ namespace Common.DbPropertyLayer
 {
     public class MomoPayAccount
     {
+        public long Id { get; set; }
         public bool EnableMomoQRGenerator { get; set; }
     }
 }

@@ -5,6 +5,7 @@ namespace Common.DbPropertyLayer
 {
     public class ShadowBalanceAudit
     {
+        public long Id { get; set; }
         public string AuditMessage { get; set; }
         public DateTime CreateDate { get; set; }
         public int MerchantRefId { get; set; }

@@ -5,6 +5,9 @@ namespace Common.DbPropertyLayer
 {
     public class TransactionMDRInformation
     {
+        public long Id { get; set; }
+        public int? AggregatorId { get; set; }
+        public long TxnId { get; set; }
         public decimal? MDRCalculateValue { get; set; }
         public string MDRValue { get; set; }
         public long? MerchantMDRExpTemplateId { get; set; }

@@ -5,6 +5,7 @@ namespace Common.DbPropertyLayer
 {
     public class UPGAccountData
     {
+        public long Id { get; set; }
         public long? DigitalQRTerminalId { get; set; }
         public bool IsDigitalQR { get; set; }
         public bool IsMeezaDigitalEnabled { get; set; }

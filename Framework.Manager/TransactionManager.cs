@@ -1,18 +1,34 @@
 using System;
-using System.Collections.Generic;
+using System.Linq;
+using Common.Constants;
 
 namespace Framework.Manager
 {
     public static class TransactionManager
     {
-        public static decimal? CalcNetSettlement(object p0, decimal p1, decimal p2, decimal p3, decimal? p4, decimal? subMerchantAMSTranxNetAmount, object p6)
+        /// <summary>
+        /// What a transaction settles to the merchant: the amount and tip less the fee, the acquirer fees and the MDR;
+        /// a refund settles the same the other way
+        /// </summary>
+        public static decimal? CalcNetSettlement(int txnTypeId, decimal amount, decimal? tipAmount, decimal? feeAmount, decimal? acquirerFees, decimal? mdrValue, long bankId)
         {
-            throw new NotImplementedException(); // GAP
+            var net = amount + tipAmount.GetValueOrDefault() - feeAmount.GetValueOrDefault()
+                - Math.Abs(acquirerFees.GetValueOrDefault()) - Math.Abs(mdrValue.GetValueOrDefault());
+            var txnType = CacheManager.Instance.TransactionTypesList.FirstOrDefault(t => t.TransactionTypeId == txnTypeId);
+            return txnType != null && txnType.IsRefund ? -net : net;
         }
 
-        public static decimal? GetAcquirerFees(decimal trxnAmount, long p1, int transactionType, int decimalfraction)
+        /// <summary>
+        /// The acquirer's fees on an amount: the bank's configured percentage of it, in the same unit
+        /// </summary>
+        public static decimal? GetAcquirerFees(decimal trxnAmount, long bankId, int transactionType, int decimalFraction)
         {
-            throw new NotImplementedException(); // GAP
+            decimal percentage;
+            if (!decimal.TryParse(SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.AcquirerFeesPercentage, bankId), out percentage))
+            {
+                return 0;
+            }
+            return Math.Round(trxnAmount * percentage / 100, MidpointRounding.AwayFromZero);
         }
     }
 }

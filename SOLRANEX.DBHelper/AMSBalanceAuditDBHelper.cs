@@ -1,15 +1,12 @@
 using Common.DbPropertyLayer;
-using System;
-using System.Collections.Generic;
 
 namespace SOLRANEX.DBHelper
 {
     public static class AMSBalanceAuditDBHelper
     {
-        public static void SaveAMSBalanceLog(AMSBalanceAudit amsbalaceaudit)
+        public static void SaveAMSBalanceLog(AMSBalanceAudit entity)
         {
-            throw new NotImplementedException(); // GAP
+            DataAccess.Insert(entity, "Id");
         }
-
     }
 }

@@ -1,20 +1,28 @@
-using Common.DbPropertyLayer;
 using System;
-using System.Collections.Generic;
+using Common.DbPropertyLayer;
 
 namespace SOLRANEX.DBHelper
 {
     public static class AMSBalanceDBHelper
     {
-        public static AMSBalance GetMerchantAMSBalance(object merchantRefId)
+        public static AMSBalance GetMerchantAMSBalance(long merchantRefId)
         {
-            throw new NotImplementedException(); // GAP
+            return DataAccess.QueryFirst<AMSBalance>("SELECT * FROM \"AMSBalance\" WHERE \"MerchantRefID\" = @merchantRefId", new { merchantRefId });
         }
 
+        /// <summary>
+        /// Adds the net amount to the merchant's balance and saves it, making the balance row where it is missing; returns its id
+        /// </summary>
         public static long SaveAMSBalance(AMSBalance amsBalance, long trxnNetAmount)
         {
-            throw new NotImplementedException(); // GAP
+            amsBalance.Balance += trxnNetAmount;
+            amsBalance.LastUpdateDate = DateTime.Now;
+            if (amsBalance.AMSBalanceId > 0)
+            {
+                DataAccess.Update(amsBalance, "AMSBalanceId");
+                return amsBalance.AMSBalanceId;
+            }
+            return amsBalance.AMSBalanceId = DataAccess.Insert(amsBalance, "AMSBalanceId");
         }
-
     }
 }

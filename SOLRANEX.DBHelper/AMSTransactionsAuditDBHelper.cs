@@ -1,15 +1,12 @@
 using Common.DbPropertyLayer;
-using System;
-using System.Collections.Generic;
 
 namespace SOLRANEX.DBHelper
 {
     public static class AMSTransactionsAuditDBHelper
     {
-        public static void SaveAMSTransactionAudit(AMSTransactionsAudit amsTransactionsAudit)
+        public static void SaveAMSTransactionAudit(AMSTransactionsAudit entity)
         {
-            throw new NotImplementedException(); // GAP
+            DataAccess.Insert(entity, "Id");
         }
-
     }
 }

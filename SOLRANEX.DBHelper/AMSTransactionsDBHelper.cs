@@ -1,20 +1,25 @@
 using Common.DbPropertyLayer;
-using System;
-using System.Collections.Generic;
 
 namespace SOLRANEX.DBHelper
 {
     public static class AMSTransactionsDBHelper
     {
-        public static AMSTransactions GetAMSTransactionByTxnId(object originalTrxnId)
+        public static AMSTransactions GetAMSTransactionByTxnId(long txnId)
         {
-            throw new NotImplementedException(); // GAP
+            return DataAccess.QueryFirst<AMSTransactions>("SELECT * FROM \"AMSTransactions\" WHERE \"TxnId\" = @txnId ORDER BY \"AMSTransactionId\" DESC LIMIT 1", new { txnId });
         }
 
+        /// <summary>
+        /// Inserts a new AMS transaction, or updates the one with the given id; returns its id
+        /// </summary>
         public static int SaveAMSTransaction(AMSTransactions data)
         {
-            throw new NotImplementedException(); // GAP
+            if (data.AMSTransactionId > 0)
+            {
+                DataAccess.Update(data, "AMSTransactionId");
+                return data.AMSTransactionId;
+            }
+            return (int)DataAccess.Insert(data, "AMSTransactionId");
         }
-
     }
 }

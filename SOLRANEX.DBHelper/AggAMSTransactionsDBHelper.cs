@@ -1,20 +1,25 @@
 using Common.DbPropertyLayer;
-using System;
-using System.Collections.Generic;
 
 namespace SOLRANEX.DBHelper
 {
     public static class AggAMSTransactionsDBHelper
     {
-        public static AggAMSTransaction GetAggAMSTransactionByTxnId(long originalTrxnId)
+        public static AggAMSTransaction GetAggAMSTransactionByTxnId(long txnId)
         {
-            throw new NotImplementedException(); // GAP
+            return DataAccess.QueryFirst<AggAMSTransaction>("SELECT * FROM \"AggAMSTransaction\" WHERE \"TxnId\" = @txnId ORDER BY \"AMSTransactionId\" DESC LIMIT 1", new { txnId });
         }
 
-        public static int SaveAggAMSTransaction(AggAMSTransaction inputRequest)
+        /// <summary>
+        /// Inserts a new aggregator AMS transaction, or updates the one with the given id; returns its id
+        /// </summary>
+        public static int SaveAggAMSTransaction(AggAMSTransaction transaction)
         {
-            throw new NotImplementedException(); // GAP
+            if (transaction.AMSTransactionId > 0)
+            {
+                DataAccess.Update(transaction, "AMSTransactionId");
+                return transaction.AMSTransactionId;
+            }
+            return (int)DataAccess.Insert(transaction, "AMSTransactionId");
         }
-
     }
 }

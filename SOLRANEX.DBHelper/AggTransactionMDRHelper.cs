@@ -1,15 +1,12 @@
 using Common.DbPropertyLayer;
-using System;
-using System.Collections.Generic;
 
 namespace SOLRANEX.DBHelper
 {
     public static class AggTransactionMDRHelper
     {
-        public static void SaveTransactionMDR(AggTransactionMDR _TransactionMDR)
+        public static void SaveTransactionMDR(AggTransactionMDR entity)
         {
-            throw new NotImplementedException(); // GAP
+            DataAccess.Insert(entity, "Id");
         }
-
     }
 }

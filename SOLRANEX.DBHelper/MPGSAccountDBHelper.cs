@@ -1,14 +1,15 @@
-using System;
 using System.Collections.Generic;
 
 namespace SOLRANEX.DBHelper
 {
     public static class MPGSAccountDBHelper
     {
-        public static List<int> GetMPGSAccountByMerchantRefId(int merchantRefId, long p1)
+        /// <summary>
+        /// The ids of the merchant's MPGSAccount accounts at its bank
+        /// </summary>
+        public static List<int> GetMPGSAccountByMerchantRefId(int merchantRefId, long bankId)
         {
-            throw new NotImplementedException(); // GAP
+            return DataAccess.Query<int>("SELECT \"Id\" FROM \"MPGSAccount\" WHERE \"MerchantRefId\" = @merchantRefId AND \"BankId\" = @bankId", new { merchantRefId, bankId });
         }
-
     }
 }

@@ -1,14 +1,15 @@
-using System;
 using System.Collections.Generic;
 
 namespace SOLRANEX.DBHelper
 {
     public static class MiGSAccountDBHelper
     {
-        public static List<int> GetMiGSAccountByMerchantRefId(int merchantRefId, long p1)
+        /// <summary>
+        /// The ids of the merchant's MiGSAccount accounts at its bank
+        /// </summary>
+        public static List<int> GetMiGSAccountByMerchantRefId(int merchantRefId, long bankId)
         {
-            throw new NotImplementedException(); // GAP
+            return DataAccess.Query<int>("SELECT \"Id\" FROM \"MiGSAccount\" WHERE \"MerchantRefId\" = @merchantRefId AND \"BankId\" = @bankId", new { merchantRefId, bankId });
         }
-
     }
 }

@@ -1,15 +1,12 @@
 using Common.DbPropertyLayer;
-using System;
-using System.Collections.Generic;
 
 namespace SOLRANEX.DBHelper
 {
     public static class MomoPayAccountDbHelper
     {
-        public static MomoPayAccount GetMomoPayAccount(object p0)
+        public static MomoPayAccount GetMomoPayAccount(long momoPayAccountId)
         {
-            throw new NotImplementedException(); // GAP
+            return DataAccess.QueryFirst<MomoPayAccount>("SELECT * FROM \"MomoPayAccount\" WHERE \"Id\" = @momoPayAccountId", new { momoPayAccountId });
         }
-
     }
 }

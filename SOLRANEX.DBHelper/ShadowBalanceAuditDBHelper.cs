@@ -1,6 +1,4 @@
 using Common.DbPropertyLayer;
-using System;
-using System.Collections.Generic;
 
 namespace SOLRANEX.DBHelper
 {
@@ -8,8 +6,7 @@ namespace SOLRANEX.DBHelper
     {
         public static void ShadowBalanceAuditInsert(ShadowBalanceAudit entity)
         {
-            throw new NotImplementedException(); // GAP
+            DataAccess.Insert(entity, "Id");
         }
-
     }
 }

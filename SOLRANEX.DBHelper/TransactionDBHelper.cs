@@ -1,29 +1,40 @@
 using Common.DbPropertyLayer;
-using System;
-using System.Collections.Generic;
 
 namespace SOLRANEX.DBHelper
 {
     public static class TransactionDBHelper
     {
-        public static long GetTotalAmountRefundForTransaction(object value)
-        {
-            throw new NotImplementedException(); // GAP
-        }
-
         public static Transaction GetTransaction(long txnId)
         {
-            throw new NotImplementedException(); // GAP
+            return DataAccess.QueryFirst<Transaction>("SELECT * FROM \"Transaction\" WHERE \"ID\" = @txnId", new { txnId });
         }
 
-        public static TransactionMDRInformation GetTransactionMDRInformation(long txnId, int? AggregatorId)
+        /// <summary>
+        /// The amount already refunded of a transaction: the sum of the refunds that name it as their original
+        /// </summary>
+        public static decimal GetTotalAmountRefundForTransaction(long originalTxnId)
         {
-            throw new NotImplementedException(); // GAP
+            return DataAccess.QueryFirst<decimal>("SELECT COALESCE(SUM(\"Amount\"), 0) FROM \"Transaction\" WHERE \"OriginalTxnId\" = @originalTxnId AND \"IsRefund\"", new { originalTxnId });
         }
 
-        public static long SaveTransaction(Transaction updateTransaction)
+        public static TransactionMDRInformation GetTransactionMDRInformation(long txnId, int? aggregatorId)
         {
-            throw new NotImplementedException(); // GAP
+            return DataAccess.QueryFirst<TransactionMDRInformation>(
+                "SELECT * FROM \"TransactionMDRInformation\" WHERE \"TxnId\" = @txnId AND (\"AggregatorId\" = @aggregatorId OR (@aggregatorId IS NULL AND \"AggregatorId\" IS NULL))",
+                new { txnId, aggregatorId });
+        }
+
+        /// <summary>
+        /// Inserts a new transaction, or updates the one with the given id; returns its id
+        /// </summary>
+        public static long SaveTransaction(Transaction transaction)
+        {
+            if (transaction.ID > 0)
+            {
+                DataAccess.Update(transaction, "ID");
+                return transaction.ID;
+            }
+            return DataAccess.Insert(transaction, "ID");
         }
     }
 }

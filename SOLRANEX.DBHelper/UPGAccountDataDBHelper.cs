@@ -1,15 +1,12 @@
 using Common.DbPropertyLayer;
-using System;
-using System.Collections.Generic;
 
 namespace SOLRANEX.DBHelper
 {
     public static class UPGAccountDataDBHelper
     {
-        public static UPGAccountData GetUPGAccountData(long? uPGAccountId)
+        public static UPGAccountData GetUPGAccountData(long? upgAccountId)
         {
-            throw new NotImplementedException(); // GAP
+            return DataAccess.QueryFirst<UPGAccountData>("SELECT * FROM \"UPGAccountData\" WHERE \"Id\" = @upgAccountId", new { upgAccountId });
         }
-
     }
 }

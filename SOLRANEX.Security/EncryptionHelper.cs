@@ -1,20 +1,20 @@
-using System;
-using System.Collections.Generic;
-
 namespace SOLRANEX.Security
 {
+    /// <summary>
+    /// Encrypts the text that the serializer keeps, with the RC5 cipher of RC5DataEncryption
+    /// </summary>
     public class EncryptionHelper
     {
-        public static EncryptionHelper Instance { get; set; }
-        public string DecryptText(string str)
+        public static EncryptionHelper Instance { get; } = new EncryptionHelper();
+
+        public string EncryptText(string text)
         {
-            throw new NotImplementedException(); // GAP
+            return RC5DataEncryption.EncryptData(text);
         }
 
-        public string EncryptText(string strData)
+        public string DecryptText(string text)
         {
-            throw new NotImplementedException(); // GAP
+            return RC5DataEncryption.DecryptData(text);
         }
-
     }
 }

@@ -1,23 +1,26 @@
 using System;
-using System.Collections.Generic;
+using System.Globalization;
 
 namespace SOLRANEX.Utilities
 {
+    /// <summary>
+    /// Amounts are kept in the currency's minor unit (piasters); its decimal fraction says how many digits that is
+    /// </summary>
     public static class AmountConverter
     {
-        public static string ConvertFromPiaster(object merchantNewBalance, int decimalfraction)
+        public static long ConvertToPiaster(decimal amount, int decimalFraction)
         {
-            throw new NotImplementedException(); // GAP
+            return (long)Math.Round(amount * (decimal)Math.Pow(10, decimalFraction), MidpointRounding.AwayFromZero);
         }
 
-        public static long ConvertToPiaster(decimal p0, int decimalfraction)
+        public static string ConvertFromPiaster(decimal? amountInPiasters, int decimalFraction)
         {
-            throw new NotImplementedException(); // GAP
+            return FormatAmount(amountInPiasters.GetValueOrDefault() / (decimal)Math.Pow(10, decimalFraction), decimalFraction);
         }
 
-        public static string FormatAmount(decimal temp, int precision)
+        public static string FormatAmount(decimal amount, int precision)
         {
-            throw new NotImplementedException(); // GAP
+            return amount.ToString("F" + precision, CultureInfo.InvariantCulture);
         }
     }
 }

@@ -1,9 +1,10 @@
+using Framework.Definitions.Cube;
 using System;
 using System.Collections.Generic;
 
 namespace Common.Message.CubeMessages
 {
-    public class ExecuteTransactionReq
+    public class ExecuteTransactionReq : CubeRequestBase
     {
     }
 }

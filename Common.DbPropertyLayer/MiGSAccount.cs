@@ -1,0 +1,9 @@
+namespace Common.DbPropertyLayer
+{
+    public class MiGSAccount
+    {
+        public int Id { get; set; }
+        public int MerchantRefId { get; set; }
+        public long BankId { get; set; }
+    }
+}
