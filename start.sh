@@ -1,5 +1,6 @@
 #!/usr/bin/env bash
-# Brings up PostgreSQL, builds, and runs the service host with Mono (it applies the schema and prints each service's address).
+# Brings up PostgreSQL and the stand-ins, builds, makes the administrator and prints its sign-in, and runs the
+# service host with Mono (it applies the schema and prints each service's address).
 set -euo pipefail
 cd "$(dirname "$0")"
 
@@ -7,5 +8,12 @@ bash ./db-up.sh
 dotnet build SOLRANEX.sln
 
 # stand-ins in stubs/ start here
+python3 stubs/sms-gateway.py 8092 &
+
+export PGPASSWORD=solranex
+ADMIN_PASSWORD="Admin-$(head -c 6 /dev/urandom | od -An -tx1 | tr -d ' \n')"
+psql -h 127.0.0.1 -U solranex -d solranex -q -v ON_ERROR_STOP=1 -f SOLRANEX.DBHelper/Schema.sql 2>/dev/null
+psql -h 127.0.0.1 -U solranex -d solranex -q -v ON_ERROR_STOP=1 -v name=admin -v password="$ADMIN_PASSWORD" -v phone=201000000000 -f create-admin.sql
+echo "Administrator: user name admin, password $ADMIN_PASSWORD, mobile 201000000000 (its OTP: curl http://127.0.0.1:8092/messages?to=201000000000)"
 
 exec mono SOLRANEX.Host/bin/Debug/net48/SOLRANEX.Host.exe

@@ -14,5 +14,7 @@ namespace Common.Constants
         public const string Void = "Void";
         public const string VoidAuth = "VoidAuth";
         public const string VoidRefund = "VoidRefund";
+        public const string LoginUser = "LoginUser";
+        public const string ResetPassword = "ResetPassword";
     }
 }

@@ -57,5 +57,26 @@ namespace Common.Constants
         public const string VodafoneSMSAccountId = "VodafoneSMSAccountId";
         public const string VodafoneSMSPassword = "VodafoneSMSPassword";
         public const string VodafoneSMSSenderName = "VodafoneSMSSenderName";
+        public const string AccountingAdministratorDefaultCurrency = "AccountingAdministratorDefaultCurrency";
+        public const string AllowCaptchaForNumberOfLoginTrials = "AllowCaptchaForNumberOfLoginTrials";
+        public const string BlockUserForMaxNumberOfSuccessLoginTrials = "BlockUserForMaxNumberOfSuccessLoginTrials";
+        public const string FirstTimeLoginDormantDuration = "FirstTimeLoginDormantDuration";
+        public const string IsCaptchaEnabled = "IsCaptchaEnabled";
+        public const string IsOtpSimulation = "IsOtpSimulation";
+        public const string LoginTrialsNumber = "LoginTrialsNumber";
+        public const string MaxNumberOfExportRecords = "MaxNumberOfExportRecords";
+        public const string MisuseEnabled = "MisuseEnabled";
+        public const string OTPEmailMessageTemplate = "OTPEmailMessageTemplate";
+        public const string OTPEmailSubject = "OTPEmailSubject";
+        public const string OTPSMSMessageTemplate = "OTPSMSMessageTemplate";
+        public const string OTPVerificationMethod = "OTPVerificationMethod";
+        public const string RegisterUserExternalSecretKey = "RegisterUserExternalSecretKey";
+        public const string TimeToAllowCaptchaForTheNumberOfLoginTrials = "TimeToAllowCaptchaForTheNumberOfLoginTrials";
+        public const string TimeToBlockUserForMaxNumberOfSuccessLoginTrials = "TimeToBlockUserForMaxNumberOfSuccessLoginTrials";
+        public const string TimeToVaildateUser = "TimeToVaildateUser";
+        public const string UserNamesForcedOTP = "UserNamesForcedOTP";
+        public const string UserPasswordExpiryDay = "UserPasswordExpiryDay";
+        public const string UsersNotLoginForPastDays = "UsersNotLoginForPastDays";
+        public const string VerificationCodeExpiryTime = "VerificationCodeExpiryTime";
     }
 }

@@ -7,5 +7,8 @@ namespace Common.Constants
         Nasskin,
         Production,
         UAT,
+        Demo,
+        UGANDA,
+        UPG,
     }
 }

@@ -40,5 +40,21 @@ namespace Common.Constants
         public const string AuthorizationError = "AuthorizationError";
         public const string CreateAPIKeyError = "CreateAPIKeyError";
         public const string CreateAPIUserError = "CreateAPIUserError";
+        public const string AcquirerFeesManagement = "AcquirerFeesManagement";
+        public const string BillingReport = "BillingReport";
+        public const string CodeTag = "CodeTag";
+        public const string CodeTagManagement = "CodeTagManagement";
+        public const string DateTimeCreated = "DateTimeCreated";
+        public const string FeesManagement = "FeesManagement";
+        public const string Index = "Index";
+        public const string InvalidRequest = "InvalidRequest";
+        public const string NotAuthorized = "NotAuthorized";
+        public const string RequestFieldsRequiredError = "RequestFieldsRequiredError";
+        public const string TxnDateTime = "TxnDateTime";
+        public const string UPGBillingReport = "UPGBillingReport";
+        public const string UPGFeesManagement = "UPGFeesManagement";
+        public const string UserMobileNumber = "UserMobileNumber";
+        public const string UserName = "UserName";
+        public const string UserRole = "UserRole";
     }
 }

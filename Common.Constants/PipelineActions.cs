@@ -13,5 +13,10 @@ namespace Common.Constants
         RejectDispute,
         ResetPassword,
         Update,
+        Enable,
+        UserProfileDeleted,
+        UserProfilePasswordChanged,
+        UserProfileSaved,
+        UserProfileUpdated,
     }
 }

@@ -6,5 +6,9 @@ namespace Common.Constants
         Merchant,
         Terminal,
         User,
+        CrUpd,
+        NONE,
+        None,
+        UserProfile,
     }
 }

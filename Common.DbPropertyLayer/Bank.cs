@@ -7,5 +7,7 @@ namespace Common.DbPropertyLayer
     {
         public long Id { get; set; }
         public string Name { get; set; }
+        public bool IsActive { get; set; }
+        public byte[] Logo { get; set; }
     }
 }

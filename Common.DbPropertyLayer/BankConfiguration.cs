@@ -26,5 +26,6 @@ namespace Common.DbPropertyLayer
         public bool Pos_ICS_IsMiGS { get; set; }
         public bool AllowSendEmailUsingSMTP { get; set; }
         public string SupportTicketEmail { get; set; }
+        public bool IsDisputeEnabled { get; set; }
     }
 }

@@ -37,6 +37,7 @@ namespace Common.DbPropertyLayer
         public bool IsSetmVisaBinRange { get; set; }
         public bool IsSingleMessageForMeeza { get; set; }
         public bool IsSVAAccount { get; set; }
+        public int? MerchantParentId { get; set; }
         public bool IsBankCommissionMerchant { get; set; }
         public bool IsTahweel { get; set; }
         public bool IsTerminalsActive { get; set; }
@@ -62,5 +63,8 @@ namespace Common.DbPropertyLayer
         public byte[] Logo { get; set; }
         public bool IsMoMoPay { get; set; }
         public long? MomoPayAccountId { get; set; }
+        public string AggregatorAccountId { get; set; }
+        public bool IsAggregator { get; set; }
+        public string MerchantNameAr { get; set; }
     }
 }

@@ -7,5 +7,7 @@ namespace Common.DbPropertyLayer
     {
         public long Id { get; set; }
         public string MerchantName { get; set; }
+        public bool IsDeleted { get; set; }
+        public int MerchantRefId { get; set; }
     }
 }

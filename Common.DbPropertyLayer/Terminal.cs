@@ -7,8 +7,11 @@ namespace Common.DbPropertyLayer
     {
         public long NodeId { get; set; }
         public int? MerchantRefId { get; set; }
-        public string TerminalId { get; set; }
+        public decimal TerminalId { get; set; }
         public string Name { get; set; }
         public long? TerminalTypeId { get; set; }
+        public bool IsMVisa { get; set; }
+        public bool IsTahweel { get; set; }
+        public int Status { get; set; }
     }
 }

@@ -8,5 +8,7 @@ namespace Common.DbPropertyLayer
         public long TerminalNodeId { get; set; }
         public long Id { get; set; }
         public long? MerchantBranchId { get; set; }
+        public bool IsPayLink { get; set; }
+        public bool IsPrimary { get; set; }
     }
 }

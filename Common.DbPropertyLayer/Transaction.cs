@@ -24,7 +24,7 @@ namespace Common.DbPropertyLayer
         public string ReceiptToken { get; set; }
         public int ResponseCode { get; set; }
         public string STAN { get; set; }
-        public string TerminalId { get; set; }
+        public decimal TerminalId { get; set; }
         public long TerminalNodeId { get; set; }
         public int TxnTypeId { get; set; }
         public string URN { get; set; }

@@ -137,6 +137,11 @@ namespace Framework.Manager
             LogMessage(message, eventType.ToString());
         }
 
+        public static void LogMessage(System.Text.StringBuilder serviceLogs, string serviceName)
+        {
+            LogMessage(serviceLogs.ToString(), serviceName);
+        }
+
         public static void LogMessage(string message, string eventType)
         {
             try

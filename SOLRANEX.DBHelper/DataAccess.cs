@@ -85,7 +85,7 @@ namespace SOLRANEX.DBHelper
         private static bool IsColumnType(Type type)
         {
             return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal)
-                || type == typeof(DateTime) || type == typeof(byte[]) || type == typeof(Guid);
+                || type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(byte[]) || type == typeof(Guid);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using Common.DbPropertyLayer;
 
 namespace SOLRANEX.DBHelper
@@ -21,5 +22,15 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.QueryFirst<Merchant>("SELECT * FROM \"Merchant\" WHERE \"MerchantId\" = @merchantId", new { merchantId });
         }
+        /// <summary>
+        /// The merchant's own ref id and those of the merchants under it, comma-separated
+        /// </summary>
+        public static string GetChildMerchantIds(int merchantRefId)
+        {
+            return string.Join(",", DataAccess.Query<int>(
+                "SELECT \"MerchantRefId\" FROM \"Merchant\" WHERE \"MerchantRefId\" = @merchantRefId OR \"MerchantParentId\" = @merchantRefId ORDER BY \"MerchantRefId\"",
+                new { merchantRefId }));
+        }
+
     }
 }

@@ -3,17 +3,25 @@
 
 CREATE TABLE IF NOT EXISTS "AMSBalance" (
     "AMSBalanceId" bigserial PRIMARY KEY,
-    "Balance" integer NOT NULL DEFAULT 0,
+    "Balance" bigint NOT NULL DEFAULT 0,
     "LastUpdateDate" timestamp NOT NULL DEFAULT now(),
     "MaxBalanceLimit" numeric,
     "MerchantRefID" integer NOT NULL DEFAULT 0
 );
+ALTER TABLE "AMSBalance" ADD COLUMN IF NOT EXISTS "Balance" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "AMSBalance" ADD COLUMN IF NOT EXISTS "LastUpdateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "AMSBalance" ADD COLUMN IF NOT EXISTS "MaxBalanceLimit" numeric;
+ALTER TABLE "AMSBalance" ADD COLUMN IF NOT EXISTS "MerchantRefID" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "AMSBalanceAudit" (
+    "Id" bigserial PRIMARY KEY,
     "AMSBalanceId" bigint NOT NULL DEFAULT 0,
     "AuditMessage" text,
     "CreateDate" timestamp NOT NULL DEFAULT now()
 );
+ALTER TABLE "AMSBalanceAudit" ADD COLUMN IF NOT EXISTS "AMSBalanceId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "AMSBalanceAudit" ADD COLUMN IF NOT EXISTS "AuditMessage" text;
+ALTER TABLE "AMSBalanceAudit" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
 
 CREATE TABLE IF NOT EXISTS "AMSTransactions" (
     "AcqFees" numeric NOT NULL DEFAULT 0,
@@ -33,13 +41,33 @@ CREATE TABLE IF NOT EXISTS "AMSTransactions" (
     "TxnId" bigint NOT NULL DEFAULT 0,
     "UpdateDateTime" timestamp NOT NULL DEFAULT now()
 );
+ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "AcqFees" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "Amount" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "ConsumerAmount" numeric;
+ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "ConvFees" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "CRDRType" integer NOT NULL DEFAULT 0;
+ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "CreateDateTime" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "IsSettled" boolean NOT NULL DEFAULT false;
+ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "IsWithdrawal" boolean NOT NULL DEFAULT false;
+ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "MDRCalcValue" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "MerchantRefID" integer NOT NULL DEFAULT 0;
+ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "NetAmount" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "Tips" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "TransactionTypeId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "TxnId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "UpdateDateTime" timestamp NOT NULL DEFAULT now();
 
 CREATE TABLE IF NOT EXISTS "AMSTransactionsAudit" (
+    "Id" bigserial PRIMARY KEY,
     "AMSTxnID" integer NOT NULL DEFAULT 0,
     "AuditMessage" text,
     "CreateDateTime" timestamp NOT NULL DEFAULT now(),
     "TrxnId" bigint
 );
+ALTER TABLE "AMSTransactionsAudit" ADD COLUMN IF NOT EXISTS "AMSTxnID" integer NOT NULL DEFAULT 0;
+ALTER TABLE "AMSTransactionsAudit" ADD COLUMN IF NOT EXISTS "AuditMessage" text;
+ALTER TABLE "AMSTransactionsAudit" ADD COLUMN IF NOT EXISTS "CreateDateTime" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "AMSTransactionsAudit" ADD COLUMN IF NOT EXISTS "TrxnId" bigint;
 
 CREATE TABLE IF NOT EXISTS "AggAMSTransaction" (
     "AcqFees" numeric NOT NULL DEFAULT 0,
@@ -59,8 +87,24 @@ CREATE TABLE IF NOT EXISTS "AggAMSTransaction" (
     "TxnId" bigint NOT NULL DEFAULT 0,
     "UpdateDateTime" timestamp NOT NULL DEFAULT now()
 );
+ALTER TABLE "AggAMSTransaction" ADD COLUMN IF NOT EXISTS "AcqFees" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "AggAMSTransaction" ADD COLUMN IF NOT EXISTS "Amount" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "AggAMSTransaction" ADD COLUMN IF NOT EXISTS "ConsumerAmount" numeric;
+ALTER TABLE "AggAMSTransaction" ADD COLUMN IF NOT EXISTS "ConvFees" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "AggAMSTransaction" ADD COLUMN IF NOT EXISTS "CRDRType" integer NOT NULL DEFAULT 0;
+ALTER TABLE "AggAMSTransaction" ADD COLUMN IF NOT EXISTS "CreateDateTime" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "AggAMSTransaction" ADD COLUMN IF NOT EXISTS "IsSettled" boolean NOT NULL DEFAULT false;
+ALTER TABLE "AggAMSTransaction" ADD COLUMN IF NOT EXISTS "IsWithdrawal" boolean NOT NULL DEFAULT false;
+ALTER TABLE "AggAMSTransaction" ADD COLUMN IF NOT EXISTS "MDRCalcValue" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "AggAMSTransaction" ADD COLUMN IF NOT EXISTS "MerchantRefID" integer NOT NULL DEFAULT 0;
+ALTER TABLE "AggAMSTransaction" ADD COLUMN IF NOT EXISTS "NetAmount" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "AggAMSTransaction" ADD COLUMN IF NOT EXISTS "Tips" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "AggAMSTransaction" ADD COLUMN IF NOT EXISTS "TransactionTypeId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "AggAMSTransaction" ADD COLUMN IF NOT EXISTS "TxnId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "AggAMSTransaction" ADD COLUMN IF NOT EXISTS "UpdateDateTime" timestamp NOT NULL DEFAULT now();
 
 CREATE TABLE IF NOT EXISTS "AggTransactionMDR" (
+    "Id" bigserial PRIMARY KEY,
     "CalculatedValue" numeric,
     "MDRValue" text,
     "TransactionId" bigint NOT NULL DEFAULT 0,
@@ -77,12 +121,29 @@ CREATE TABLE IF NOT EXISTS "AggTransactionMDR" (
     "MinMDRLimits" numeric,
     "TahweelScheme" integer
 );
+ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "CalculatedValue" numeric;
+ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "MDRValue" text;
+ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "TransactionId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "AcqFees" numeric;
+ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "AmountFrom" numeric;
+ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "AmountTo" numeric;
+ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "BinFrom" text;
+ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "BinTo" text;
+ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "DateFrom" timestamp;
+ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "DateTo" timestamp;
+ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "MaxMDRLimits" numeric;
+ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "MDRCalculationMethod" integer;
+ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "MDRFlat" numeric;
+ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "MinMDRLimits" numeric;
+ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "TahweelScheme" integer;
 
 CREATE TABLE IF NOT EXISTS "ApprovalModuleAccess" (
     "PipelineOperation" integer NOT NULL DEFAULT 0,
     "UserId" integer NOT NULL DEFAULT 0,
     "Id" bigserial PRIMARY KEY
 );
+ALTER TABLE "ApprovalModuleAccess" ADD COLUMN IF NOT EXISTS "PipelineOperation" integer NOT NULL DEFAULT 0;
+ALTER TABLE "ApprovalModuleAccess" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "ApprovalPipeline" (
     "Id" bigserial PRIMARY KEY,
@@ -97,6 +158,16 @@ CREATE TABLE IF NOT EXISTS "ApprovalPipeline" (
     "SerializedRequest" text,
     "Status" integer NOT NULL DEFAULT 0
 );
+ALTER TABLE "ApprovalPipeline" ADD COLUMN IF NOT EXISTS "ActionType" integer NOT NULL DEFAULT 0;
+ALTER TABLE "ApprovalPipeline" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "ApprovalPipeline" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "ApprovalPipeline" ADD COLUMN IF NOT EXISTS "MagicField" text;
+ALTER TABLE "ApprovalPipeline" ADD COLUMN IF NOT EXISTS "MakerId" bigint;
+ALTER TABLE "ApprovalPipeline" ADD COLUMN IF NOT EXISTS "OldDataUpdateSerialized" text;
+ALTER TABLE "ApprovalPipeline" ADD COLUMN IF NOT EXISTS "OperationType" integer NOT NULL DEFAULT 0;
+ALTER TABLE "ApprovalPipeline" ADD COLUMN IF NOT EXISTS "ParentId" bigint;
+ALTER TABLE "ApprovalPipeline" ADD COLUMN IF NOT EXISTS "SerializedRequest" text;
+ALTER TABLE "ApprovalPipeline" ADD COLUMN IF NOT EXISTS "Status" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "Audit" (
     "CreationDate" timestamp NOT NULL DEFAULT now(),
@@ -107,6 +178,12 @@ CREATE TABLE IF NOT EXISTS "Audit" (
     "UserId" integer NOT NULL DEFAULT 0,
     "UserName" text
 );
+ALTER TABLE "Audit" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "Audit" ADD COLUMN IF NOT EXISTS "Data" text;
+ALTER TABLE "Audit" ADD COLUMN IF NOT EXISTS "IpAddress" text;
+ALTER TABLE "Audit" ADD COLUMN IF NOT EXISTS "SessionId" text;
+ALTER TABLE "Audit" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Audit" ADD COLUMN IF NOT EXISTS "UserName" text;
 
 CREATE TABLE IF NOT EXISTS "AuditactionLog" (
     "Id" bigserial PRIMARY KEY,
@@ -121,11 +198,26 @@ CREATE TABLE IF NOT EXISTS "AuditactionLog" (
     "OperationType" integer NOT NULL DEFAULT 0,
     "PipelineId" bigint
 );
+ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "ActionDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "ActionName" text;
+ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "ActionType" integer NOT NULL DEFAULT 0;
+ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "ActionValue" text;
+ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "AuditId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "Destination" text;
+ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "OldDataUpdateSerialized" text;
+ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "OperationType" integer NOT NULL DEFAULT 0;
+ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "PipelineId" bigint;
 
 CREATE TABLE IF NOT EXISTS "Bank" (
     "Id" bigserial PRIMARY KEY,
-    "Name" text
+    "Name" text,
+    "IsActive" boolean NOT NULL DEFAULT false,
+    "Logo" bytea
 );
+ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "Name" text;
+ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "IsActive" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "Logo" bytea;
 
 CREATE TABLE IF NOT EXISTS "BankConfiguration" (
     "BankId" bigint NOT NULL DEFAULT 0,
@@ -148,8 +240,30 @@ CREATE TABLE IF NOT EXISTS "BankConfiguration" (
     "IsPos_NPS" boolean NOT NULL DEFAULT false,
     "Pos_ICS_IsMiGS" boolean NOT NULL DEFAULT false,
     "AllowSendEmailUsingSMTP" boolean NOT NULL DEFAULT false,
-    "SupportTicketEmail" text
+    "SupportTicketEmail" text,
+    "IsDisputeEnabled" boolean NOT NULL DEFAULT false
 );
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "DigQR_IsmVisa" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "DigQR_IsTahweel" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "DomesticRoute" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "Ecommerce_ICS_IsMiGS" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "HostRefIdForNotification" integer;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "HostRefIdForPoints" integer;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "IsBenefit" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "IsDigQR" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "IsEcommerce" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "IsEcommerce_ICS" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "IsEcommerce_NPG" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "IsEcommerce_NPS" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "IsPayShield" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "IsPos" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "IsPos_ICS" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "IsPos_NPS" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "Pos_ICS_IsMiGS" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "AllowSendEmailUsingSMTP" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "SupportTicketEmail" text;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "IsDisputeEnabled" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "CommunicationLog" (
     "Id" bigserial PRIMARY KEY,
@@ -175,6 +289,27 @@ CREATE TABLE IF NOT EXISTS "CommunicationLog" (
     "PWMSId" integer,
     "CreationDate" timestamp NOT NULL DEFAULT now()
 );
+ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "InternalRequest" text;
+ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "InternalResponse" text;
+ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "ExternalRequest" text;
+ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "ExternalResponse" text;
+ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "TransactionLogId" bigint;
+ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "TerminalNodeId" bigint;
+ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer;
+ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "MessageTypeId" integer;
+ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "MessageFormatId" integer;
+ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "MessageOriginId" integer;
+ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "BatchId" bigint;
+ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "HostId" bigint;
+ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "CommunicationDuration" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "RequestDateTime" text;
+ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "ServiceName" text;
+ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "InternalRequestDateTime" text;
+ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "InternalResponseDateTime" text;
+ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "ExternalRequestDateTime" text;
+ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "ExternalResponseDateTime" text;
+ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "PWMSId" integer;
+ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp NOT NULL DEFAULT now();
 
 CREATE TABLE IF NOT EXISTS "ConfParameter" (
     "BankId" bigint,
@@ -182,11 +317,15 @@ CREATE TABLE IF NOT EXISTS "ConfParameter" (
     "Id" serial PRIMARY KEY,
     "ParamValue" text
 );
+ALTER TABLE "ConfParameter" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "ConfParameter" ADD COLUMN IF NOT EXISTS "ParamName" text;
+ALTER TABLE "ConfParameter" ADD COLUMN IF NOT EXISTS "ParamValue" text;
 
 CREATE TABLE IF NOT EXISTS "Country" (
     "Name" text,
     "Id" bigserial PRIMARY KEY
 );
+ALTER TABLE "Country" ADD COLUMN IF NOT EXISTS "Name" text;
 
 CREATE TABLE IF NOT EXISTS "Currency" (
     "Describtion" text,
@@ -194,6 +333,17 @@ CREATE TABLE IF NOT EXISTS "Currency" (
     "Name" text,
     "DecimalPlace" integer
 );
+ALTER TABLE "Currency" ADD COLUMN IF NOT EXISTS "Describtion" text;
+ALTER TABLE "Currency" ADD COLUMN IF NOT EXISTS "Name" text;
+ALTER TABLE "Currency" ADD COLUMN IF NOT EXISTS "DecimalPlace" integer;
+
+CREATE TABLE IF NOT EXISTS "CyberSourceAccount" (
+    "Id" serial PRIMARY KEY,
+    "MerchantRefId" integer NOT NULL DEFAULT 0,
+    "BankId" bigint NOT NULL DEFAULT 0
+);
+ALTER TABLE "CyberSourceAccount" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "CyberSourceAccount" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "ExceptionLog" (
     "Id" bigserial PRIMARY KEY,
@@ -204,6 +354,12 @@ CREATE TABLE IF NOT EXISTS "ExceptionLog" (
     "ClientIpAddress" text,
     "CreationDate" timestamp NOT NULL DEFAULT now()
 );
+ALTER TABLE "ExceptionLog" ADD COLUMN IF NOT EXISTS "Message" text;
+ALTER TABLE "ExceptionLog" ADD COLUMN IF NOT EXISTS "ExceptionType" text;
+ALTER TABLE "ExceptionLog" ADD COLUMN IF NOT EXISTS "StackTrace" text;
+ALTER TABLE "ExceptionLog" ADD COLUMN IF NOT EXISTS "CommunicationLogId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "ExceptionLog" ADD COLUMN IF NOT EXISTS "ClientIpAddress" text;
+ALTER TABLE "ExceptionLog" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp NOT NULL DEFAULT now();
 
 CREATE TABLE IF NOT EXISTS "ExportedFilesDownload" (
     "Id" bigserial PRIMARY KEY,
@@ -214,16 +370,73 @@ CREATE TABLE IF NOT EXISTS "ExportedFilesDownload" (
     "UpdateDate" timestamp NOT NULL DEFAULT now(),
     "UserId" integer NOT NULL DEFAULT 0
 );
+ALTER TABLE "ExportedFilesDownload" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "ExportedFilesDownload" ADD COLUMN IF NOT EXISTS "ExportFileFullPath" text;
+ALTER TABLE "ExportedFilesDownload" ADD COLUMN IF NOT EXISTS "ExportFileName" text;
+ALTER TABLE "ExportedFilesDownload" ADD COLUMN IF NOT EXISTS "Status" integer NOT NULL DEFAULT 0;
+ALTER TABLE "ExportedFilesDownload" ADD COLUMN IF NOT EXISTS "UpdateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "ExportedFilesDownload" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "ForgetPasswordTrialsAccounts" (
+    "Id" bigserial PRIMARY KEY,
+    "DateTimeCreated" timestamp NOT NULL DEFAULT now(),
+    "OtpCode" bigint NOT NULL DEFAULT 0,
+    "UserMobileNumber" text,
+    "UserName" text
+);
+ALTER TABLE "ForgetPasswordTrialsAccounts" ADD COLUMN IF NOT EXISTS "DateTimeCreated" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "ForgetPasswordTrialsAccounts" ADD COLUMN IF NOT EXISTS "OtpCode" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "ForgetPasswordTrialsAccounts" ADD COLUMN IF NOT EXISTS "UserMobileNumber" text;
+ALTER TABLE "ForgetPasswordTrialsAccounts" ADD COLUMN IF NOT EXISTS "UserName" text;
 
 CREATE TABLE IF NOT EXISTS "Governorate" (
     "Name" text,
     "Id" bigserial PRIMARY KEY
 );
+ALTER TABLE "Governorate" ADD COLUMN IF NOT EXISTS "Name" text;
 
 CREATE TABLE IF NOT EXISTS "IssuancePlaceOffice" (
     "Name" text,
     "Id" bigserial PRIMARY KEY
 );
+ALTER TABLE "IssuancePlaceOffice" ADD COLUMN IF NOT EXISTS "Name" text;
+
+CREATE TABLE IF NOT EXISTS "LoginTrial" (
+    "LastLoginDate" timestamp NOT NULL DEFAULT now(),
+    "TrialCount" integer NOT NULL DEFAULT 0,
+    "UserId" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "LoginTrial" ADD COLUMN IF NOT EXISTS "LastLoginDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "LoginTrial" ADD COLUMN IF NOT EXISTS "TrialCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "LoginTrial" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "LoginTrialsDetails" (
+    "Id" bigserial PRIMARY KEY,
+    "DateTime" timestamp NOT NULL DEFAULT now(),
+    "IpAddress" text,
+    "Notes" text,
+    "UserId" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "LoginTrialsDetails" ADD COLUMN IF NOT EXISTS "DateTime" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "LoginTrialsDetails" ADD COLUMN IF NOT EXISTS "IpAddress" text;
+ALTER TABLE "LoginTrialsDetails" ADD COLUMN IF NOT EXISTS "Notes" text;
+ALTER TABLE "LoginTrialsDetails" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "LoginVerification" (
+    "Id" bigserial PRIMARY KEY,
+    "Date" timestamp NOT NULL DEFAULT now(),
+    "ExpiryTime" time NOT NULL DEFAULT '00:00',
+    "Message" text,
+    "Time" time NOT NULL DEFAULT '00:00',
+    "UserId" integer NOT NULL DEFAULT 0,
+    "VerifactionCode" text
+);
+ALTER TABLE "LoginVerification" ADD COLUMN IF NOT EXISTS "Date" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "LoginVerification" ADD COLUMN IF NOT EXISTS "ExpiryTime" time NOT NULL DEFAULT '00:00';
+ALTER TABLE "LoginVerification" ADD COLUMN IF NOT EXISTS "Message" text;
+ALTER TABLE "LoginVerification" ADD COLUMN IF NOT EXISTS "Time" time NOT NULL DEFAULT '00:00';
+ALTER TABLE "LoginVerification" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "LoginVerification" ADD COLUMN IF NOT EXISTS "VerifactionCode" text;
 
 CREATE TABLE IF NOT EXISTS "Lookup" (
     "Id" bigserial PRIMARY KEY,
@@ -234,6 +447,35 @@ CREATE TABLE IF NOT EXISTS "Lookup" (
     "BankId" bigint,
     "ParentId" bigint
 );
+ALTER TABLE "Lookup" ADD COLUMN IF NOT EXISTS "Entity" text;
+ALTER TABLE "Lookup" ADD COLUMN IF NOT EXISTS "Value" text;
+ALTER TABLE "Lookup" ADD COLUMN IF NOT EXISTS "DisplayName" text;
+ALTER TABLE "Lookup" ADD COLUMN IF NOT EXISTS "DisplayNameAr" text;
+ALTER TABLE "Lookup" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "Lookup" ADD COLUMN IF NOT EXISTS "ParentId" bigint;
+
+CREATE TABLE IF NOT EXISTS "MPGSAccount" (
+    "Id" serial PRIMARY KEY,
+    "MerchantRefId" integer NOT NULL DEFAULT 0,
+    "BankId" bigint NOT NULL DEFAULT 0
+);
+ALTER TABLE "MPGSAccount" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MPGSAccount" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "Menu" (
+    "Area" text,
+    "Action" text,
+    "Controller" text,
+    "Title" text,
+    "RoleName" text,
+    "MenuId" integer
+);
+ALTER TABLE "Menu" ADD COLUMN IF NOT EXISTS "Area" text;
+ALTER TABLE "Menu" ADD COLUMN IF NOT EXISTS "Action" text;
+ALTER TABLE "Menu" ADD COLUMN IF NOT EXISTS "Controller" text;
+ALTER TABLE "Menu" ADD COLUMN IF NOT EXISTS "Title" text;
+ALTER TABLE "Menu" ADD COLUMN IF NOT EXISTS "RoleName" text;
+ALTER TABLE "Menu" ADD COLUMN IF NOT EXISTS "MenuId" integer;
 
 CREATE TABLE IF NOT EXISTS "Merchant" (
     "AcquirerId" text,
@@ -268,6 +510,7 @@ CREATE TABLE IF NOT EXISTS "Merchant" (
     "IsSetmVisaBinRange" boolean NOT NULL DEFAULT false,
     "IsSingleMessageForMeeza" boolean NOT NULL DEFAULT false,
     "IsSVAAccount" boolean NOT NULL DEFAULT false,
+    "MerchantParentId" integer,
     "IsBankCommissionMerchant" boolean NOT NULL DEFAULT false,
     "IsTahweel" boolean NOT NULL DEFAULT false,
     "IsTerminalsActive" boolean NOT NULL DEFAULT false,
@@ -292,27 +535,108 @@ CREATE TABLE IF NOT EXISTS "Merchant" (
     "IsSettledByAggregator" boolean NOT NULL DEFAULT false,
     "Logo" bytea,
     "IsMoMoPay" boolean NOT NULL DEFAULT false,
-    "MomoPayAccountId" bigint
+    "MomoPayAccountId" bigint,
+    "AggregatorAccountId" text,
+    "IsAggregator" boolean NOT NULL DEFAULT false,
+    "MerchantNameAr" text
 );
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "AcquirerId" text;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "Address1" text;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "AggregatorId" integer;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "AmountEnforce3DS" numeric;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "CategoryCodeId" bigint;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "CountryId" bigint;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "Enforce3DSecure" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "EPGAccountId" bigint;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsAuthCapture" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsAuthCaptureCyberSource" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsAuthCaptureEPG" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsAuthCaptureMPGS" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsAuthCaptureOneShotMPGS" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsBenefit" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsCyberSource" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsDomesticRoute" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsEPG" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsInvoiceCloud" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsMeeza" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsMeezaPreAuth" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsMIGS" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsMPGS" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsmVisa" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsNPG" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsPayLink" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsPayShield" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsPresentment" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsR2PBulk" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsSetmVisaBinRange" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsSingleMessageForMeeza" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsSVAAccount" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "MerchantParentId" integer;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsBankCommissionMerchant" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsTahweel" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsTerminalsActive" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsTouchPoint" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsUPG" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "Lang" text;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "Lat" text;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "MasterPathAccountId" bigint;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "MerchantId" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "MerchantName" text;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "MerchantSecureKey" text;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "mVisaAccountId" bigint;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "NotifySecretKey" text;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "NotifyURL" text;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "StateId" bigint;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "TermsAndConditions" text;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "TermsAndConditionsEnabled" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "TouchPointAccountId" bigint;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "UPGAccountId" bigint;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "WalletAccountId" bigint;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsSettledByAggregator" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "Logo" bytea;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsMoMoPay" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "MomoPayAccountId" bigint;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "AggregatorAccountId" text;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsAggregator" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "MerchantNameAr" text;
 
 CREATE TABLE IF NOT EXISTS "MerchantBranch" (
     "Id" bigserial PRIMARY KEY,
-    "MerchantName" text
+    "MerchantName" text,
+    "IsDeleted" boolean NOT NULL DEFAULT false,
+    "MerchantRefId" integer NOT NULL DEFAULT 0
 );
+ALTER TABLE "MerchantBranch" ADD COLUMN IF NOT EXISTS "MerchantName" text;
+ALTER TABLE "MerchantBranch" ADD COLUMN IF NOT EXISTS "IsDeleted" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantBranch" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "MerchantCategoryCode" (
     "CatName" text,
     "Id" serial PRIMARY KEY
 );
+ALTER TABLE "MerchantCategoryCode" ADD COLUMN IF NOT EXISTS "CatName" text;
 
 CREATE TABLE IF NOT EXISTS "MerchantDocument" (
     "FileName" text,
     "FilePath" text
 );
+ALTER TABLE "MerchantDocument" ADD COLUMN IF NOT EXISTS "FileName" text;
+ALTER TABLE "MerchantDocument" ADD COLUMN IF NOT EXISTS "FilePath" text;
+
+CREATE TABLE IF NOT EXISTS "MiGSAccount" (
+    "Id" serial PRIMARY KEY,
+    "MerchantRefId" integer NOT NULL DEFAULT 0,
+    "BankId" bigint NOT NULL DEFAULT 0
+);
+ALTER TABLE "MiGSAccount" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MiGSAccount" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "MomoPayAccount" (
+    "Id" bigserial PRIMARY KEY,
     "EnableMomoQRGenerator" boolean NOT NULL DEFAULT false
 );
+ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "EnableMomoQRGenerator" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "NotificationObject" (
     "BankName" text,
@@ -323,8 +647,16 @@ CREATE TABLE IF NOT EXISTS "NotificationObject" (
     "UserName" text,
     "UserRoleName" text
 );
+ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "BankName" text;
+ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "FullName" text;
+ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "MerchantId" numeric;
+ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "Password" text;
+ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "SystemName" text;
+ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "UserName" text;
+ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "UserRoleName" text;
 
 CREATE TABLE IF NOT EXISTS "ShadowBalanceAudit" (
+    "Id" bigserial PRIMARY KEY,
     "AuditMessage" text,
     "CreateDate" timestamp NOT NULL DEFAULT now(),
     "MerchantRefId" integer NOT NULL DEFAULT 0,
@@ -332,6 +664,12 @@ CREATE TABLE IF NOT EXISTS "ShadowBalanceAudit" (
     "OriginalTrxnId" bigint NOT NULL DEFAULT 0,
     "TransactionTypeId" integer NOT NULL DEFAULT 0
 );
+ALTER TABLE "ShadowBalanceAudit" ADD COLUMN IF NOT EXISTS "AuditMessage" text;
+ALTER TABLE "ShadowBalanceAudit" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "ShadowBalanceAudit" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "ShadowBalanceAudit" ADD COLUMN IF NOT EXISTS "MethodId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "ShadowBalanceAudit" ADD COLUMN IF NOT EXISTS "OriginalTrxnId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "ShadowBalanceAudit" ADD COLUMN IF NOT EXISTS "TransactionTypeId" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "SmsLog" (
     "Id" bigserial PRIMARY KEY,
@@ -342,11 +680,18 @@ CREATE TABLE IF NOT EXISTS "SmsLog" (
     "BankId" bigint,
     "CreationDate" timestamp NOT NULL DEFAULT now()
 );
+ALTER TABLE "SmsLog" ADD COLUMN IF NOT EXISTS "SMSAPIType" text;
+ALTER TABLE "SmsLog" ADD COLUMN IF NOT EXISTS "MobileNumber" text;
+ALTER TABLE "SmsLog" ADD COLUMN IF NOT EXISTS "Message" text;
+ALTER TABLE "SmsLog" ADD COLUMN IF NOT EXISTS "Status" text;
+ALTER TABLE "SmsLog" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "SmsLog" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp NOT NULL DEFAULT now();
 
 CREATE TABLE IF NOT EXISTS "State" (
     "Name" text,
     "Id" bigserial PRIMARY KEY
 );
+ALTER TABLE "State" ADD COLUMN IF NOT EXISTS "Name" text;
 
 CREATE TABLE IF NOT EXISTS "SystemEventLog" (
     "Id" bigserial PRIMARY KEY,
@@ -354,20 +699,53 @@ CREATE TABLE IF NOT EXISTS "SystemEventLog" (
     "EventType" text,
     "CreationDate" timestamp NOT NULL DEFAULT now()
 );
+ALTER TABLE "SystemEventLog" ADD COLUMN IF NOT EXISTS "Message" text;
+ALTER TABLE "SystemEventLog" ADD COLUMN IF NOT EXISTS "EventType" text;
+ALTER TABLE "SystemEventLog" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp NOT NULL DEFAULT now();
+
+CREATE TABLE IF NOT EXISTS "SystemPrefrence" (
+    "Id" bigserial PRIMARY KEY,
+    "BankId" bigint,
+    "ActivityTransactionThreshold" integer NOT NULL DEFAULT 0,
+    "ActivityIsCount" boolean NOT NULL DEFAULT false,
+    "DateFrom" timestamp,
+    "DateTo" timestamp
+);
+ALTER TABLE "SystemPrefrence" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "SystemPrefrence" ADD COLUMN IF NOT EXISTS "ActivityTransactionThreshold" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SystemPrefrence" ADD COLUMN IF NOT EXISTS "ActivityIsCount" boolean NOT NULL DEFAULT false;
+ALTER TABLE "SystemPrefrence" ADD COLUMN IF NOT EXISTS "DateFrom" timestamp;
+ALTER TABLE "SystemPrefrence" ADD COLUMN IF NOT EXISTS "DateTo" timestamp;
 
 CREATE TABLE IF NOT EXISTS "Terminal" (
     "NodeId" bigserial PRIMARY KEY,
     "MerchantRefId" integer,
-    "TerminalId" text,
+    "TerminalId" numeric NOT NULL DEFAULT 0,
     "Name" text,
-    "TerminalTypeId" bigint
+    "TerminalTypeId" bigint,
+    "IsMVisa" boolean NOT NULL DEFAULT false,
+    "IsTahweel" boolean NOT NULL DEFAULT false,
+    "Status" integer NOT NULL DEFAULT 0
 );
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "TerminalId" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "Name" text;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "TerminalTypeId" bigint;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "IsMVisa" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "IsTahweel" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "Status" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "TerminalMerchant" (
     "TerminalNodeId" bigint NOT NULL DEFAULT 0,
     "Id" bigserial PRIMARY KEY,
-    "MerchantBranchId" bigint
+    "MerchantBranchId" bigint,
+    "IsPayLink" boolean NOT NULL DEFAULT false,
+    "IsPrimary" boolean NOT NULL DEFAULT false
 );
+ALTER TABLE "TerminalMerchant" ADD COLUMN IF NOT EXISTS "TerminalNodeId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "TerminalMerchant" ADD COLUMN IF NOT EXISTS "MerchantBranchId" bigint;
+ALTER TABLE "TerminalMerchant" ADD COLUMN IF NOT EXISTS "IsPayLink" boolean NOT NULL DEFAULT false;
+ALTER TABLE "TerminalMerchant" ADD COLUMN IF NOT EXISTS "IsPrimary" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "Transaction" (
     "AggregatorId" bigint,
@@ -389,14 +767,40 @@ CREATE TABLE IF NOT EXISTS "Transaction" (
     "ReceiptToken" text,
     "ResponseCode" integer NOT NULL DEFAULT 0,
     "STAN" text,
-    "TerminalId" text,
+    "TerminalId" numeric NOT NULL DEFAULT 0,
     "TerminalNodeId" bigint NOT NULL DEFAULT 0,
     "TxnTypeId" integer NOT NULL DEFAULT 0,
     "URN" text,
     "IsRefund" boolean NOT NULL DEFAULT false
 );
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "AggregatorId" bigint;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "Amount" numeric;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "AuthCode" text;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "CurrencyId" smallint;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "Date" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "Email" text;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "ExternalReceiptNo" text;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "ExtraInformation" text;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "InvoiceNumber" text;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "MerchantBranchId" bigint;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "MerchantId" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "Mobile" text;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "OrderId" text;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "OriginalTxnId" bigint;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "ReceiptToken" text;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "ResponseCode" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "STAN" text;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TerminalId" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TerminalNodeId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TxnTypeId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "URN" text;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "IsRefund" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "TransactionMDRInformation" (
+    "Id" bigserial PRIMARY KEY,
+    "AggregatorId" integer,
+    "TxnId" bigint NOT NULL DEFAULT 0,
     "MDRCalculateValue" numeric,
     "MDRValue" text,
     "MerchantMDRExpTemplateId" bigint,
@@ -413,14 +817,35 @@ CREATE TABLE IF NOT EXISTS "TransactionMDRInformation" (
     "MinMDRLimits" numeric,
     "TahweelScheme" integer
 );
+ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "AggregatorId" integer;
+ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "TxnId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MDRCalculateValue" numeric;
+ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MDRValue" text;
+ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MerchantMDRExpTemplateId" bigint;
+ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "AcqFees" numeric;
+ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "AmountFrom" numeric;
+ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "AmountTo" numeric;
+ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "BinFrom" text;
+ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "BinTo" text;
+ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "DateFrom" timestamp;
+ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "DateTo" timestamp;
+ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MaxMDRLimits" numeric;
+ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MDRCalculationMethod" integer;
+ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MDRFlat" numeric;
+ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MinMDRLimits" numeric;
+ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "TahweelScheme" integer;
 
 CREATE TABLE IF NOT EXISTS "TransactionTypes" (
     "IsRefund" boolean NOT NULL DEFAULT false,
     "TransactionTypeId" integer NOT NULL DEFAULT 0,
     "DisplayName" text
 );
+ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "IsRefund" boolean NOT NULL DEFAULT false;
+ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "TransactionTypeId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "DisplayName" text;
 
 CREATE TABLE IF NOT EXISTS "UPGAccountData" (
+    "Id" bigserial PRIMARY KEY,
     "DigitalQRTerminalId" bigint,
     "IsDigitalQR" boolean NOT NULL DEFAULT false,
     "IsMeezaDigitalEnabled" boolean NOT NULL DEFAULT false,
@@ -430,6 +855,14 @@ CREATE TABLE IF NOT EXISTS "UPGAccountData" (
     "UPGMerchantId" bigint,
     "WebTerminalId" bigint
 );
+ALTER TABLE "UPGAccountData" ADD COLUMN IF NOT EXISTS "DigitalQRTerminalId" bigint;
+ALTER TABLE "UPGAccountData" ADD COLUMN IF NOT EXISTS "IsDigitalQR" boolean NOT NULL DEFAULT false;
+ALTER TABLE "UPGAccountData" ADD COLUMN IF NOT EXISTS "IsMeezaDigitalEnabled" boolean NOT NULL DEFAULT false;
+ALTER TABLE "UPGAccountData" ADD COLUMN IF NOT EXISTS "IsmVisaEnabled" boolean NOT NULL DEFAULT false;
+ALTER TABLE "UPGAccountData" ADD COLUMN IF NOT EXISTS "SecretKey" text;
+ALTER TABLE "UPGAccountData" ADD COLUMN IF NOT EXISTS "SecureKeyForUPG" text;
+ALTER TABLE "UPGAccountData" ADD COLUMN IF NOT EXISTS "UPGMerchantId" bigint;
+ALTER TABLE "UPGAccountData" ADD COLUMN IF NOT EXISTS "WebTerminalId" bigint;
 
 CREATE TABLE IF NOT EXISTS "UpdateShadowBalance" (
     "CurrentRunningCRCount" text,
@@ -443,15 +876,94 @@ CREATE TABLE IF NOT EXISTS "UpdateShadowBalance" (
     "NewRunningDR" numeric NOT NULL DEFAULT 0,
     "OldBalance" numeric NOT NULL DEFAULT 0
 );
+ALTER TABLE "UpdateShadowBalance" ADD COLUMN IF NOT EXISTS "CurrentRunningCRCount" text;
+ALTER TABLE "UpdateShadowBalance" ADD COLUMN IF NOT EXISTS "TransactionLimitStatus" integer NOT NULL DEFAULT 0;
+ALTER TABLE "UpdateShadowBalance" ADD COLUMN IF NOT EXISTS "TrxnStatus" boolean NOT NULL DEFAULT false;
+ALTER TABLE "UpdateShadowBalance" ADD COLUMN IF NOT EXISTS "NewRunningCRCount" text;
+ALTER TABLE "UpdateShadowBalance" ADD COLUMN IF NOT EXISTS "CurrentBalance" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "UpdateShadowBalance" ADD COLUMN IF NOT EXISTS "CurrentRunningCR" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "UpdateShadowBalance" ADD COLUMN IF NOT EXISTS "CurrentRunningDR" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "UpdateShadowBalance" ADD COLUMN IF NOT EXISTS "NewRunningCR" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "UpdateShadowBalance" ADD COLUMN IF NOT EXISTS "NewRunningDR" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "UpdateShadowBalance" ADD COLUMN IF NOT EXISTS "OldBalance" numeric NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "UserPasswordHistory" (
+    "Id" bigserial PRIMARY KEY,
+    "ChangeDate" timestamp NOT NULL DEFAULT now(),
+    "UserId" integer NOT NULL DEFAULT 0,
+    "UserPassword" text
+);
+ALTER TABLE "UserPasswordHistory" ADD COLUMN IF NOT EXISTS "ChangeDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "UserPasswordHistory" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "UserPasswordHistory" ADD COLUMN IF NOT EXISTS "UserPassword" text;
 
 CREATE TABLE IF NOT EXISTS "UserProfile" (
+    "TotalCount" integer NOT NULL DEFAULT 0,
+    "CreatedByUserName" text,
+    "IsOnline" boolean NOT NULL DEFAULT false,
+    "UserTypeDescription" text,
     "BankId" bigint,
     "CurrentSessionId" text,
     "LastActivityDate" timestamp,
     "UserId" serial PRIMARY KEY,
     "UserName" text,
-    "UserType" text
+    "UserType" text,
+    "Email" text,
+    "ExpirationDate" timestamp,
+    "ForceChangePassword" boolean NOT NULL DEFAULT false,
+    "FullName" text,
+    "MerchantBranchId" bigint,
+    "MerchantRefId" integer,
+    "NotificationMethod" integer,
+    "Phone" text,
+    "Status" bigint NOT NULL DEFAULT 0,
+    "TerminalNodeId" integer,
+    "IsDeleted" boolean NOT NULL DEFAULT false,
+    "CreationDate" timestamp
 );
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "CreatedByUserName" text;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "IsOnline" boolean NOT NULL DEFAULT false;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "UserTypeDescription" text;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "CurrentSessionId" text;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "LastActivityDate" timestamp;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "UserName" text;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "UserType" text;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "Email" text;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "ExpirationDate" timestamp;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "ForceChangePassword" boolean NOT NULL DEFAULT false;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "FullName" text;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "MerchantBranchId" bigint;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "NotificationMethod" integer;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "Phone" text;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "Status" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "TerminalNodeId" integer;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "IsDeleted" boolean NOT NULL DEFAULT false;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp;
+
+CREATE TABLE IF NOT EXISTS "UsersInRoles" (
+    "Id" bigserial PRIMARY KEY,
+    "UserId" integer NOT NULL DEFAULT 0,
+    "RoleName" text
+);
+ALTER TABLE "UsersInRoles" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "UsersInRoles" ADD COLUMN IF NOT EXISTS "RoleName" text;
+
+CREATE TABLE IF NOT EXISTS "WebPagesMembership" (
+    "Id" bigserial PRIMARY KEY,
+    "PasswordVerificationToken" text,
+    "PasswordChangedDate" timestamp,
+    "Password" text,
+    "UserId" integer NOT NULL DEFAULT 0,
+    "CreateDate" timestamp
+);
+ALTER TABLE "WebPagesMembership" ADD COLUMN IF NOT EXISTS "PasswordVerificationToken" text;
+ALTER TABLE "WebPagesMembership" ADD COLUMN IF NOT EXISTS "PasswordChangedDate" timestamp;
+ALTER TABLE "WebPagesMembership" ADD COLUMN IF NOT EXISTS "Password" text;
+ALTER TABLE "WebPagesMembership" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "WebPagesMembership" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp;
 
 -- Seed rows that the jobs need to start: the configuration parameters the framework reads, and lookups.
 INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
@@ -470,3 +982,15 @@ SELECT v.entity, v.value, v.name, v.name_ar FROM (VALUES
     ('UserGroup', '2', 'Maker', NULL),
     ('UserGroup', '3', 'Approver', NULL)) AS v(entity, value, name, name_ar)
 WHERE NOT EXISTS (SELECT 1 FROM "Lookup" l WHERE l."Entity" = v.entity AND l."Value" = v.value);
+
+-- Sign-in: trials, dormancy, OTP by SMS through the SMS gateway stand-in (stubs/sms-gateway.py on 127.0.0.1:8092).
+INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
+SELECT v.name, v.value FROM (VALUES
+    ('LoginTrialsNumber', '3'), ('UsersNotLoginForPastDays', '90'), ('FirstTimeLoginDormantDuration', '30'),
+    ('IsCaptchaEnabled', 'false'), ('MisuseEnabled', 'false'), ('UserNamesForcedOTP', ''), ('IsOtpSimulation', '0'),
+    ('OTPVerificationMethod', 'sms'), ('OTPSMSMessageTemplate', 'Your SOLRANEX verification code is {0}'),
+    ('OTPEmailSubject', 'SOLRANEX verification code'), ('OTPEmailMessageTemplate', 'Your SOLRANEX verification code is {0}'),
+    ('VerificationCodeExpiryTime', '05:00'), ('MaxNumberOfExportRecords', '10000'), ('TimeToVaildateUser', '10'),
+    ('VodafoneSMSAccountId', 'solranex'), ('VodafoneSMSPassword', 'solranex'), ('VodafoneSMSSenderName', 'SOLRANEX'),
+    ('VodafoneSecretKey', 'solranex'), ('VodafoneServiceUrl', 'http://127.0.0.1:8092/sms')) AS v(name, value)
+WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = v.name AND c."BankId" IS NULL);

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Common.DbPropertyLayer;
 
@@ -15,9 +16,17 @@ namespace SOLRANEX.DBHelper
             return DataAccess.QueryFirst<Terminal>("SELECT * FROM \"Terminal\" WHERE \"NodeId\" = @nodeId", new { nodeId });
         }
 
-        public static Terminal GetTerminalByTerminalId(string terminalId)
+        public static Terminal GetTerminalByTerminalId(decimal terminalId)
         {
             return DataAccess.QueryFirst<Terminal>("SELECT * FROM \"Terminal\" WHERE \"TerminalId\" = @terminalId", new { terminalId });
         }
+        /// <summary>
+        /// The merchant's first terminal
+        /// </summary>
+        public static Terminal GetOneDefaultTerminalByMerchantRefId(decimal merchantRefId)
+        {
+            return DataAccess.QueryFirst<Terminal>("SELECT * FROM \"Terminal\" WHERE \"MerchantRefId\" = @merchantRefId ORDER BY \"NodeId\" LIMIT 1", new { merchantRefId });
+        }
+
     }
 }

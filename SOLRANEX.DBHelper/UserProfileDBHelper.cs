@@ -1,17 +1,78 @@
+using System.Collections.Generic;
 using Common.DbPropertyLayer;
+using Common.Message.UserMessages;
 
 namespace SOLRANEX.DBHelper
 {
     public static class UserProfileDBHelper
     {
-        public static UserProfile GetUserProfile(int userId, bool isActiveOnly = false)
+        public static UserProfile GetUserProfile(long userId, bool isActiveOnly = false)
         {
             return DataAccess.QueryFirst<UserProfile>("SELECT * FROM \"UserProfile\" WHERE \"UserId\" = @userId", new { userId });
         }
 
-        public static void SaveUserProfile(UserProfile profile)
+        public static UserProfile GetUserProfileByUserName(string userName)
         {
-            DataAccess.Update(profile, "UserId");
+            return DataAccess.QueryFirst<UserProfile>("SELECT * FROM \"UserProfile\" WHERE lower(\"UserName\") = lower(@userName)", new { userName });
+        }
+
+        public static UserProfile GetUserProfileByUserNameForgotPassword(string userName)
+        {
+            return GetUserProfileByUserName(userName);
+        }
+
+        /// <summary>
+        /// Inserts a new profile, or updates the one with the given user id; returns the user id
+        /// </summary>
+        public static int SaveUserProfile(UserProfile profile)
+        {
+            if (profile.UserId > 0)
+            {
+                DataAccess.Update(profile, "UserId");
+                return profile.UserId;
+            }
+            return profile.UserId = (int)DataAccess.Insert(profile, "UserId");
+        }
+
+        /// <summary>
+        /// Records a sign-in (the new session id) or a sign-out (no session)
+        /// </summary>
+        public static void SaveUserProfileLoginData(int userId, string sessionId, bool isOnline, string fbToken, bool isMobile)
+        {
+            DataAccess.Execute("UPDATE \"UserProfile\" SET \"CurrentSessionId\" = @sessionId, \"IsOnline\" = @isOnline, " +
+                "\"LastActivityDate\" = CASE WHEN @isOnline THEN now() ELSE \"LastActivityDate\" END WHERE \"UserId\" = @userId",
+                new { userId, sessionId, isOnline });
+        }
+
+        public static int AcivateUser(int userId, long status)
+        {
+            DataAccess.Execute("UPDATE \"UserProfile\" SET \"Status\" = @status WHERE \"UserId\" = @userId", new { userId, status });
+            return userId;
+        }
+
+        public static string GetUserRole(int userId)
+        {
+            return DataAccess.QueryFirst<string>("SELECT \"RoleName\" FROM \"UsersInRoles\" WHERE \"UserId\" = @userId", new { userId });
+        }
+
+        public static List<UserProfile> SearchUsers(SearchUserReq request, int permission)
+        {
+            return DataAccess.Query<UserProfile>(
+                "SELECT * FROM \"UserProfile\" WHERE (@UserName IS NULL OR \"UserName\" ILIKE '%' || @UserName || '%') AND (@BankId IS NULL OR \"BankId\" = @BankId) ORDER BY \"UserName\"",
+                new { request.UserName, BankId = request.BankId });
+        }
+
+        /// <summary>
+        /// One page of the users found, each row carrying the total count of the search
+        /// </summary>
+        public static List<UserProfile> SearchUsersGrid(SearchUserReq request, int permission)
+        {
+            var users = SearchUsers(request, permission);
+            var pageSize = request.PageSize > 0 ? request.PageSize : users.Count;
+            var page = users.GetRange(System.Math.Min(request.PageIndex * pageSize, users.Count),
+                System.Math.Max(0, System.Math.Min(pageSize, users.Count - request.PageIndex * pageSize)));
+            page.ForEach(u => u.TotalCount = users.Count);
+            return page;
         }
     }
 }

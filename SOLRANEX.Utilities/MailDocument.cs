@@ -5,7 +5,7 @@ namespace SOLRANEX.Utilities
 {
     public class MailDocument
     {
-        public string File { get; set; }
+        public System.IO.MemoryStream File { get; set; }
         public string FileName { get; set; }
     }
 }

@@ -3,7 +3,6 @@ using Common.Exceptions;
 using Common.Message.UserMessages;
 using Framework.Core;
 using Framework.Definitions;
-using Framework.Definitions.Identity;
 using Framework.Manager;
 using SOLRANEX.DBHelper;
 

@@ -1,7 +1,6 @@
 using Common.Message.UserMessages;
 using Framework.Core;
 using Framework.Definitions;
-using Framework.Definitions.Identity;
 using Framework.Manager;
 using SOLRANEX.DBHelper;
 

@@ -7,6 +7,5 @@ namespace Common.Message.Framework.core
 {
     public class AMSRes : TransformResponseBase
     {
-        public SuccessEnum Success { get; set; }
     }
 }

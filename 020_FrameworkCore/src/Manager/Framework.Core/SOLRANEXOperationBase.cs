@@ -2336,6 +2336,16 @@ namespace Framework.Core
             );
         }
 
+        protected bool SendSms(string mobiles, string message, long? bankId = null, BankNotificationModel bankNotificationModel = null, string originalMessage = null)
+        {
+            return SendSms(mobiles, message, originalMessage ?? message, 0, bankId, bankNotificationModel);
+        }
+
+        protected bool SendEmail(string to, string subject, string body, long? bankId = null, BankNotificationModel bankNotificationModel = null)
+        {
+            return SendEmail(to, subject, body, true, null, null, bankId, null, true, bankNotificationModel);
+        }
+
         public static void SendTransactionBankNotification(Merchant merchant, Terminal terminal, string txnAmount, string externalReceiptNo, string action)
         {
             if (merchant != null)

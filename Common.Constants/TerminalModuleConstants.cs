@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.Constants
+{
+    public class TerminalModuleConstants
+    {
+        public const string Cashier = "Cashier";
+        public const string TerminalsInActive = "TerminalsInActive";
+        public const string ValueAddedActionName = "ValueAddedActionName";
+        public const string ValueAddedMenuTitle = "ValueAddedMenuTitle";
+        public const string TerminalNotFound = "TerminalNotFound";
+    }
+}

@@ -1,0 +1,10 @@
+namespace Common.Constants
+{
+    public enum UserStatuses
+    {
+        Blocked,
+        Dormant,
+        Expired,
+        Pending,
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using Common.DbPropertyLayer;
+using Framework.Definitions.Transform;
+
+namespace Common.Message.UserMessages
+{
+    public class RegisterUserReq : TransformRequestBase
+    {
+        public string UserName { get; set; }
+        public string Password { get; set; }
+        public string UserRole { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+using Common.DbPropertyLayer;
+using Framework.Definitions.Transform;
+
+namespace Common.Message.UserMessages
+{
+    public class RegisterUserRes : TransformResponseBase
+    {
+        public int UserId { get; set; }
+    }
+}

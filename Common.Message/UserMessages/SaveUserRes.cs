@@ -1,0 +1,12 @@
+using Framework.Definitions;
+using Framework.Definitions.Transform;
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.UserMessages
+{
+    public class SaveUserRes : TransformResponseBase
+    {
+        public int UserId { get; set; }
+    }
+}

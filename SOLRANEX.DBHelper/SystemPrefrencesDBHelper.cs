@@ -1,0 +1,25 @@
+using Common.DbPropertyLayer;
+
+namespace SOLRANEX.DBHelper
+{
+    public static class SystemPrefrencesDBHelper
+    {
+        public static SystemPrefrence GetSystemPrefrenceForBank(long? bankId)
+        {
+            return DataAccess.QueryFirst<SystemPrefrence>("SELECT * FROM \"SystemPrefrence\" WHERE \"BankId\" = @bankId", new { bankId });
+        }
+
+        /// <summary>
+        /// Inserts the bank's preferences, or updates them where they have an id; returns the id
+        /// </summary>
+        public static long SaveSystemPrefrence(SystemPrefrence prefrence)
+        {
+            if (prefrence.Id > 0)
+            {
+                DataAccess.Update(prefrence, "Id");
+                return prefrence.Id;
+            }
+            return DataAccess.Insert(prefrence, "Id");
+        }
+    }
+}
