@@ -14,10 +14,10 @@ namespace SOLRANEX.DBHelper
     /// </summary>
     public static class DataAccess
     {
-        public static string ConnectionString
-        {
-            get { return ConfigurationManager.ConnectionStrings["SOLRANEX"].ConnectionString; }
-        }
+        /// <summary>
+        /// Read once: once System.Web's membership is up, Mono reads the configuration through System.Web
+        /// </summary>
+        public static readonly string ConnectionString = ConfigurationManager.ConnectionStrings["SOLRANEX"].ConnectionString;
 
         public static IDbConnection Open()
         {

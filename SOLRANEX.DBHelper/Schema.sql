@@ -994,3 +994,15 @@ SELECT v.name, v.value FROM (VALUES
     ('VodafoneSMSAccountId', 'solranex'), ('VodafoneSMSPassword', 'solranex'), ('VodafoneSMSSenderName', 'SOLRANEX'),
     ('VodafoneSecretKey', 'solranex'), ('VodafoneServiceUrl', 'http://127.0.0.1:8092/sms')) AS v(name, value)
 WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = v.name AND c."BankId" IS NULL);
+
+-- User notifications: the password a new or notified user is given goes by SMS or e-mail.
+INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
+SELECT v.name, v.value FROM (VALUES
+    ('UserCreationSendSMSMessage', 'Your SOLRANEX user name is {0} and your password is {1}'),
+    ('UserNewPasswordSendSMSMessage', 'Your new SOLRANEX password is {0}'),
+    ('UserNewPasswordSendSMSMessage_Ar', 'Your new SOLRANEX password is {0}'),
+    ('UserCreationSubjectEmailTemplate', 'Your SOLRANEX user'),
+    ('UserCreationBodyEmailTemplate', 'Dear {FullName}, your SOLRANEX user name is {UserName} and your password is {Password}.'),
+    ('UserResetPasswordSubjectEmailTemplate', 'Your new SOLRANEX password'),
+    ('UserResetPasswordBodyEmailTemplate', 'Dear {FullName}, your new SOLRANEX password is {Password}.')) AS v(name, value)
+WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = v.name AND c."BankId" IS NULL);

@@ -1,0 +1,123 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Newtonsoft.Json;
+using Common.Constants;
+using Common.DbPropertyLayer;
+using SOLRANEX.DBHelper;
+using WebMatrix.WebData;
+
+namespace SOLRANEX.Tests
+{
+    /// <summary>
+    /// Users with an account (password, role, mobile), the host that serves them and the SMS gateway stand-in
+    /// that their OTPs go to. System.Web's membership and roles read the configuration of the program that runs
+    /// them, so the user services are called through the host, as clients call them
+    /// </summary>
+    public static class Users
+    {
+        private const int SmsGatewayPort = 8092;
+        private const string BaseUrl = "http://127.0.0.1:8080/";
+
+        static Users()
+        {
+            var root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(root, "stubs")))
+            {
+                root = Path.GetDirectoryName(root.TrimEnd('/'));
+            }
+            StartUnlessListening(SmsGatewayPort, "exec python3 stubs/sms-gateway.py " + SmsGatewayPort, root);
+            StartUnlessListening(8080, "exec mono SOLRANEX.Host/bin/Debug/net48/SOLRANEX.Host.exe", root);
+        }
+
+        /// <summary>
+        /// Starts the command where nothing listens on its port yet, its output to tests/SOLRANEX.Tests/bin, and ends it when the tests end
+        /// </summary>
+        private static void StartUnlessListening(int port, string command, string root)
+        {
+            if (Listening(port))
+            {
+                return;
+            }
+            var started = Process.Start(new ProcessStartInfo("bash", "-c \"" + command + " > tests/SOLRANEX.Tests/bin/" + port + ".log 2>&1\"")
+            {
+                WorkingDirectory = root,
+                UseShellExecute = false,
+                RedirectStandardInput = true
+            });
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => started.Kill();
+            AppDomain.CurrentDomain.DomainUnload += (sender, e) => started.Kill();
+            for (int i = 0; i < 60 && !Listening(port); i++)
+            {
+                Thread.Sleep(500);
+            }
+        }
+
+        private static bool Listening(int port)
+        {
+            using (var probe = new TcpClient())
+            {
+                try
+                {
+                    probe.Connect("127.0.0.1", port);
+                    return true;
+                }
+                catch (SocketException)
+                {
+                    return false;
+                }
+            }
+        }
+
+        /// <summary>
+        /// A JSON POST to a method of a service that the host opened
+        /// </summary>
+        public static R Post<R>(string service, string method, object request)
+        {
+            var settings = new JsonSerializerSettings { DateFormatHandling = DateFormatHandling.MicrosoftDateFormat };
+            using (var client = new WebClient())
+            {
+                client.Headers[HttpRequestHeader.ContentType] = "application/json";
+                var answer = client.UploadString(BaseUrl + service + ".svc/" + method, JsonConvert.SerializeObject(request, settings));
+                return JsonConvert.DeserializeObject<R>(answer, settings);
+            }
+        }
+
+        public static UserProfile WithAccount(string password, string role = "SuperAdmin")
+        {
+            Database.SignedInUser();
+            var userName = "u" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            WebSecurity.CreateUserAndAccount(userName, password);
+            var user = UserProfileDBHelper.GetUserProfileByUserName(userName);
+            DataAccess.Insert(new UsersInRoles { UserId = user.UserId, RoleName = role }, "Id");
+            user.UserType = role;
+            user.Status = (int)UserStatus.Active;
+            user.NotificationMethod = (int)NotificationMethodType.Sms;
+            user.Phone = "20" + new Random().Next(100000000, 999999999);
+            UserProfileDBHelper.SaveUserProfile(user);
+            return user;
+        }
+
+        /// <summary>
+        /// The last verification code the SMS gateway stand-in was given for the mobile
+        /// </summary>
+        public static string LastOtp(string mobile)
+        {
+            return Regex.Matches(LastText(mobile) ?? string.Empty, @"\d{4}").Cast<Match>().Select(m => m.Value).LastOrDefault();
+        }
+
+        /// <summary>
+        /// The last text the SMS gateway stand-in was given for the mobile
+        /// </summary>
+        public static string LastText(string mobile)
+        {
+            var texts = JsonConvert.DeserializeObject<string[]>(new WebClient().DownloadString("http://127.0.0.1:" + SmsGatewayPort + "/messages?to=" + mobile));
+            return texts.LastOrDefault();
+        }
+    }
+}
