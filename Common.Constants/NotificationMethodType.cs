@@ -2,9 +2,9 @@ namespace Common.Constants
 {
     public enum NotificationMethodType
     {
-        Email = 1,
+        Both = 1,
         Sms = 2,
-        Both = 3,
+        Email = 3,
         Resident = 4
     }
 }

@@ -2,9 +2,9 @@ namespace Common.Constants
 {
     public enum UserStatuses
     {
-        Blocked,
-        Dormant,
-        Expired,
-        Pending,
+        Pending = 0,
+        Blocked = 2,
+        Expired = 3,
+        Dormant = 4
     }
 }

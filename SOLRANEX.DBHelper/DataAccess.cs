@@ -65,11 +65,11 @@ namespace SOLRANEX.DBHelper
         }
 
         /// <summary>
-        /// Updates every column of the entity's row, found by its key
+        /// Updates the columns of the entity's row, found by its key, but those named to keep
         /// </summary>
-        public static int Update<T>(T entity, string key)
+        public static int Update<T>(T entity, string key, params string[] keep)
         {
-            var columns = Columns(typeof(T)).Where(c => c != key);
+            var columns = Columns(typeof(T)).Where(c => c != key && !keep.Contains(c));
             var sql = string.Format("UPDATE \"{0}\" SET {1} WHERE \"{2}\" = @{2}", typeof(T).Name,
                 string.Join(", ", columns.Select(c => "\"" + c + "\" = @" + c)), key);
             return Execute(sql, entity);

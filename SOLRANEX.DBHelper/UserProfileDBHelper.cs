@@ -22,13 +22,14 @@ namespace SOLRANEX.DBHelper
         }
 
         /// <summary>
-        /// Inserts a new profile, or updates the one with the given user id; returns the user id
+        /// Inserts a new profile, or updates the one with the given user id; returns the user id.
+        /// The sign-in data (session, online) is saved by SaveUserProfileLoginData alone
         /// </summary>
         public static int SaveUserProfile(UserProfile profile)
         {
             if (profile.UserId > 0)
             {
-                DataAccess.Update(profile, "UserId");
+                DataAccess.Update(profile, "UserId", "CurrentSessionId", "IsOnline");
                 return profile.UserId;
             }
             return profile.UserId = (int)DataAccess.Insert(profile, "UserId");

@@ -174,5 +174,57 @@ namespace SOLRANEX.Tests
             Assert.NotNull(password);
             Assert.True(SignsIn(user.UserName, password));
         }
+            private static string NewPasswordSentTo(string mobile)
+        {
+            for (int i = 0; i < 40; i++)
+            {
+                var match = System.Text.RegularExpressions.Regex.Match(Users.LastText(mobile) ?? string.Empty, @"password is (\S+)$");
+                if (match.Success)
+                {
+                    return match.Groups[1].Value;
+                }
+                System.Threading.Thread.Sleep(500);
+            }
+            return null;
+        }
+
+        [Fact]
+        public void ResetPassword_gives_the_user_a_new_password_and_refuses_a_user_without_email()
+        {
+            var admin = Database.SignedInUser();
+            var user = Users.WithAccount("Secret-123");
+            var request = new ResetPasswordReq { CurrentUserId = admin.UserId, SessionId = admin.CurrentSessionId, UserId = user.UserId, NewPassword = "Reset-789", ConfirmPassword = "Reset-789" };
+
+            Assert.Equal(new[] { BusinessExceptionConstants.UserHasNoEmail }, Users.Post<ResetPasswordRes>("UserService", "ResetPassword", request).Errors);
+
+            user.Email = "user@example.com";
+            UserProfileDBHelper.SaveUserProfile(user);
+            var reset = Users.Post<ResetPasswordRes>("UserService", "ResetPassword", request);
+
+            Assert.Equal(SuccessEnum.Success, reset.Success);
+            Assert.True(reset.IsSendSMS);
+            Assert.True(SignsIn(user.UserName, "Reset-789"));
+        }
+
+        [Fact]
+        public void A_forgotten_password_is_replaced_after_the_OTP_sent_by_SMS_is_checked()
+        {
+            var user = Users.WithAccount("Secret-123", "Merchant");
+            user.BankId = DataAccess.Insert(new Bank { Name = "Bank", IsActive = true }, "Id");
+            user.Email = "merchant@example.com";
+            UserProfileDBHelper.SaveUserProfile(user);
+
+            var trial = Users.Post<ForgotPasswordTrialsRes>("UserService", "ForgotPasswordTrialsService",
+                new ForgotPasswordTrialsReq { UserName = user.UserName, UserMobileNumber = user.Phone, DateTimeCreated = System.DateTime.Now.ToString("s") });
+            Assert.Equal(SuccessEnum.Success, trial.Success);
+            var otp = System.Text.RegularExpressions.Regex.Match(Users.LastText(user.Phone), @"\d{6}").Value;
+
+            var wrong = Users.Post<CheckForgotPasswordOtpRes>("UserService", "CheckForgotPasswordOtpService", new CheckForgotPasswordOtpReq { UserName = user.UserName, OtpCode = 1 });
+            Assert.NotEqual(SuccessEnum.Success, wrong.Success);
+
+            var check = Users.Post<CheckForgotPasswordOtpRes>("UserService", "CheckForgotPasswordOtpService", new CheckForgotPasswordOtpReq { UserName = user.UserName, OtpCode = long.Parse(otp) });
+            Assert.True(check.OpertionSuccess);
+            Assert.True(SignsIn(user.UserName, NewPasswordSentTo(user.Phone)));
+        }
     }
 }
