@@ -1006,3 +1006,10 @@ SELECT v.name, v.value FROM (VALUES
     ('UserResetPasswordSubjectEmailTemplate', 'Your new SOLRANEX password'),
     ('UserResetPasswordBodyEmailTemplate', 'Dear {FullName}, your new SOLRANEX password is {Password}.')) AS v(name, value)
 WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = v.name AND c."BankId" IS NULL);
+
+-- E-mail through the mail server stand-in (stubs/mail-server.py, SMTP on 127.0.0.1:2525).
+INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
+SELECT v.name, v.value FROM (VALUES
+    ('SendEmailSMTPHost', '127.0.0.1'), ('SendEmailSMTPPort', '2525'), ('SendEmailWithEnableSSL', 'false'),
+    ('FromAddress', 'noreply@solranex.local'), ('MailFrom', 'noreply@solranex.local')) AS v(name, value)
+WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = v.name AND c."BankId" IS NULL);

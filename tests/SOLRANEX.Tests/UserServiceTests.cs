@@ -226,5 +226,48 @@ namespace SOLRANEX.Tests
             Assert.True(check.OpertionSuccess);
             Assert.True(SignsIn(user.UserName, NewPasswordSentTo(user.Phone)));
         }
+            [Fact]
+        public void SendEMail_sends_the_mail_with_its_attachment_through_the_mail_server()
+        {
+            var user = Database.SignedInUser();
+            var to = "to-" + System.Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+            var attachment = System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("receipt file"));
+
+            var sent = Users.Post<SendEmailRes>("UserService", "SendEMail", new SendEmailReq
+            {
+                CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, EmailTo = to, Subject = "Receipt", Body = "Your receipt",
+                EmailAttachment = attachment, AttachedFileName = "receipt.txt"
+            });
+
+            Assert.Equal(SuccessEnum.Success, sent.Success);
+            var mail = Assert.Single(Users.MailsTo(to));
+            Assert.Contains("Subject: Receipt", mail);
+            Assert.Contains(attachment, mail);
+        }
+            [Fact]
+        public void RegisterExternal_takes_only_a_request_signed_with_the_shared_secret()
+        {
+            DataAccess.Execute("INSERT INTO \"ConfParameter\" (\"ParamName\", \"ParamValue\") SELECT 'RegisterUserExternalSecretKey', 'partner-secret' " +
+                "WHERE NOT EXISTS (SELECT 1 FROM \"ConfParameter\" WHERE \"ParamName\" = 'RegisterUserExternalSecretKey')");
+            var secret = SysConfigurationManagerValue("RegisterUserExternalSecretKey");
+            var request = new RegisterUserExternalReq { UserName = "x" + System.Guid.NewGuid().ToString("N").Substring(0, 10), Password = "Pass-1234", UserRole = "User", TxnDateTime = "20261210120000" };
+            request.HMac = SOLRANEX.Security.SecureHash.GenerateSecureHash(
+                $"UserName={request.UserName}&UserRole={request.UserRole}&Password={request.Password}&TxnDateTime={request.TxnDateTime}", secret);
+
+            var forged = Users.Post<RegisterUserExternalRes>("UserService", "RegisterExternal", new RegisterUserExternalReq
+            {
+                UserName = request.UserName, Password = request.Password, UserRole = request.UserRole, TxnDateTime = request.TxnDateTime, HMac = "forged"
+            });
+            Assert.Equal(SuccessEnum.AccessException, forged.Success);
+
+            var registered = Users.Post<RegisterUserExternalRes>("UserService", "RegisterExternal", request);
+            Assert.Equal(SuccessEnum.Success, registered.Success);
+            Assert.Equal(request.UserName, UserProfileDBHelper.GetUserProfile(registered.UserId).UserName);
+        }
+
+        private static string SysConfigurationManagerValue(string name)
+        {
+            return DataAccess.QueryFirst<string>("SELECT \"ParamValue\" FROM \"ConfParameter\" WHERE \"ParamName\" = @name AND \"BankId\" IS NULL", new { name });
+        }
     }
 }

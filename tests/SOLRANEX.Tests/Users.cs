@@ -22,6 +22,7 @@ namespace SOLRANEX.Tests
     public static class Users
     {
         private const int SmsGatewayPort = 8092;
+        private const int MailServerPort = 2525;
         private const string BaseUrl = "http://127.0.0.1:8080/";
 
         static Users()
@@ -32,6 +33,7 @@ namespace SOLRANEX.Tests
                 root = Path.GetDirectoryName(root.TrimEnd('/'));
             }
             StartUnlessListening(SmsGatewayPort, "exec python3 stubs/sms-gateway.py " + SmsGatewayPort, root);
+            StartUnlessListening(MailServerPort, "exec python3 stubs/mail-server.py " + MailServerPort, root);
             StartUnlessListening(8080, "exec mono SOLRANEX.Host/bin/Debug/net48/SOLRANEX.Host.exe", root);
         }
 
@@ -109,6 +111,28 @@ namespace SOLRANEX.Tests
         public static string LastOtp(string mobile)
         {
             return Regex.Matches(LastText(mobile) ?? string.Empty, @"\d{4}").Cast<Match>().Select(m => m.Value).LastOrDefault();
+        }
+
+        /// <summary>
+        /// The mails (as they came) that the mail server stand-in took for the address, waiting a while for the first
+        /// </summary>
+        public static string[] MailsTo(string address)
+        {
+            for (int i = 0; i < 40; i++)
+            {
+                var mails = JsonConvert.DeserializeObject<MailSeen[]>(new WebClient().DownloadString("http://127.0.0.1:" + (MailServerPort + 1) + "/messages?to=" + address));
+                if (mails.Any())
+                {
+                    return mails.Select(m => m.data).ToArray();
+                }
+                Thread.Sleep(500);
+            }
+            return new string[0];
+        }
+
+        private class MailSeen
+        {
+            public string data { get; set; }
         }
 
         /// <summary>
