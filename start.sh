@@ -10,6 +10,7 @@ dotnet build SOLRANEX.sln
 # stand-ins in stubs/ start here
 python3 stubs/sms-gateway.py 8092 &
 python3 stubs/mail-server.py 2525 &
+python3 stubs/pwms.py 8094 &
 
 export PGPASSWORD=solranex
 ADMIN_PASSWORD="Admin-$(head -c 6 /dev/urandom | od -An -tx1 | tr -d ' \n')"

@@ -18,6 +18,7 @@ namespace Common.Constants
         public const string MaintenanceMode = "MaintenanceMode";
         public const string SettlementMode = "SettlementMode";
         public const string DefaultCurrency = "DefaultCurrency";
+        public const string PWMSServiceUrl = "PWMSServiceUrl";
         public const string AcquirerFeesPercentage = "AcquirerFeesPercentage";
         public const string MailFrom = "MailFrom";
         public const string NotAllowedForPts = "NotAllowedForPts";
@@ -78,5 +79,6 @@ namespace Common.Constants
         public const string UserPasswordExpiryDay = "UserPasswordExpiryDay";
         public const string UsersNotLoginForPastDays = "UsersNotLoginForPastDays";
         public const string VerificationCodeExpiryTime = "VerificationCodeExpiryTime";
+        public const string PathToSaveLogs = "PathToSaveLogs";
     }
 }

@@ -10,5 +10,6 @@ namespace Common.Constants
         Demo,
         UGANDA,
         UPG,
+        Development,
     }
 }

@@ -56,5 +56,6 @@ namespace Common.Constants
         public const string UserMobileNumber = "UserMobileNumber";
         public const string UserName = "UserName";
         public const string UserRole = "UserRole";
+        public const string ServerConnectionError = "ServerConnectionError";
     }
 }

@@ -16,5 +16,11 @@ namespace Common.DbPropertyLayer
         public string OldDataUpdateSerialized { get; set; }
         public int OperationType { get; set; }
         public long? PipelineId { get; set; }
+        public string AuditLogId { get; set; }
+        public string CheckerName { get; set; }
+        public string DestinationName { get; set; }
+        public string IPAddress { get; set; }
+        public int TotalCount { get; set; }
+        public string UserName { get; set; }
     }
 }

@@ -10,6 +10,10 @@ namespace Common.DbPropertyLayer
         public string StackTrace { get; set; }
         public long CommunicationLogId { get; set; }
         public string ClientIpAddress { get; set; }
-        public DateTime CreationDate { get; set; }
+        public DateTime DateTime { get; set; }
+        public int? FileIndex { get; set; }
+        public string InnerException { get; set; }
+        public string Source { get; set; }
+        public int TotalCount { get; set; }
     }
 }

@@ -12,5 +12,6 @@ namespace Common.DbPropertyLayer
         public int Status { get; set; }
         public DateTime UpdateDate { get; set; }
         public int UserId { get; set; }
+        public int TotalCount { get; set; }
     }
 }

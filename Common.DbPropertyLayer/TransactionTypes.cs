@@ -8,5 +8,6 @@ namespace Common.DbPropertyLayer
         public bool IsRefund { get; set; }
         public int TransactionTypeId { get; set; }
         public string DisplayName { get; set; }
+        public object DTFTxnActionCode { get; set; }
     }
 }

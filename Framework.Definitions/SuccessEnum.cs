@@ -9,5 +9,6 @@ namespace Framework.Definitions
         AccessException,
         Yes = Success,
         YES = Success,
+        Successful = Success,
     }
 }

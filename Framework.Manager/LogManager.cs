@@ -28,7 +28,7 @@ namespace Framework.Manager
                     StackTrace = exception?.ToString(),
                     CommunicationLogId = communicationLogId,
                     ClientIpAddress = clientIpAddress,
-                    CreationDate = DateTime.Now
+                    DateTime = DateTime.Now
                 }, "Id");
             }
             catch (Exception ex)

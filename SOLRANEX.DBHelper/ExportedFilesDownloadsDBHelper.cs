@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using Common.Message.ReportMessages;
+using Common.Message.ReportMessages;
 using Common.DbPropertyLayer;
 
 namespace SOLRANEX.DBHelper
@@ -13,5 +16,15 @@ namespace SOLRANEX.DBHelper
         {
             DataAccess.Execute("UPDATE \"ExportedFilesDownload\" SET \"UpdateDate\" = @UpdateDate, \"Status\" = @Status WHERE \"ExportFileFullPath\" = @ExportFileFullPath", exportedFile);
         }
+        /// <summary>
+        /// The files the user exported, newest first, each row carrying the count of all
+        /// </summary>
+        public static List<ExportedFilesDownload> SearchExportedFilesDownloads(SearchExportedFilesDownloadReq request)
+        {
+            return DataAccess.Query<ExportedFilesDownload>(
+                "SELECT *, count(*) OVER () AS \"TotalCount\" FROM \"ExportedFilesDownload\" WHERE \"UserId\" = @userId ORDER BY \"Id\" DESC",
+                new { userId = request.CurrentUserId });
+        }
+
     }
 }

@@ -17,8 +17,8 @@ namespace SOLRANEX.DBHelper
         {
             var parentId = stateId ?? countryId ?? governorateId;
             var lookups = DataAccess.Query<Lookup>(
-                "SELECT * FROM \"Lookup\" WHERE \"Entity\" = @entity AND (\"BankId\" IS NULL OR @bankId IS NULL OR \"BankId\" = @bankId) " +
-                "AND (@parentId IS NULL OR \"ParentId\" = @parentId) ORDER BY \"DisplayName\"",
+                "SELECT * FROM \"Lookup\" WHERE \"Entity\" = @entity AND (\"BankId\" IS NULL OR @bankId::bigint IS NULL OR \"BankId\" = @bankId::bigint) " +
+                "AND (@parentId::bigint IS NULL OR \"ParentId\" = @parentId::bigint) ORDER BY \"DisplayName\"",
                 new { entity = entity.ToString(), bankId, parentId });
             if (language == CUBELang.Arabic)
             {

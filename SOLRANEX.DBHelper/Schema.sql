@@ -185,6 +185,44 @@ ALTER TABLE "Audit" ADD COLUMN IF NOT EXISTS "SessionId" text;
 ALTER TABLE "Audit" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "Audit" ADD COLUMN IF NOT EXISTS "UserName" text;
 
+CREATE TABLE IF NOT EXISTS "AuditDetailsLog" (
+    "ActionDate" timestamp,
+    "ActionType" integer,
+    "ActionValue" text,
+    "AuditLogId" bigint NOT NULL DEFAULT 0,
+    "CheckerName" text,
+    "DestinationName" text,
+    "IPAddress" text,
+    "OldDataUpdateSerialized" text,
+    "OperationType" integer,
+    "TotalCount" integer NOT NULL DEFAULT 0,
+    "UserName" text
+);
+ALTER TABLE "AuditDetailsLog" ADD COLUMN IF NOT EXISTS "ActionDate" timestamp;
+ALTER TABLE "AuditDetailsLog" ADD COLUMN IF NOT EXISTS "ActionType" integer;
+ALTER TABLE "AuditDetailsLog" ADD COLUMN IF NOT EXISTS "ActionValue" text;
+ALTER TABLE "AuditDetailsLog" ADD COLUMN IF NOT EXISTS "AuditLogId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "AuditDetailsLog" ADD COLUMN IF NOT EXISTS "CheckerName" text;
+ALTER TABLE "AuditDetailsLog" ADD COLUMN IF NOT EXISTS "DestinationName" text;
+ALTER TABLE "AuditDetailsLog" ADD COLUMN IF NOT EXISTS "IPAddress" text;
+ALTER TABLE "AuditDetailsLog" ADD COLUMN IF NOT EXISTS "OldDataUpdateSerialized" text;
+ALTER TABLE "AuditDetailsLog" ADD COLUMN IF NOT EXISTS "OperationType" integer;
+ALTER TABLE "AuditDetailsLog" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "AuditDetailsLog" ADD COLUMN IF NOT EXISTS "UserName" text;
+
+CREATE TABLE IF NOT EXISTS "AuditSessionReport" (
+    "AuditCounts" integer NOT NULL DEFAULT 0,
+    "MaxActionDate" timestamp NOT NULL DEFAULT now(),
+    "MinActionDate" timestamp NOT NULL DEFAULT now(),
+    "TotalCount" integer NOT NULL DEFAULT 0,
+    "UserName" text
+);
+ALTER TABLE "AuditSessionReport" ADD COLUMN IF NOT EXISTS "AuditCounts" integer NOT NULL DEFAULT 0;
+ALTER TABLE "AuditSessionReport" ADD COLUMN IF NOT EXISTS "MaxActionDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "AuditSessionReport" ADD COLUMN IF NOT EXISTS "MinActionDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "AuditSessionReport" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "AuditSessionReport" ADD COLUMN IF NOT EXISTS "UserName" text;
+
 CREATE TABLE IF NOT EXISTS "AuditactionLog" (
     "Id" bigserial PRIMARY KEY,
     "ActionDate" timestamp NOT NULL DEFAULT now(),
@@ -196,7 +234,13 @@ CREATE TABLE IF NOT EXISTS "AuditactionLog" (
     "Destination" text,
     "OldDataUpdateSerialized" text,
     "OperationType" integer NOT NULL DEFAULT 0,
-    "PipelineId" bigint
+    "PipelineId" bigint,
+    "AuditLogId" text,
+    "CheckerName" text,
+    "DestinationName" text,
+    "IPAddress" text,
+    "TotalCount" integer NOT NULL DEFAULT 0,
+    "UserName" text
 );
 ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "ActionDate" timestamp NOT NULL DEFAULT now();
 ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "ActionName" text;
@@ -208,16 +252,24 @@ ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "Destination" text;
 ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "OldDataUpdateSerialized" text;
 ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "OperationType" integer NOT NULL DEFAULT 0;
 ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "PipelineId" bigint;
+ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "AuditLogId" text;
+ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "CheckerName" text;
+ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "DestinationName" text;
+ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "IPAddress" text;
+ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "UserName" text;
 
 CREATE TABLE IF NOT EXISTS "Bank" (
     "Id" bigserial PRIMARY KEY,
     "Name" text,
     "IsActive" boolean NOT NULL DEFAULT false,
-    "Logo" bytea
+    "Logo" bytea,
+    "InsertionDate" timestamp
 );
 ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "Name" text;
 ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "IsActive" boolean NOT NULL DEFAULT false;
 ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "Logo" bytea;
+ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "InsertionDate" timestamp;
 
 CREATE TABLE IF NOT EXISTS "BankConfiguration" (
     "BankId" bigint NOT NULL DEFAULT 0,
@@ -264,6 +316,18 @@ ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "Pos_ICS_IsMiGS" boolea
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "AllowSendEmailUsingSMTP" boolean NOT NULL DEFAULT false;
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "SupportTicketEmail" text;
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "IsDisputeEnabled" boolean NOT NULL DEFAULT false;
+
+CREATE TABLE IF NOT EXISTS "BenefitError" (
+    "Error" text,
+    "LogId" bigserial PRIMARY KEY,
+    "Id" text,
+    "CreationDate" timestamp NOT NULL DEFAULT now(),
+    "PaymentId" text
+);
+ALTER TABLE "BenefitError" ADD COLUMN IF NOT EXISTS "Error" text;
+ALTER TABLE "BenefitError" ADD COLUMN IF NOT EXISTS "Id" text;
+ALTER TABLE "BenefitError" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "BenefitError" ADD COLUMN IF NOT EXISTS "PaymentId" text;
 
 CREATE TABLE IF NOT EXISTS "CommunicationLog" (
     "Id" bigserial PRIMARY KEY,
@@ -352,14 +416,22 @@ CREATE TABLE IF NOT EXISTS "ExceptionLog" (
     "StackTrace" text,
     "CommunicationLogId" bigint NOT NULL DEFAULT 0,
     "ClientIpAddress" text,
-    "CreationDate" timestamp NOT NULL DEFAULT now()
+    "DateTime" timestamp NOT NULL DEFAULT now(),
+    "FileIndex" integer,
+    "InnerException" text,
+    "Source" text,
+    "TotalCount" integer NOT NULL DEFAULT 0
 );
 ALTER TABLE "ExceptionLog" ADD COLUMN IF NOT EXISTS "Message" text;
 ALTER TABLE "ExceptionLog" ADD COLUMN IF NOT EXISTS "ExceptionType" text;
 ALTER TABLE "ExceptionLog" ADD COLUMN IF NOT EXISTS "StackTrace" text;
 ALTER TABLE "ExceptionLog" ADD COLUMN IF NOT EXISTS "CommunicationLogId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "ExceptionLog" ADD COLUMN IF NOT EXISTS "ClientIpAddress" text;
-ALTER TABLE "ExceptionLog" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "ExceptionLog" ADD COLUMN IF NOT EXISTS "DateTime" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "ExceptionLog" ADD COLUMN IF NOT EXISTS "FileIndex" integer;
+ALTER TABLE "ExceptionLog" ADD COLUMN IF NOT EXISTS "InnerException" text;
+ALTER TABLE "ExceptionLog" ADD COLUMN IF NOT EXISTS "Source" text;
+ALTER TABLE "ExceptionLog" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "ExportedFilesDownload" (
     "Id" bigserial PRIMARY KEY,
@@ -368,7 +440,8 @@ CREATE TABLE IF NOT EXISTS "ExportedFilesDownload" (
     "ExportFileName" text,
     "Status" integer NOT NULL DEFAULT 0,
     "UpdateDate" timestamp NOT NULL DEFAULT now(),
-    "UserId" integer NOT NULL DEFAULT 0
+    "UserId" integer NOT NULL DEFAULT 0,
+    "TotalCount" integer NOT NULL DEFAULT 0
 );
 ALTER TABLE "ExportedFilesDownload" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
 ALTER TABLE "ExportedFilesDownload" ADD COLUMN IF NOT EXISTS "ExportFileFullPath" text;
@@ -376,6 +449,7 @@ ALTER TABLE "ExportedFilesDownload" ADD COLUMN IF NOT EXISTS "ExportFileName" te
 ALTER TABLE "ExportedFilesDownload" ADD COLUMN IF NOT EXISTS "Status" integer NOT NULL DEFAULT 0;
 ALTER TABLE "ExportedFilesDownload" ADD COLUMN IF NOT EXISTS "UpdateDate" timestamp NOT NULL DEFAULT now();
 ALTER TABLE "ExportedFilesDownload" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "ExportedFilesDownload" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "ForgetPasswordTrialsAccounts" (
     "Id" bigserial PRIMARY KEY,
@@ -655,6 +729,67 @@ ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "SystemName" text;
 ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "UserName" text;
 ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "UserRoleName" text;
 
+CREATE TABLE IF NOT EXISTS "SearchCommunicationLog" (
+    "BatchId" bigint,
+    "ExternalRequest" text,
+    "ExternalRequestLogDateTime" text,
+    "ExternalResponse" text,
+    "ExternalResponseLogDateTime" text,
+    "FileIndex" integer,
+    "Id" bigserial PRIMARY KEY,
+    "InsertionDate" timestamp,
+    "InternalRequest" text,
+    "InternalRequestLogDateTime" text,
+    "InternalResponse" text,
+    "InternalResponseLogDateTime" text,
+    "MerchantId" integer,
+    "MessageFormat" integer,
+    "MessageType" integer,
+    "PWMSId" integer,
+    "ServiceName" text,
+    "TerminalId" bigint,
+    "TotalCount" integer NOT NULL DEFAULT 0,
+    "TransactionLogId" bigint
+);
+ALTER TABLE "SearchCommunicationLog" ADD COLUMN IF NOT EXISTS "BatchId" bigint;
+ALTER TABLE "SearchCommunicationLog" ADD COLUMN IF NOT EXISTS "ExternalRequest" text;
+ALTER TABLE "SearchCommunicationLog" ADD COLUMN IF NOT EXISTS "ExternalRequestLogDateTime" text;
+ALTER TABLE "SearchCommunicationLog" ADD COLUMN IF NOT EXISTS "ExternalResponse" text;
+ALTER TABLE "SearchCommunicationLog" ADD COLUMN IF NOT EXISTS "ExternalResponseLogDateTime" text;
+ALTER TABLE "SearchCommunicationLog" ADD COLUMN IF NOT EXISTS "FileIndex" integer;
+ALTER TABLE "SearchCommunicationLog" ADD COLUMN IF NOT EXISTS "InsertionDate" timestamp;
+ALTER TABLE "SearchCommunicationLog" ADD COLUMN IF NOT EXISTS "InternalRequest" text;
+ALTER TABLE "SearchCommunicationLog" ADD COLUMN IF NOT EXISTS "InternalRequestLogDateTime" text;
+ALTER TABLE "SearchCommunicationLog" ADD COLUMN IF NOT EXISTS "InternalResponse" text;
+ALTER TABLE "SearchCommunicationLog" ADD COLUMN IF NOT EXISTS "InternalResponseLogDateTime" text;
+ALTER TABLE "SearchCommunicationLog" ADD COLUMN IF NOT EXISTS "MerchantId" integer;
+ALTER TABLE "SearchCommunicationLog" ADD COLUMN IF NOT EXISTS "MessageFormat" integer;
+ALTER TABLE "SearchCommunicationLog" ADD COLUMN IF NOT EXISTS "MessageType" integer;
+ALTER TABLE "SearchCommunicationLog" ADD COLUMN IF NOT EXISTS "PWMSId" integer;
+ALTER TABLE "SearchCommunicationLog" ADD COLUMN IF NOT EXISTS "ServiceName" text;
+ALTER TABLE "SearchCommunicationLog" ADD COLUMN IF NOT EXISTS "TerminalId" bigint;
+ALTER TABLE "SearchCommunicationLog" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SearchCommunicationLog" ADD COLUMN IF NOT EXISTS "TransactionLogId" bigint;
+
+CREATE TABLE IF NOT EXISTS "SearchSystemLog" (
+    "DateTime" timestamp,
+    "EventData" text,
+    "EventSubType" integer NOT NULL DEFAULT 0,
+    "EventType" integer NOT NULL DEFAULT 0,
+    "FileIndex" integer,
+    "ID" bigint NOT NULL DEFAULT 0,
+    "ParentEventLogId" bigint,
+    "TotalCount" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "SearchSystemLog" ADD COLUMN IF NOT EXISTS "DateTime" timestamp;
+ALTER TABLE "SearchSystemLog" ADD COLUMN IF NOT EXISTS "EventData" text;
+ALTER TABLE "SearchSystemLog" ADD COLUMN IF NOT EXISTS "EventSubType" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SearchSystemLog" ADD COLUMN IF NOT EXISTS "EventType" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SearchSystemLog" ADD COLUMN IF NOT EXISTS "FileIndex" integer;
+ALTER TABLE "SearchSystemLog" ADD COLUMN IF NOT EXISTS "ID" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "SearchSystemLog" ADD COLUMN IF NOT EXISTS "ParentEventLogId" bigint;
+ALTER TABLE "SearchSystemLog" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+
 CREATE TABLE IF NOT EXISTS "ShadowBalanceAudit" (
     "Id" bigserial PRIMARY KEY,
     "AuditMessage" text,
@@ -686,6 +821,23 @@ ALTER TABLE "SmsLog" ADD COLUMN IF NOT EXISTS "Message" text;
 ALTER TABLE "SmsLog" ADD COLUMN IF NOT EXISTS "Status" text;
 ALTER TABLE "SmsLog" ADD COLUMN IF NOT EXISTS "BankId" bigint;
 ALTER TABLE "SmsLog" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp NOT NULL DEFAULT now();
+
+CREATE TABLE IF NOT EXISTS "SmsLogReport" (
+    "API" text,
+    "BankName" text,
+    "DateTime" timestamp,
+    "SMS" text,
+    "Status" text,
+    "ToMobileNumber" text,
+    "TotalCount" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "SmsLogReport" ADD COLUMN IF NOT EXISTS "API" text;
+ALTER TABLE "SmsLogReport" ADD COLUMN IF NOT EXISTS "BankName" text;
+ALTER TABLE "SmsLogReport" ADD COLUMN IF NOT EXISTS "DateTime" timestamp;
+ALTER TABLE "SmsLogReport" ADD COLUMN IF NOT EXISTS "SMS" text;
+ALTER TABLE "SmsLogReport" ADD COLUMN IF NOT EXISTS "Status" text;
+ALTER TABLE "SmsLogReport" ADD COLUMN IF NOT EXISTS "ToMobileNumber" text;
+ALTER TABLE "SmsLogReport" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "State" (
     "Name" text,
@@ -1013,3 +1165,8 @@ SELECT v.name, v.value FROM (VALUES
     ('SendEmailSMTPHost', '127.0.0.1'), ('SendEmailSMTPPort', '2525'), ('SendEmailWithEnableSSL', 'false'),
     ('FromAddress', 'noreply@solranex.local'), ('MailFrom', 'noreply@solranex.local')) AS v(name, value)
 WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = v.name AND c."BankId" IS NULL);
+
+-- The PWMS wallet system, through its stand-in (stubs/pwms.py on 127.0.0.1:8094).
+INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
+SELECT 'PWMSServiceUrl', 'http://127.0.0.1:8094/pwms'
+WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = 'PWMSServiceUrl' AND c."BankId" IS NULL);

@@ -59,7 +59,7 @@ namespace SOLRANEX.DBHelper
         public static List<UserProfile> SearchUsers(SearchUserReq request, int permission)
         {
             return DataAccess.Query<UserProfile>(
-                "SELECT * FROM \"UserProfile\" WHERE (@UserName IS NULL OR \"UserName\" ILIKE '%' || @UserName || '%') AND (@BankId IS NULL OR \"BankId\" = @BankId) ORDER BY \"UserName\"",
+                "SELECT * FROM \"UserProfile\" WHERE (@UserName::text IS NULL OR \"UserName\" ILIKE '%' || @UserName::text || '%') AND (@BankId::bigint IS NULL OR \"BankId\" = @BankId::bigint) ORDER BY \"UserName\"",
                 new { request.UserName, BankId = request.BankId });
         }
 

@@ -19,6 +19,14 @@ namespace SOLRANEX.Utilities
         }
 
         /// <summary>
+        /// The text without its HTML tags
+        /// </summary>
+        public static string RemoveHtmlTags(this string text)
+        {
+            return text == null ? null : System.Text.RegularExpressions.Regex.Replace(text, "<[^>]*>", string.Empty);
+        }
+
+        /// <summary>
         /// Fills a mail template: each {PropertyName} is replaced by that property's value
         /// </summary>
         public static string ReplaceMailTemplete(this string template, NotificationObject notificationObject)

@@ -11,7 +11,6 @@ using Common.Message.ApprovalPipelineMessages;
 using Common.Message.AuditLogMessagess;
 using Framework.Core;
 using Framework.Definitions;
-using Framework.Definitions.Configuration;
 using Framework.Manager;
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json;

@@ -7,7 +7,6 @@ using Common.Message.IntegrationMessages.PWMS;
 using Common.Message.TahweelMessages;
 using Framework.Core;
 using Framework.Definitions;
-using Framework.Definitions.Configuration;
 using Newtonsoft.Json;
 using SOLRANEX.DBHelper;
 using SOLRANEX.HostsCommunicatorEngine;

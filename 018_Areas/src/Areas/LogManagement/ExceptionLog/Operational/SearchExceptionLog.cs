@@ -10,7 +10,6 @@ using Common.DbPropertyLayer;
 using Common.Message.CommnuicationLogMessages;
 using Framework.Core;
 using Framework.Definitions;
-using Framework.Definitions.Configuration;
 using Framework.Manager;
 using Newtonsoft.Json;
 using NuGet;

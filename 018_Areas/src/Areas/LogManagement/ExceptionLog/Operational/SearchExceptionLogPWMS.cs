@@ -12,7 +12,6 @@ using Common.Message.IntegrationMessages.PWMS;
 using Common.Message.TahweelMessages;
 using Framework.Core;
 using Framework.Definitions;
-using Framework.Definitions.Configuration;
 using Framework.Manager;
 using Newtonsoft.Json;
 using SOLRANEX.DBHelper;

@@ -1,0 +1,25 @@
+namespace Common.Constants
+{
+    /// <summary>
+    /// The PWMS wallet system's actions; each is the last part of the address a request goes to
+    /// </summary>
+    public enum PWMSCommunicatorActions
+    {
+        AccountInquiry,
+        ConfirmRefundTransfer,
+        DeleteMerchant,
+        Deposit_EX,
+        FetchSettlementLogs,
+        ForceAdvice,
+        GetCommunicationLogs,
+        GetExceptionLogs,
+        GetTxnStatus,
+        PWMS_registerMerchant,
+        RegisterMerchant,
+        SendRequestToPay,
+        StartMerchantTransfer,
+        UnRegisterMerchant,
+        UnRegisterMobile,
+        UpdateMerchant
+    }
+}

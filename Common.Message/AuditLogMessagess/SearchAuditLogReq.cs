@@ -1,0 +1,11 @@
+using Framework.Definitions.Transform;
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.AuditLogMessagess
+{
+    public class SearchAuditLogReq : TransformRequestBase
+    {
+        public string UserName { get; set; }
+    }
+}

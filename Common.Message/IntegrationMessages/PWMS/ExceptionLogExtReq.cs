@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.IntegrationMessages.PWMS
+{
+    public class ExceptionLogExtReq
+    {
+        public int ChannelId { get; set; }
+        public string CurrentPage { get; set; }
+        public string DateFrom { get; set; }
+        public string DateTo { get; set; }
+        public string DisplayLength { get; set; }
+        public string DisplayStart { get; set; }
+        public string SecureHash { get; set; }
+        public string SortCol { get; set; }
+        public string SortDir { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Framework.Core
+{
+    public class SOLRANEXFailureHandlingConstants
+    {
+        public const string WithoutConnectionInfo = "WithoutConnectionInfo";
+    }
+}

@@ -1,0 +1,15 @@
+using System.Text.RegularExpressions;
+
+namespace SOLRANEX.Utilities
+{
+    public static class GlobalExtensions
+    {
+        /// <summary>
+        /// The text made safe for a CSV cell: separators, quotes and line breaks become spaces
+        /// </summary>
+        public static string UnicodeSpecialCharacters(string text)
+        {
+            return text == null ? null : Regex.Replace(text, "[,\"\\r\\n\\t]", " ");
+        }
+    }
+}
