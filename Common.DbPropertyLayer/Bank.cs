@@ -9,6 +9,6 @@ namespace Common.DbPropertyLayer
         public string Name { get; set; }
         public bool IsActive { get; set; }
         public byte[] Logo { get; set; }
-        public DateTime? InsertionDate { get; set; }
+        public DateTime InsertionDate { get; set; }
     }
 }

@@ -5,6 +5,8 @@ namespace Common.DbPropertyLayer
 {
     public class Merchant
     {
+        public DateTime? LastUpdateDate { get; set; }
+        public DateTime? CreationDate { get; set; }
         public string AcquirerId { get; set; }
         public string Address1 { get; set; }
         public int? AggregatorId { get; set; }

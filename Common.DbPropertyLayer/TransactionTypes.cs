@@ -8,6 +8,6 @@ namespace Common.DbPropertyLayer
         public bool IsRefund { get; set; }
         public int TransactionTypeId { get; set; }
         public string DisplayName { get; set; }
-        public object DTFTxnActionCode { get; set; }
+        public int? DTFTxnActionCode { get; set; }
     }
 }

@@ -264,12 +264,12 @@ CREATE TABLE IF NOT EXISTS "Bank" (
     "Name" text,
     "IsActive" boolean NOT NULL DEFAULT false,
     "Logo" bytea,
-    "InsertionDate" timestamp
+    "InsertionDate" timestamp NOT NULL DEFAULT now()
 );
 ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "Name" text;
 ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "IsActive" boolean NOT NULL DEFAULT false;
 ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "Logo" bytea;
-ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "InsertionDate" timestamp;
+ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "InsertionDate" timestamp NOT NULL DEFAULT now();
 
 CREATE TABLE IF NOT EXISTS "BankConfiguration" (
     "BankId" bigint NOT NULL DEFAULT 0,
@@ -463,6 +463,16 @@ ALTER TABLE "ForgetPasswordTrialsAccounts" ADD COLUMN IF NOT EXISTS "OtpCode" bi
 ALTER TABLE "ForgetPasswordTrialsAccounts" ADD COLUMN IF NOT EXISTS "UserMobileNumber" text;
 ALTER TABLE "ForgetPasswordTrialsAccounts" ADD COLUMN IF NOT EXISTS "UserName" text;
 
+CREATE TABLE IF NOT EXISTS "FraudReport" (
+    "Id" serial PRIMARY KEY,
+    "BankId" bigint NOT NULL DEFAULT 0,
+    "InsertionDate" timestamp NOT NULL DEFAULT now(),
+    "ReportDate" timestamp
+);
+ALTER TABLE "FraudReport" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "FraudReport" ADD COLUMN IF NOT EXISTS "InsertionDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "FraudReport" ADD COLUMN IF NOT EXISTS "ReportDate" timestamp;
+
 CREATE TABLE IF NOT EXISTS "Governorate" (
     "Name" text,
     "Id" bigserial PRIMARY KEY
@@ -552,6 +562,8 @@ ALTER TABLE "Menu" ADD COLUMN IF NOT EXISTS "RoleName" text;
 ALTER TABLE "Menu" ADD COLUMN IF NOT EXISTS "MenuId" integer;
 
 CREATE TABLE IF NOT EXISTS "Merchant" (
+    "LastUpdateDate" timestamp,
+    "CreationDate" timestamp,
     "AcquirerId" text,
     "Address1" text,
     "AggregatorId" integer,
@@ -614,6 +626,8 @@ CREATE TABLE IF NOT EXISTS "Merchant" (
     "IsAggregator" boolean NOT NULL DEFAULT false,
     "MerchantNameAr" text
 );
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "LastUpdateDate" timestamp;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "AcquirerId" text;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "Address1" text;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "AggregatorId" integer;
@@ -697,6 +711,91 @@ CREATE TABLE IF NOT EXISTS "MerchantDocument" (
 );
 ALTER TABLE "MerchantDocument" ADD COLUMN IF NOT EXISTS "FileName" text;
 ALTER TABLE "MerchantDocument" ADD COLUMN IF NOT EXISTS "FilePath" text;
+
+CREATE TABLE IF NOT EXISTS "MerchantFraudReport" (
+    "AcquiringMerchantID" text,
+    "ActionType" integer NOT NULL DEFAULT 0,
+    "Address1" text,
+    "Address2" text,
+    "AggregatorId" integer,
+    "ApprovedBy" text,
+    "BACC" text,
+    "CanRefund" boolean NOT NULL DEFAULT false,
+    "CommercialRegistrationNumber" text,
+    "ContactNumber" text,
+    "CreationDate" timestamp,
+    "CreationUser" text,
+    "Currency" text,
+    "DailyLimitAmount" text,
+    "EmailAddress" text,
+    "IsAggregator" boolean NOT NULL DEFAULT false,
+    "IsSVA" boolean NOT NULL DEFAULT false,
+    "LastModificationDate" timestamp,
+    "Latitude" text,
+    "Longitude" text,
+    "MaxTransactionAmount" text,
+    "MaxTransactionCountPerDay" text,
+    "MDREnabled" boolean NOT NULL DEFAULT false,
+    "MDRExceptional" boolean NOT NULL DEFAULT false,
+    "MeezaEnabled" boolean NOT NULL DEFAULT false,
+    "MerchantCategoryCode" text,
+    "MerchantCategoryName" text,
+    "MerchantCity" text,
+    "MerchantId" text,
+    "MerchantName" text,
+    "MinTransactionAmount" text,
+    "MonthlyLimitAmount" text,
+    "mVisaEnabled" boolean NOT NULL DEFAULT false,
+    "mVisaId" text,
+    "NumberOfBranches" text,
+    "NumberOfTerminals" text,
+    "ParentMerchantID" text,
+    "PayLinkEnabled" boolean NOT NULL DEFAULT false,
+    "TahweelEnabled" boolean NOT NULL DEFAULT false,
+    "TahweelId" text,
+    "TahweelMobileNumber" text
+);
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "AcquiringMerchantID" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "ActionType" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "Address1" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "Address2" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "AggregatorId" integer;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "ApprovedBy" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "BACC" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "CanRefund" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "CommercialRegistrationNumber" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "ContactNumber" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "CreationUser" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "Currency" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "DailyLimitAmount" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "EmailAddress" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "IsAggregator" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "IsSVA" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "LastModificationDate" timestamp;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "Latitude" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "Longitude" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "MaxTransactionAmount" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "MaxTransactionCountPerDay" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "MDREnabled" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "MDRExceptional" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "MeezaEnabled" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "MerchantCategoryCode" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "MerchantCategoryName" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "MerchantCity" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "MerchantId" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "MerchantName" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "MinTransactionAmount" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "MonthlyLimitAmount" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "mVisaEnabled" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "mVisaId" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "NumberOfBranches" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "NumberOfTerminals" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "ParentMerchantID" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "PayLinkEnabled" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "TahweelEnabled" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "TahweelId" text;
+ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "TahweelMobileNumber" text;
 
 CREATE TABLE IF NOT EXISTS "MiGSAccount" (
     "Id" serial PRIMARY KEY,
@@ -949,6 +1048,47 @@ ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TxnTypeId" integer NOT NULL 
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "URN" text;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "IsRefund" boolean NOT NULL DEFAULT false;
 
+CREATE TABLE IF NOT EXISTS "TransactionFraudReport" (
+    "AcquirerFees" text,
+    "AcquirerID" text,
+    "AuthResponseCode" text,
+    "ConsumerAmount" text,
+    "Currency" text,
+    "MDRValue" text,
+    "MerchantId" text,
+    "NetworkReferenceNumber" text,
+    "NPSEncryptedCardNo" text,
+    "OriginalTransactionID" bigint,
+    "PAN" text,
+    "SystemTransactionID" text,
+    "TerminalID" text,
+    "TerminalType" integer NOT NULL DEFAULT 0,
+    "TipsorConvFees" text,
+    "TransactionAmount" text,
+    "TransactionDate" timestamp,
+    "TransactionNetAmount" text,
+    "TransactionType" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "TransactionFraudReport" ADD COLUMN IF NOT EXISTS "AcquirerFees" text;
+ALTER TABLE "TransactionFraudReport" ADD COLUMN IF NOT EXISTS "AcquirerID" text;
+ALTER TABLE "TransactionFraudReport" ADD COLUMN IF NOT EXISTS "AuthResponseCode" text;
+ALTER TABLE "TransactionFraudReport" ADD COLUMN IF NOT EXISTS "ConsumerAmount" text;
+ALTER TABLE "TransactionFraudReport" ADD COLUMN IF NOT EXISTS "Currency" text;
+ALTER TABLE "TransactionFraudReport" ADD COLUMN IF NOT EXISTS "MDRValue" text;
+ALTER TABLE "TransactionFraudReport" ADD COLUMN IF NOT EXISTS "MerchantId" text;
+ALTER TABLE "TransactionFraudReport" ADD COLUMN IF NOT EXISTS "NetworkReferenceNumber" text;
+ALTER TABLE "TransactionFraudReport" ADD COLUMN IF NOT EXISTS "NPSEncryptedCardNo" text;
+ALTER TABLE "TransactionFraudReport" ADD COLUMN IF NOT EXISTS "OriginalTransactionID" bigint;
+ALTER TABLE "TransactionFraudReport" ADD COLUMN IF NOT EXISTS "PAN" text;
+ALTER TABLE "TransactionFraudReport" ADD COLUMN IF NOT EXISTS "SystemTransactionID" text;
+ALTER TABLE "TransactionFraudReport" ADD COLUMN IF NOT EXISTS "TerminalID" text;
+ALTER TABLE "TransactionFraudReport" ADD COLUMN IF NOT EXISTS "TerminalType" integer NOT NULL DEFAULT 0;
+ALTER TABLE "TransactionFraudReport" ADD COLUMN IF NOT EXISTS "TipsorConvFees" text;
+ALTER TABLE "TransactionFraudReport" ADD COLUMN IF NOT EXISTS "TransactionAmount" text;
+ALTER TABLE "TransactionFraudReport" ADD COLUMN IF NOT EXISTS "TransactionDate" timestamp;
+ALTER TABLE "TransactionFraudReport" ADD COLUMN IF NOT EXISTS "TransactionNetAmount" text;
+ALTER TABLE "TransactionFraudReport" ADD COLUMN IF NOT EXISTS "TransactionType" integer NOT NULL DEFAULT 0;
+
 CREATE TABLE IF NOT EXISTS "TransactionMDRInformation" (
     "Id" bigserial PRIMARY KEY,
     "AggregatorId" integer,
@@ -990,11 +1130,13 @@ ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "TahweelScheme"
 CREATE TABLE IF NOT EXISTS "TransactionTypes" (
     "IsRefund" boolean NOT NULL DEFAULT false,
     "TransactionTypeId" integer NOT NULL DEFAULT 0,
-    "DisplayName" text
+    "DisplayName" text,
+    "DTFTxnActionCode" integer
 );
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "IsRefund" boolean NOT NULL DEFAULT false;
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "TransactionTypeId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "DisplayName" text;
+ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "DTFTxnActionCode" integer;
 
 CREATE TABLE IF NOT EXISTS "UPGAccountData" (
     "Id" bigserial PRIMARY KEY,
@@ -1117,6 +1259,132 @@ ALTER TABLE "WebPagesMembership" ADD COLUMN IF NOT EXISTS "Password" text;
 ALTER TABLE "WebPagesMembership" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "WebPagesMembership" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp;
 
+CREATE TABLE IF NOT EXISTS "HostsCommunicator" (
+    "HostID" serial PRIMARY KEY,
+    "HostRefId" integer NOT NULL DEFAULT 0,
+    "CommuncationMessageTypeId" integer NOT NULL DEFAULT 0,
+    "MessageFormat" integer NOT NULL DEFAULT 0,
+    "MessageType" integer NOT NULL DEFAULT 0,
+    "AdditionalExternalRequest" text,
+    "APIKey" text,
+    "APIReferenceId" text,
+    "ExternalRequest" text,
+    "ExternalResponse" text,
+    "MoMoPayAPIToken" text,
+    "MoMoPayVersionTwoToken" text,
+    "AdditionalExternalResponse" text,
+    "APIUserId" text,
+    "APIUserPassword" text,
+    "BankId" bigint,
+    "ClientId" text,
+    "ClientSecret" text,
+    "CollectionWithNewCapabilitiesPrimaryKey" text,
+    "CollectionWithNewCapabilitiesSecondryKey" text,
+    "CorrelationId" bigint,
+    "CountryCode" text,
+    "HostName" text,
+    "IsMiGSEnabled" boolean NOT NULL DEFAULT false,
+    "IsSSLEnabled" boolean NOT NULL DEFAULT false,
+    "MomoPayCollectionDraftCapabilitiesPrimaryKey" text,
+    "MomoPayCollectionDraftCapabilitiesSecondryKey" text,
+    "MomoPayCollectionPrimaryKey" text,
+    "MomoPayCollectionSecondryKey" text,
+    "MomoPayDisbursementWithNewCapabilitiesPrimaryKey" text,
+    "MomoPayDisbursementWithNewCapabilitiesSecondryKey" text,
+    "MomoPayDisbursmentPrimaryKey" text,
+    "MomoPayDisbursmentSecondryKey" text,
+    "MomoPayRemittancesPrimaryKey" text,
+    "MomoPayRemittancesSecondryKey" text,
+    "MomoPayRemittanceWithNewCapabilitiesPrimaryKey" text,
+    "MomoPayRemittanceWithNewCapabilitiesSecondryKey" text,
+    "MomoPaySMSVersion" integer NOT NULL DEFAULT 0,
+    "MoMoPayTargetEnvironment" text,
+    "ServerPort" integer NOT NULL DEFAULT 0,
+    "SSLCertPassword" text,
+    "StoreId" bigint,
+    "TPClientId" bigint,
+    "TPEncryptionKey" text,
+    "TPMerchantId" bigint,
+    "TPMerchantName" text,
+    "ConnectionTimeout" integer NOT NULL DEFAULT 0,
+    "Isconnected" boolean NOT NULL DEFAULT false,
+    "ManualCheckStatus" boolean NOT NULL DEFAULT false,
+    "ReadTimeout" integer NOT NULL DEFAULT 0,
+    "SamsungPayAPI" text,
+    "SamsungPaySDKJS" text,
+    "ServerIP" text,
+    "ServerIP2" text,
+    "ServerPort2" integer NOT NULL DEFAULT 0,
+    "SSLCertData" text,
+    "SSLCertFile" text,
+    "TPClientSecret" text,
+    "WriteTimeout" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "HostRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "CommuncationMessageTypeId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MessageFormat" integer NOT NULL DEFAULT 0;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MessageType" integer NOT NULL DEFAULT 0;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "AdditionalExternalRequest" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "APIKey" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "APIReferenceId" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "ExternalRequest" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "ExternalResponse" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MoMoPayAPIToken" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MoMoPayVersionTwoToken" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "AdditionalExternalResponse" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "APIUserId" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "APIUserPassword" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "ClientId" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "ClientSecret" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "CollectionWithNewCapabilitiesPrimaryKey" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "CollectionWithNewCapabilitiesSecondryKey" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "CorrelationId" bigint;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "CountryCode" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "HostName" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "IsMiGSEnabled" boolean NOT NULL DEFAULT false;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "IsSSLEnabled" boolean NOT NULL DEFAULT false;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayCollectionDraftCapabilitiesPrimaryKey" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayCollectionDraftCapabilitiesSecondryKey" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayCollectionPrimaryKey" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayCollectionSecondryKey" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayDisbursementWithNewCapabilitiesPrimaryKey" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayDisbursementWithNewCapabilitiesSecondryKey" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayDisbursmentPrimaryKey" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayDisbursmentSecondryKey" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayRemittancesPrimaryKey" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayRemittancesSecondryKey" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayRemittanceWithNewCapabilitiesPrimaryKey" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayRemittanceWithNewCapabilitiesSecondryKey" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPaySMSVersion" integer NOT NULL DEFAULT 0;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MoMoPayTargetEnvironment" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "ServerPort" integer NOT NULL DEFAULT 0;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "SSLCertPassword" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "StoreId" bigint;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "TPClientId" bigint;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "TPEncryptionKey" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "TPMerchantId" bigint;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "TPMerchantName" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "ConnectionTimeout" integer NOT NULL DEFAULT 0;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "Isconnected" boolean NOT NULL DEFAULT false;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "ManualCheckStatus" boolean NOT NULL DEFAULT false;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "ReadTimeout" integer NOT NULL DEFAULT 0;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "SamsungPayAPI" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "SamsungPaySDKJS" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "ServerIP" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "ServerIP2" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "ServerPort2" integer NOT NULL DEFAULT 0;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "SSLCertData" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "SSLCertFile" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "TPClientSecret" text;
+ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "WriteTimeout" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "BankCommunicator" (
+    "BankId" bigserial PRIMARY KEY,
+    "IsActive" boolean NOT NULL DEFAULT false
+);
+ALTER TABLE "BankCommunicator" ADD COLUMN IF NOT EXISTS "IsActive" boolean NOT NULL DEFAULT false;
+
 -- Seed rows that the jobs need to start: the configuration parameters the framework reads, and lookups.
 INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
 SELECT v.name, v.value FROM (VALUES ('LogOutTimeOut', '30'), ('MaintenanceMode', 'false'), ('DefaultCurrency', '818')) AS v(name, value)
@@ -1170,3 +1438,9 @@ WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = v.name A
 INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
 SELECT 'PWMSServiceUrl', 'http://127.0.0.1:8094/pwms'
 WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = 'PWMSServiceUrl' AND c."BankId" IS NULL);
+
+-- Transaction types (TransactionTypeLookup), which settlement and reports read.
+INSERT INTO "TransactionTypes" ("TransactionTypeId", "DisplayName", "IsRefund")
+SELECT v.id, v.name, v.refund FROM (VALUES (1, 'Sale', false), (2, 'Refund', true), (3, 'Void Sale', true), (4, 'Void Refund', false),
+    (11, 'Reversal', true), (20, 'Cash', false), (1002, 'Sale SVA', false)) AS v(id, name, refund)
+WHERE NOT EXISTS (SELECT 1 FROM "TransactionTypes" t WHERE t."TransactionTypeId" = v.id);

@@ -115,5 +115,19 @@ namespace SOLRANEX.Tests
             var files = service.SearchExportedFilesDownloads(Signed(new SearchExportedFilesDownloadReq()));
             Assert.Equal("Report", Assert.Single(files.ExportedFilesDownloads).ExportFileName);
         }
+            [Fact]
+        public void FetchFraudReports_lists_the_bank_s_new_merchants_and_the_day_s_transactions()
+        {
+            var bankId = DataAccess.Insert(new Bank { Name = "FraudBank", IsActive = true, InsertionDate = DateTime.Now.AddDays(-1) }, "Id");
+            var merchantRefId = (int)DataAccess.Insert(new Merchant { BankId = bankId, MerchantId = 123456, MerchantName = "Shop", CreationDate = DateTime.Now }, "MerchantRefId");
+            DataAccess.Insert(new Transaction { MerchantRefId = merchantRefId, MerchantId = 123456, TerminalId = 777, Amount = 5000, Date = DateTime.Now, TxnTypeId = 1 }, "ID");
+
+            var report = new SOLRANEX.ReportMangment.FetchFraudReports().ExecuteOperation(
+                Signed(new FetchFraudReportReq { BankId = bankId, ReportDate = DateTime.Today, ReportType = ReportFileType.Both }));
+
+            Assert.Equal(SuccessEnum.Success, report.Success);
+            Assert.StartsWith("C!~M!~123456", report.ReportData.Single(r => r.ReportType == SOLRANEX.Utilities.ReportType.Merchant).ReportLogs);
+            Assert.Contains("123456", report.ReportData.Single(r => r.ReportType == SOLRANEX.Utilities.ReportType.Transaction).ReportLogs);
+        }
     }
 }

@@ -1,0 +1,9 @@
+namespace Common.Constants
+{
+    public enum ReportFileType
+    {
+        Both,
+        Merchant,
+        Transaction,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Common.Constants
+{
+    public enum TerminalTypeEnum
+    {
+        DQR,
+        MPOS,
+        POS,
+        WT,
+    }
+}
