@@ -1444,3 +1444,8 @@ INSERT INTO "TransactionTypes" ("TransactionTypeId", "DisplayName", "IsRefund")
 SELECT v.id, v.name, v.refund FROM (VALUES (1, 'Sale', false), (2, 'Refund', true), (3, 'Void Sale', true), (4, 'Void Refund', false),
     (11, 'Reversal', true), (20, 'Cash', false), (1002, 'Sale SVA', false)) AS v(id, name, refund)
 WHERE NOT EXISTS (SELECT 1 FROM "TransactionTypes" t WHERE t."TransactionTypeId" = v.id);
+
+-- Exported files (CSV, ZIP, PDF) go under this folder, relative to the host's working directory.
+INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
+SELECT 'PathToSaveExportFiles', 'exports'
+WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = 'PathToSaveExportFiles' AND c."BankId" IS NULL);
