@@ -2,7 +2,7 @@ namespace Common.Constants
 {
     public enum MessageFormat
     {
-        ACIWorldWide,
+        ACIWorldWide = 1,
         BankNotification,
         CyberSource,
         CyButeNGeniusOnline,

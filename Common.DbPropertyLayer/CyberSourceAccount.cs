@@ -5,5 +5,6 @@ namespace Common.DbPropertyLayer
         public int Id { get; set; }
         public int MerchantRefId { get; set; }
         public long BankId { get; set; }
+        public int? BankHostId { get; set; }
     }
 }

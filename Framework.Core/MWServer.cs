@@ -4,7 +4,7 @@ using SOLRANEX.HostsCommunicatorEngine;
 namespace Framework.Core
 {
     /// <summary>
-    /// The middleware server's state: the hosts it talks to, loaded from the database on first use
+    /// The middleware server's state: the hosts it talks to, loaded from the hosts table on first use and again when a host is saved
     /// </summary>
     public class MWServer
     {
@@ -32,7 +32,8 @@ namespace Framework.Core
         {
             HostsFactory = new HostsCommunicatorFactory
             {
-                HostsList = DataAccess.Query<HostsCommunicator>("SELECT * FROM \"HostsCommunicator\"")
+                HostsList = DataAccess.Query<HostsCommunicator>("SELECT *, \"ServerIp1\" AS \"ServerIP\", \"ServerPort1\" AS \"ServerPort\", " +
+                    "COALESCE(\"CommunicationMessageFormatId\", 0) AS \"MessageFormat\" FROM \"Host\"")
             };
             BankFactory = new BankCommunicatorFactory();
         }

@@ -10,5 +10,6 @@ namespace Framework.Definitions
         Yes = Success,
         YES = Success,
         Successful = Success,
+        Failure = Fail,
     }
 }

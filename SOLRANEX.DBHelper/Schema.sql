@@ -317,6 +317,14 @@ ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "AllowSendEmailUsingSMT
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "SupportTicketEmail" text;
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "IsDisputeEnabled" boolean NOT NULL DEFAULT false;
 
+CREATE TABLE IF NOT EXISTS "BankHost" (
+    "Id" serial PRIMARY KEY,
+    "BankId" bigint NOT NULL DEFAULT 0,
+    "HostRefId" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "BankHost" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "BankHost" ADD COLUMN IF NOT EXISTS "HostRefId" integer NOT NULL DEFAULT 0;
+
 CREATE TABLE IF NOT EXISTS "BenefitError" (
     "Error" text,
     "LogId" bigserial PRIMARY KEY,
@@ -375,6 +383,14 @@ ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "ExternalResponseDateTim
 ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "PWMSId" integer;
 ALTER TABLE "CommunicationLog" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp NOT NULL DEFAULT now();
 
+CREATE TABLE IF NOT EXISTS "CommunicationMessageFormat" (
+    "Id" serial PRIMARY KEY,
+    "Name" text,
+    "MessageTypeId" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "CommunicationMessageFormat" ADD COLUMN IF NOT EXISTS "Name" text;
+ALTER TABLE "CommunicationMessageFormat" ADD COLUMN IF NOT EXISTS "MessageTypeId" integer NOT NULL DEFAULT 0;
+
 CREATE TABLE IF NOT EXISTS "ConfParameter" (
     "BankId" bigint,
     "ParamName" text,
@@ -404,10 +420,12 @@ ALTER TABLE "Currency" ADD COLUMN IF NOT EXISTS "DecimalPlace" integer;
 CREATE TABLE IF NOT EXISTS "CyberSourceAccount" (
     "Id" serial PRIMARY KEY,
     "MerchantRefId" integer NOT NULL DEFAULT 0,
-    "BankId" bigint NOT NULL DEFAULT 0
+    "BankId" bigint NOT NULL DEFAULT 0,
+    "BankHostId" integer
 );
 ALTER TABLE "CyberSourceAccount" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "CyberSourceAccount" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "CyberSourceAccount" ADD COLUMN IF NOT EXISTS "BankHostId" integer;
 
 CREATE TABLE IF NOT EXISTS "ExceptionLog" (
     "Id" bigserial PRIMARY KEY,
@@ -479,6 +497,50 @@ CREATE TABLE IF NOT EXISTS "Governorate" (
 );
 ALTER TABLE "Governorate" ADD COLUMN IF NOT EXISTS "Name" text;
 
+CREATE TABLE IF NOT EXISTS "Host" (
+    "HostRefId" serial PRIMARY KEY,
+    "HostId" integer NOT NULL DEFAULT 0,
+    "HostName" text,
+    "BankId" bigint,
+    "ServerIp1" text,
+    "ServerPort1" integer NOT NULL DEFAULT 0,
+    "ServerIp2" text,
+    "ServerPort2" integer NOT NULL DEFAULT 0,
+    "IsSslEnabled" boolean NOT NULL DEFAULT false,
+    "IsGateway" boolean NOT NULL DEFAULT false,
+    "CommunicationMessageFormatId" integer,
+    "CommuncationMessageTypeId" integer,
+    "ConnectionTimeout" integer NOT NULL DEFAULT 0,
+    "ReadTimeout" integer NOT NULL DEFAULT 0,
+    "WriteTimeout" integer NOT NULL DEFAULT 0,
+    "TotalCount" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "HostId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "HostName" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "ServerIp1" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "ServerPort1" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "ServerIp2" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "ServerPort2" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "IsSslEnabled" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "IsGateway" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "CommunicationMessageFormatId" integer;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "CommuncationMessageTypeId" integer;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "ConnectionTimeout" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "ReadTimeout" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "WriteTimeout" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "HostBINs" (
+    "Id" serial PRIMARY KEY,
+    "HostRefID" integer NOT NULL DEFAULT 0,
+    "BIN" integer NOT NULL DEFAULT 0,
+    "CreateDate" timestamp NOT NULL DEFAULT now()
+);
+ALTER TABLE "HostBINs" ADD COLUMN IF NOT EXISTS "HostRefID" integer NOT NULL DEFAULT 0;
+ALTER TABLE "HostBINs" ADD COLUMN IF NOT EXISTS "BIN" integer NOT NULL DEFAULT 0;
+ALTER TABLE "HostBINs" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
+
 CREATE TABLE IF NOT EXISTS "IssuancePlaceOffice" (
     "Name" text,
     "Id" bigserial PRIMARY KEY
@@ -541,10 +603,12 @@ ALTER TABLE "Lookup" ADD COLUMN IF NOT EXISTS "ParentId" bigint;
 CREATE TABLE IF NOT EXISTS "MPGSAccount" (
     "Id" serial PRIMARY KEY,
     "MerchantRefId" integer NOT NULL DEFAULT 0,
-    "BankId" bigint NOT NULL DEFAULT 0
+    "BankId" bigint NOT NULL DEFAULT 0,
+    "BankHostId" integer
 );
 ALTER TABLE "MPGSAccount" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "MPGSAccount" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MPGSAccount" ADD COLUMN IF NOT EXISTS "BankHostId" integer;
 
 CREATE TABLE IF NOT EXISTS "Menu" (
     "Area" text,
@@ -800,10 +864,12 @@ ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "TahweelMobileNumber"
 CREATE TABLE IF NOT EXISTS "MiGSAccount" (
     "Id" serial PRIMARY KEY,
     "MerchantRefId" integer NOT NULL DEFAULT 0,
-    "BankId" bigint NOT NULL DEFAULT 0
+    "BankId" bigint NOT NULL DEFAULT 0,
+    "BankHostId" integer
 );
 ALTER TABLE "MiGSAccount" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "MiGSAccount" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MiGSAccount" ADD COLUMN IF NOT EXISTS "BankHostId" integer;
 
 CREATE TABLE IF NOT EXISTS "MomoPayAccount" (
     "Id" bigserial PRIMARY KEY,
@@ -1127,6 +1193,16 @@ ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MDRFlat" numer
 ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MinMDRLimits" numeric;
 ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "TahweelScheme" integer;
 
+CREATE TABLE IF NOT EXISTS "TransactionRoute" (
+    "Id" bigserial PRIMARY KEY,
+    "BankId" bigint NOT NULL DEFAULT 0,
+    "Bin" text,
+    "HostRefId" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "TransactionRoute" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "TransactionRoute" ADD COLUMN IF NOT EXISTS "Bin" text;
+ALTER TABLE "TransactionRoute" ADD COLUMN IF NOT EXISTS "HostRefId" integer NOT NULL DEFAULT 0;
+
 CREATE TABLE IF NOT EXISTS "TransactionTypes" (
     "IsRefund" boolean NOT NULL DEFAULT false,
     "TransactionTypeId" integer NOT NULL DEFAULT 0,
@@ -1259,125 +1335,51 @@ ALTER TABLE "WebPagesMembership" ADD COLUMN IF NOT EXISTS "Password" text;
 ALTER TABLE "WebPagesMembership" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "WebPagesMembership" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp;
 
-CREATE TABLE IF NOT EXISTS "HostsCommunicator" (
-    "HostID" serial PRIMARY KEY,
-    "HostRefId" integer NOT NULL DEFAULT 0,
-    "CommuncationMessageTypeId" integer NOT NULL DEFAULT 0,
-    "MessageFormat" integer NOT NULL DEFAULT 0,
-    "MessageType" integer NOT NULL DEFAULT 0,
-    "AdditionalExternalRequest" text,
-    "APIKey" text,
-    "APIReferenceId" text,
-    "ExternalRequest" text,
-    "ExternalResponse" text,
-    "MoMoPayAPIToken" text,
-    "MoMoPayVersionTwoToken" text,
-    "AdditionalExternalResponse" text,
-    "APIUserId" text,
-    "APIUserPassword" text,
-    "BankId" bigint,
-    "ClientId" text,
-    "ClientSecret" text,
-    "CollectionWithNewCapabilitiesPrimaryKey" text,
-    "CollectionWithNewCapabilitiesSecondryKey" text,
-    "CorrelationId" bigint,
-    "CountryCode" text,
-    "HostName" text,
-    "IsMiGSEnabled" boolean NOT NULL DEFAULT false,
-    "IsSSLEnabled" boolean NOT NULL DEFAULT false,
-    "MomoPayCollectionDraftCapabilitiesPrimaryKey" text,
-    "MomoPayCollectionDraftCapabilitiesSecondryKey" text,
-    "MomoPayCollectionPrimaryKey" text,
-    "MomoPayCollectionSecondryKey" text,
-    "MomoPayDisbursementWithNewCapabilitiesPrimaryKey" text,
-    "MomoPayDisbursementWithNewCapabilitiesSecondryKey" text,
-    "MomoPayDisbursmentPrimaryKey" text,
-    "MomoPayDisbursmentSecondryKey" text,
-    "MomoPayRemittancesPrimaryKey" text,
-    "MomoPayRemittancesSecondryKey" text,
-    "MomoPayRemittanceWithNewCapabilitiesPrimaryKey" text,
-    "MomoPayRemittanceWithNewCapabilitiesSecondryKey" text,
-    "MomoPaySMSVersion" integer NOT NULL DEFAULT 0,
-    "MoMoPayTargetEnvironment" text,
-    "ServerPort" integer NOT NULL DEFAULT 0,
-    "SSLCertPassword" text,
-    "StoreId" bigint,
-    "TPClientId" bigint,
-    "TPEncryptionKey" text,
-    "TPMerchantId" bigint,
-    "TPMerchantName" text,
-    "ConnectionTimeout" integer NOT NULL DEFAULT 0,
-    "Isconnected" boolean NOT NULL DEFAULT false,
-    "ManualCheckStatus" boolean NOT NULL DEFAULT false,
-    "ReadTimeout" integer NOT NULL DEFAULT 0,
-    "SamsungPayAPI" text,
-    "SamsungPaySDKJS" text,
-    "ServerIP" text,
-    "ServerIP2" text,
-    "ServerPort2" integer NOT NULL DEFAULT 0,
-    "SSLCertData" text,
-    "SSLCertFile" text,
-    "TPClientSecret" text,
-    "WriteTimeout" integer NOT NULL DEFAULT 0
-);
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "HostRefId" integer NOT NULL DEFAULT 0;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "CommuncationMessageTypeId" integer NOT NULL DEFAULT 0;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MessageFormat" integer NOT NULL DEFAULT 0;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MessageType" integer NOT NULL DEFAULT 0;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "AdditionalExternalRequest" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "APIKey" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "APIReferenceId" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "ExternalRequest" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "ExternalResponse" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MoMoPayAPIToken" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MoMoPayVersionTwoToken" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "AdditionalExternalResponse" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "APIUserId" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "APIUserPassword" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "BankId" bigint;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "ClientId" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "ClientSecret" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "CollectionWithNewCapabilitiesPrimaryKey" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "CollectionWithNewCapabilitiesSecondryKey" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "CorrelationId" bigint;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "CountryCode" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "HostName" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "IsMiGSEnabled" boolean NOT NULL DEFAULT false;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "IsSSLEnabled" boolean NOT NULL DEFAULT false;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayCollectionDraftCapabilitiesPrimaryKey" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayCollectionDraftCapabilitiesSecondryKey" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayCollectionPrimaryKey" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayCollectionSecondryKey" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayDisbursementWithNewCapabilitiesPrimaryKey" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayDisbursementWithNewCapabilitiesSecondryKey" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayDisbursmentPrimaryKey" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayDisbursmentSecondryKey" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayRemittancesPrimaryKey" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayRemittancesSecondryKey" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayRemittanceWithNewCapabilitiesPrimaryKey" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPayRemittanceWithNewCapabilitiesSecondryKey" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MomoPaySMSVersion" integer NOT NULL DEFAULT 0;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "MoMoPayTargetEnvironment" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "ServerPort" integer NOT NULL DEFAULT 0;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "SSLCertPassword" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "StoreId" bigint;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "TPClientId" bigint;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "TPEncryptionKey" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "TPMerchantId" bigint;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "TPMerchantName" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "ConnectionTimeout" integer NOT NULL DEFAULT 0;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "Isconnected" boolean NOT NULL DEFAULT false;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "ManualCheckStatus" boolean NOT NULL DEFAULT false;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "ReadTimeout" integer NOT NULL DEFAULT 0;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "SamsungPayAPI" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "SamsungPaySDKJS" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "ServerIP" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "ServerIP2" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "ServerPort2" integer NOT NULL DEFAULT 0;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "SSLCertData" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "SSLCertFile" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "TPClientSecret" text;
-ALTER TABLE "HostsCommunicator" ADD COLUMN IF NOT EXISTS "WriteTimeout" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "MessageType" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "AdditionalExternalRequest" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "APIKey" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "APIReferenceId" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "ExternalRequest" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "ExternalResponse" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "MoMoPayAPIToken" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "MoMoPayVersionTwoToken" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "AdditionalExternalResponse" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "APIUserId" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "APIUserPassword" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "ClientId" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "ClientSecret" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "CollectionWithNewCapabilitiesPrimaryKey" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "CollectionWithNewCapabilitiesSecondryKey" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "CorrelationId" bigint;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "CountryCode" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "IsMiGSEnabled" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "MomoPayCollectionDraftCapabilitiesPrimaryKey" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "MomoPayCollectionDraftCapabilitiesSecondryKey" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "MomoPayCollectionPrimaryKey" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "MomoPayCollectionSecondryKey" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "MomoPayDisbursementWithNewCapabilitiesPrimaryKey" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "MomoPayDisbursementWithNewCapabilitiesSecondryKey" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "MomoPayDisbursmentPrimaryKey" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "MomoPayDisbursmentSecondryKey" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "MomoPayRemittancesPrimaryKey" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "MomoPayRemittancesSecondryKey" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "MomoPayRemittanceWithNewCapabilitiesPrimaryKey" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "MomoPayRemittanceWithNewCapabilitiesSecondryKey" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "MomoPaySMSVersion" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "MoMoPayTargetEnvironment" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "SSLCertPassword" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "StoreId" bigint;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "TPClientId" bigint;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "TPEncryptionKey" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "TPMerchantId" bigint;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "TPMerchantName" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "Isconnected" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "ManualCheckStatus" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "SamsungPayAPI" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "SamsungPaySDKJS" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "SSLCertData" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "SSLCertFile" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "TPClientSecret" text;
 
 CREATE TABLE IF NOT EXISTS "BankCommunicator" (
     "BankId" bigserial PRIMARY KEY,
@@ -1449,3 +1451,38 @@ WHERE NOT EXISTS (SELECT 1 FROM "TransactionTypes" t WHERE t."TransactionTypeId"
 INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
 SELECT 'PathToSaveExportFiles', 'exports'
 WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = 'PathToSaveExportFiles' AND c."BankId" IS NULL);
+
+-- Message formats of the hosts (ids as Common.Constants.MessageFormat), each with the message type that picks its communicator
+-- in HostsCommunicatorFactory: 1 ISO, 2 middleware, 3 HTTP, 4 host API, 5 SOAP, 6 NPS.
+INSERT INTO "CommunicationMessageFormat" ("Id", "Name", "MessageTypeId")
+SELECT v.id, v.name, v.type FROM (VALUES
+    (1, 'ACIWorldWide', 1),
+    (2, 'BankNotification', 3),
+    (3, 'CyberSource', 4),
+    (4, 'CyButeNGeniusOnline', 3),
+    (5, 'ECommerce', 2),
+    (6, 'EPG', 4),
+    (7, 'FSS', 1),
+    (8, 'InvoiceCloud', 3),
+    (9, 'MiGS', 4),
+    (10, 'MOMOPayNotification', 3),
+    (11, 'MPGS', 4),
+    (12, 'POS', 1),
+    (13, 'POS_NPS', 6),
+    (14, 'STC', 3),
+    (15, 'Telr', 3),
+    (16, 'Thawani', 3),
+    (17, 'VISA', 1),
+    (18, 'VisaBankNotification', 3),
+    (19, 'TXN_ApplePay_API', 4),
+    (20, 'TXN_Benefit_API', 4),
+    (21, 'TXN_CyberSource_API', 4),
+    (22, 'TXN_EPG_API', 4),
+    (23, 'TXN_FD_SOAP_WS', 5),
+    (24, 'TXN_MOMOPayAPI', 4),
+    (25, 'TXN_MOMOPayNotificationAPI', 4),
+    (26, 'TXN_RENMETECTouchPoints_API', 4),
+    (27, 'TXN_Samsung_API', 4),
+    (28, 'TXN_UPG_API', 4),
+    (29, 'TXN_YELLOWBIRDAPI', 4)) AS v(id, name, type)
+WHERE NOT EXISTS (SELECT 1 FROM "CommunicationMessageFormat" f WHERE f."Id" = v.id);

@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+using Common.DbPropertyLayer;
+using Framework.Definitions.Transform;
+
+namespace Common.Message.HostMessages
+{
+    public class GetNewHostIdRes : TransformResponseBase
+    {
+        public int HostId { get; set; }
+    }
+}

@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Common.Constants;
+using Common.DbPropertyLayer;
+using Common.Message.HostMessages;
+using Framework.Core;
+using Framework.Definitions;
+using SOLRANEX.DBHelper;
+using SOLRANEX.HostsCommunicatorEngine;
+using SOLRANEX.Services.Transform;
+using Xunit;
+
+namespace SOLRANEX.Tests
+{
+    public class HostServiceTests
+    {
+        private static readonly Random Numbers = new Random();
+
+        /// <summary>
+        /// Saves a new gateway of the format, with one BIN, through the service; answers its ref id
+        /// </summary>
+        private static int SaveGateway(UserProfile user, string name, MessageFormat format, int bin)
+        {
+            var hostId = new HostService().GetAvailableHostId(new GetNewHostIdReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId }).HostId;
+            var response = new HostService().Save(new SaveHostReq
+            {
+                CurrentUserId = user.UserId,
+                SessionId = user.CurrentSessionId,
+                Host = new Host { HostId = hostId, HostName = name, ServerIp1 = "127.0.0.1", ServerPort1 = 8095, IsGateway = true, CommunicationMessageFormatId = (int)format },
+                HostBINs = new List<HostBINs> { new HostBINs { BIN = bin } }
+            });
+            Assert.Equal(SuccessEnum.Success, response.Success);
+            return response.HostId;
+        }
+
+        [Fact]
+        public void Save_stores_the_host_with_the_type_of_its_format_and_its_BINs_and_the_communicators_use_it()
+        {
+            var user = Database.SignedInUser();
+            var name = "MPGS " + Guid.NewGuid().ToString("N");
+            var bin = Numbers.Next(100000000, 999999999);
+
+            var hostRefId = SaveGateway(user, name, MessageFormat.MPGS, bin);
+            var fetched = new HostService().Fetch(new FetchHostReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, HostName = name });
+
+            Assert.Equal(hostRefId, fetched.Host.HostRefId);
+            Assert.Equal(4, fetched.Host.CommuncationMessageTypeId);
+            Assert.Equal(new[] { bin }, fetched.HostBINsList.Select(b => b.BIN));
+            var communicator = MWServer.Instance.HostsFactory.GetHost(fetched.Host.HostId);
+            Assert.IsType<MPGSHostsCommunicator>(communicator);
+            Assert.Equal("127.0.0.1", communicator.ServerIP);
+            Assert.Equal(8095, communicator.ServerPort);
+        }
+
+        [Fact]
+        public void Save_refuses_a_BIN_that_another_host_has()
+        {
+            var user = Database.SignedInUser();
+            var bin = Numbers.Next(100000000, 999999999);
+            SaveGateway(user, "first " + Guid.NewGuid().ToString("N"), MessageFormat.MPGS, bin);
+
+            var response = new HostService().Save(new SaveHostReq
+            {
+                CurrentUserId = user.UserId,
+                SessionId = user.CurrentSessionId,
+                Host = new Host { HostName = "second", CommunicationMessageFormatId = (int)MessageFormat.MPGS },
+                HostBINs = new List<HostBINs> { new HostBINs { BIN = bin } }
+            });
+
+            Assert.Equal(SuccessEnum.Failure, response.Success);
+            Assert.Equal("The following BINs already exist: " + bin, response.Errors.Single());
+        }
+
+        [Fact]
+        public void FetchAll_and_Search_find_the_gateways_by_kind_and_name()
+        {
+            var user = Database.SignedInUser();
+            var name = "Gateway " + Guid.NewGuid().ToString("N");
+            var migs = SaveGateway(user, name + " MiGS", MessageFormat.MiGS, Numbers.Next(100000000, 999999999));
+            var epg = SaveGateway(user, name + " EPG", MessageFormat.EPG, Numbers.Next(100000000, 999999999));
+
+            var all = new HostService().FetchAll(new FetchAllHostReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, IsGetway = true, IsMIGSMPGS = true });
+            var search = new HostService().Search(new SearchHostReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, HostName = name, DisplayLength = 1 });
+
+            Assert.Contains(all.Hosts, h => h.HostRefId == epg);
+            Assert.Contains(all.HostsMigsMpgs, h => h.HostRefId == migs);
+            Assert.DoesNotContain(all.HostsMigsMpgs, h => h.HostRefId == epg);
+            Assert.Single(search.Hosts);
+            Assert.Equal(2, search.TotalCount);
+        }
+
+        [Fact]
+        public void ValidateHostWithMerchant_tells_whether_a_merchant_account_names_the_host_through_its_bank()
+        {
+            var user = Database.SignedInUser();
+            var hostRefId = SaveGateway(user, "attached " + Guid.NewGuid().ToString("N"), MessageFormat.MPGS, Numbers.Next(100000000, 999999999));
+            var request = new ValidateHostWithMerchantReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, HostRefId = hostRefId };
+
+            Assert.False(new HostService().ValidateHostWithMerchant(request).isAttachedToMerchant);
+
+            var bankHostId = DataAccess.Insert(new BankHost { BankId = 1, HostRefId = hostRefId }, "Id");
+            DataAccess.Insert(new MPGSAccount { BankId = 1, MerchantRefId = 1, BankHostId = (int)bankHostId }, "Id");
+
+            Assert.True(new HostService().ValidateHostWithMerchant(request).isAttachedToMerchant);
+        }
+    }
+}
