@@ -26,10 +26,10 @@ namespace Common.Constants
         TXN_EPG_API,
         TXN_FD_SOAP_WS,
         TXN_MOMOPayAPI,
-        TXN_MOMOPayNotificationAPI,
         TXN_RENMETECTouchPoints_API,
         TXN_Samsung_API,
         TXN_UPG_API,
         TXN_YELLOWBIRDAPI,
+        TXN_MOMOPayNotificationAPI = MOMOPayNotification,
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using SOLRANEX.DBHelper;
 using SOLRANEX.HostsCommunicatorEngine;
 
@@ -30,11 +31,14 @@ namespace Framework.Core
 
         public void InitMWServer(string applicationPath)
         {
-            HostsFactory = new HostsCommunicatorFactory
+            var factory = new HostsCommunicatorFactory
             {
                 HostsList = DataAccess.Query<HostsCommunicator>("SELECT *, \"ServerIp1\" AS \"ServerIP\", \"ServerPort1\" AS \"ServerPort\", " +
                     "COALESCE(\"CommunicationMessageFormatId\", 0) AS \"MessageFormat\" FROM \"Host\"")
             };
+            // the hosts are kept as the communicators that talk to them
+            factory.HostsList = factory.HostsList.Select(h => factory.GetHost(h.HostID) ?? h).ToList();
+            HostsFactory = factory;
             BankFactory = new BankCommunicatorFactory();
         }
     }

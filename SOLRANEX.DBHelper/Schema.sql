@@ -1465,7 +1465,7 @@ SELECT v.id, v.name, v.type FROM (VALUES
     (7, 'FSS', 1),
     (8, 'InvoiceCloud', 3),
     (9, 'MiGS', 4),
-    (10, 'MOMOPayNotification', 3),
+    (10, 'MOMOPayNotification', 4),
     (11, 'MPGS', 4),
     (12, 'POS', 1),
     (13, 'POS_NPS', 6),
@@ -1480,9 +1480,8 @@ SELECT v.id, v.name, v.type FROM (VALUES
     (22, 'TXN_EPG_API', 4),
     (23, 'TXN_FD_SOAP_WS', 5),
     (24, 'TXN_MOMOPayAPI', 4),
-    (25, 'TXN_MOMOPayNotificationAPI', 4),
-    (26, 'TXN_RENMETECTouchPoints_API', 4),
-    (27, 'TXN_Samsung_API', 4),
-    (28, 'TXN_UPG_API', 4),
-    (29, 'TXN_YELLOWBIRDAPI', 4)) AS v(id, name, type)
+    (25, 'TXN_RENMETECTouchPoints_API', 4),
+    (26, 'TXN_Samsung_API', 4),
+    (27, 'TXN_UPG_API', 4),
+    (28, 'TXN_YELLOWBIRDAPI', 4)) AS v(id, name, type)
 WHERE NOT EXISTS (SELECT 1 FROM "CommunicationMessageFormat" f WHERE f."Id" = v.id);

@@ -1,9 +1,10 @@
 #!/usr/bin/env python3
-"""Stand-in for the SMS gateways (Vodafone's XML API, UPG's SMS service) that can't be had here.
+"""Stand-in for the SMS gateways (Vodafone's XML API, UPG's SMS service, MoMo Pay's notification API) that can't be had here.
 
 It listens on 127.0.0.1 (port from the first argument, 8092 by default). A POST is an SMS to send: the receiver
-and text are read from the request (Vodafone's XML <ReceiverMSISDN>/<SMSText>, or JSON toMobileNumber/smsMessage),
-kept, and answered as the gateway answers a message it took (<ResultStatus>SUCCESS</ResultStatus>).
+and text are read from the request (Vodafone's XML <ReceiverMSISDN>/<SMSText>, JSON toMobileNumber/smsMessage, or
+MoMo Pay's JSON to/body), kept, and answered as the gateway answers a message it took (<ResultStatus>SUCCESS</ResultStatus>;
+MoMo Pay: statusCode 0000, or 4000 where the receiver or text is missing).
 GET /messages?to=<mobile> returns the texts sent to that mobile, newest last, as a JSON list.
 """
 import json
@@ -20,6 +21,13 @@ class Handler(BaseHTTPRequestHandler):
         body = self.rfile.read(int(self.headers.get("Content-Length") or 0)).decode("utf-8", "replace")
         if body.lstrip().startswith("{"):
             data = json.loads(body)
+            if "body" in data or "to" in data:
+                if not data.get("to") or not data.get("body"):
+                    self.answer(200, "application/json", json.dumps({"statusCode": "4000", "statusDescription": "Receiver or message missing"}))
+                    return
+                sent.append({"to": data["to"].lstrip("+"), "text": data["body"]})
+                self.answer(200, "application/json", json.dumps({"statusCode": "0000", "statusDescription": "Message sent to " + data["to"]}))
+                return
             sent.append({"to": data.get("toMobileNumber"), "text": data.get("smsMessage")})
             self.answer(200, "application/json", json.dumps({"status": "SUCCESS"}))
             return

@@ -4,6 +4,7 @@ using System.Linq;
 using Common.Constants;
 using Common.DbPropertyLayer;
 using Common.Message.HostMessages;
+using Common.Message.UserMessages;
 using Framework.Core;
 using Framework.Definitions;
 using SOLRANEX.DBHelper;
@@ -103,6 +104,30 @@ namespace SOLRANEX.Tests
             DataAccess.Insert(new MPGSAccount { BankId = 1, MerchantRefId = 1, BankHostId = (int)bankHostId }, "Id");
 
             Assert.True(new HostService().ValidateHostWithMerchant(request).isAttachedToMerchant);
+        }
+
+        [Fact]
+        public void A_bank_user_signing_in_gets_the_OTP_through_the_banks_MoMo_Pay_notification_host()
+        {
+            var admin = Database.SignedInUser();
+            var bankId = DataAccess.Insert(new Bank { Name = "MoMo bank", IsActive = true, InsertionDate = DateTime.Now }, "Id");
+            var host = new Host { HostId = Numbers.Next(100000, 999999), HostName = "MoMo Pay notifications", ServerIp1 = "http://127.0.0.1", ServerPort1 = 8092, CommunicationMessageFormatId = (int)MessageFormat.MOMOPayNotification };
+            host.HostRefId = (int)DataAccess.Insert(host, "HostRefId");
+            DataAccess.Execute("UPDATE \"Host\" SET \"MomoPaySMSVersion\" = 1 WHERE \"HostRefId\" = @HostRefId", host);
+            Assert.Equal(SuccessEnum.Success, Users.Post<SaveHostRes>("HostService", "Save", new SaveHostReq { CurrentUserId = admin.UserId, SessionId = admin.CurrentSessionId, Host = host }).Success);
+            DataAccess.Insert(new BankConfiguration { BankId = bankId, HostRefIdForNotification = host.HostRefId }, "Id");
+            DataAccess.Insert(new ConfParameter { BankId = bankId, ParamName = ConfParameterConstants.ActiveSMSApi, ParamValue = SMSAPIType.BankNotificationSMSManager.ToString() }, "Id");
+            var user = Users.WithAccount("Secret-123");
+            user.BankId = bankId;
+            UserProfileDBHelper.SaveUserProfile(user);
+
+            var login = Users.Post<UserLoginRes>("UserService", "UserLogin", new UserLoginReq { UserName = user.UserName, Password = "Secret-123" });
+
+            Assert.Equal(SuccessEnum.Success, login.Success);
+            Assert.NotNull(Users.LastOtp(user.Phone));
+            var log = DataAccess.QueryFirst<SmsLog>("SELECT * FROM \"SmsLog\" WHERE \"MobileNumber\" = @Phone", user);
+            Assert.Equal(SMSAPIType.MOMOPay.ToString(), log.SMSAPIType);
+            Assert.Equal("Message sent to +" + user.Phone, log.Status);
         }
     }
 }

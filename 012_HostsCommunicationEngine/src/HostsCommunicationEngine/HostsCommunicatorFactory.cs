@@ -64,6 +64,10 @@ namespace SOLRANEX.HostsCommunicatorEngine
                         {
                             communicator = new YellowBirdDeliveryCommunicator();
                         }
+                        else if (host.MessageFormat == MessageFormat.TXN_MOMOPayNotificationAPI)
+                        {
+                            communicator = new MOMOPayNotificationCommunicator();
+                        }
                         else
                         {
                             communicator = new MPGSHostsCommunicator();

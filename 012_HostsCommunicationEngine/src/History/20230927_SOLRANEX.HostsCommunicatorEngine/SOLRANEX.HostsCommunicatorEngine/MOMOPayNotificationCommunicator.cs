@@ -223,7 +223,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
                     }
                 }
             }
-            return null;
+            return response;
         }
     }
 }
