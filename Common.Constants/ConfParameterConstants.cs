@@ -16,7 +16,6 @@ namespace Common.Constants
         public const string IvasSMSpassword = "IvasSMSpassword";
         public const string LogOutTimeOut = "LogOutTimeOut";
         public const string MaintenanceMode = "MaintenanceMode";
-        public const string SettlementMode = "SettlementMode";
         public const string DefaultCurrency = "DefaultCurrency";
         public const string PWMSServiceUrl = "PWMSServiceUrl";
         public const string AcquirerFeesPercentage = "AcquirerFeesPercentage";
@@ -80,5 +79,7 @@ namespace Common.Constants
         public const string UsersNotLoginForPastDays = "UsersNotLoginForPastDays";
         public const string VerificationCodeExpiryTime = "VerificationCodeExpiryTime";
         public const string PathToSaveLogs = "PathToSaveLogs";
+        public const string IsSettlementMode = "IsSettlementMode";
+        public const string UpdateSystemModeExternalSecretKey = "UpdateSystemModeExternalSecretKey";
     }
 }

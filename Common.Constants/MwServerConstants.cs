@@ -57,5 +57,8 @@ namespace Common.Constants
         public const string UserName = "UserName";
         public const string UserRole = "UserRole";
         public const string ServerConnectionError = "ServerConnectionError";
+        public const string InvalidUpdateMaintenanceMode = "InvalidUpdateMaintenanceMode";
+        public const string InvalidUpdateSettlementMode = "InvalidUpdateSettlementMode";
+        public const string SystemModeValue = "SystemModeValue";
     }
 }

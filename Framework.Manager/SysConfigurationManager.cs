@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Common.Constants;
 using Common.DbPropertyLayer;
 using SOLRANEX.DBHelper;
@@ -34,12 +35,28 @@ namespace Framework.Manager
 
         public static ConfParameter GetSettlementMode(long bankId)
         {
-            return GetConfParameter(ConfParameterConstants.SettlementMode, bankId);
+            return GetConfParameter(ConfParameterConstants.IsSettlementMode, bankId);
         }
 
         public static ConfParameter GetDefaultCurrency(long bankId)
         {
             return GetConfParameter(ConfParameterConstants.DefaultCurrency, bankId);
+        }
+
+        /// <summary>
+        /// The banks' own settlement-mode parameters
+        /// </summary>
+        public static List<ConfParameter> GetSettlementModeForAllBanks()
+        {
+            return DataAccess.Query<ConfParameter>("SELECT * FROM \"ConfParameter\" WHERE \"ParamName\" = @name AND \"BankId\" IS NOT NULL ORDER BY \"BankId\"",
+                new { name = ConfParameterConstants.IsSettlementMode });
+        }
+
+        /// <summary>
+        /// The parameters are read from the database at each call: nothing is kept to reload
+        /// </summary>
+        public static void ReloadAllConfParameters()
+        {
         }
     }
 }

@@ -955,6 +955,22 @@ ALTER TABLE "SearchSystemLog" ADD COLUMN IF NOT EXISTS "ID" bigint NOT NULL DEFA
 ALTER TABLE "SearchSystemLog" ADD COLUMN IF NOT EXISTS "ParentEventLogId" bigint;
 ALTER TABLE "SearchSystemLog" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
 
+CREATE TABLE IF NOT EXISTS "ShadowBalance" (
+    "Id" bigserial PRIMARY KEY,
+    "MerchantRefId" integer NOT NULL DEFAULT 0,
+    "BankId" bigint,
+    "RunningCR" numeric NOT NULL DEFAULT 0,
+    "RunningDR" numeric NOT NULL DEFAULT 0,
+    "RunningCRCount" integer NOT NULL DEFAULT 0,
+    "RunningDRCount" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "ShadowBalance" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "ShadowBalance" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "ShadowBalance" ADD COLUMN IF NOT EXISTS "RunningCR" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "ShadowBalance" ADD COLUMN IF NOT EXISTS "RunningDR" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "ShadowBalance" ADD COLUMN IF NOT EXISTS "RunningCRCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "ShadowBalance" ADD COLUMN IF NOT EXISTS "RunningDRCount" integer NOT NULL DEFAULT 0;
+
 CREATE TABLE IF NOT EXISTS "ShadowBalanceAudit" (
     "Id" bigserial PRIMARY KEY,
     "AuditMessage" text,
@@ -1389,7 +1405,7 @@ ALTER TABLE "BankCommunicator" ADD COLUMN IF NOT EXISTS "IsActive" boolean NOT N
 
 -- Seed rows that the jobs need to start: the configuration parameters the framework reads, and lookups.
 INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
-SELECT v.name, v.value FROM (VALUES ('LogOutTimeOut', '30'), ('MaintenanceMode', 'false'), ('DefaultCurrency', '818')) AS v(name, value)
+SELECT v.name, v.value FROM (VALUES ('LogOutTimeOut', '30'), ('MaintenanceMode', 'false'), ('IsSettlementMode', 'false'), ('DefaultCurrency', '818')) AS v(name, value)
 WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = v.name AND c."BankId" IS NULL);
 
 INSERT INTO "Currency" ("Id", "Name", "DecimalPlace")

@@ -6,7 +6,7 @@ namespace SOLRANEX.DBHelper
     {
         public static SystemPrefrence GetSystemPrefrenceForBank(long? bankId)
         {
-            return DataAccess.QueryFirst<SystemPrefrence>("SELECT * FROM \"SystemPrefrence\" WHERE \"BankId\" = @bankId", new { bankId });
+            return DataAccess.QueryFirst<SystemPrefrence>("SELECT * FROM \"SystemPrefrence\" WHERE \"BankId\" = @bankId ORDER BY \"Id\" DESC", new { bankId });
         }
 
         /// <summary>
