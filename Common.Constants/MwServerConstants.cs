@@ -60,5 +60,6 @@ namespace Common.Constants
         public const string InvalidUpdateMaintenanceMode = "InvalidUpdateMaintenanceMode";
         public const string InvalidUpdateSettlementMode = "InvalidUpdateSettlementMode";
         public const string SystemModeValue = "SystemModeValue";
+        public const string InvalidSurveyData = "InvalidSurveyData";
     }
 }

@@ -11,5 +11,6 @@ namespace Framework.Definitions
         YES = Success,
         Successful = Success,
         Failure = Fail,
+        True = Success,
     }
 }

@@ -894,6 +894,28 @@ ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "SystemName" text;
 ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "UserName" text;
 ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "UserRoleName" text;
 
+CREATE TABLE IF NOT EXISTS "QuestionsAnswerForSurvey" (
+    "Id" bigserial PRIMARY KEY,
+    "QuestionsForSurveyId" bigint NOT NULL DEFAULT 0,
+    "QuestionAnswer" text,
+    "QuestionAnswerAR" text
+);
+ALTER TABLE "QuestionsAnswerForSurvey" ADD COLUMN IF NOT EXISTS "QuestionsForSurveyId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "QuestionsAnswerForSurvey" ADD COLUMN IF NOT EXISTS "QuestionAnswer" text;
+ALTER TABLE "QuestionsAnswerForSurvey" ADD COLUMN IF NOT EXISTS "QuestionAnswerAR" text;
+
+CREATE TABLE IF NOT EXISTS "QuestionsForSurvey" (
+    "Id" bigserial PRIMARY KEY,
+    "QuestionTitle" text,
+    "QuestionTitleAr" text,
+    "QuestionType" integer NOT NULL DEFAULT 0,
+    "TotalCount" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "QuestionsForSurvey" ADD COLUMN IF NOT EXISTS "QuestionTitle" text;
+ALTER TABLE "QuestionsForSurvey" ADD COLUMN IF NOT EXISTS "QuestionTitleAr" text;
+ALTER TABLE "QuestionsForSurvey" ADD COLUMN IF NOT EXISTS "QuestionType" integer NOT NULL DEFAULT 0;
+ALTER TABLE "QuestionsForSurvey" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+
 CREATE TABLE IF NOT EXISTS "SearchCommunicationLog" (
     "BatchId" bigint,
     "ExternalRequest" text,
@@ -1025,6 +1047,28 @@ CREATE TABLE IF NOT EXISTS "State" (
     "Id" bigserial PRIMARY KEY
 );
 ALTER TABLE "State" ADD COLUMN IF NOT EXISTS "Name" text;
+
+CREATE TABLE IF NOT EXISTS "Survey" (
+    "Id" bigserial PRIMARY KEY,
+    "Title" text,
+    "IsActive" boolean NOT NULL DEFAULT false,
+    "CreateDate" timestamp NOT NULL DEFAULT now(),
+    "TotalCount" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "Survey" ADD COLUMN IF NOT EXISTS "Title" text;
+ALTER TABLE "Survey" ADD COLUMN IF NOT EXISTS "IsActive" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Survey" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "Survey" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "SurveyQuestion" (
+    "Id" bigserial PRIMARY KEY,
+    "SurveyId" bigint NOT NULL DEFAULT 0,
+    "QuestionId" integer NOT NULL DEFAULT 0,
+    "QuestionOrder" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "SurveyQuestion" ADD COLUMN IF NOT EXISTS "SurveyId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "SurveyQuestion" ADD COLUMN IF NOT EXISTS "QuestionId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SurveyQuestion" ADD COLUMN IF NOT EXISTS "QuestionOrder" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "SystemEventLog" (
     "Id" bigserial PRIMARY KEY,
@@ -1328,6 +1372,28 @@ ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "Status" bigint NOT NULL DEFA
 ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "TerminalNodeId" integer;
 ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "IsDeleted" boolean NOT NULL DEFAULT false;
 ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp;
+
+CREATE TABLE IF NOT EXISTS "UserProfileSurveysAnswer" (
+    "Id" bigserial PRIMARY KEY,
+    "SurveyId" bigint NOT NULL DEFAULT 0,
+    "UserId" bigint NOT NULL DEFAULT 0,
+    "CreateDate" timestamp NOT NULL DEFAULT now()
+);
+ALTER TABLE "UserProfileSurveysAnswer" ADD COLUMN IF NOT EXISTS "SurveyId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "UserProfileSurveysAnswer" ADD COLUMN IF NOT EXISTS "UserId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "UserProfileSurveysAnswer" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
+
+CREATE TABLE IF NOT EXISTS "UserProfileSurveysAnswerDetail" (
+    "Id" bigserial PRIMARY KEY,
+    "UserProfileSurveysAnswerId" bigint NOT NULL DEFAULT 0,
+    "SurveyQuestionId" bigint NOT NULL DEFAULT 0,
+    "QuestionsAnswerForSurveyId" bigint,
+    "AnswerValue" text
+);
+ALTER TABLE "UserProfileSurveysAnswerDetail" ADD COLUMN IF NOT EXISTS "UserProfileSurveysAnswerId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "UserProfileSurveysAnswerDetail" ADD COLUMN IF NOT EXISTS "SurveyQuestionId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "UserProfileSurveysAnswerDetail" ADD COLUMN IF NOT EXISTS "QuestionsAnswerForSurveyId" bigint;
+ALTER TABLE "UserProfileSurveysAnswerDetail" ADD COLUMN IF NOT EXISTS "AnswerValue" text;
 
 CREATE TABLE IF NOT EXISTS "UsersInRoles" (
     "Id" bigserial PRIMARY KEY,

@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+using Common.DbPropertyLayer;
+using Framework.Definitions.Transform;
+
+namespace Common.Message.SurveyMessages
+{
+    public class FetchAllSurveyQuestionsReq : TransformRequestBase
+    {
+        public long? SurveyId { get; set; }
+    }
+}

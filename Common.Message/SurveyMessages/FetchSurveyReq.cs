@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+using Common.DbPropertyLayer;
+using Framework.Definitions.Transform;
+
+namespace Common.Message.SurveyMessages
+{
+    public class FetchSurveyReq : TransformRequestBase
+    {
+        public long Id { get; set; }
+    }
+}

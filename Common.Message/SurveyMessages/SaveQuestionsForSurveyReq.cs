@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using Common.DbPropertyLayer;
+using Framework.Definitions.Transform;
+
+namespace Common.Message.SurveyMessages
+{
+    public class SaveQuestionsForSurveyReq : TransformRequestBase
+    {
+        public QuestionsForSurvey QuestionForSurvey { get; set; }
+        public List<QuestionsAnswerForSurvey> QuestionsAnswerForSurvey { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+using Common.DbPropertyLayer;
+using Framework.Definitions.Transform;
+
+namespace Common.Message.SurveyMessages
+{
+    public class SaveSurveyQuestionsRes : TransformResponseBase
+    {
+    }
+}
