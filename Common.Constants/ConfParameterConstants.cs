@@ -81,5 +81,9 @@ namespace Common.Constants
         public const string PathToSaveLogs = "PathToSaveLogs";
         public const string IsSettlementMode = "IsSettlementMode";
         public const string UpdateSystemModeExternalSecretKey = "UpdateSystemModeExternalSecretKey";
+        public const string CutoverNPSEnvVar = "CutoverNPSEnvVar";
+        public const string NPSIsLogoff = "NPSIsLogoff";
+        public const string NPSListnerEnabled = "NPSListnerEnabled";
+        public const string UseNPSLogin = "UseNPSLogin";
     }
 }

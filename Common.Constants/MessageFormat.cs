@@ -30,6 +30,7 @@ namespace Common.Constants
         TXN_Samsung_API,
         TXN_UPG_API,
         TXN_YELLOWBIRDAPI,
+        Solranex2FormatISO,
         TXN_MOMOPayNotificationAPI = MOMOPayNotification,
     }
 }

@@ -35,6 +35,7 @@ namespace SOLRANEX.Tests
             StartUnlessListening(SmsGatewayPort, "exec python3 stubs/sms-gateway.py " + SmsGatewayPort, root);
             StartUnlessListening(MailServerPort, "exec python3 stubs/mail-server.py " + MailServerPort, root);
             StartUnlessListening(8094, "exec python3 stubs/pwms.py 8094", root);
+            StartUnlessListening(8097, "exec python3 stubs/nps.py 8097", root);
             StartUnlessListening(8080, "exec mono SOLRANEX.Host/bin/Debug/net48/SOLRANEX.Host.exe", root);
         }
 
