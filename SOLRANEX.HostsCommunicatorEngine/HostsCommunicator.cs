@@ -84,7 +84,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
         public long? TPMerchantId { get; set; }
         public string TPMerchantName { get; set; }
         public int ConnectionTimeout { get; set; }
-        public bool Isconnected { get; set; }
+        public virtual bool Isconnected { get; set; }
         public bool ManualCheckStatus { get; set; }
         public int ReadTimeout { get; set; }
         public string SamsungPayAPI { get; set; }

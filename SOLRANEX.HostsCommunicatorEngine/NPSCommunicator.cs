@@ -26,6 +26,15 @@ namespace SOLRANEX.HostsCommunicatorEngine
         private TcpClient client;
         private int trace;
 
+        /// <summary>
+        /// Whether the socket is connected: the hosts table's value, copied on each reload, is not taken
+        /// </summary>
+        public override bool Isconnected
+        {
+            get { return client != null && client.Connected; }
+            set { }
+        }
+
         public DateTime? CutoverDate { get; set; }
         public string CutoverResponse { get; set; }
         public string LogOffResponse { get; set; }

@@ -19,11 +19,11 @@ namespace SOLRANEX.Tests
         private static readonly Random Numbers = new Random();
 
         /// <summary>
-        /// Saves a new gateway of the format, with one BIN, through the service; answers its ref id
+        /// Saves a new gateway of the format, with one BIN, through the service, under a host id far from the NPS host's; answers its ref id
         /// </summary>
         private static int SaveGateway(UserProfile user, string name, MessageFormat format, int bin)
         {
-            var hostId = new HostService().GetAvailableHostId(new GetNewHostIdReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId }).HostId;
+            var hostId = Numbers.Next(1000, 999999);
             var response = new HostService().Save(new SaveHostReq
             {
                 CurrentUserId = user.UserId,
@@ -42,6 +42,8 @@ namespace SOLRANEX.Tests
             var name = "MPGS " + Guid.NewGuid().ToString("N");
             var bin = Numbers.Next(100000000, 999999999);
 
+            var available = new HostService().GetAvailableHostId(new GetNewHostIdReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId }).HostId;
+            Assert.Null(HostsDBHelper.GetHostByHostId(available));
             var hostRefId = SaveGateway(user, name, MessageFormat.MPGS, bin);
             var fetched = new HostService().Fetch(new FetchHostReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, HostName = name });
 
