@@ -17,12 +17,7 @@ namespace SOLRANEX.DBHelper
         {
             amsBalance.Balance += trxnNetAmount;
             amsBalance.LastUpdateDate = DateTime.Now;
-            if (amsBalance.AMSBalanceId > 0)
-            {
-                DataAccess.Update(amsBalance, "AMSBalanceId");
-                return amsBalance.AMSBalanceId;
-            }
-            return amsBalance.AMSBalanceId = DataAccess.Insert(amsBalance, "AMSBalanceId");
+            return amsBalance.AMSBalanceId = DataAccess.Save(amsBalance, "AMSBalanceId");
         }
     }
 }

@@ -14,12 +14,7 @@ namespace SOLRANEX.DBHelper
         /// </summary>
         public static int SaveAMSTransaction(AMSTransactions data)
         {
-            if (data.AMSTransactionId > 0)
-            {
-                DataAccess.Update(data, "AMSTransactionId");
-                return data.AMSTransactionId;
-            }
-            return (int)DataAccess.Insert(data, "AMSTransactionId");
+            return (int)DataAccess.Save(data, "AMSTransactionId");
         }
     }
 }

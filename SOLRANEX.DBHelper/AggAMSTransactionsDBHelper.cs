@@ -14,12 +14,7 @@ namespace SOLRANEX.DBHelper
         /// </summary>
         public static int SaveAggAMSTransaction(AggAMSTransaction transaction)
         {
-            if (transaction.AMSTransactionId > 0)
-            {
-                DataAccess.Update(transaction, "AMSTransactionId");
-                return transaction.AMSTransactionId;
-            }
-            return (int)DataAccess.Insert(transaction, "AMSTransactionId");
+            return (int)DataAccess.Save(transaction, "AMSTransactionId");
         }
     }
 }

@@ -22,12 +22,7 @@ namespace SOLRANEX.DBHelper
         /// </summary>
         public static int SaveConfParameter(ConfParameter parameter)
         {
-            if (parameter.Id > 0)
-            {
-                DataAccess.Update(parameter, "Id");
-                return parameter.Id;
-            }
-            return (int)DataAccess.Insert(parameter, "Id");
+            return (int)DataAccess.Save(parameter, "Id");
         }
     }
 }

@@ -75,6 +75,20 @@ namespace SOLRANEX.DBHelper
             return Execute(sql, entity);
         }
 
+        /// <summary>
+        /// Updates the entity's row where its key is set (but the columns named to keep), else inserts it; returns its key
+        /// </summary>
+        public static long Save<T>(T entity, string key, params string[] keep)
+        {
+            var id = Convert.ToInt64(typeof(T).GetProperty(key).GetValue(entity));
+            if (id > 0)
+            {
+                Update(entity, key, keep);
+                return id;
+            }
+            return Insert(entity, key);
+        }
+
         public static IEnumerable<string> Columns(Type type)
         {
             return type.GetProperties(BindingFlags.Public | BindingFlags.Instance)

@@ -16,14 +16,7 @@ namespace SOLRANEX.DBHelper
 
         public static void SaveForgetPasswordTrialsAccount(ForgetPasswordTrialsAccounts trial)
         {
-            if (trial.Id > 0)
-            {
-                DataAccess.Update(trial, "Id");
-            }
-            else
-            {
-                DataAccess.Insert(trial, "Id");
-            }
+            DataAccess.Save(trial, "Id");
         }
     }
 }

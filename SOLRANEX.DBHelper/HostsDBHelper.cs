@@ -63,12 +63,7 @@ namespace SOLRANEX.DBHelper
         /// </summary>
         public static int SaveHost(Host host)
         {
-            if (host.HostRefId > 0)
-            {
-                DataAccess.Update(host, "HostRefId", "TotalCount");
-                return host.HostRefId;
-            }
-            return (int)DataAccess.Insert(host, "HostRefId");
+            return (int)DataAccess.Save(host, "HostRefId", "TotalCount");
         }
 
         /// <summary>

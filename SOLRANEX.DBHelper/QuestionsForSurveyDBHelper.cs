@@ -21,12 +21,7 @@ namespace SOLRANEX.DBHelper
         /// </summary>
         public static long SaveQuestionsForSurvey(QuestionsForSurvey question)
         {
-            if (question.Id > 0)
-            {
-                DataAccess.Update(question, "Id", "TotalCount");
-                return question.Id;
-            }
-            return DataAccess.Insert(question, "Id");
+            return DataAccess.Save(question, "Id", "TotalCount");
         }
 
         /// <summary>

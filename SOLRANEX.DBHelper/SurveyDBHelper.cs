@@ -16,13 +16,11 @@ namespace SOLRANEX.DBHelper
         /// </summary>
         public static long SaveSurvey(Survey survey)
         {
-            if (survey.Id > 0)
+            if (survey.Id <= 0)
             {
-                DataAccess.Update(survey, "Id", "CreateDate", "TotalCount");
-                return survey.Id;
+                survey.CreateDate = System.DateTime.Now;
             }
-            survey.CreateDate = System.DateTime.Now;
-            return DataAccess.Insert(survey, "Id");
+            return DataAccess.Save(survey, "Id", "CreateDate", "TotalCount");
         }
 
         /// <summary>

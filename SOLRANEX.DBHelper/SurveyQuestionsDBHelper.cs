@@ -16,12 +16,7 @@ namespace SOLRANEX.DBHelper
 
         public static void SaveSurveyQuestions(SurveyQuestion surveyQuestion)
         {
-            if (surveyQuestion.Id > 0)
-            {
-                DataAccess.Update(surveyQuestion, "Id");
-                return;
-            }
-            surveyQuestion.Id = DataAccess.Insert(surveyQuestion, "Id");
+            surveyQuestion.Id = DataAccess.Save(surveyQuestion, "Id");
         }
 
         public static void DeleteSurveyQuestions(long id)

@@ -14,12 +14,7 @@ namespace SOLRANEX.DBHelper
         /// </summary>
         public static long SaveSystemPrefrence(SystemPrefrence prefrence)
         {
-            if (prefrence.Id > 0)
-            {
-                DataAccess.Update(prefrence, "Id");
-                return prefrence.Id;
-            }
-            return DataAccess.Insert(prefrence, "Id");
+            return DataAccess.Save(prefrence, "Id");
         }
     }
 }

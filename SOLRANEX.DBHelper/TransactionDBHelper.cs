@@ -29,12 +29,7 @@ namespace SOLRANEX.DBHelper
         /// </summary>
         public static long SaveTransaction(Transaction transaction)
         {
-            if (transaction.ID > 0)
-            {
-                DataAccess.Update(transaction, "ID");
-                return transaction.ID;
-            }
-            return DataAccess.Insert(transaction, "ID");
+            return DataAccess.Save(transaction, "ID");
         }
     }
 }

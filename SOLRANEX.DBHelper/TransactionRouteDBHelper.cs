@@ -15,12 +15,7 @@ namespace SOLRANEX.DBHelper
 
         public static long SaveTransactionRoute(TransactionRoute route)
         {
-            if (route.Id > 0)
-            {
-                DataAccess.Update(route, "Id");
-                return route.Id;
-            }
-            return route.Id = DataAccess.Insert(route, "Id");
+            return route.Id = DataAccess.Save(route, "Id");
         }
 
         /// <summary>

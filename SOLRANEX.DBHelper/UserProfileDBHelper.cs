@@ -27,12 +27,7 @@ namespace SOLRANEX.DBHelper
         /// </summary>
         public static int SaveUserProfile(UserProfile profile)
         {
-            if (profile.UserId > 0)
-            {
-                DataAccess.Update(profile, "UserId", "CurrentSessionId", "IsOnline");
-                return profile.UserId;
-            }
-            return profile.UserId = (int)DataAccess.Insert(profile, "UserId");
+            return profile.UserId = (int)DataAccess.Save(profile, "UserId", "CurrentSessionId", "IsOnline");
         }
 
         /// <summary>
