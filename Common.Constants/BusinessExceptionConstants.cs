@@ -10,5 +10,6 @@ namespace Common.Constants
         public const string PasswordNotMatched = "The passwords differ.";
         public const string SetUserNameAndPassword = "Enter the user name and password.";
         public const string UserHasNoEmail = "The user has no e-mail address.";
+        public const string DeleteTerminalAtTahweelError = "DeleteTerminalAtTahweelError";
     }
 }

@@ -85,5 +85,9 @@ namespace Common.Constants
         public const string NPSIsLogoff = "NPSIsLogoff";
         public const string NPSListnerEnabled = "NPSListnerEnabled";
         public const string UseNPSLogin = "UseNPSLogin";
+        public const string MaxTerminalUserIds = "MaxTerminalUserIds";
+        public const string MinTerminalUserIds = "MinTerminalUserIds";
+        public const string ThreadCountBulkTerminalSave = "ThreadCountBulkTerminalSave";
+        public const string ThreadCountBulkTerminalValidation = "ThreadCountBulkTerminalValidation";
     }
 }

@@ -61,5 +61,8 @@ namespace Common.Constants
         public const string InvalidUpdateSettlementMode = "InvalidUpdateSettlementMode";
         public const string SystemModeValue = "SystemModeValue";
         public const string InvalidSurveyData = "InvalidSurveyData";
+        public const string InvalidMerchantId = "InvalidMerchantId";
+        public const string InvalidTerminalAquirerId = "InvalidTerminalAquirerId";
+        public const string NoAvailableMVisaDataExceedRange = "NoAvailableMVisaDataExceedRange";
     }
 }

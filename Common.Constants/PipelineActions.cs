@@ -18,5 +18,11 @@ namespace Common.Constants
         UserProfilePasswordChanged,
         UserProfileSaved,
         UserProfileUpdated,
+        CreateNew,
+        DELETE,
+        DeleteAction,
+        ModifyAction,
+        NEW,
+        UPDATE,
     }
 }

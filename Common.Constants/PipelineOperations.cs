@@ -10,5 +10,7 @@ namespace Common.Constants
         NONE,
         None,
         UserProfile,
+        DEPLOYTERMINAL,
+        TerminalEdit,
     }
 }

@@ -35,5 +35,7 @@ namespace Common.Constants
         SupportMerchantUser,
         TerminalAdmin,
         User,
+        Admin,
+        Terminal,
     }
 }

@@ -1,10 +1,28 @@
 namespace Common.Constants
 {
+    /// <summary>
+    /// The terminal types by the ids the terminals store; the names the parts use for one type share its id
+    /// </summary>
     public enum TerminalTypes
     {
-        EcommerceDynamicQR,
-        EcommerceMonthly,
-        EcommercePOS,
-        EcommerceStaticQR,
+        MobilePOS = 101,
+        Agent = 101,
+        FullPinPad = 101,
+        EcommerceMonthly = 101,
+        DesktopPOS = 102,
+        Attend = 102,
+        STOREOne = 102,
+        EcommerceStaticQR = 102,
+        PayLink = 103,
+        EcommerceDynamicQR = 103,
+        DigQR = 104,
+        POSM_POS = 104,
+        TahweelPay = 104,
+        EcommercePOS = 104,
+        Web = 105,
+        Cashier = 105,
+        VPos = 106,
+        POSM_POS_VPOS = 106,
+        VPOSALite = 106,
     }
 }

@@ -28,5 +28,7 @@ namespace Common.Constants
         public const string PasswordsNotMatched = "The new password and its confirmation differ.";
         public const string UserNameExists = "The user name is taken.";
         public const string UserNotFound = "The user was not found.";
+        public const int MaxUserIds = 999999;
+        public const int MinUserIds = 100000;
     }
 }

@@ -27,5 +27,8 @@ namespace Common.DbPropertyLayer
         public bool AllowSendEmailUsingSMTP { get; set; }
         public string SupportTicketEmail { get; set; }
         public bool IsDisputeEnabled { get; set; }
+        public bool Ecommerce_ICS_IsBankHost { get; set; }
+        public string mVisaBin { get; set; }
+        public bool Pos_ICS_IsBankHost { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Common.DbPropertyLayer;
 using SOLRANEX.DBHelper;
@@ -40,11 +41,49 @@ namespace Framework.Manager
             GovernorateList = DataAccess.Query<Governorate>("SELECT * FROM \"Governorate\"");
             IssuancePlaceOfficeList = DataAccess.Query<IssuancePlaceOffice>("SELECT * FROM \"IssuancePlaceOffice\"");
             TransactionTypesList = DataAccess.Query<TransactionTypes>("SELECT * FROM \"TransactionTypes\"");
+            MerchantList = DataAccess.Query<Merchant>("SELECT * FROM \"Merchant\"");
+            TerminalIDsList = DataAccess.Query<decimal>("SELECT \"TerminalId\" FROM \"Terminal\"");
         }
 
         public BankConfiguration GetBankConfiguration(long bankId)
         {
             return DataAccess.QueryFirst<BankConfiguration>("SELECT * FROM \"BankConfiguration\" WHERE \"BankId\" = @bankId", new { bankId });
         }
+
+        /// <summary>
+        /// Books a new terminal id for a deploy under way: false when a terminal has it or another deploy booked it
+        /// </summary>
+        public bool AddNewBookedTerminalId(decimal newterminalId)
+        {
+            lock (bookedTerminalIds)
+            {
+                return !TerminalIDsList.Contains(newterminalId) && bookedTerminalIds.Add(newterminalId);
+            }
+        }
+
+        public void AddNewTerminalId(decimal terminalId)
+        {
+            lock (bookedTerminalIds)
+            {
+                if (!TerminalIDsList.Contains(terminalId)) TerminalIDsList.Add(terminalId);
+            }
+        }
+
+        public void DeleteBookedTerminalId(decimal terminalId)
+        {
+            lock (bookedTerminalIds)
+            {
+                bookedTerminalIds.Remove(terminalId);
+            }
+        }
+
+        private readonly HashSet<decimal> bookedTerminalIds = new HashSet<decimal>();
+
+        /// <summary>
+        /// The bulk terminal uploads being saved now, so that one can be stopped
+        /// </summary>
+        public List<BulkTerminalMaster> BulkTerminalMasterList { get; set; } = new List<BulkTerminalMaster>();
+        public List<Merchant> MerchantList { get; set; }
+        public List<decimal> TerminalIDsList { get; set; }
     }
 }

@@ -55,8 +55,8 @@ namespace SOLRANEX.DBHelper
         /// </summary>
         public static long Insert<T>(T entity, string key)
         {
-            var columns = Columns(typeof(T)).Where(c => c != key).ToList();
-            var sql = string.Format("INSERT INTO \"{0}\" ({1}) VALUES ({2}) RETURNING \"{3}\"", typeof(T).Name,
+            var columns = Columns(entity.GetType()).Where(c => c != key).ToList();
+            var sql = string.Format("INSERT INTO \"{0}\" ({1}) VALUES ({2}) RETURNING \"{3}\"", Table(entity.GetType()),
                 string.Join(", ", columns.Select(c => "\"" + c + "\"")), string.Join(", ", columns.Select(c => "@" + c)), key);
             using (var connection = Open())
             {
@@ -69,8 +69,8 @@ namespace SOLRANEX.DBHelper
         /// </summary>
         public static int Update<T>(T entity, string key, params string[] keep)
         {
-            var columns = Columns(typeof(T)).Where(c => c != key && !keep.Contains(c));
-            var sql = string.Format("UPDATE \"{0}\" SET {1} WHERE \"{2}\" = @{2}", typeof(T).Name,
+            var columns = Columns(entity.GetType()).Where(c => c != key && !keep.Contains(c));
+            var sql = string.Format("UPDATE \"{0}\" SET {1} WHERE \"{2}\" = @{2}", Table(entity.GetType()),
                 string.Join(", ", columns.Select(c => "\"" + c + "\" = @" + c)), key);
             return Execute(sql, entity);
         }
@@ -80,7 +80,7 @@ namespace SOLRANEX.DBHelper
         /// </summary>
         public static long Save<T>(T entity, string key, params string[] keep)
         {
-            var id = Convert.ToInt64(typeof(T).GetProperty(key).GetValue(entity));
+            var id = Convert.ToInt64(entity.GetType().GetProperty(key).GetValue(entity));
             if (id > 0)
             {
                 Update(entity, key, keep);
@@ -89,10 +89,19 @@ namespace SOLRANEX.DBHelper
             return Insert(entity, key);
         }
 
+        /// <summary>
+        /// The entity's table: its [Table] name, else its class name
+        /// </summary>
+        public static string Table(Type type)
+        {
+            var table = (System.ComponentModel.DataAnnotations.Schema.TableAttribute)Attribute.GetCustomAttribute(type, typeof(System.ComponentModel.DataAnnotations.Schema.TableAttribute));
+            return table != null ? table.Name : type.Name;
+        }
+
         public static IEnumerable<string> Columns(Type type)
         {
             return type.GetProperties(BindingFlags.Public | BindingFlags.Instance)
-                .Where(p => p.CanWrite && IsColumnType(Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType))
+                .Where(p => p.CanWrite && !Attribute.IsDefined(p, typeof(System.ComponentModel.DataAnnotations.Schema.NotMappedAttribute)) && IsColumnType(Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType))
                 .Select(p => p.Name);
         }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using Common.DbPropertyLayer;
 
@@ -30,6 +31,22 @@ namespace SOLRANEX.DBHelper
             return string.Join(",", DataAccess.Query<int>(
                 "SELECT \"MerchantRefId\" FROM \"Merchant\" WHERE \"MerchantRefId\" = @merchantRefId OR \"MerchantParentId\" = @merchantRefId ORDER BY \"MerchantRefId\"",
                 new { merchantRefId }));
+        }
+        /// <summary>
+        /// The bank's merchant of the acquirer id
+        /// </summary>
+        public static Merchant GetMerchantByAcquirerId(string mAcqID, long bankId)
+        {
+            return DataAccess.QueryFirst<Merchant>("SELECT * FROM \"Merchant\" WHERE \"AcquirerId\" = @mAcqID AND \"BankId\" = @bankId ORDER BY \"MerchantRefId\" LIMIT 1", new { mAcqID, bankId });
+        }
+
+        /// <summary>
+        /// The merchants the terminal serves, the primary one first
+        /// </summary>
+        public static List<Merchant> GetTerminalAllowedMerchants(long terminalNodeId)
+        {
+            return DataAccess.Query<Merchant>("SELECT m.* FROM \"Merchant\" m JOIN \"TerminalMerchant\" tm ON tm.\"MerchantRefId\" = m.\"MerchantRefId\" " +
+                "WHERE tm.\"NodeId\" = @terminalNodeId ORDER BY tm.\"IsPrimary\" DESC, tm.\"Id\"", new { terminalNodeId });
         }
 
     }

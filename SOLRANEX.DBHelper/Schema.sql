@@ -137,6 +137,16 @@ ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "MDRFlat" numeric;
 ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "MinMDRLimits" numeric;
 ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "TahweelScheme" integer;
 
+CREATE TABLE IF NOT EXISTS "ApplicationVersion" (
+    "BankId" bigint,
+    "VersionNo" text,
+    "Id" serial PRIMARY KEY,
+    "TerminalType_Id" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "ApplicationVersion" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "ApplicationVersion" ADD COLUMN IF NOT EXISTS "VersionNo" text;
+ALTER TABLE "ApplicationVersion" ADD COLUMN IF NOT EXISTS "TerminalType_Id" integer NOT NULL DEFAULT 0;
+
 CREATE TABLE IF NOT EXISTS "ApprovalModuleAccess" (
     "PipelineOperation" integer NOT NULL DEFAULT 0,
     "UserId" integer NOT NULL DEFAULT 0,
@@ -184,6 +194,26 @@ ALTER TABLE "Audit" ADD COLUMN IF NOT EXISTS "IpAddress" text;
 ALTER TABLE "Audit" ADD COLUMN IF NOT EXISTS "SessionId" text;
 ALTER TABLE "Audit" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "Audit" ADD COLUMN IF NOT EXISTS "UserName" text;
+
+CREATE TABLE IF NOT EXISTS "AuditConfigurationChangeAction" (
+    "Id" serial PRIMARY KEY,
+    "ActionDate" timestamp NOT NULL DEFAULT now(),
+    "ActionName" text,
+    "ActionValue" text,
+    "AuditId" integer NOT NULL DEFAULT 0,
+    "ConfigurationProfileId" integer NOT NULL DEFAULT 0,
+    "NewValue" text,
+    "OldValue" text,
+    "ParameterId" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "AuditConfigurationChangeAction" ADD COLUMN IF NOT EXISTS "ActionDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "AuditConfigurationChangeAction" ADD COLUMN IF NOT EXISTS "ActionName" text;
+ALTER TABLE "AuditConfigurationChangeAction" ADD COLUMN IF NOT EXISTS "ActionValue" text;
+ALTER TABLE "AuditConfigurationChangeAction" ADD COLUMN IF NOT EXISTS "AuditId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "AuditConfigurationChangeAction" ADD COLUMN IF NOT EXISTS "ConfigurationProfileId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "AuditConfigurationChangeAction" ADD COLUMN IF NOT EXISTS "NewValue" text;
+ALTER TABLE "AuditConfigurationChangeAction" ADD COLUMN IF NOT EXISTS "OldValue" text;
+ALTER TABLE "AuditConfigurationChangeAction" ADD COLUMN IF NOT EXISTS "ParameterId" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "AuditDetailsLog" (
     "ActionDate" timestamp,
@@ -293,7 +323,10 @@ CREATE TABLE IF NOT EXISTS "BankConfiguration" (
     "Pos_ICS_IsMiGS" boolean NOT NULL DEFAULT false,
     "AllowSendEmailUsingSMTP" boolean NOT NULL DEFAULT false,
     "SupportTicketEmail" text,
-    "IsDisputeEnabled" boolean NOT NULL DEFAULT false
+    "IsDisputeEnabled" boolean NOT NULL DEFAULT false,
+    "Ecommerce_ICS_IsBankHost" boolean NOT NULL DEFAULT false,
+    "mVisaBin" text,
+    "Pos_ICS_IsBankHost" boolean NOT NULL DEFAULT false
 );
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "DigQR_IsmVisa" boolean NOT NULL DEFAULT false;
@@ -316,6 +349,9 @@ ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "Pos_ICS_IsMiGS" boolea
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "AllowSendEmailUsingSMTP" boolean NOT NULL DEFAULT false;
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "SupportTicketEmail" text;
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "IsDisputeEnabled" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "Ecommerce_ICS_IsBankHost" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "mVisaBin" text;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "Pos_ICS_IsBankHost" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "BankHost" (
     "Id" serial PRIMARY KEY,
@@ -336,6 +372,66 @@ ALTER TABLE "BenefitError" ADD COLUMN IF NOT EXISTS "Error" text;
 ALTER TABLE "BenefitError" ADD COLUMN IF NOT EXISTS "Id" text;
 ALTER TABLE "BenefitError" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp NOT NULL DEFAULT now();
 ALTER TABLE "BenefitError" ADD COLUMN IF NOT EXISTS "PaymentId" text;
+
+CREATE TABLE IF NOT EXISTS "BulkActions" (
+    "Id" bigserial PRIMARY KEY,
+    "BulkTerminalMasterId" bigint NOT NULL DEFAULT 0,
+    "CreationDate" timestamp NOT NULL DEFAULT now(),
+    "OnSpot" boolean NOT NULL DEFAULT false,
+    "StatusId" integer NOT NULL DEFAULT 0,
+    "UpdatedDate" timestamp
+);
+ALTER TABLE "BulkActions" ADD COLUMN IF NOT EXISTS "BulkTerminalMasterId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "BulkActions" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "BulkActions" ADD COLUMN IF NOT EXISTS "OnSpot" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BulkActions" ADD COLUMN IF NOT EXISTS "StatusId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkActions" ADD COLUMN IF NOT EXISTS "UpdatedDate" timestamp;
+
+CREATE TABLE IF NOT EXISTS "BulkTerminalDetails" (
+    "Id" bigserial PRIMARY KEY,
+    "BulkTerminalMasterId" bigint NOT NULL DEFAULT 0,
+    "CreateDate" timestamp,
+    "InsertionMessage" text,
+    "RecordStatus" integer NOT NULL DEFAULT 0,
+    "RowNum" integer NOT NULL DEFAULT 0,
+    "TerminalID" numeric,
+    "TerminalObj" text,
+    "UpdateDate" timestamp,
+    "ValidationMessage" text,
+    "TotalCount" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "BulkTerminalDetails" ADD COLUMN IF NOT EXISTS "BulkTerminalMasterId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "BulkTerminalDetails" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp;
+ALTER TABLE "BulkTerminalDetails" ADD COLUMN IF NOT EXISTS "InsertionMessage" text;
+ALTER TABLE "BulkTerminalDetails" ADD COLUMN IF NOT EXISTS "RecordStatus" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkTerminalDetails" ADD COLUMN IF NOT EXISTS "RowNum" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkTerminalDetails" ADD COLUMN IF NOT EXISTS "TerminalID" numeric;
+ALTER TABLE "BulkTerminalDetails" ADD COLUMN IF NOT EXISTS "TerminalObj" text;
+ALTER TABLE "BulkTerminalDetails" ADD COLUMN IF NOT EXISTS "UpdateDate" timestamp;
+ALTER TABLE "BulkTerminalDetails" ADD COLUMN IF NOT EXISTS "ValidationMessage" text;
+ALTER TABLE "BulkTerminalDetails" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "BulkTerminalMaster" (
+    "TotalCount" integer NOT NULL DEFAULT 0,
+    "BankId" bigint NOT NULL DEFAULT 0,
+    "CreateDate" timestamp,
+    "FileName" text,
+    "FilePath" text,
+    "Id" bigserial PRIMARY KEY,
+    "Status" integer,
+    "TerminalCount" integer NOT NULL DEFAULT 0,
+    "UpdateDate" timestamp,
+    "UserId" integer
+);
+ALTER TABLE "BulkTerminalMaster" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkTerminalMaster" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "BulkTerminalMaster" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp;
+ALTER TABLE "BulkTerminalMaster" ADD COLUMN IF NOT EXISTS "FileName" text;
+ALTER TABLE "BulkTerminalMaster" ADD COLUMN IF NOT EXISTS "FilePath" text;
+ALTER TABLE "BulkTerminalMaster" ADD COLUMN IF NOT EXISTS "Status" integer;
+ALTER TABLE "BulkTerminalMaster" ADD COLUMN IF NOT EXISTS "TerminalCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkTerminalMaster" ADD COLUMN IF NOT EXISTS "UpdateDate" timestamp;
+ALTER TABLE "BulkTerminalMaster" ADD COLUMN IF NOT EXISTS "UserId" integer;
 
 CREATE TABLE IF NOT EXISTS "CommunicationLog" (
     "Id" bigserial PRIMARY KEY,
@@ -401,6 +497,32 @@ ALTER TABLE "ConfParameter" ADD COLUMN IF NOT EXISTS "BankId" bigint;
 ALTER TABLE "ConfParameter" ADD COLUMN IF NOT EXISTS "ParamName" text;
 ALTER TABLE "ConfParameter" ADD COLUMN IF NOT EXISTS "ParamValue" text;
 
+CREATE TABLE IF NOT EXISTS "ConfigurationProfile" (
+    "CompressedVersionMd5" text,
+    "ConfigurationVersion" text,
+    "LastModifiedDate" timestamp,
+    "VersionMd5" text,
+    "Id" serial PRIMARY KEY
+);
+ALTER TABLE "ConfigurationProfile" ADD COLUMN IF NOT EXISTS "CompressedVersionMd5" text;
+ALTER TABLE "ConfigurationProfile" ADD COLUMN IF NOT EXISTS "ConfigurationVersion" text;
+ALTER TABLE "ConfigurationProfile" ADD COLUMN IF NOT EXISTS "LastModifiedDate" timestamp;
+ALTER TABLE "ConfigurationProfile" ADD COLUMN IF NOT EXISTS "VersionMd5" text;
+
+CREATE TABLE IF NOT EXISTS "ConfigurationProfileParamter" (
+    "ColoumnId" integer,
+    "ConfigurationProfileId" integer NOT NULL DEFAULT 0,
+    "ParameterId" integer NOT NULL DEFAULT 0,
+    "ParamterValue" text,
+    "RowId" integer,
+    "Id" serial PRIMARY KEY
+);
+ALTER TABLE "ConfigurationProfileParamter" ADD COLUMN IF NOT EXISTS "ColoumnId" integer;
+ALTER TABLE "ConfigurationProfileParamter" ADD COLUMN IF NOT EXISTS "ConfigurationProfileId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "ConfigurationProfileParamter" ADD COLUMN IF NOT EXISTS "ParameterId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "ConfigurationProfileParamter" ADD COLUMN IF NOT EXISTS "ParamterValue" text;
+ALTER TABLE "ConfigurationProfileParamter" ADD COLUMN IF NOT EXISTS "RowId" integer;
+
 CREATE TABLE IF NOT EXISTS "Country" (
     "Name" text,
     "Id" bigserial PRIMARY KEY
@@ -426,6 +548,23 @@ CREATE TABLE IF NOT EXISTS "CyberSourceAccount" (
 ALTER TABLE "CyberSourceAccount" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "CyberSourceAccount" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "CyberSourceAccount" ADD COLUMN IF NOT EXISTS "BankHostId" integer;
+
+CREATE TABLE IF NOT EXISTS "DefinedTable" (
+    "Id" serial PRIMARY KEY,
+    "ParameterId" integer NOT NULL DEFAULT 0,
+    "Label" text,
+    "Name" text,
+    "ColId" integer
+);
+ALTER TABLE "DefinedTable" ADD COLUMN IF NOT EXISTS "ParameterId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "DefinedTable" ADD COLUMN IF NOT EXISTS "Label" text;
+ALTER TABLE "DefinedTable" ADD COLUMN IF NOT EXISTS "Name" text;
+ALTER TABLE "DefinedTable" ADD COLUMN IF NOT EXISTS "ColId" integer;
+
+CREATE TABLE IF NOT EXISTS "EntityCount" (
+    "Count" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "EntityCount" ADD COLUMN IF NOT EXISTS "Count" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "ExceptionLog" (
     "Id" bigserial PRIMARY KEY,
@@ -468,6 +607,12 @@ ALTER TABLE "ExportedFilesDownload" ADD COLUMN IF NOT EXISTS "Status" integer NO
 ALTER TABLE "ExportedFilesDownload" ADD COLUMN IF NOT EXISTS "UpdateDate" timestamp NOT NULL DEFAULT now();
 ALTER TABLE "ExportedFilesDownload" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "ExportedFilesDownload" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "FileCategory" (
+    "Name" text,
+    "Id" serial PRIMARY KEY
+);
+ALTER TABLE "FileCategory" ADD COLUMN IF NOT EXISTS "Name" text;
 
 CREATE TABLE IF NOT EXISTS "ForgetPasswordTrialsAccounts" (
     "Id" bigserial PRIMARY KEY,
@@ -540,6 +685,110 @@ CREATE TABLE IF NOT EXISTS "HostBINs" (
 ALTER TABLE "HostBINs" ADD COLUMN IF NOT EXISTS "HostRefID" integer NOT NULL DEFAULT 0;
 ALTER TABLE "HostBINs" ADD COLUMN IF NOT EXISTS "BIN" integer NOT NULL DEFAULT 0;
 ALTER TABLE "HostBINs" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
+
+CREATE TABLE IF NOT EXISTS "InventoryItemsPaperRollHistory" (
+    "TotalCount" integer NOT NULL DEFAULT 0,
+    "UserName" text,
+    "Id" serial PRIMARY KEY,
+    "ActionDate" timestamp NOT NULL DEFAULT now(),
+    "Inventory_PaperRoll_Id" integer NOT NULL DEFAULT 0,
+    "Qty" integer NOT NULL DEFAULT 0,
+    "Reason" text,
+    "TrxType" text,
+    "UserId" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "InventoryItemsPaperRollHistory" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "InventoryItemsPaperRollHistory" ADD COLUMN IF NOT EXISTS "UserName" text;
+ALTER TABLE "InventoryItemsPaperRollHistory" ADD COLUMN IF NOT EXISTS "ActionDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "InventoryItemsPaperRollHistory" ADD COLUMN IF NOT EXISTS "Inventory_PaperRoll_Id" integer NOT NULL DEFAULT 0;
+ALTER TABLE "InventoryItemsPaperRollHistory" ADD COLUMN IF NOT EXISTS "Qty" integer NOT NULL DEFAULT 0;
+ALTER TABLE "InventoryItemsPaperRollHistory" ADD COLUMN IF NOT EXISTS "Reason" text;
+ALTER TABLE "InventoryItemsPaperRollHistory" ADD COLUMN IF NOT EXISTS "TrxType" text;
+ALTER TABLE "InventoryItemsPaperRollHistory" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "InventoryPaperRoll" (
+    "Id" serial PRIMARY KEY,
+    "Location" text,
+    "BankId" bigint,
+    "Qty" integer NOT NULL DEFAULT 0,
+    "IsDeleted" boolean NOT NULL DEFAULT false,
+    "TotalCount" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "InventoryPaperRoll" ADD COLUMN IF NOT EXISTS "Location" text;
+ALTER TABLE "InventoryPaperRoll" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "InventoryPaperRoll" ADD COLUMN IF NOT EXISTS "Qty" integer NOT NULL DEFAULT 0;
+ALTER TABLE "InventoryPaperRoll" ADD COLUMN IF NOT EXISTS "IsDeleted" boolean NOT NULL DEFAULT false;
+ALTER TABLE "InventoryPaperRoll" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "InventorySIMCard" (
+    "Id" serial PRIMARY KEY,
+    "SerialNumber" text,
+    "Operator" text,
+    "BankId" bigint,
+    "StatusId" integer NOT NULL DEFAULT 0,
+    "StatusName" text,
+    "TerminalNodeId" bigint,
+    "TerminalId" numeric,
+    "PurchasedDate" timestamp,
+    "DeployDate" timestamp,
+    "IsDeleted" boolean NOT NULL DEFAULT false,
+    "TotalCount" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "InventorySIMCard" ADD COLUMN IF NOT EXISTS "SerialNumber" text;
+ALTER TABLE "InventorySIMCard" ADD COLUMN IF NOT EXISTS "Operator" text;
+ALTER TABLE "InventorySIMCard" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "InventorySIMCard" ADD COLUMN IF NOT EXISTS "StatusId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "InventorySIMCard" ADD COLUMN IF NOT EXISTS "StatusName" text;
+ALTER TABLE "InventorySIMCard" ADD COLUMN IF NOT EXISTS "TerminalNodeId" bigint;
+ALTER TABLE "InventorySIMCard" ADD COLUMN IF NOT EXISTS "TerminalId" numeric;
+ALTER TABLE "InventorySIMCard" ADD COLUMN IF NOT EXISTS "PurchasedDate" timestamp;
+ALTER TABLE "InventorySIMCard" ADD COLUMN IF NOT EXISTS "DeployDate" timestamp;
+ALTER TABLE "InventorySIMCard" ADD COLUMN IF NOT EXISTS "IsDeleted" boolean NOT NULL DEFAULT false;
+ALTER TABLE "InventorySIMCard" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "InventoryTerminal" (
+    "Id" serial PRIMARY KEY,
+    "SerialNumber" text,
+    "TerminalTypeId" integer NOT NULL DEFAULT 0,
+    "TerminalModelId" integer,
+    "BankId" bigint,
+    "StatusId" integer NOT NULL DEFAULT 0,
+    "TerminalNodeId" bigint,
+    "PurchasedDate" timestamp,
+    "DeployDate" timestamp,
+    "IsDeleted" boolean NOT NULL DEFAULT false,
+    "TotalCount" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "InventoryTerminal" ADD COLUMN IF NOT EXISTS "SerialNumber" text;
+ALTER TABLE "InventoryTerminal" ADD COLUMN IF NOT EXISTS "TerminalTypeId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "InventoryTerminal" ADD COLUMN IF NOT EXISTS "TerminalModelId" integer;
+ALTER TABLE "InventoryTerminal" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "InventoryTerminal" ADD COLUMN IF NOT EXISTS "StatusId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "InventoryTerminal" ADD COLUMN IF NOT EXISTS "TerminalNodeId" bigint;
+ALTER TABLE "InventoryTerminal" ADD COLUMN IF NOT EXISTS "PurchasedDate" timestamp;
+ALTER TABLE "InventoryTerminal" ADD COLUMN IF NOT EXISTS "DeployDate" timestamp;
+ALTER TABLE "InventoryTerminal" ADD COLUMN IF NOT EXISTS "IsDeleted" boolean NOT NULL DEFAULT false;
+ALTER TABLE "InventoryTerminal" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "InventoryTerminalHistory" (
+    "Id" serial PRIMARY KEY,
+    "InventoryId" integer NOT NULL DEFAULT 0,
+    "Action" text,
+    "Notes" text,
+    "TerminalStatusId" integer NOT NULL DEFAULT 0,
+    "UserId" integer,
+    "ActionDate" timestamp NOT NULL DEFAULT now(),
+    "TotalCount" integer NOT NULL DEFAULT 0,
+    "UserName" text
+);
+ALTER TABLE "InventoryTerminalHistory" ADD COLUMN IF NOT EXISTS "InventoryId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "InventoryTerminalHistory" ADD COLUMN IF NOT EXISTS "Action" text;
+ALTER TABLE "InventoryTerminalHistory" ADD COLUMN IF NOT EXISTS "Notes" text;
+ALTER TABLE "InventoryTerminalHistory" ADD COLUMN IF NOT EXISTS "TerminalStatusId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "InventoryTerminalHistory" ADD COLUMN IF NOT EXISTS "UserId" integer;
+ALTER TABLE "InventoryTerminalHistory" ADD COLUMN IF NOT EXISTS "ActionDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "InventoryTerminalHistory" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "InventoryTerminalHistory" ADD COLUMN IF NOT EXISTS "UserName" text;
 
 CREATE TABLE IF NOT EXISTS "IssuancePlaceOffice" (
     "Name" text,
@@ -754,14 +1003,18 @@ ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsAggregator" boolean NOT NULL 
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "MerchantNameAr" text;
 
 CREATE TABLE IF NOT EXISTS "MerchantBranch" (
+    "Code" text,
     "Id" bigserial PRIMARY KEY,
     "MerchantName" text,
     "IsDeleted" boolean NOT NULL DEFAULT false,
-    "MerchantRefId" integer NOT NULL DEFAULT 0
+    "MerchantRefId" integer NOT NULL DEFAULT 0,
+    "Name" text
 );
+ALTER TABLE "MerchantBranch" ADD COLUMN IF NOT EXISTS "Code" text;
 ALTER TABLE "MerchantBranch" ADD COLUMN IF NOT EXISTS "MerchantName" text;
 ALTER TABLE "MerchantBranch" ADD COLUMN IF NOT EXISTS "IsDeleted" boolean NOT NULL DEFAULT false;
 ALTER TABLE "MerchantBranch" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantBranch" ADD COLUMN IF NOT EXISTS "Name" text;
 
 CREATE TABLE IF NOT EXISTS "MerchantCategoryCode" (
     "CatName" text,
@@ -893,6 +1146,50 @@ ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "Password" text;
 ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "SystemName" text;
 ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "UserName" text;
 ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "UserRoleName" text;
+
+CREATE TABLE IF NOT EXISTS "Parameter" (
+    "ParamtersUiTabId" integer,
+    "DisplayOrder" integer,
+    "IsTerminalSpecific" boolean,
+    "Id" serial PRIMARY KEY,
+    "IsMulti" boolean,
+    "Label" text,
+    "RefrenceId" integer NOT NULL DEFAULT 0,
+    "Type" text,
+    "Description" text,
+    "Name" text,
+    "ParamterId" integer
+);
+ALTER TABLE "Parameter" ADD COLUMN IF NOT EXISTS "ParamtersUiTabId" integer;
+ALTER TABLE "Parameter" ADD COLUMN IF NOT EXISTS "DisplayOrder" integer;
+ALTER TABLE "Parameter" ADD COLUMN IF NOT EXISTS "IsTerminalSpecific" boolean;
+ALTER TABLE "Parameter" ADD COLUMN IF NOT EXISTS "IsMulti" boolean;
+ALTER TABLE "Parameter" ADD COLUMN IF NOT EXISTS "Label" text;
+ALTER TABLE "Parameter" ADD COLUMN IF NOT EXISTS "RefrenceId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Parameter" ADD COLUMN IF NOT EXISTS "Type" text;
+ALTER TABLE "Parameter" ADD COLUMN IF NOT EXISTS "Description" text;
+ALTER TABLE "Parameter" ADD COLUMN IF NOT EXISTS "Name" text;
+ALTER TABLE "Parameter" ADD COLUMN IF NOT EXISTS "ParamterId" integer;
+
+CREATE TABLE IF NOT EXISTS "ParamterListValue" (
+    "DisplayName" text,
+    "Value" text,
+    "ParameterId" integer,
+    "Id" serial PRIMARY KEY,
+    "Label" text
+);
+ALTER TABLE "ParamterListValue" ADD COLUMN IF NOT EXISTS "DisplayName" text;
+ALTER TABLE "ParamterListValue" ADD COLUMN IF NOT EXISTS "Value" text;
+ALTER TABLE "ParamterListValue" ADD COLUMN IF NOT EXISTS "ParameterId" integer;
+ALTER TABLE "ParamterListValue" ADD COLUMN IF NOT EXISTS "Label" text;
+
+CREATE TABLE IF NOT EXISTS "ParamtersUITab" (
+    "DisplayOrder" integer,
+    "TabName" text,
+    "Id" serial PRIMARY KEY
+);
+ALTER TABLE "ParamtersUITab" ADD COLUMN IF NOT EXISTS "DisplayOrder" integer;
+ALTER TABLE "ParamtersUITab" ADD COLUMN IF NOT EXISTS "TabName" text;
 
 CREATE TABLE IF NOT EXISTS "QuestionsAnswerForSurvey" (
     "Id" bigserial PRIMARY KEY,
@@ -1094,15 +1391,49 @@ ALTER TABLE "SystemPrefrence" ADD COLUMN IF NOT EXISTS "ActivityIsCount" boolean
 ALTER TABLE "SystemPrefrence" ADD COLUMN IF NOT EXISTS "DateFrom" timestamp;
 ALTER TABLE "SystemPrefrence" ADD COLUMN IF NOT EXISTS "DateTo" timestamp;
 
+CREATE TABLE IF NOT EXISTS "TahweelScheme" (
+    "CubeBankId" bigint,
+    "Id" serial PRIMARY KEY,
+    "TahweelBankId" text,
+    "TahweelSchemeId" text
+);
+ALTER TABLE "TahweelScheme" ADD COLUMN IF NOT EXISTS "CubeBankId" bigint;
+ALTER TABLE "TahweelScheme" ADD COLUMN IF NOT EXISTS "TahweelBankId" text;
+ALTER TABLE "TahweelScheme" ADD COLUMN IF NOT EXISTS "TahweelSchemeId" text;
+
 CREATE TABLE IF NOT EXISTS "Terminal" (
-    "NodeId" bigserial PRIMARY KEY,
+    "NodeId" serial PRIMARY KEY,
     "MerchantRefId" integer,
     "TerminalId" numeric NOT NULL DEFAULT 0,
     "Name" text,
     "TerminalTypeId" bigint,
     "IsMVisa" boolean NOT NULL DEFAULT false,
     "IsTahweel" boolean NOT NULL DEFAULT false,
-    "Status" integer NOT NULL DEFAULT 0
+    "Status" integer NOT NULL DEFAULT 0,
+    "ConfigurationProfile_Id" integer,
+    "IsUpdated" boolean NOT NULL DEFAULT false,
+    "IsUpdateNow" boolean NOT NULL DEFAULT false,
+    "mVisaAccountId" bigint,
+    "SuspendTahweel" boolean NOT NULL DEFAULT false,
+    "TerminalTemplateId" integer,
+    "UpdateStartDate" timestamp,
+    "UpdateTimeFrom" time,
+    "UpdateTimeTo" time,
+    "WalletAccountId" integer,
+    "AcquirerTerminalId" text,
+    "ApplicationVersionId" integer,
+    "BankId" bigint,
+    "BulkTerminalMasterId" bigint,
+    "DeployDate" timestamp,
+    "DigQRNodeId" bigint,
+    "IsCard" boolean NOT NULL DEFAULT false,
+    "IsDeleted" boolean NOT NULL DEFAULT false,
+    "IsPayOnDelivery" boolean NOT NULL DEFAULT false,
+    "SuspendmVisa" boolean NOT NULL DEFAULT false,
+    "TerminalEmail" text,
+    "WT_Domain" text,
+    "WT_HostRefId" integer,
+    "WT_PublicKey" text
 );
 ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer;
 ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "TerminalId" numeric NOT NULL DEFAULT 0;
@@ -1111,18 +1442,102 @@ ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "TerminalTypeId" bigint;
 ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "IsMVisa" boolean NOT NULL DEFAULT false;
 ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "IsTahweel" boolean NOT NULL DEFAULT false;
 ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "Status" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "ConfigurationProfile_Id" integer;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "IsUpdated" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "IsUpdateNow" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "mVisaAccountId" bigint;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "SuspendTahweel" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "TerminalTemplateId" integer;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "UpdateStartDate" timestamp;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "UpdateTimeFrom" time;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "UpdateTimeTo" time;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "WalletAccountId" integer;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "AcquirerTerminalId" text;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "ApplicationVersionId" integer;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "BulkTerminalMasterId" bigint;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "DeployDate" timestamp;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "DigQRNodeId" bigint;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "IsCard" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "IsDeleted" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "IsPayOnDelivery" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "SuspendmVisa" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "TerminalEmail" text;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "WT_Domain" text;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "WT_HostRefId" integer;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "WT_PublicKey" text;
+
+CREATE TABLE IF NOT EXISTS "TerminalActivationAudit" (
+    "Id" serial PRIMARY KEY,
+    "NodeId" bigint NOT NULL DEFAULT 0,
+    "IsActive" boolean NOT NULL DEFAULT false,
+    "AuditDate" timestamp NOT NULL DEFAULT now()
+);
+ALTER TABLE "TerminalActivationAudit" ADD COLUMN IF NOT EXISTS "NodeId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "TerminalActivationAudit" ADD COLUMN IF NOT EXISTS "IsActive" boolean NOT NULL DEFAULT false;
+ALTER TABLE "TerminalActivationAudit" ADD COLUMN IF NOT EXISTS "AuditDate" timestamp NOT NULL DEFAULT now();
+
+CREATE TABLE IF NOT EXISTS "TerminalAssignedTemplate" (
+    "Id" serial PRIMARY KEY,
+    "TerminalNodeId" bigint NOT NULL DEFAULT 0,
+    "TerminalTemplateId" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "TerminalAssignedTemplate" ADD COLUMN IF NOT EXISTS "TerminalNodeId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "TerminalAssignedTemplate" ADD COLUMN IF NOT EXISTS "TerminalTemplateId" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "TerminalFile" (
+    "FileContent" bytea,
+    "FileName" text,
+    "ID" serial PRIMARY KEY,
+    "TerminalFileCategoryId" integer
+);
+ALTER TABLE "TerminalFile" ADD COLUMN IF NOT EXISTS "FileContent" bytea;
+ALTER TABLE "TerminalFile" ADD COLUMN IF NOT EXISTS "FileName" text;
+ALTER TABLE "TerminalFile" ADD COLUMN IF NOT EXISTS "TerminalFileCategoryId" integer;
 
 CREATE TABLE IF NOT EXISTS "TerminalMerchant" (
-    "TerminalNodeId" bigint NOT NULL DEFAULT 0,
+    "NodeId" bigint NOT NULL DEFAULT 0,
     "Id" bigserial PRIMARY KEY,
     "MerchantBranchId" bigint,
-    "IsPayLink" boolean NOT NULL DEFAULT false,
-    "IsPrimary" boolean NOT NULL DEFAULT false
+    "IsPrimary" boolean NOT NULL DEFAULT false,
+    "MerchantRefId" integer NOT NULL DEFAULT 0
 );
-ALTER TABLE "TerminalMerchant" ADD COLUMN IF NOT EXISTS "TerminalNodeId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "TerminalMerchant" ADD COLUMN IF NOT EXISTS "NodeId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "TerminalMerchant" ADD COLUMN IF NOT EXISTS "MerchantBranchId" bigint;
-ALTER TABLE "TerminalMerchant" ADD COLUMN IF NOT EXISTS "IsPayLink" boolean NOT NULL DEFAULT false;
 ALTER TABLE "TerminalMerchant" ADD COLUMN IF NOT EXISTS "IsPrimary" boolean NOT NULL DEFAULT false;
+ALTER TABLE "TerminalMerchant" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "TerminalModel" (
+    "TerminalTypeId" integer NOT NULL DEFAULT 0,
+    "Id" serial PRIMARY KEY,
+    "ModelName" text
+);
+ALTER TABLE "TerminalModel" ADD COLUMN IF NOT EXISTS "TerminalTypeId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "TerminalModel" ADD COLUMN IF NOT EXISTS "ModelName" text;
+
+CREATE TABLE IF NOT EXISTS "TerminalTemplate" (
+    "BankId" bigint,
+    "ConfigurationProfile_Id" integer NOT NULL DEFAULT 0,
+    "Id" serial PRIMARY KEY,
+    "IsDeleted" boolean NOT NULL DEFAULT false,
+    "TemplateName" text,
+    "TerminalType_Id" integer
+);
+ALTER TABLE "TerminalTemplate" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "TerminalTemplate" ADD COLUMN IF NOT EXISTS "ConfigurationProfile_Id" integer NOT NULL DEFAULT 0;
+ALTER TABLE "TerminalTemplate" ADD COLUMN IF NOT EXISTS "IsDeleted" boolean NOT NULL DEFAULT false;
+ALTER TABLE "TerminalTemplate" ADD COLUMN IF NOT EXISTS "TemplateName" text;
+ALTER TABLE "TerminalTemplate" ADD COLUMN IF NOT EXISTS "TerminalType_Id" integer;
+
+CREATE TABLE IF NOT EXISTS "TerminalType" (
+    "Id" serial PRIMARY KEY,
+    "TypeName" text,
+    "InvetoryAllowed" boolean NOT NULL DEFAULT false,
+    "TerminalTemplate_Id" integer
+);
+ALTER TABLE "TerminalType" ADD COLUMN IF NOT EXISTS "TypeName" text;
+ALTER TABLE "TerminalType" ADD COLUMN IF NOT EXISTS "InvetoryAllowed" boolean NOT NULL DEFAULT false;
+ALTER TABLE "TerminalType" ADD COLUMN IF NOT EXISTS "TerminalTemplate_Id" integer;
 
 CREATE TABLE IF NOT EXISTS "Transaction" (
     "AggregatorId" bigint,
@@ -1403,6 +1818,36 @@ CREATE TABLE IF NOT EXISTS "UsersInRoles" (
 ALTER TABLE "UsersInRoles" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "UsersInRoles" ADD COLUMN IF NOT EXISTS "RoleName" text;
 
+CREATE TABLE IF NOT EXISTS "VposTerminalConfig" (
+    "Id" serial PRIMARY KEY,
+    "NodeId" bigint NOT NULL DEFAULT 0
+);
+ALTER TABLE "VposTerminalConfig" ADD COLUMN IF NOT EXISTS "NodeId" bigint NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "WalletAccount" (
+    "Id" serial PRIMARY KEY,
+    "MobileNumber" text,
+    "MerchantIdTahweel" text,
+    "ParentMsisdn" text,
+    "IsParent" boolean NOT NULL DEFAULT false,
+    "IdentificationType" text,
+    "IdentificationNumber" text,
+    "NationalId" text,
+    "IssuancePlaceOfficeId" integer,
+    "GovernorateId" integer,
+    "IsDeleted" boolean NOT NULL DEFAULT false
+);
+ALTER TABLE "WalletAccount" ADD COLUMN IF NOT EXISTS "MobileNumber" text;
+ALTER TABLE "WalletAccount" ADD COLUMN IF NOT EXISTS "MerchantIdTahweel" text;
+ALTER TABLE "WalletAccount" ADD COLUMN IF NOT EXISTS "ParentMsisdn" text;
+ALTER TABLE "WalletAccount" ADD COLUMN IF NOT EXISTS "IsParent" boolean NOT NULL DEFAULT false;
+ALTER TABLE "WalletAccount" ADD COLUMN IF NOT EXISTS "IdentificationType" text;
+ALTER TABLE "WalletAccount" ADD COLUMN IF NOT EXISTS "IdentificationNumber" text;
+ALTER TABLE "WalletAccount" ADD COLUMN IF NOT EXISTS "NationalId" text;
+ALTER TABLE "WalletAccount" ADD COLUMN IF NOT EXISTS "IssuancePlaceOfficeId" integer;
+ALTER TABLE "WalletAccount" ADD COLUMN IF NOT EXISTS "GovernorateId" integer;
+ALTER TABLE "WalletAccount" ADD COLUMN IF NOT EXISTS "IsDeleted" boolean NOT NULL DEFAULT false;
+
 CREATE TABLE IF NOT EXISTS "WebPagesMembership" (
     "Id" bigserial PRIMARY KEY,
     "PasswordVerificationToken" text,
@@ -1416,6 +1861,30 @@ ALTER TABLE "WebPagesMembership" ADD COLUMN IF NOT EXISTS "PasswordChangedDate" 
 ALTER TABLE "WebPagesMembership" ADD COLUMN IF NOT EXISTS "Password" text;
 ALTER TABLE "WebPagesMembership" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "WebPagesMembership" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp;
+
+CREATE TABLE IF NOT EXISTS "mVisaAccount" (
+    "Id" bigserial PRIMARY KEY,
+    "AccountId" text,
+    "MerchantAccountId" text,
+    "BankId" bigint NOT NULL DEFAULT 0,
+    "MerchantRefId" integer,
+    "TerminalNodeId" bigint,
+    "IsMerchant" boolean NOT NULL DEFAULT false,
+    "IsTemp" boolean NOT NULL DEFAULT false,
+    "mVisaRange" integer NOT NULL DEFAULT 0,
+    "mVisaSequence" integer NOT NULL DEFAULT 0,
+    "LastUpdateDateTime" timestamp
+);
+ALTER TABLE "mVisaAccount" ADD COLUMN IF NOT EXISTS "AccountId" text;
+ALTER TABLE "mVisaAccount" ADD COLUMN IF NOT EXISTS "MerchantAccountId" text;
+ALTER TABLE "mVisaAccount" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "mVisaAccount" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer;
+ALTER TABLE "mVisaAccount" ADD COLUMN IF NOT EXISTS "TerminalNodeId" bigint;
+ALTER TABLE "mVisaAccount" ADD COLUMN IF NOT EXISTS "IsMerchant" boolean NOT NULL DEFAULT false;
+ALTER TABLE "mVisaAccount" ADD COLUMN IF NOT EXISTS "IsTemp" boolean NOT NULL DEFAULT false;
+ALTER TABLE "mVisaAccount" ADD COLUMN IF NOT EXISTS "mVisaRange" integer NOT NULL DEFAULT 0;
+ALTER TABLE "mVisaAccount" ADD COLUMN IF NOT EXISTS "mVisaSequence" integer NOT NULL DEFAULT 0;
+ALTER TABLE "mVisaAccount" ADD COLUMN IF NOT EXISTS "LastUpdateDateTime" timestamp;
 
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "MessageType" integer NOT NULL DEFAULT 0;
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "AdditionalExternalRequest" text;
@@ -1455,7 +1924,6 @@ ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "TPClientId" bigint;
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "TPEncryptionKey" text;
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "TPMerchantId" bigint;
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "TPMerchantName" text;
-ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "Isconnected" boolean NOT NULL DEFAULT false;
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "ManualCheckStatus" boolean NOT NULL DEFAULT false;
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "SamsungPayAPI" text;
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "SamsungPaySDKJS" text;
@@ -1567,3 +2035,47 @@ SELECT v.id, v.name, v.type FROM (VALUES
     (27, 'TXN_UPG_API', 4),
     (28, 'TXN_YELLOWBIRDAPI', 4)) AS v(id, name, type)
 WHERE NOT EXISTS (SELECT 1 FROM "CommunicationMessageFormat" f WHERE f."Id" = v.id);
+
+-- Terminals: the terminal types (ids = Common.Constants.TerminalTypes), the bulk upload's thread counts,
+-- and the configuration that templates start from: the UI tabs (one named Files), a file category,
+-- two parameters (a text and the files), the default profile with the text's value, the default template.
+INSERT INTO "TerminalType" ("Id", "TypeName", "InvetoryAllowed")
+SELECT v.id, v.name, v.inventory FROM (VALUES
+    (101, 'Mobile POS', true), (102, 'Desktop POS', true), (103, 'PayLink', false),
+    (104, 'Digital QR', false), (105, 'Web', false), (106, 'VPOS', false)) AS v(id, name, inventory)
+WHERE NOT EXISTS (SELECT 1 FROM "TerminalType" t WHERE t."Id" = v.id);
+
+INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
+SELECT v.name, v.value FROM (VALUES ('ThreadCountBulkTerminalValidation', '1'), ('ThreadCountBulkTerminalSave', '1')) AS v(name, value)
+WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = v.name AND c."BankId" IS NULL);
+
+INSERT INTO "ParamtersUITab" ("Id", "TabName", "DisplayOrder")
+SELECT v.id, v.name, v.ord FROM (VALUES (1, 'General', 1), (2, 'Files', 2)) AS v(id, name, ord)
+WHERE NOT EXISTS (SELECT 1 FROM "ParamtersUITab" t WHERE t."Id" = v.id);
+
+INSERT INTO "FileCategory" ("Id", "Name")
+SELECT 1, 'Logos' WHERE NOT EXISTS (SELECT 1 FROM "FileCategory" WHERE "Id" = 1);
+
+INSERT INTO "Parameter" ("Id", "Name", "Label", "Description", "Type", "IsMulti", "IsTerminalSpecific", "DisplayOrder", "ParamtersUiTabId")
+SELECT v.id, v.name, v.label, v.descr, v.type, v.multi, false, v.ord, v.tab FROM (VALUES
+    (1, 'ReceiptHeader', 'Receipt header', 'The text printed at the top of each receipt', 'Text', false, 1, 1),
+    (2, 'Files', 'Files', 'The files the terminal downloads', 'FileCategory', true, 2, 2)) AS v(id, name, label, descr, type, multi, ord, tab)
+WHERE NOT EXISTS (SELECT 1 FROM "Parameter" p WHERE p."Id" = v.id);
+
+INSERT INTO "ConfigurationProfile" ("Id", "ConfigurationVersion", "LastModifiedDate")
+SELECT 1, '00000000-0000-0000-0000-000000000001', now() WHERE NOT EXISTS (SELECT 1 FROM "ConfigurationProfile" WHERE "Id" = 1);
+
+INSERT INTO "ConfigurationProfileParamter" ("ConfigurationProfileId", "ParameterId", "ParamterValue")
+SELECT 1, 1, 'SOLRANEX' WHERE NOT EXISTS (SELECT 1 FROM "ConfigurationProfileParamter" c WHERE c."ConfigurationProfileId" = 1);
+
+INSERT INTO "TerminalTemplate" ("Id", "TemplateName", "ConfigurationProfile_Id", "IsDeleted")
+SELECT 1, 'Default', 1, false WHERE NOT EXISTS (SELECT 1 FROM "TerminalTemplate" WHERE "Id" = 1);
+
+UPDATE "TerminalType" SET "TerminalTemplate_Id" = 1 WHERE "TerminalTemplate_Id" IS NULL AND "InvetoryAllowed";
+
+SELECT setval(pg_get_serial_sequence('"ParamtersUITab"', 'Id'), (SELECT max("Id") FROM "ParamtersUITab"));
+SELECT setval(pg_get_serial_sequence('"FileCategory"', 'Id'), (SELECT max("Id") FROM "FileCategory"));
+SELECT setval(pg_get_serial_sequence('"Parameter"', 'Id'), (SELECT max("Id") FROM "Parameter"));
+SELECT setval(pg_get_serial_sequence('"ConfigurationProfile"', 'Id'), (SELECT max("Id") FROM "ConfigurationProfile"));
+SELECT setval(pg_get_serial_sequence('"TerminalTemplate"', 'Id'), (SELECT max("Id") FROM "TerminalTemplate"));
+SELECT setval(pg_get_serial_sequence('"TerminalType"', 'Id'), (SELECT max("Id") FROM "TerminalType"));

@@ -1,5 +1,7 @@
+using Common.Message.TerminalMessages;
 using System;
 using System.Collections.Generic;
+using Common.Constants;
 using Common.DbPropertyLayer;
 
 namespace SOLRANEX.DBHelper
@@ -27,6 +29,122 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.QueryFirst<Terminal>("SELECT * FROM \"Terminal\" WHERE \"MerchantRefId\" = @merchantRefId ORDER BY \"NodeId\" LIMIT 1", new { merchantRefId });
         }
+        /// <summary>
+        /// Marks the terminal deleted
+        /// </summary>
+        public static void DeleteTerminal(Terminal terminal)
+        {
+            DataAccess.Execute("UPDATE \"Terminal\" SET \"IsDeleted\" = true WHERE \"NodeId\" = @NodeId", new { terminal.NodeId });
+        }
 
+        public static List<Terminal> GetAllTerminals()
+        {
+            return DataAccess.Query<Terminal>("SELECT * FROM \"Terminal\" WHERE NOT \"IsDeleted\" ORDER BY \"NodeId\"");
+        }
+
+        public static List<Terminal> GetAllTerminalsByAppVersion(int? appVersionId)
+        {
+            return DataAccess.Query<Terminal>("SELECT * FROM \"Terminal\" WHERE \"ApplicationVersionId\" = @appVersionId AND NOT \"IsDeleted\" ORDER BY \"NodeId\"", new { appVersionId });
+        }
+
+        public static List<Terminal> GetAllTerminalsByBank(long? bankId)
+        {
+            return DataAccess.Query<Terminal>("SELECT * FROM \"Terminal\" WHERE \"BankId\" = @bankId AND NOT \"IsDeleted\" ORDER BY \"NodeId\"", new { bankId });
+        }
+
+        /// <summary>
+        /// The bank's terminals (any bank's where none is given) whose type is, or is not, a hardware (inventory) type
+        /// </summary>
+        public static List<Terminal> GetAllTerminalsByBankAndInvetoryAllowed(long? bankId, bool invetoryAllowed)
+        {
+            return DataAccess.Query<Terminal>("SELECT t.* FROM \"Terminal\" t JOIN \"TerminalType\" tt ON tt.\"Id\" = t.\"TerminalTypeId\" " +
+                "WHERE (@bankId::bigint IS NULL OR t.\"BankId\" = @bankId::bigint) AND tt.\"InvetoryAllowed\" = @invetoryAllowed AND NOT t.\"IsDeleted\" ORDER BY t.\"NodeId\"",
+                new { bankId, invetoryAllowed });
+        }
+
+        public static List<Terminal> GetAllTerminalsByTerminalId(decimal terminalId)
+        {
+            return DataAccess.Query<Terminal>("SELECT * FROM \"Terminal\" WHERE \"TerminalId\" = @terminalId AND NOT \"IsDeleted\"", new { terminalId });
+        }
+
+        /// <summary>
+        /// The digital QR terminal of the terminal id, where the merchant is one of its merchants
+        /// </summary>
+        public static Terminal GetMerchantDigitalQRTerminalByTerminalID(int merchantRefId, decimal terminalId)
+        {
+            return DataAccess.QueryFirst<Terminal>("SELECT t.* FROM \"Terminal\" t WHERE t.\"TerminalId\" = @terminalId AND t.\"TerminalTypeId\" = @digQR AND NOT t.\"IsDeleted\" " +
+                "AND EXISTS (SELECT 1 FROM \"TerminalMerchant\" tm WHERE tm.\"NodeId\" = t.\"NodeId\" AND tm.\"MerchantRefId\" = @merchantRefId)",
+                new { merchantRefId, terminalId, digQR = (int)TerminalTypes.DigQR });
+        }
+
+        public static Terminal GetTerminalByAcquirerTerminalId(string acquirerTerminalId, long bankId)
+        {
+            return DataAccess.QueryFirst<Terminal>("SELECT * FROM \"Terminal\" WHERE \"AcquirerTerminalId\" = @acquirerTerminalId AND \"BankId\" = @bankId AND NOT \"IsDeleted\"",
+                new { acquirerTerminalId, bankId });
+        }
+
+        /// <summary>
+        /// The web terminal that uses the digital QR terminal
+        /// </summary>
+        public static Terminal GetWebTerminalByQRNode(long nodeId)
+        {
+            return DataAccess.QueryFirst<Terminal>("SELECT * FROM \"Terminal\" WHERE \"DigQRNodeId\" = @nodeId AND \"TerminalTypeId\" = @web AND NOT \"IsDeleted\" ORDER BY \"NodeId\" LIMIT 1",
+                new { nodeId, web = (int)TerminalTypes.Web });
+        }
+
+        public static void SaveTerminal(Terminal terminal)
+        {
+            DataAccess.Save(terminal, "NodeId");
+        }
+
+        /// <summary>
+        /// All the terminals found (for the export), each row carrying the count of all found
+        /// </summary>
+        public static List<TerminalSearchModel> SearchTerminal(SearchTerminalReq request)
+        {
+            return Search(request, false);
+        }
+
+        /// <summary>
+        /// One page of the terminals found, each row carrying the count of all found
+        /// </summary>
+        public static List<TerminalSearchModel> SearchTerminalGrid(SearchTerminalReq request)
+        {
+            return Search(request, true);
+        }
+
+        /// <summary>
+        /// The terminals of the id, name, primary merchant, bank, status, type and serial asked (each may be left out),
+        /// with their type, primary merchant and branch, inventory serial, Meeza Digital id and (encrypted) mVisa id
+        /// </summary>
+        private static List<TerminalSearchModel> Search(SearchTerminalReq request, bool paged)
+        {
+            return DataAccess.Query<TerminalSearchModel>(
+                "SELECT t.\"NodeId\", t.\"TerminalId\", t.\"Name\", t.\"TerminalTypeId\", tt.\"TypeName\" AS \"TerminalType\", i.\"SerialNumber\", " +
+                "m.\"MerchantId\", m.\"MerchantRefId\" AS \"MerchantRefID\", m.\"MerchantName\", m.\"IsPayLink\" AS \"MerchantIsPayLink\", t.\"Status\", t.\"IsUpdated\", " +
+                "t.\"AcquirerTerminalId\", m.\"Lang\", m.\"Lat\", b.\"Code\" AS \"BranchCode\", w.\"MerchantIdTahweel\" AS \"MeezaDigitalID\", v.\"AccountId\" AS \"mVisaID\", " +
+                "t.\"DeployDate\", count(*) OVER ()::int AS \"TotalCount\" FROM \"Terminal\" t " +
+                "LEFT JOIN \"TerminalMerchant\" tm ON tm.\"NodeId\" = t.\"NodeId\" AND tm.\"IsPrimary\" " +
+                "LEFT JOIN \"Merchant\" m ON m.\"MerchantRefId\" = tm.\"MerchantRefId\" " +
+                "LEFT JOIN \"MerchantBranch\" b ON b.\"Id\" = tm.\"MerchantBranchId\" " +
+                "LEFT JOIN \"TerminalType\" tt ON tt.\"Id\" = t.\"TerminalTypeId\" " +
+                "LEFT JOIN \"InventoryTerminal\" i ON i.\"TerminalNodeId\" = t.\"NodeId\" " +
+                "LEFT JOIN \"WalletAccount\" w ON w.\"Id\" = t.\"WalletAccountId\" " +
+                "LEFT JOIN \"mVisaAccount\" v ON v.\"Id\" = t.\"mVisaAccountId\" " +
+                "WHERE NOT t.\"IsDeleted\" AND (@terminalId::numeric IS NULL OR t.\"TerminalId\" = @terminalId::numeric) " +
+                "AND (@name::text IS NULL OR t.\"Name\" ILIKE '%' || @name::text || '%') " +
+                "AND (@merchantRefId::int IS NULL OR tm.\"MerchantRefId\" = @merchantRefId::int) " +
+                "AND (@bankId::bigint IS NULL OR t.\"BankId\" = @bankId::bigint) " +
+                "AND (@status::int IS NULL OR t.\"Status\" = @status::int) " +
+                "AND (@typeId::int IS NULL OR t.\"TerminalTypeId\" = @typeId::int) " +
+                "AND (@serial::text IS NULL OR i.\"SerialNumber\" ILIKE '%' || @serial::text || '%') " +
+                "ORDER BY t.\"NodeId\" DESC OFFSET @start LIMIT @length::int",
+                new
+                {
+                    terminalId = request.TerminalId, name = request.Name, merchantRefId = request.MerchantRefId, bankId = request.BankId, status = request.Status,
+                    typeId = request.TerminalTypeId, serial = request.SerialNumber, start = paged ? request.DisplayStart : 0,
+                    length = paged && request.DisplayLength > 0 ? request.DisplayLength : (int?)null
+                });
+        }
     }
 }

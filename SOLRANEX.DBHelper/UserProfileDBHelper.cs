@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Common.DbPropertyLayer;
 using Common.Message.UserMessages;
@@ -70,5 +71,29 @@ namespace SOLRANEX.DBHelper
             page.ForEach(u => u.TotalCount = users.Count);
             return page;
         }
+        /// <summary>
+        /// The terminal's (not deleted) users
+        /// </summary>
+        public static List<UserProfile> GetTerminalUserProfiles(long nodeId)
+        {
+            return DataAccess.Query<UserProfile>("SELECT * FROM \"UserProfile\" WHERE \"TerminalNodeId\" = @nodeId AND NOT \"IsDeleted\" ORDER BY \"UserId\"", new { nodeId });
+        }
+
+        /// <summary>
+        /// The user of the name, deleted or not
+        /// </summary>
+        public static UserProfile GetUserProfileByUserNameDeletedORNot(string newUserName)
+        {
+            return DataAccess.QueryFirst<UserProfile>("SELECT * FROM \"UserProfile\" WHERE lower(\"UserName\") = lower(@newUserName)", new { newUserName });
+        }
+
+        /// <summary>
+        /// The user of the name, deleted or not
+        /// </summary>
+        public static UserProfile GetUserProfileWithDeletedByUserName(string userName)
+        {
+            return GetUserProfileByUserNameDeletedORNot(userName);
+        }
+
     }
 }

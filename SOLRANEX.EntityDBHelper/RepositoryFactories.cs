@@ -5,5 +5,9 @@ namespace SOLRANEX.EntityDBHelper
     /// </summary>
     public class RepositoryFactories
     {
+        public Repository<T> Make<T>(Uow uow) where T : class
+        {
+            return new Repository<T>(uow);
+        }
     }
 }

@@ -40,6 +40,12 @@ namespace SOLRANEX.UserManagement
             Roles.AddUserToRole(requestParameter.UserName, requestParameter.UserRole);
             var user = UserProfileDBHelper.GetUserProfileByUserName(requestParameter.UserName);
             user.UserType = requestParameter.UserRole;
+            user.BankId = requestParameter.BankId;
+            user.FullName = requestParameter.FullName;
+            user.Email = requestParameter.Email;
+            user.Phone = requestParameter.Phone;
+            user.NotificationMethod = requestParameter.NotificationMethod;
+            user.TerminalNodeId = (int?)requestParameter.TerminalNodeId;
             user.Status = (int)UserStatus.Active;
             user.CreationDate = DateTime.Now;
             UserProfileDBHelper.SaveUserProfile(user);

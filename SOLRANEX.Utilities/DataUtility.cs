@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
@@ -31,6 +32,32 @@ namespace SOLRANEX.Utilities
                         entry.Write(file.Value, 0, file.Value.Length);
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// The bytes compressed with gzip
+        /// </summary>
+        public static byte[] Compressdata(byte[] data)
+        {
+            using (var output = new MemoryStream())
+            {
+                using (var gzip = new GZipStream(output, CompressionMode.Compress))
+                {
+                    gzip.Write(data, 0, data.Length);
+                }
+                return output.ToArray();
+            }
+        }
+
+        /// <summary>
+        /// The MD5 of the bytes, in lower-case hex
+        /// </summary>
+        public static string GetHashFromFile(byte[] data)
+        {
+            using (var md5 = System.Security.Cryptography.MD5.Create())
+            {
+                return BitConverter.ToString(md5.ComputeHash(data)).Replace("-", string.Empty).ToLowerInvariant();
             }
         }
     }

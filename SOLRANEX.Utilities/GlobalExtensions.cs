@@ -7,7 +7,7 @@ namespace SOLRANEX.Utilities
         /// <summary>
         /// The text made safe for a CSV cell: separators, quotes and line breaks become spaces
         /// </summary>
-        public static string UnicodeSpecialCharacters(string text)
+        public static string UnicodeSpecialCharacters(this string text)
         {
             return text == null ? null : Regex.Replace(text, "[,\"\\r\\n\\t]", " ");
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 using System.Resources;
 
@@ -33,5 +34,6 @@ namespace Common.Constants.Resources
         public static string SupportTicketSendEmailSubject => ResourceManager.GetString("SupportTicketSendEmailSubject", Culture);
         public static string SystemNameForEmailTemplate => ResourceManager.GetString("SystemNameForEmailTemplate", Culture);
         public static string TerminalID => ResourceManager.GetString("TerminalID", Culture);
+        public static bool CreateTerminalWithoutUser => string.Equals(ResourceManager.GetString("CreateTerminalWithoutUser", Culture), "true", StringComparison.OrdinalIgnoreCase);
     }
 }

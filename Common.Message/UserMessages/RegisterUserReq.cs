@@ -10,5 +10,11 @@ namespace Common.Message.UserMessages
         public string UserName { get; set; }
         public string Password { get; set; }
         public string UserRole { get; set; }
+        public long? BankId { get; set; }
+        public string Email { get; set; }
+        public string FullName { get; set; }
+        public int NotificationMethod { get; set; }
+        public string Phone { get; set; }
+        public long? TerminalNodeId { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using TerminalType = Common.DbPropertyLayer.TerminalType;
 using SOLRANEX.DBHelper;
 using Common.Constants;
 using Framework.Core;

@@ -28,6 +28,9 @@ using Common.Message.BankNotificationManagement;
 using System.Security.Principal;
 
 using SOLRANEX.EntityDBHelper;
+using Merchant = Common.DbPropertyLayer.Merchant;
+using Terminal = Common.DbPropertyLayer.Terminal;
+using UserProfile = Common.DbPropertyLayer.UserProfile;
 using SOLRANEX.Adapters;
 using Framework.Definitions;
 using System.Drawing;

@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 using System.Linq;
 using SOLRANEX.DBHelper;
 using SOLRANEX.EntityDBHelper;
+using Merchant = Common.DbPropertyLayer.Merchant;
 using SOLRANEX.Security;
 
 

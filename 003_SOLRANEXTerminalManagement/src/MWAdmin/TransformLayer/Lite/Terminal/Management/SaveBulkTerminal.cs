@@ -1,3 +1,4 @@
+using TerminalType = Common.Constants.TerminalType;
 using Common.Constants;
 using Common.DbPropertyLayer;
 using Common.Exceptions;

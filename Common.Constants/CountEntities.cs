@@ -1,0 +1,12 @@
+namespace Common.Constants
+{
+    public enum CountEntities
+    {
+        AllowedMerchantTerminal,
+        GetNotUpdatedTerminalsCount,
+        GetUpdatedTerminalsCount,
+        MerchantDigitalQrwithmVisa,
+        TerminalAssociatedWithAccount,
+        TerminalRelativeDigitalQrwithmVisa,
+    }
+}

@@ -1,0 +1,13 @@
+using Common.DbPropertyLayer;
+using Framework.Definitions.Transform;
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.TerminalMessages
+{
+    public class FetchInventoryTerminalReq : TransformRequestBase
+    {
+        public int Id { get; set; }
+        public long TerminalNodeId { get; set; }
+    }
+}

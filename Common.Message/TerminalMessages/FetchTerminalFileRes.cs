@@ -1,0 +1,13 @@
+using Common.DbPropertyLayer;
+using Framework.Definitions;
+using Framework.Definitions.Transform;
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.TerminalMessages
+{
+    public class FetchTerminalFileRes : TransformResponseBase
+    {
+        public TerminalFile File { get; set; }
+    }
+}

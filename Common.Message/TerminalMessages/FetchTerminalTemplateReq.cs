@@ -1,0 +1,13 @@
+using Common.DbPropertyLayer;
+using Framework.Definitions.Transform;
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.TerminalMessages
+{
+    public class FetchTerminalTemplateReq : TransformRequestBase
+    {
+        public bool IncludeAssignedTerminals { get; set; }
+        public int TemplateId { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+using Common.DbPropertyLayer;
+using Framework.Definitions.Transform;
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.TerminalMessages.InventorySimCard
+{
+    public class SearchInventorySimCardReq : TransformRequestBase
+    {
+        public string SerialNumber { get; set; }
+        public string Operator { get; set; }
+        public long? BankId { get; set; }
+        public int? StatusId { get; set; }
+        public int DisplayStart { get; set; }
+        public int DisplayLength { get; set; }
+    }
+}

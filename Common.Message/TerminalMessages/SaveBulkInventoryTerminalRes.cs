@@ -1,0 +1,11 @@
+using Common.DbPropertyLayer;
+using Framework.Definitions.Transform;
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.TerminalMessages
+{
+    public class SaveBulkInventoryTerminalRes : TransformResponseBase
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using Common.DbPropertyLayer;
+using Framework.Definitions.Transform;
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.TerminalMessages
+{
+    public class SaveBulkTerminalReq : TransformRequestBase
+    {
+        public long BulkTerminalMasterId { get; set; }
+    }
+}

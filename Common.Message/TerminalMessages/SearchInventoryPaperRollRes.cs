@@ -1,0 +1,14 @@
+using Common.DbPropertyLayer;
+using Framework.Definitions;
+using Framework.Definitions.Transform;
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.TerminalMessages
+{
+    public class SearchInventoryPaperRollRes : TransformResponseBase
+    {
+        public List<InventoryPaperRoll> InventoryPaperRolls { get; set; }
+        public int TotalCount { get; set; }
+    }
+}
