@@ -148,7 +148,7 @@ namespace SOLRANEX.Tests
         }
 
         [Fact]
-        public void A_deployed_terminal_takes_its_inventory_terminal_merchant_user_and_configuration_and_is_fetched_searched_and_changed()
+        public void A_deployed_terminal_takes_its_inventory_terminal_merchant_user_and_configuration_its_id_once_and_is_fetched_searched_and_changed()
         {
             var user = Database.SignedInUser();
             var merchant = MerchantOfNewBank();
@@ -165,6 +165,13 @@ namespace SOLRANEX.Tests
             Assert.Contains(service.FetchAll(Signed(new FetchAllTerminalReq { BankId = merchant.BankId }, user)).Terminals, t => t.NodeId == deployed.NodeId);
             var found = service.SearchTerminal(Signed(new SearchTerminalReq { BankId = merchant.BankId, DisplayLength = 10 }, user)).TerminalsGrid.Single();
             Assert.Equal("Cairo Coffee", found.MerchantName);
+            var sameId = Users.Post<DeployTerminalRes>("TerminalService", "DeployTerminal", Signed(new DeployTerminalReq
+            {
+                PrimaryMerchantRefId = merchant.MerchantRefId,
+                InventoryId = SaveInventoryTerminal(user, merchant.BankId.Value, serial + "2"),
+                Terminal = new Terminal { TerminalId = fetched.Terminal.TerminalId, Name = "Coffee POS 2", TerminalTypeId = (int)TerminalTypes.MobilePOS, BankId = merchant.BankId, IsCard = true }
+            }, user));
+            Assert.Equal(new[] { TerminalConstants.TerminalIdAlreadyExist }, sameId.Errors);
 
             var terminal = fetched.Terminal;
             terminal.Name = "Coffee POS renamed";
