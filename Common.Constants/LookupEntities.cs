@@ -4,5 +4,10 @@ namespace Common.Constants
     {
         BenefitType,
         UserGroup,
+        GetMasterAdminTerminalProblems,
+        GetMerchantBranchTerminalProblems,
+        GetSystemUserTerminalProblems,
+        GetTerminalComboByUserId,
+        GetTerminalProblems,
     }
 }

@@ -37,5 +37,11 @@ namespace Common.Constants
         User,
         Admin,
         Terminal,
+        Agent,
+        MerchantAgent,
+        MerchantBranch,
+        MerchantSubAgent,
+        SubAggregator,
+        SystemUser,
     }
 }

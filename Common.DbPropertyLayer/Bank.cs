@@ -5,6 +5,7 @@ namespace Common.DbPropertyLayer
 {
     public class Bank
     {
+        public string Code { get; set; }
         public long Id { get; set; }
         public string Name { get; set; }
         public bool IsActive { get; set; }

@@ -12,5 +12,6 @@ namespace Framework.Definitions
         Successful = Success,
         Failure = Fail,
         True = Success,
+        SUCCESS = Success,
     }
 }

@@ -6,9 +6,9 @@ namespace SOLRANEX.DBHelper
 {
     public static class MerchantBranchDBHelper
     {
-        public static MerchantBranch GetMerchantBranch(long branchId)
+        public static SearchMerchantBranch GetMerchantBranch(long branchId)
         {
-            return DataAccess.QueryFirst<MerchantBranch>("SELECT * FROM \"MerchantBranch\" WHERE \"Id\" = @branchId", new { branchId });
+            return DataAccess.QueryFirst<SearchMerchantBranch>("SELECT * FROM \"MerchantBranch\" WHERE \"Id\" = @branchId", new { branchId });
         }
         /// <summary>
         /// The merchant's (not deleted) branch of the code or of the name

@@ -290,12 +290,14 @@ ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT N
 ALTER TABLE "AuditactionLog" ADD COLUMN IF NOT EXISTS "UserName" text;
 
 CREATE TABLE IF NOT EXISTS "Bank" (
+    "Code" text,
     "Id" bigserial PRIMARY KEY,
     "Name" text,
     "IsActive" boolean NOT NULL DEFAULT false,
     "Logo" bytea,
     "InsertionDate" timestamp NOT NULL DEFAULT now()
 );
+ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "Code" text;
 ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "Name" text;
 ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "IsActive" boolean NOT NULL DEFAULT false;
 ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "Logo" bytea;
@@ -1113,6 +1115,44 @@ ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "PayLinkEnabled" bool
 ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "TahweelEnabled" boolean NOT NULL DEFAULT false;
 ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "TahweelId" text;
 ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "TahweelMobileNumber" text;
+
+CREATE TABLE IF NOT EXISTS "MerchantRequest" (
+    "Id" bigserial PRIMARY KEY,
+    "MerchantRefId" integer NOT NULL DEFAULT 0,
+    "MerchantBranchId" bigint,
+    "TerminalNodeId" integer NOT NULL DEFAULT 0,
+    "RequestTypeId" integer,
+    "SeverityTypeId" integer,
+    "RequestDetails" text,
+    "RequestDateTime" timestamp,
+    "IsHandled" boolean,
+    "CloseDate" timestamp,
+    "CreatorId" integer
+);
+ALTER TABLE "MerchantRequest" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantRequest" ADD COLUMN IF NOT EXISTS "MerchantBranchId" bigint;
+ALTER TABLE "MerchantRequest" ADD COLUMN IF NOT EXISTS "TerminalNodeId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantRequest" ADD COLUMN IF NOT EXISTS "RequestTypeId" integer;
+ALTER TABLE "MerchantRequest" ADD COLUMN IF NOT EXISTS "SeverityTypeId" integer;
+ALTER TABLE "MerchantRequest" ADD COLUMN IF NOT EXISTS "RequestDetails" text;
+ALTER TABLE "MerchantRequest" ADD COLUMN IF NOT EXISTS "RequestDateTime" timestamp;
+ALTER TABLE "MerchantRequest" ADD COLUMN IF NOT EXISTS "IsHandled" boolean;
+ALTER TABLE "MerchantRequest" ADD COLUMN IF NOT EXISTS "CloseDate" timestamp;
+ALTER TABLE "MerchantRequest" ADD COLUMN IF NOT EXISTS "CreatorId" integer;
+
+CREATE TABLE IF NOT EXISTS "MerchantRequestMessage" (
+    "Id" bigserial PRIMARY KEY,
+    "MerchantRequestId" bigint NOT NULL DEFAULT 0,
+    "UserId" integer,
+    "bankId" bigint,
+    "MessageDetails" text,
+    "MessageDateTime" timestamp NOT NULL DEFAULT now()
+);
+ALTER TABLE "MerchantRequestMessage" ADD COLUMN IF NOT EXISTS "MerchantRequestId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantRequestMessage" ADD COLUMN IF NOT EXISTS "UserId" integer;
+ALTER TABLE "MerchantRequestMessage" ADD COLUMN IF NOT EXISTS "bankId" bigint;
+ALTER TABLE "MerchantRequestMessage" ADD COLUMN IF NOT EXISTS "MessageDetails" text;
+ALTER TABLE "MerchantRequestMessage" ADD COLUMN IF NOT EXISTS "MessageDateTime" timestamp NOT NULL DEFAULT now();
 
 CREATE TABLE IF NOT EXISTS "MiGSAccount" (
     "Id" serial PRIMARY KEY,

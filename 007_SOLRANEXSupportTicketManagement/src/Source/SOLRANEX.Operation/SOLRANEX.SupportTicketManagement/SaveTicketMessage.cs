@@ -37,7 +37,7 @@ namespace SOLRANEX.SupportTicketManagement
 
             if (bankId.HasValue)
             {
-                SearchSupportTicket req = MerchantRequestsDBHelper.GetMerchantRequest(requestParameter.MerchantRequestMessage.MerchantRequestId);
+                Common.DbPropertyLayer.SearchSupportTicket req = MerchantRequestsDBHelper.GetMerchantRequest(requestParameter.MerchantRequestMessage.MerchantRequestId);
                 if (req != null)
                 {
                     bool isHandled = req.IsHandled.GetValueOrDefault();

@@ -95,7 +95,7 @@ namespace SOLRANEX.SupportTicketManagement
               Select
            (t => new
            {
-               Request_Date = !string.IsNullOrEmpty(t.RequestDateTime.ToString()) ? "\"" + t.RequestDateTime.ToString("dddd, MMMM d,yyyy h:mm:ss tt") + "\"" : string.Empty,
+               Request_Date = !string.IsNullOrEmpty(t.RequestDateTime.ToString()) ? "\"" + t.RequestDateTime.Value.ToString("dddd, MMMM d,yyyy h:mm:ss tt") + "\"" : string.Empty,
                Ticket_ID = t.Id,
                Severity = t.SeverityTypeName.UnicodeSpecialCharacters(),
                Terminal = t.TerminalId,

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using Common.DbPropertyLayer;
+using Framework.Definitions.Transform;
+
+namespace Common.Message.TransactionRouteMessages
+{
+    public class DeleteTransactionRouteReq : TransformRequestBase
+    {
+        public long Id { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using Common.DbPropertyLayer;
+using Framework.Definitions.Transform;
+
+namespace Common.Message.TransactionRouteMessages
+{
+    public class SaveTransactionRouteReq : TransformRequestBase
+    {
+        public TransactionRoute Route { get; set; }
+    }
+}
