@@ -83,6 +83,9 @@ namespace Common.Constants
         public const string UpdateSystemModeExternalSecretKey = "UpdateSystemModeExternalSecretKey";
         public const string CutoverNPSEnvVar = "CutoverNPSEnvVar";
         public const string NPSIsLogoff = "NPSIsLogoff";
+        public const string NPGIsLogoff = "NPGIsLogoff";
+        public const string NPGListnerEnabled = "NPGListnerEnabled";
+        public const string UseNPGLogin = "UseNPGLogin";
         public const string NPSListnerEnabled = "NPSListnerEnabled";
         public const string UseNPSLogin = "UseNPSLogin";
         public const string MaxTerminalUserIds = "MaxTerminalUserIds";

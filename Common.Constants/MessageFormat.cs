@@ -31,6 +31,7 @@ namespace Common.Constants
         TXN_UPG_API,
         TXN_YELLOWBIRDAPI,
         Solranex2FormatISO,
+        Ascii_High,
         TXN_MOMOPayNotificationAPI = MOMOPayNotification,
     }
 }

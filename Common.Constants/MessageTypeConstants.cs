@@ -8,6 +8,11 @@ namespace Common.Constants
         public const string MT0320 = "0320";
         public const string MT0500 = "0500";
         public const string MT0800 = "0800";
+        public const string MT1210 = "1210";
+        public const string MT1410 = "1410";
+        public const string MT1430 = "1430";
+        public const string MT1804 = "1804";
+        public const string MT1814 = "1814";
         public const int MT100 = 100;
         public const int MT200 = 200;
         public const int MT300 = 300;

@@ -2119,3 +2119,7 @@ SELECT setval(pg_get_serial_sequence('"Parameter"', 'Id'), (SELECT max("Id") FRO
 SELECT setval(pg_get_serial_sequence('"ConfigurationProfile"', 'Id'), (SELECT max("Id") FROM "ConfigurationProfile"));
 SELECT setval(pg_get_serial_sequence('"TerminalTemplate"', 'Id'), (SELECT max("Id") FROM "TerminalTemplate"));
 SELECT setval(pg_get_serial_sequence('"TerminalType"', 'Id'), (SELECT max("Id") FROM "TerminalType"));
+
+-- NPG: the format of the NPG host (ISO 8583:1993, MessageFormat.Ascii_High) is of the NPG message type (9).
+INSERT INTO "CommunicationMessageFormat" ("Id", "Name", "MessageTypeId")
+SELECT 30, 'Ascii_High', 9 WHERE NOT EXISTS (SELECT 1 FROM "CommunicationMessageFormat" WHERE "Id" = 30);

@@ -1,7 +1,27 @@
+using System.Text;
+using SOLRANEX.ISOEngine;
+using SOLRANEX.Utilities;
+
 namespace SOLRANEX.HostsCommunicatorEngine
 {
-    public class NPGCommunicator : HostsCommunicatorWithVariables
+    /// <summary>
+    /// The one connection to the NPG host: as the NPS host's, with the network messages of ISO 8583:1993 (1804, 1814);
+    /// an answer that waits for the NPG listener is kept as the hex of its bytes
+    /// </summary>
+    public class NPGCommunicator : NPSCommunicator
     {
-        public static HostsCommunicatorWithVariables Instance { get; set; }
+        public static new NPGCommunicator Instance { get; } = new NPGCommunicator();
+
+        protected override string NetworkRequestType => "1804";
+
+        protected override string Held(IsoMessage response)
+        {
+            return HexConverter.ByteArrayToString(Encoding.ASCII.GetBytes(response.ToString()));
+        }
+
+        public void SendMessage(byte[] message)
+        {
+            SendMessage(message, null, null, null);
+        }
     }
 }

@@ -42,6 +42,19 @@ namespace SOLRANEX.HostsCommunicatorEngine
         public bool IsLogoff { get; set; }
 
         /// <summary>
+        /// The type of the network requests this host takes (ISO 8583:1987); an answer's type is its request's plus 10
+        /// </summary>
+        protected virtual string NetworkRequestType => "0800";
+
+        /// <summary>
+        /// How an answer that waits for the listener (cutover, log-off) is kept: the message's text
+        /// </summary>
+        protected virtual string Held(IsoMessage response)
+        {
+            return response.ToString();
+        }
+
+        /// <summary>
         /// Takes the host's address and settings; a connection to another address is closed
         /// </summary>
         public void Configure(HostsCommunicator host)
@@ -97,7 +110,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
 
         public void SendNetworkMessage(NetworkMessages message)
         {
-            var request = new IsoMessage { TypeStr = "0800" };
+            var request = new IsoMessage { TypeStr = NetworkRequestType };
             request.SetValue(ISOFields.TransmissionDateTime, DateTime.UtcNow.ToString("MMddHHmmss"));
             request.SetValue(ISOFields.SystemsTraceAuditNumber, (Interlocked.Increment(ref trace) % 1000000).ToString("000000"));
             request.SetValue(ISOFields.NetworkManagementCode, ((int)message).ToString("000"));
@@ -160,7 +173,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
         {
             foreach (var request in requests)
             {
-                var response = new IsoMessage { TypeStr = "0810" };
+                var response = new IsoMessage { TypeStr = (int.Parse(request.TypeStr) + 10).ToString("0000") };
                 foreach (var field in request.Fields)
                 {
                     response.Fields[field.Key] = field.Value;
@@ -170,13 +183,13 @@ namespace SOLRANEX.HostsCommunicatorEngine
                 if (code == ((int)NetworkMessages.CutoverRequest).ToString("000"))
                 {
                     CutoverDate = DateTime.Today;
-                    CutoverResponse = response.ToString();
+                    CutoverResponse = Held(response);
                 }
                 else if (code == ((int)NetworkMessages.LogoffRequest).ToString("000"))
                 {
                     IsLogoff = true;
                     IsLoggedIn = false;
-                    LogOffResponse = response.ToString();
+                    LogOffResponse = Held(response);
                 }
                 else
                 {

@@ -10,5 +10,8 @@ namespace SOLRANEX.ISOEngine
         TraceNumber = 37,
         ResponseCode = 39,
         NetworkManagementCode = 70,
+        F7 = TransmissionDateTime,
+        F37 = TraceNumber,
+        F39 = ResponseCode,
     }
 }

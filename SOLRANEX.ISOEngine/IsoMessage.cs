@@ -34,6 +34,15 @@ namespace SOLRANEX.ISOEngine
             Fields[(int)field] = value;
         }
 
+        /// <summary>
+        /// The message's ASCII bytes as they go on the wire: after the message's length in four digits
+        /// </summary>
+        public byte[] GetBytes()
+        {
+            var text = ToString();
+            return System.Text.Encoding.ASCII.GetBytes(text.Length.ToString("0000") + text);
+        }
+
         public override string ToString()
         {
             var secondary = Fields.Keys.Any(k => k > 64);

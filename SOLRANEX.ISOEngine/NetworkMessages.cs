@@ -9,5 +9,7 @@ namespace SOLRANEX.ISOEngine
         LogoffRequest = 2,
         CutoverRequest = 201,
         EchoRequest = 301,
+        Logon = LogonRequest,
+        Echo = EchoRequest,
     }
 }

@@ -1,12 +1,13 @@
 #!/usr/bin/env python3
-"""Stand-in for the NPS host (ISO 8583 over TCP), which can't be had here.
+"""Stand-in for the NPS and NPG hosts (ISO 8583 over TCP), which can't be had here.
 
 It listens on 127.0.0.1 (port from the first argument, 8097 by default). Each message is its length in four digits,
 then the type, the bitmap in hex (a secondary one where field 1 is set) and the fields: fixed ones at their length
 (3, 4, 7, 11, 12, 13, 37, 38, 39, 41, 42, 49, 70), the others with their length in two digits.
-It answers each request from what it carries: a network request (0800) with 0810 and response code 00, echoing
-its fields; a financial request (0100, 0200, 0400, 0420) with the response type, its fields, an authorization
-code and response code 00 where the amount (field 4) is above zero, else 13 (invalid amount).
+It answers each request from what it carries: a network request (0800, or NPG's 1804) with 0810 (1814) and
+response code 00, echoing its fields; a financial request (0100, 0200, 0400, 0420, or NPG's 1100, 1200, 1420) with
+the response type, its fields, an authorization code and response code 00 where the amount (field 4) is above zero,
+else 13 (invalid amount). It prints the type of each message it takes.
 """
 import socketserver
 import sys
@@ -49,13 +50,14 @@ class Handler(socketserver.BaseRequestHandler):
             if not header:
                 return
             mti, fields = parse(self.read(int(header)).decode("ascii"))
+            print(mti, flush=True)
             answer = dict(fields)
-            if mti == "0800":
+            if mti in ("0800", "1804"):
                 answer[39] = "00"
-            elif mti in ("0100", "0200", "0400", "0420"):
+            elif mti in ("0100", "0200", "0400", "0420", "1100", "1200", "1420"):
                 approved = int(fields.get(4, "0") or "0") > 0
                 answer[39] = "00" if approved else "13"
-                if approved and mti in ("0100", "0200"):
+                if approved and mti in ("0100", "0200", "1100", "1200"):
                     answer[38] = uuid.uuid4().hex[:6].upper()
             else:
                 continue

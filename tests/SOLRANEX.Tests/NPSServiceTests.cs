@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Threading;
 using Common.Constants;
 using Common.DbPropertyLayer;
@@ -44,6 +46,30 @@ namespace SOLRANEX.Tests
 
             Assert.True(answer.IsConnected);
             Assert.True(answer.IsLoggedIn);
+        }
+
+        [Fact]
+        public void NPGLogin_starts_the_NPG_listener_which_logs_on_to_the_NPG_host_with_its_1993_network_message()
+        {
+            var user = Database.SignedInUser();
+            var host = HostsDBHelper.GetHostByHostId(NPGConstants.NPGHostId) ?? new Host { HostId = NPGConstants.NPGHostId, HostName = "NPG" };
+            host.ServerIp1 = "127.0.0.1";
+            host.ServerPort1 = 8098;
+            host.CommunicationMessageFormatId = (int)MessageFormat.Ascii_High;
+            host.CommuncationMessageTypeId = null;
+            Assert.Equal(SuccessEnum.Success, Users.Post<SaveHostRes>("HostService", "Save", new SaveHostReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, Host = host }).Success);
+            SetParameter(ConfParameterConstants.NPGListnerEnabled, "true");
+            SetParameter(ConfParameterConstants.UseNPGLogin, "true");
+            SetParameter(ConfParameterConstants.NPGIsLogoff, "false");
+            var taken = Path.Combine(AppDomain.CurrentDomain.BaseDirectory.Split(new[] { "/Debug/" }, StringSplitOptions.None)[0], "8098.log");
+
+            Assert.Equal(SuccessEnum.Success, Users.Post<NPGLoginRes>("NPGService", "NPGLogin", new NPGLoginReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId }).Success);
+            for (var i = 0; i < 40 && !File.ReadAllText(taken).Contains(MessageTypeConstants.MT1804); i++)
+            {
+                Thread.Sleep(250);
+            }
+
+            Assert.Contains(MessageTypeConstants.MT1804, File.ReadAllText(taken));
         }
     }
 }

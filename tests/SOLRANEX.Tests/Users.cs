@@ -36,6 +36,7 @@ namespace SOLRANEX.Tests
             StartUnlessListening(MailServerPort, "exec python3 stubs/mail-server.py " + MailServerPort, root);
             StartUnlessListening(8094, "exec python3 stubs/pwms.py 8094", root);
             StartUnlessListening(8097, "exec python3 stubs/nps.py 8097", root);
+            StartUnlessListening(8098, "exec python3 stubs/nps.py 8098", root);
             StartUnlessListening(8080, "exec mono SOLRANEX.Host/bin/Debug/net48/SOLRANEX.Host.exe", root);
         }
 
