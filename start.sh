@@ -13,6 +13,7 @@ python3 stubs/mail-server.py 2525 &
 python3 stubs/pwms.py 8094 &
 python3 stubs/nps.py 8097 &
 python3 stubs/nps.py 8098 &
+python3 stubs/invoice-cloud.py 8099 &
 
 export PGPASSWORD=solranex
 ADMIN_PASSWORD="Admin-$(head -c 6 /dev/urandom | od -An -tx1 | tr -d ' \n')"

@@ -5,6 +5,8 @@ namespace Common.Constants
         English = 0,
         Arabic = 1,
         EN = English,
-        ar = Arabic
+        ar = Arabic,
+        Ar,
+        En,
     }
 }

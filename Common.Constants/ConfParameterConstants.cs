@@ -18,6 +18,7 @@ namespace Common.Constants
         public const string MaintenanceMode = "MaintenanceMode";
         public const string DefaultCurrency = "DefaultCurrency";
         public const string PWMSServiceUrl = "PWMSServiceUrl";
+        public const string InvoiceCloudServiceUrl = "InvoiceCloudServiceUrl";
         public const string AcquirerFeesPercentage = "AcquirerFeesPercentage";
         public const string MailFrom = "MailFrom";
         public const string NotAllowedForPts = "NotAllowedForPts";
@@ -92,5 +93,12 @@ namespace Common.Constants
         public const string MinTerminalUserIds = "MinTerminalUserIds";
         public const string ThreadCountBulkTerminalSave = "ThreadCountBulkTerminalSave";
         public const string ThreadCountBulkTerminalValidation = "ThreadCountBulkTerminalValidation";
+        public const string IsMDRExceptional = "IsMDRExceptional";
+        public const string LightboxURL = "LightboxURL";
+        public const string MerchantIdsFrom = "MerchantIdsFrom";
+        public const string MerchantIdsTo = "MerchantIdsTo";
+        public const string TransactionSMSTemplate = "TransactionSMSTemplate";
+        public const string TransactionSMSTemplateVoid = "TransactionSMSTemplateVoid";
+        public const string YallaBillEmail = "YallaBillEmail";
     }
 }

@@ -11,5 +11,6 @@ namespace Common.Constants
         UGANDA,
         UPG,
         Development,
+        InvoicePayVAS,
     }
 }

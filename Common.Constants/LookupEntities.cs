@@ -9,5 +9,7 @@ namespace Common.Constants
         GetSystemUserTerminalProblems,
         GetTerminalComboByUserId,
         GetTerminalProblems,
+        SystemUserType,
+        UserRole,
     }
 }

@@ -6,5 +6,13 @@ namespace Common.Constants
         Debit,
         EDL,
         POS,
+        AMEX,
+        amountOnHold,
+        Domestic,
+        Inter,
+        International,
+        Intra,
+        local,
+        Visa,
     }
 }

@@ -50,5 +50,13 @@ namespace Common.Constants
         public const string UserManagementActionName = "UserManagementActionName";
         public const string UserManagementControllerName = "UserManagementControllerName";
         public const string UserManagementMenuTitle = "UserManagementMenuTitle";
+        /// <summary>
+        /// A terminal's status, as Common.Constants.TerminalStatus numbers it
+        /// </summary>
+        public enum TerminalStatus
+        {
+            Active = 0,
+            Inactive = 1,
+        }
     }
 }

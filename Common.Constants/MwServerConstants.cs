@@ -64,5 +64,16 @@ namespace Common.Constants
         public const string InvalidMerchantId = "InvalidMerchantId";
         public const string InvalidTerminalAquirerId = "InvalidTerminalAquirerId";
         public const string NoAvailableMVisaDataExceedRange = "NoAvailableMVisaDataExceedRange";
+        public const string Address = "Address";
+        public const string BankAccount = "BankAccount";
+        public const string BankConfigurationMissing = "BankConfigurationMissing";
+        public const string CityId = "CityId";
+        public const string FullName = "FullName";
+        public const string InvalidMerchant = "InvalidMerchant";
+        public const string MakerUserName = "MakerUserName";
+        public const string MerchantCategoryCode = "MerchantCategoryCode";
+        public const string MerchantName = "MerchantName";
+        public const string MobileNumber = "MobileNumber";
+        public const string NotAggregator = "NotAggregator";
     }
 }

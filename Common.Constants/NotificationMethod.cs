@@ -9,5 +9,10 @@ namespace Common.Constants
         ByMobile = 2,
         ByEmail = 3,
         ByBoth = 4,
+        SMSandEmail = ByBoth,
+        EmailandBiometric = 5,
+        EmailAndTouchID = 6,
+        SMSandBiometric = 7,
+        SMSandTouchID = 8,
     }
 }

@@ -24,5 +24,9 @@ namespace Common.Constants
         ModifyAction,
         NEW,
         UPDATE,
+        AddEntity,
+        DeleteEntity,
+        Status,
+        UserResetPassword,
     }
 }

@@ -15,5 +15,6 @@ namespace Common.Constants
         TwilioRest,
         UPG,
         Vodafone,
+        Upg,
     }
 }

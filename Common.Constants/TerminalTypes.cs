@@ -24,5 +24,14 @@ namespace Common.Constants
         VPos = 106,
         POSM_POS_VPOS = 106,
         VPOSALite = 106,
+        AnyTerminal,
+        DigitalQR,
+        DynamicIPOS,
+        FixedIPOS,
+        FLPOS,
+        PublicQR,
+        SmartPOS,
+        VirtualPOS,
+        WLPOS,
     }
 }

@@ -6,6 +6,8 @@ namespace Common.Constants
         Active = 1,
         Blocked = 2,
         Expired = 3,
-        Dormant = 4
+        Dormant = 4,
+        Inactive = 6,
+        Locked = Blocked,
     }
 }

@@ -9,5 +9,7 @@ namespace Common.DbPropertyLayer
         public string ParamName { get; set; }
         public int Id { get; set; }
         public string ParamValue { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public string ParamKey { get { return ParamName; } set { ParamName = value; } }
     }
 }

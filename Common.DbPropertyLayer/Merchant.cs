@@ -65,8 +65,13 @@ namespace Common.DbPropertyLayer
         public byte[] Logo { get; set; }
         public bool IsMoMoPay { get; set; }
         public long? MomoPayAccountId { get; set; }
-        public string AggregatorAccountId { get; set; }
+        public long? AggregatorAccountId { get; set; }
         public bool IsAggregator { get; set; }
         public string MerchantNameAr { get; set; }
+        public string ContactPersonPhone { get; set; }
+        public bool IsMerchantApp { get; set; }
+        public bool IsMobileSDK { get; set; }
+        public long? SettlementId { get; set; }
+        public int? TransactionLimitId { get; set; }
     }
 }

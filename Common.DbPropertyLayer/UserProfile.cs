@@ -27,5 +27,6 @@ namespace Common.DbPropertyLayer
         public int? TerminalNodeId { get; set; }
         public bool IsDeleted { get; set; }
         public DateTime? CreationDate { get; set; }
+        public string FBToken { get; set; }
     }
 }

@@ -13,5 +13,13 @@ namespace Framework.Definitions
         Failure = Fail,
         True = Success,
         SUCCESS = Success,
+        Failed = Fail,
+        InValid = Fail,
+        IsBusinessException = BusinessException,
+        IsSystemException = SystemError,
+        IsUnknowException = SystemError,
+        NotAuthorized = AccessException,
+        Post = Success,
+        Valid = Success,
     }
 }

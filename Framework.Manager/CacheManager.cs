@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using System.Collections.Generic;
 using Common.DbPropertyLayer;
@@ -42,6 +43,7 @@ namespace Framework.Manager
             IssuancePlaceOfficeList = DataAccess.Query<IssuancePlaceOffice>("SELECT * FROM \"IssuancePlaceOffice\"");
             TransactionTypesList = DataAccess.Query<TransactionTypes>("SELECT * FROM \"TransactionTypes\"");
             MerchantList = DataAccess.Query<Merchant>("SELECT * FROM \"Merchant\"");
+            MerchantCategoryCodeList = DataAccess.Query<MerchantCategoryCode>("SELECT * FROM \"MerchantCategoryCode\"");
             TerminalIDsList = DataAccess.Query<decimal>("SELECT \"TerminalId\" FROM \"Terminal\"");
         }
 
@@ -85,5 +87,19 @@ namespace Framework.Manager
         public List<BulkTerminalMaster> BulkTerminalMasterList { get; set; } = new List<BulkTerminalMaster>();
         public List<Merchant> MerchantList { get; set; }
         public List<decimal> TerminalIDsList { get; set; }
+        /// <summary>
+        /// Books a new merchant id for a merchant being registered: false when a merchant has it or another registration booked it
+        /// </summary>
+        public bool AddNewBookedMerchantId(decimal merchantId)
+        {
+            lock (bookedMerchantIds)
+            {
+                return !MerchantList.Any(m => m.MerchantId == merchantId) && bookedMerchantIds.Add(merchantId);
+            }
+        }
+
+        private readonly HashSet<decimal> bookedMerchantIds = new HashSet<decimal>();
+
+        public List<MerchantCategoryCode> MerchantCategoryCodeList { get; set; }
     }
 }

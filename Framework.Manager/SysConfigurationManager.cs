@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Common.Constants;
 using Common.DbPropertyLayer;
@@ -58,5 +59,13 @@ namespace Framework.Manager
         public static void ReloadAllConfParameters()
         {
         }
+        /// <summary>
+        /// Whether the bank allows exceptional merchant discount rates: its IsMDRExceptional parameter
+        /// </summary>
+        public static ConfParameter GetBankMDRExp(long bankId)
+        {
+            return GetConfParameter(ConfParameterConstants.IsMDRExceptional, bankId);
+        }
+
     }
 }

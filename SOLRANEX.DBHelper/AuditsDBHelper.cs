@@ -9,7 +9,7 @@ namespace SOLRANEX.DBHelper
         /// <summary>
         /// The first action logged under the audit session, if any
         /// </summary>
-        public static AuditactionLog GetAuditActionsBySessionIdSelectOne(string auditSessionId, int pageIndex, int pageSize)
+        public static AuditactionLog GetAuditActionsBySessionIdSelectOne(string auditSessionId, int pageIndex = 0, int pageSize = 1)
         {
             return DataAccess.QueryFirst<AuditactionLog>(
                 "SELECT l.* FROM \"AuditactionLog\" l JOIN \"Audit\" a ON a.\"AuditId\" = l.\"AuditId\" WHERE a.\"SessionId\" = @auditSessionId ORDER BY l.\"Id\" LIMIT 1",

@@ -1,3 +1,4 @@
+using System;
 using Common.DbPropertyLayer;
 
 namespace SOLRANEX.DBHelper
@@ -8,5 +9,15 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.QueryFirst<Bank>("SELECT * FROM \"Bank\" WHERE \"Id\" = @bankId", new { bankId });
         }
+        public static Bank GetBankByCode(string bankCode)
+        {
+            return DataAccess.QueryFirst<Bank>("SELECT * FROM \"Bank\" WHERE \"Code\" = @bankCode", new { bankCode });
+        }
+
+        public static Bank GetBankByName(string bankName)
+        {
+            return DataAccess.QueryFirst<Bank>("SELECT * FROM \"Bank\" WHERE \"Name\" = @bankName", new { bankName });
+        }
+
     }
 }

@@ -48,6 +48,30 @@ namespace SOLRANEX.DBHelper
             return DataAccess.Query<Merchant>("SELECT m.* FROM \"Merchant\" m JOIN \"TerminalMerchant\" tm ON tm.\"MerchantRefId\" = m.\"MerchantRefId\" " +
                 "WHERE tm.\"NodeId\" = @terminalNodeId ORDER BY tm.\"IsPrimary\" DESC, tm.\"Id\"", new { terminalNodeId });
         }
+        /// <summary>
+        /// The terminals the merchant (or its branch) is assigned to, of the type asked (each may be left out)
+        /// </summary>
+        public static List<Terminal> GetAssignedMerchantTerminals(int merchantRefId, int? terminalType, long? merchantBranchId)
+        {
+            return DataAccess.Query<Terminal>("SELECT t.* FROM \"Terminal\" t WHERE NOT t.\"IsDeleted\" AND (@terminalType::int IS NULL OR t.\"TerminalTypeId\" = @terminalType::int) " +
+                "AND EXISTS (SELECT 1 FROM \"TerminalMerchant\" tm WHERE tm.\"NodeId\" = t.\"NodeId\" AND tm.\"MerchantRefId\" = @merchantRefId " +
+                "AND (@merchantBranchId::bigint IS NULL OR tm.\"MerchantBranchId\" = @merchantBranchId::bigint)) ORDER BY t.\"NodeId\"", new { merchantRefId, terminalType, merchantBranchId });
+        }
+
+        /// <summary>
+        /// The ref ids of the aggregator's child merchants that are aggregators, with its own, comma separated
+        /// </summary>
+        public static string GetChildMerchantAggregatorIds(int merchantRefId)
+        {
+            return string.Join(",", DataAccess.Query<int>(
+                "SELECT \"MerchantRefId\" FROM \"Merchant\" WHERE \"MerchantRefId\" = @merchantRefId OR (\"MerchantParentId\" = @merchantRefId AND \"IsAggregator\") ORDER BY \"MerchantRefId\"",
+                new { merchantRefId }));
+        }
+
+        public static Merchant GetMerchantByMerchantName(string merchantName, long bankId)
+        {
+            return DataAccess.QueryFirst<Merchant>("SELECT * FROM \"Merchant\" WHERE \"MerchantName\" = @merchantName AND \"BankId\" = @bankId", new { merchantName, bankId });
+        }
 
     }
 }

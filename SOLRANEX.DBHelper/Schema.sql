@@ -137,6 +137,14 @@ ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "MDRFlat" numeric;
 ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "MinMDRLimits" numeric;
 ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "TahweelScheme" integer;
 
+CREATE TABLE IF NOT EXISTS "AggregatorAccount" (
+    "Id" bigserial PRIMARY KEY,
+    "AccountId" text,
+    "AccountName" text
+);
+ALTER TABLE "AggregatorAccount" ADD COLUMN IF NOT EXISTS "AccountId" text;
+ALTER TABLE "AggregatorAccount" ADD COLUMN IF NOT EXISTS "AccountName" text;
+
 CREATE TABLE IF NOT EXISTS "ApplicationVersion" (
     "BankId" bigint,
     "VersionNo" text,
@@ -302,6 +310,14 @@ ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "Name" text;
 ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "IsActive" boolean NOT NULL DEFAULT false;
 ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "Logo" bytea;
 ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "InsertionDate" timestamp NOT NULL DEFAULT now();
+
+CREATE TABLE IF NOT EXISTS "BankBinOnus" (
+    "Id" bigserial PRIMARY KEY,
+    "BankId" bigint NOT NULL DEFAULT 0,
+    "Bin" text
+);
+ALTER TABLE "BankBinOnus" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "BankBinOnus" ADD COLUMN IF NOT EXISTS "Bin" text;
 
 CREATE TABLE IF NOT EXISTS "BankConfiguration" (
     "BankId" bigint NOT NULL DEFAULT 0,
@@ -550,6 +566,22 @@ CREATE TABLE IF NOT EXISTS "CyberSourceAccount" (
 ALTER TABLE "CyberSourceAccount" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "CyberSourceAccount" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "CyberSourceAccount" ADD COLUMN IF NOT EXISTS "BankHostId" integer;
+
+CREATE TABLE IF NOT EXISTS "DataTransferFile" (
+    "Id" bigserial PRIMARY KEY,
+    "BankId" bigint NOT NULL DEFAULT 0,
+    "SftpHost" text,
+    "SftpPort" integer NOT NULL DEFAULT 0,
+    "SftpUserName" text,
+    "SftpPassword" text,
+    "SftpPath" text
+);
+ALTER TABLE "DataTransferFile" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "DataTransferFile" ADD COLUMN IF NOT EXISTS "SftpHost" text;
+ALTER TABLE "DataTransferFile" ADD COLUMN IF NOT EXISTS "SftpPort" integer NOT NULL DEFAULT 0;
+ALTER TABLE "DataTransferFile" ADD COLUMN IF NOT EXISTS "SftpUserName" text;
+ALTER TABLE "DataTransferFile" ADD COLUMN IF NOT EXISTS "SftpPassword" text;
+ALTER TABLE "DataTransferFile" ADD COLUMN IF NOT EXISTS "SftpPath" text;
 
 CREATE TABLE IF NOT EXISTS "DefinedTable" (
     "Id" serial PRIMARY KEY,
@@ -861,6 +893,14 @@ ALTER TABLE "MPGSAccount" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT N
 ALTER TABLE "MPGSAccount" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "MPGSAccount" ADD COLUMN IF NOT EXISTS "BankHostId" integer;
 
+CREATE TABLE IF NOT EXISTS "MasterVisaAccount" (
+    "Id" bigserial PRIMARY KEY,
+    "AccountId" text,
+    "MerchantAccountId" text
+);
+ALTER TABLE "MasterVisaAccount" ADD COLUMN IF NOT EXISTS "AccountId" text;
+ALTER TABLE "MasterVisaAccount" ADD COLUMN IF NOT EXISTS "MerchantAccountId" text;
+
 CREATE TABLE IF NOT EXISTS "Menu" (
     "Area" text,
     "Action" text,
@@ -937,9 +977,14 @@ CREATE TABLE IF NOT EXISTS "Merchant" (
     "Logo" bytea,
     "IsMoMoPay" boolean NOT NULL DEFAULT false,
     "MomoPayAccountId" bigint,
-    "AggregatorAccountId" text,
+    "AggregatorAccountId" bigint,
     "IsAggregator" boolean NOT NULL DEFAULT false,
-    "MerchantNameAr" text
+    "MerchantNameAr" text,
+    "ContactPersonPhone" text,
+    "IsMerchantApp" boolean NOT NULL DEFAULT false,
+    "IsMobileSDK" boolean NOT NULL DEFAULT false,
+    "SettlementId" bigint,
+    "TransactionLimitId" integer
 );
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "LastUpdateDate" timestamp;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp;
@@ -1000,9 +1045,14 @@ ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsSettledByAggregator" boolean 
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "Logo" bytea;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsMoMoPay" boolean NOT NULL DEFAULT false;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "MomoPayAccountId" bigint;
-ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "AggregatorAccountId" text;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "AggregatorAccountId" bigint;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsAggregator" boolean NOT NULL DEFAULT false;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "MerchantNameAr" text;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "ContactPersonPhone" text;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsMerchantApp" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsMobileSDK" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "SettlementId" bigint;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "TransactionLimitId" integer;
 
 CREATE TABLE IF NOT EXISTS "MerchantBranch" (
     "Code" text,
@@ -1030,6 +1080,24 @@ CREATE TABLE IF NOT EXISTS "MerchantDocument" (
 );
 ALTER TABLE "MerchantDocument" ADD COLUMN IF NOT EXISTS "FileName" text;
 ALTER TABLE "MerchantDocument" ADD COLUMN IF NOT EXISTS "FilePath" text;
+
+CREATE TABLE IF NOT EXISTS "MerchantDocuments" (
+    "Id" bigserial PRIMARY KEY,
+    "CreationDate" timestamp NOT NULL DEFAULT now(),
+    "DocumentId" integer,
+    "FileName" text,
+    "FilePath" text,
+    "IsDeleted" boolean NOT NULL DEFAULT false,
+    "LastUpdateDate" timestamp,
+    "MerchantRefID" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "MerchantDocuments" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "MerchantDocuments" ADD COLUMN IF NOT EXISTS "DocumentId" integer;
+ALTER TABLE "MerchantDocuments" ADD COLUMN IF NOT EXISTS "FileName" text;
+ALTER TABLE "MerchantDocuments" ADD COLUMN IF NOT EXISTS "FilePath" text;
+ALTER TABLE "MerchantDocuments" ADD COLUMN IF NOT EXISTS "IsDeleted" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantDocuments" ADD COLUMN IF NOT EXISTS "LastUpdateDate" timestamp;
+ALTER TABLE "MerchantDocuments" ADD COLUMN IF NOT EXISTS "MerchantRefID" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "MerchantFraudReport" (
     "AcquiringMerchantID" text,
@@ -1116,6 +1184,30 @@ ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "TahweelEnabled" bool
 ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "TahweelId" text;
 ALTER TABLE "MerchantFraudReport" ADD COLUMN IF NOT EXISTS "TahweelMobileNumber" text;
 
+CREATE TABLE IF NOT EXISTS "MerchantMDR" (
+    "Id" bigserial PRIMARY KEY,
+    "MerchantSettlementId" bigint NOT NULL DEFAULT 0,
+    "ChannelId" integer,
+    "TerminalTypeId" integer,
+    "MDRPercentage" numeric,
+    "MDRFixedAmount" numeric,
+    "VersionStatus" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "MerchantSettlementId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "ChannelId" integer;
+ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "TerminalTypeId" integer;
+ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "MDRPercentage" numeric;
+ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "MDRFixedAmount" numeric;
+ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "VersionStatus" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "MerchantMDRExpTemplate" (
+    "VersionStatus" integer NOT NULL DEFAULT 0,
+    "MerchantSettlementId" bigint NOT NULL DEFAULT 0,
+    "Id" bigserial PRIMARY KEY
+);
+ALTER TABLE "MerchantMDRExpTemplate" ADD COLUMN IF NOT EXISTS "VersionStatus" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantMDRExpTemplate" ADD COLUMN IF NOT EXISTS "MerchantSettlementId" bigint NOT NULL DEFAULT 0;
+
 CREATE TABLE IF NOT EXISTS "MerchantRequest" (
     "Id" bigserial PRIMARY KEY,
     "MerchantRefId" integer NOT NULL DEFAULT 0,
@@ -1154,6 +1246,16 @@ ALTER TABLE "MerchantRequestMessage" ADD COLUMN IF NOT EXISTS "bankId" bigint;
 ALTER TABLE "MerchantRequestMessage" ADD COLUMN IF NOT EXISTS "MessageDetails" text;
 ALTER TABLE "MerchantRequestMessage" ADD COLUMN IF NOT EXISTS "MessageDateTime" timestamp NOT NULL DEFAULT now();
 
+CREATE TABLE IF NOT EXISTS "MerchantSettlement" (
+    "Id" bigserial PRIMARY KEY,
+    "SettBankAccName" text,
+    "SettBankAccNumber" text,
+    "SettlementAccountType" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "MerchantSettlement" ADD COLUMN IF NOT EXISTS "SettBankAccName" text;
+ALTER TABLE "MerchantSettlement" ADD COLUMN IF NOT EXISTS "SettBankAccNumber" text;
+ALTER TABLE "MerchantSettlement" ADD COLUMN IF NOT EXISTS "SettlementAccountType" integer NOT NULL DEFAULT 0;
+
 CREATE TABLE IF NOT EXISTS "MiGSAccount" (
     "Id" serial PRIMARY KEY,
     "MerchantRefId" integer NOT NULL DEFAULT 0,
@@ -1186,6 +1288,18 @@ ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "Password" text;
 ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "SystemName" text;
 ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "UserName" text;
 ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "UserRoleName" text;
+
+CREATE TABLE IF NOT EXISTS "OrderDocuments" (
+    "Id" bigserial PRIMARY KEY,
+    "DocumentFileName" text,
+    "DocumentFilePath" text,
+    "FileDescription" text,
+    "OrderId" bigint NOT NULL DEFAULT 0
+);
+ALTER TABLE "OrderDocuments" ADD COLUMN IF NOT EXISTS "DocumentFileName" text;
+ALTER TABLE "OrderDocuments" ADD COLUMN IF NOT EXISTS "DocumentFilePath" text;
+ALTER TABLE "OrderDocuments" ADD COLUMN IF NOT EXISTS "FileDescription" text;
+ALTER TABLE "OrderDocuments" ADD COLUMN IF NOT EXISTS "OrderId" bigint NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "Parameter" (
     "ParamtersUiTabId" integer,
@@ -1381,9 +1495,11 @@ ALTER TABLE "SmsLogReport" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NUL
 
 CREATE TABLE IF NOT EXISTS "State" (
     "Name" text,
-    "Id" bigserial PRIMARY KEY
+    "Id" bigserial PRIMARY KEY,
+    "CountryId" bigint
 );
 ALTER TABLE "State" ADD COLUMN IF NOT EXISTS "Name" text;
+ALTER TABLE "State" ADD COLUMN IF NOT EXISTS "CountryId" bigint;
 
 CREATE TABLE IF NOT EXISTS "Survey" (
     "Id" bigserial PRIMARY KEY,
@@ -1670,6 +1786,12 @@ ALTER TABLE "TransactionFraudReport" ADD COLUMN IF NOT EXISTS "TransactionDate" 
 ALTER TABLE "TransactionFraudReport" ADD COLUMN IF NOT EXISTS "TransactionNetAmount" text;
 ALTER TABLE "TransactionFraudReport" ADD COLUMN IF NOT EXISTS "TransactionType" integer NOT NULL DEFAULT 0;
 
+CREATE TABLE IF NOT EXISTS "TransactionLimit" (
+    "Id" serial PRIMARY KEY,
+    "MaxTransactionAmount" numeric
+);
+ALTER TABLE "TransactionLimit" ADD COLUMN IF NOT EXISTS "MaxTransactionAmount" numeric;
+
 CREATE TABLE IF NOT EXISTS "TransactionMDRInformation" (
     "Id" bigserial PRIMARY KEY,
     "AggregatorId" integer,
@@ -1804,7 +1926,8 @@ CREATE TABLE IF NOT EXISTS "UserProfile" (
     "Status" bigint NOT NULL DEFAULT 0,
     "TerminalNodeId" integer,
     "IsDeleted" boolean NOT NULL DEFAULT false,
-    "CreationDate" timestamp
+    "CreationDate" timestamp,
+    "FBToken" text
 );
 ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
 ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "CreatedByUserName" text;
@@ -1827,6 +1950,7 @@ ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "Status" bigint NOT NULL DEFA
 ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "TerminalNodeId" integer;
 ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "IsDeleted" boolean NOT NULL DEFAULT false;
 ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "FBToken" text;
 
 CREATE TABLE IF NOT EXISTS "UserProfileSurveysAnswer" (
     "Id" bigserial PRIMARY KEY,
@@ -2123,3 +2247,7 @@ SELECT setval(pg_get_serial_sequence('"TerminalType"', 'Id'), (SELECT max("Id") 
 -- NPG: the format of the NPG host (ISO 8583:1993, MessageFormat.Ascii_High) is of the NPG message type (9).
 INSERT INTO "CommunicationMessageFormat" ("Id", "Name", "MessageTypeId")
 SELECT 30, 'Ascii_High', 9 WHERE NOT EXISTS (SELECT 1 FROM "CommunicationMessageFormat" WHERE "Id" = 30);
+
+-- YallaBill's pay-link orders: the invoice cloud (stand-in stubs/invoice-cloud.py on 127.0.0.1:8099).
+INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
+SELECT 'InvoiceCloudServiceUrl', 'http://127.0.0.1:8099' WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = 'InvoiceCloudServiceUrl' AND c."BankId" IS NULL);

@@ -34,7 +34,7 @@ namespace SOLRANEX.DBHelper
         /// <summary>
         /// Records a sign-in (the new session id) or a sign-out (no session)
         /// </summary>
-        public static void SaveUserProfileLoginData(int userId, string sessionId, bool isOnline, string fbToken, bool isMobile)
+        public static void SaveUserProfileLoginData(int userId, string sessionId, bool isOnline, string fbToken = null, bool isMobile = false)
         {
             DataAccess.Execute("UPDATE \"UserProfile\" SET \"CurrentSessionId\" = @sessionId, \"IsOnline\" = @isOnline, " +
                 "\"LastActivityDate\" = CASE WHEN @isOnline THEN now() ELSE \"LastActivityDate\" END WHERE \"UserId\" = @userId",
@@ -93,6 +93,13 @@ namespace SOLRANEX.DBHelper
         public static UserProfile GetUserProfileWithDeletedByUserName(string userName)
         {
             return GetUserProfileByUserNameDeletedORNot(userName);
+        }
+        /// <summary>
+        /// The merchant's users that are not deleted
+        /// </summary>
+        public static List<UserProfile> GetMerchantUserProfiles(int merchantRefId)
+        {
+            return DataAccess.Query<UserProfile>("SELECT * FROM \"UserProfile\" WHERE \"MerchantRefId\" = @merchantRefId AND NOT \"IsDeleted\" ORDER BY \"UserId\"", new { merchantRefId });
         }
 
     }

@@ -8,6 +8,8 @@ namespace SOLRANEX.EntityDBHelper
     /// </summary>
     public class Merchant : Common.DbPropertyLayer.Merchant
     {
+        public long? AggregatorAccountId { get; set; }
+        public long? SettlementId { get; set; }
         [NotMapped]
         public int MerchantRefID { get { return MerchantRefId; } set { MerchantRefId = value; } }
         [NotMapped]

@@ -35,7 +35,7 @@ namespace SOLRANEX.Host
             foreach (var s in services)
             {
                 var name = s.Type.Name;
-                if (services.Count(o => o.Type.Name == name) > 1 && s.Type.Namespace != null)
+                if (s.Type.Namespace != null && s.Type.Namespace != typeof(SOLRANEX.Services.Transform.UserService).Namespace)
                     name = s.Type.Namespace.Substring(s.Type.Namespace.LastIndexOf('.') + 1) + "." + name;
                 try
                 {

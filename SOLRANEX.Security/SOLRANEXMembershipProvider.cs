@@ -9,7 +9,7 @@ namespace SOLRANEX.Security
     /// The membership provider of System.Web.Security over the platform's tables: a user is valid when the SHA-256
     /// hash of the password given is the one kept for it. Members the platform does not call are not supported
     /// </summary>
-    public class SOLRANEXMembershipProvider : MembershipProvider
+    public class SOLRANEXMembershipProvider : WebMatrix.WebData.SimpleMembershipProvider
     {
         public override bool ValidateUser(string username, string password)
         {

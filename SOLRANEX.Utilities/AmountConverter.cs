@@ -13,12 +13,12 @@ namespace SOLRANEX.Utilities
             return (long)Math.Round(amount * (decimal)Math.Pow(10, decimalFraction), MidpointRounding.AwayFromZero);
         }
 
-        public static string ConvertFromPiaster(decimal? amountInPiasters, int decimalFraction)
+        public static decimal ConvertFromPiaster(decimal? amountInPiasters, int decimalFraction = 2)
         {
-            return FormatAmount(amountInPiasters.GetValueOrDefault() / (decimal)Math.Pow(10, decimalFraction), decimalFraction);
+            return amountInPiasters.GetValueOrDefault() / (decimal)Math.Pow(10, decimalFraction);
         }
 
-        public static string FormatAmount(decimal amount, int precision)
+        public static string FormatAmount(decimal amount, int precision = 2)
         {
             return amount.ToString("F" + precision, CultureInfo.InvariantCulture);
         }

@@ -6,5 +6,6 @@ namespace Common.Message.UserMessages
 {
     public class SignOutReq : TransformRequestBase
     {
+        public int UserId { get; set; }
     }
 }

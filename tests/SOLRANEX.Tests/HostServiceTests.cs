@@ -128,6 +128,11 @@ namespace SOLRANEX.Tests
             Assert.Equal(SuccessEnum.Success, login.Success);
             Assert.NotNull(Users.LastOtp(user.Phone));
             var log = DataAccess.QueryFirst<SmsLog>("SELECT * FROM \"SmsLog\" WHERE \"MobileNumber\" = @Phone", user);
+            for (var i = 0; i < 40 && log == null; i++)
+            {
+                System.Threading.Thread.Sleep(250);
+                log = DataAccess.QueryFirst<SmsLog>("SELECT * FROM \"SmsLog\" WHERE \"MobileNumber\" = @Phone", user);
+            }
             Assert.Equal(SMSAPIType.MOMOPay.ToString(), log.SMSAPIType);
             Assert.Equal("Message sent to +" + user.Phone, log.Status);
         }

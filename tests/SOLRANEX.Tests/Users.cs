@@ -37,6 +37,7 @@ namespace SOLRANEX.Tests
             StartUnlessListening(8094, "exec python3 stubs/pwms.py 8094", root);
             StartUnlessListening(8097, "exec python3 stubs/nps.py 8097", root);
             StartUnlessListening(8098, "exec python3 stubs/nps.py 8098", root);
+            StartUnlessListening(8099, "exec python3 stubs/invoice-cloud.py 8099", root);
             StartUnlessListening(8080, "exec mono SOLRANEX.Host/bin/Debug/net48/SOLRANEX.Host.exe", root);
         }
 

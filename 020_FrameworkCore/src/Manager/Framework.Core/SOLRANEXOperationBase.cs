@@ -1974,7 +1974,7 @@ namespace Framework.Core
             string fromAddress = null,
             long? bankId = null,
             LinkedResource linkedResource = null, bool addFooterText = true,
-            BankNotificationModel bankNotificationModel = null
+            BankNotificationModel bankNotificationModel = null, bool isUserCreation = false
             )
         {
             try

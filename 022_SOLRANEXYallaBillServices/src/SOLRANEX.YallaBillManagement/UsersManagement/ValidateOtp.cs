@@ -47,19 +47,19 @@ namespace SOLRANEX.YallaBillManagement
                 throw new SOLRANEXBusinessException(UserModuleConstants.InvalidUserNameOrPasswordWhenLogin);
             }
 
-            if (UserProfile.Status == UserStatus.Locked)
+            if (UserProfile.Status == (long)UserStatus.Locked)
             {
                 responseParameter.Status = UserStatus.Locked;
                 throw new SOLRANEXBusinessException(UserModuleConstants.BlockedAccount);
             }
 
-            if (UserProfile.Status == UserStatus.Expired)
+            if (UserProfile.Status == (long)UserStatus.Expired)
             {
                 responseParameter.Status = UserStatus.Expired;
                 throw new SOLRANEXBusinessException(UserModuleConstants.ExpiredAccount);
             }
 
-            if (UserProfile.Status == UserStatus.Dormant)
+            if (UserProfile.Status == (long)UserStatus.Dormant)
             {
                 responseParameter.Status = UserStatus.Dormant;
                 throw new SOLRANEXBusinessException(UserModuleConstants.DormantAccount);
@@ -285,7 +285,7 @@ namespace SOLRANEX.YallaBillManagement
                     throw new SOLRANEXBusinessException(UserModuleConstants.DormantAccount);
                 }
 
-                if (UserProfile.Status == UserStatus.Active)
+                if (UserProfile.Status == (long)UserStatus.Active)
                 {
                     if (DateTime.Now.Subtract(loginTrial.LastLoginDate).TotalMinutes < Convert.ToInt32(SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.TimeToVaildateUser)))
                     {
@@ -295,7 +295,7 @@ namespace SOLRANEX.YallaBillManagement
 
                         if (loginTrial.TrialCount >= loginTrialsCounts)
                         {
-                            UserProfile.Status = UserStatus.Locked;
+                            UserProfile.Status = (long)UserStatus.Locked;
 
                             LoginTrialsDBHelper.SaveLoginTrial(loginTrial);
 

@@ -5,7 +5,6 @@ using Framework.Core;
 using Framework.Manager;
 using SOLRANEX.DBHelper;
 using SOLRANEX.MerchantManagement;
-using SOLRANEX.MerchantManagement.Validators;
 using SOLRANEX.Utilities;
 using System.Net.Mail;
 

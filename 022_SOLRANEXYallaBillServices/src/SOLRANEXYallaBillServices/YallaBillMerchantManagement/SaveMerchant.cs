@@ -1,5 +1,4 @@
 using SOLRANEX.MerchantManagement;
-using SOLRANEX.MerchantManagement.Validators;
 using Common.Message.YallaBillMessages;
 using Common.DbPropertyLayer;
 

@@ -3,7 +3,6 @@ using Common.DbPropertyLayer;
 using Common.Exceptions;
 using Common.Message.MerchantMessages;
 using Common.Message.YallaBillMessages;
-using Common.Validators;
 using Framework.Core;
 using Framework.Definitions;
 using Framework.Definitions.YallaBill;

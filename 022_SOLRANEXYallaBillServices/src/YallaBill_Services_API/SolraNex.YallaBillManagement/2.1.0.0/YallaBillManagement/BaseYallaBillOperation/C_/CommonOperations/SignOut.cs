@@ -1,12 +1,10 @@
 using Framework.Core;
 using Common.Constants;
-using Common.Validators;
 using Common.DbPropertyLayer;
 using Common.Exceptions;
 using Framework.Manager;
 using Common.Message;
 using Framework.Definitions;
-using Framework.Utilities;
 using Framework.Definitions.YallaBill;
 using Common.Message.YallaBillMessages;
 using SOLRANEX.DBHelper;

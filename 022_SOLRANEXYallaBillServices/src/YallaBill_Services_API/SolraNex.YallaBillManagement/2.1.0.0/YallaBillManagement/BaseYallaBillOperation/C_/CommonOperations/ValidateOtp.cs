@@ -1,11 +1,9 @@
 using Framework.Core;
 using Common.Constants;
-using Common.Validators;
 using Common.DbPropertyLayer;
 using Common.Exceptions;
 using Framework.Manager;
 using Framework.Definitions;
-using Framework.Utilities;
 using Framework.Definitions.YallaBill;
 using Common.Message.YallaBillMessages;
 

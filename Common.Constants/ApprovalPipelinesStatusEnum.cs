@@ -1,0 +1,8 @@
+namespace Common.Constants
+{
+    public enum ApprovalPipelinesStatusEnum
+    {
+        PENDING,
+        REFER_BACK,
+    }
+}

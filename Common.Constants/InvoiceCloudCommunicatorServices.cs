@@ -1,0 +1,16 @@
+namespace Common.Constants
+{
+    /// <summary>
+    /// The invoice cloud's services; each is the last part of the address a request goes to
+    /// </summary>
+    public enum InvoiceCloudCommunicatorServices
+    {
+        CancelPaymentOrder,
+        FetchMerchantDashboard,
+        FetchOrderDetails,
+        InitiateOrderExternal,
+        OrderPaymentsSearchEx,
+        OrdersSearchEx,
+        SendReminder
+    }
+}

@@ -1,0 +1,9 @@
+namespace Common.Constants
+{
+    public enum PaymentMethodEnum
+    {
+        Blend,
+        DIGQR,
+        ECommerce,
+    }
+}

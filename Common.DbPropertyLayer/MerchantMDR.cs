@@ -1,0 +1,16 @@
+namespace Common.DbPropertyLayer
+{
+    /// <summary>
+    /// A merchant discount rate of a settlement, for a channel and terminal type, in a version
+    /// </summary>
+    public class MerchantMDR
+    {
+        public long Id { get; set; }
+        public long MerchantSettlementId { get; set; }
+        public int? ChannelId { get; set; }
+        public int? TerminalTypeId { get; set; }
+        public decimal? MDRPercentage { get; set; }
+        public decimal? MDRFixedAmount { get; set; }
+        public int VersionStatus { get; set; }
+    }
+}

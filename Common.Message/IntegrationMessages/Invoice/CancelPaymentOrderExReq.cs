@@ -1,0 +1,9 @@
+namespace Common.Message.IntegrationMessages.Invoice
+{
+    public class CancelPaymentOrderExReq
+    {
+        public long OrderId { get; set; }
+        public string OrderKey { get; set; }
+        public int Status { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Common.Message.IntegrationMessages.Invoice
+{
+    public class FetchMerchantDashboardExternalReq
+    {
+        public decimal MerchantId { get; set; }
+        public decimal TerminalId { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using Framework.Definitions.YallaBill;
+
+namespace Common.Message.YallaBillMessages.InvoiceCloudMessages
+{
+    public class CancelPaymentOrderReq : YallaBillRequestBase
+    {
+        public long OrderId { get; set; }
+        public string OrderKey { get; set; }
+        public int Status { get; set; }
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using Framework.Definitions.YallaBill;
+
+namespace Common.Message.YallaBillMessages.InvoiceCloudMessages
+{
+    public class GetOrderDetailsResponse : YallaBillResponseBase
+    {
+        public long OrderId { get; set; }
+        public string OrderUrl { get; set; }
+        public decimal Amount { get; set; }
+        public long Currency { get; set; }
+        public string CurrencyName { get; set; }
+        public string BillerRefNumber { get; set; }
+        public string CallBackUrl { get; set; }
+        public DateTime? InsertionDate { get; set; }
+        public DateTime? ExpiryDateTime { get; set; }
+        public DateTime? PreferredDate { get; set; }
+        public DateTime? FirstlyOpened { get; set; }
+        public string Description { get; set; }
+        public string Notes { get; set; }
+        public int? MaxNumberOfPayment { get; set; }
+        public int NumberOfPayment { get; set; }
+        public string OrderStatus { get; set; }
+        public string PayerName { get; set; }
+        public string PayerAddress { get; set; }
+        public string MobileNumber { get; set; }
+        public int NotificationId { get; set; }
+        public string NotificationValue { get; set; }
+        public string DocumentFileName { get; set; }
+        public string DownloadFilePath { get; set; }
+        public string FileDescription { get; set; }
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using Framework.Definitions.YallaBill;
+
+namespace Common.Message.YallaBillMessages.InvoiceCloudMessages
+{
+    public class SavePayLinkOrderReq : YallaBillRequestBase
+    {
+        public decimal MerchantId { get; set; }
+        public long NodeId { get; set; }
+        public decimal Amount { get; set; }
+        public long Currency { get; set; }
+        public string BillerRefNumber { get; set; }
+        public string CallBackUrl { get; set; }
+        public string Description { get; set; }
+        public string Notes { get; set; }
+        public DateTime? ExpiryDateTime { get; set; }
+        public DateTime? InsertionDateTime { get; set; }
+        public int? MaxNumberOfPayment { get; set; }
+        public int NotificationMethod { get; set; }
+        public string NotificationValue { get; set; }
+        public string PayerName { get; set; }
+        public int PaymentMethod { get; set; }
+        public string EmailSenderAddress { get; set; }
+        public string SMSSenderName { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using Common.DbPropertyLayer;
+using Framework.Definitions.YallaBill;
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.YallaBillMessages
+{
+    public class SaveMerchantRes : YallaBillResponseBase
+    {
+        public string Message { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using Common.DbPropertyLayer;
+using Framework.Definitions.YallaBill;
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.YallaBillMessages
+{
+    public class SignOutReq : YallaBillRequestBase
+    {
+        public int UserId { get; set; }
+        public string UserName { get; set; }
+    }
+}

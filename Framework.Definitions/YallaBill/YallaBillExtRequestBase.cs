@@ -1,0 +1,8 @@
+using Framework.Definitions.PrivoraBill;
+
+namespace Framework.Definitions.YallaBill
+{
+    public class YallaBillExtRequestBase : PrivoraBillExtRequestBase
+    {
+    }
+}
