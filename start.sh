@@ -14,6 +14,7 @@ python3 stubs/pwms.py 8094 &
 python3 stubs/nps.py 8097 &
 python3 stubs/nps.py 8098 &
 python3 stubs/invoice-cloud.py 8099 &
+python3 stubs/mpgs.py 8095 &
 
 export PGPASSWORD=solranex
 ADMIN_PASSWORD="Admin-$(head -c 6 /dev/urandom | od -An -tx1 | tr -d ' \n')"

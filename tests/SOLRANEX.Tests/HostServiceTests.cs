@@ -136,5 +136,25 @@ namespace SOLRANEX.Tests
             Assert.Equal(SMSAPIType.MOMOPay.ToString(), log.SMSAPIType);
             Assert.Equal("Message sent to +" + user.Phone, log.Status);
         }
+
+        [Fact]
+        public void The_MPGS_communicator_pays_an_order_at_the_gateway_and_reads_a_decline_back()
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Users).TypeHandle);
+            var communicator = new MPGSHostsCommunicator { IsSSLEnabled = false };
+            Func<string, string, Common.Message.IntegrationMessages.MPGS.MPGSRes> pay = (orderId, amount) => (Common.Message.IntegrationMessages.MPGS.MPGSRes)communicator.SendMessage(
+                new Common.Message.IntegrationMessages.MPGS.MPGSCaptureReq { apiOperation = "PAY", transaction = new Common.Message.IntegrationMessages.MPGS.transaction { amount = amount, currency = "EGP" } },
+                new MPGSConfigurations { URL = "127.0.0.1:8095", MerchantName = "TESTMERCHANT", MPGSUser = "merchant.TESTMERCHANT", MPGSPass = "secret", OrderId = orderId, TranactionNo = "1", TrxnType = MPGSConstants.TransactionType.PAY });
+            var orderId = Guid.NewGuid().ToString("N");
+
+            var paid = pay(orderId, "10.00");
+            var declined = pay(Guid.NewGuid().ToString("N"), "0");
+
+            Assert.Equal("SUCCESS", paid.result);
+            Assert.Equal("CAPTURED", paid.order.status);
+            Assert.Equal(orderId, paid.OrderId);
+            Assert.NotNull(paid.transaction.authorizationCode);
+            Assert.Equal("FAILURE", declined.result);
+        }
     }
 }

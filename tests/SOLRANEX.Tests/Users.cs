@@ -38,6 +38,7 @@ namespace SOLRANEX.Tests
             StartUnlessListening(8097, "exec python3 stubs/nps.py 8097", root);
             StartUnlessListening(8098, "exec python3 stubs/nps.py 8098", root);
             StartUnlessListening(8099, "exec python3 stubs/invoice-cloud.py 8099", root);
+            StartUnlessListening(8095, "exec python3 stubs/mpgs.py 8095", root);
             StartUnlessListening(8080, "exec mono SOLRANEX.Host/bin/Debug/net48/SOLRANEX.Host.exe", root);
         }
 
