@@ -15,6 +15,7 @@ python3 stubs/nps.py 8097 &
 python3 stubs/nps.py 8098 &
 python3 stubs/invoice-cloud.py 8099 &
 python3 stubs/mpgs.py 8095 &
+python3 stubs/momo-pay.py 8096 &
 
 export PGPASSWORD=solranex
 ADMIN_PASSWORD="Admin-$(head -c 6 /dev/urandom | od -An -tx1 | tr -d ' \n')"

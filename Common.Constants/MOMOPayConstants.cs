@@ -31,16 +31,16 @@ namespace Common.Constants
         CollectionWithNewCapabilities,
         Disbursement,
         }
-        public const string BCAuthorizeURL = "BCAuthorizeURL";
-        public const string CreateAPIUserURL = "CreateAPIUserURL";
-        public const string GenerateTokenURL = "GenerateTokenURL";
-        public const string oauth2Token = "oauth2Token";
-        public const string oauth2V1Userinfo = "oauth2V1Userinfo";
-        public const string ProviderCallBackURL = "ProviderCallBackURL";
-        public const string R2PURL = "R2PURL";
-        public const string RefundStatusURL = "RefundStatusURL";
-        public const string RefundURL = "RefundURL";
-        public const string TransferStatusURL = "TransferStatusURL";
-        public const string TransferURL = "TransferURL";
+        public const string BCAuthorizeURL = "/collection/v1_0/bc-authorize";
+        public const string CreateAPIUserURL = "/v1_0/apiuser";
+        public const string GenerateTokenURL = "/collection/token/";
+        public const string oauth2Token = "/collection/oauth2/token/";
+        public const string oauth2V1Userinfo = "/collection/oauth2/v1_0/userinfo";
+        public const string ProviderCallBackURL = "/momopay/callback/";
+        public const string R2PURL = "/collection/v1_0/requesttopay";
+        public const string RefundStatusURL = "/disbursement/v1_0/refund";
+        public const string RefundURL = "/disbursement/v1_0/refund";
+        public const string TransferStatusURL = "/disbursement/v1_0/transfer";
+        public const string TransferURL = "/disbursement/v1_0/transfer";
     }
 }

@@ -156,5 +156,22 @@ namespace SOLRANEX.Tests
             Assert.NotNull(paid.transaction.authorizationCode);
             Assert.Equal("FAILURE", declined.result);
         }
+
+        [Fact]
+        public void The_MoMo_Pay_communicator_gets_its_API_user_and_token_then_transfers_and_reads_the_status_back()
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Users).TypeHandle);
+            var communicator = new MOMOPayCommunicator { ServerIP = "http://127.0.0.1:8096/", MoMoPayTargetEnvironment = "sandbox" };
+            var reference = Guid.NewGuid().ToString();
+            var transfer = new Common.Message.IntegrationMessages.MOMOPay.TransferReq { amount = "15", currency = "EUR", externalId = "1", payee = new Common.Message.IntegrationMessages.MOMOPay.Payer { partyIdType = "MSISDN", partyId = "46733123450" } };
+
+            var sent = (Common.Message.IntegrationMessages.MOMOPay.MOMOPayExternalRes)communicator.SendMessage(transfer, new MOMOPayConfigurations { TransactionType = MOMOPayConstants.MOMOPayTransactionType.PayoutTransferRequest, RequestReferenceId = reference });
+            var status = (Common.Message.IntegrationMessages.MOMOPay.MOMOPayExternalRes)communicator.SendMessage(new Common.Message.IntegrationMessages.ExternalRequestBase(), new MOMOPayConfigurations { TransactionType = MOMOPayConstants.MOMOPayTransactionType.GetPayoutTransferStatus, RequestReferenceId = reference });
+
+            Assert.NotNull(communicator.APIUserId);
+            Assert.Equal(System.Net.HttpStatusCode.Accepted, sent.ResponseCode);
+            Assert.Equal(System.Net.HttpStatusCode.OK, status.ResponseCode);
+            Assert.Equal("SUCCESSFUL", Newtonsoft.Json.Linq.JObject.Parse(status.ResponseStr)["status"].ToString());
+        }
     }
 }

@@ -39,6 +39,7 @@ namespace SOLRANEX.Tests
             StartUnlessListening(8098, "exec python3 stubs/nps.py 8098", root);
             StartUnlessListening(8099, "exec python3 stubs/invoice-cloud.py 8099", root);
             StartUnlessListening(8095, "exec python3 stubs/mpgs.py 8095", root);
+            StartUnlessListening(8096, "exec python3 stubs/momo-pay.py 8096", root);
             StartUnlessListening(8080, "exec mono SOLRANEX.Host/bin/Debug/net48/SOLRANEX.Host.exe", root);
         }
 
