@@ -8,5 +8,6 @@ namespace Common.Constants
         ar = Arabic,
         Ar,
         En,
+        en,
     }
 }

@@ -100,5 +100,12 @@ namespace Common.Constants
         public const string TransactionSMSTemplate = "TransactionSMSTemplate";
         public const string TransactionSMSTemplateVoid = "TransactionSMSTemplateVoid";
         public const string YallaBillEmail = "YallaBillEmail";
+        public const string IsUseSignalR = "IsUseSignalR";
+        public const string PushNotificationServiceUrl = "PushNotificationServiceUrl";
+        public const string EnableMultiRefundTransactionPerBank = "EnableMultiRefundTransactionPerBank";
+        public const string PayInterfaceServiceUrl = "PayInterfaceServiceUrl";
+        public const string IsValidityEnabled = "IsValidityEnabled";
+        public const string SecureHashEnabled = "SecureHashEnabled";
+        public const string TransactionValidityMinutes = "TransactionValidityMinutes";
     }
 }

@@ -11,6 +11,10 @@ namespace Common.Constants
         InitiateOrderExternal,
         OrderPaymentsSearchEx,
         OrdersSearchEx,
-        SendReminder
+        SendReminder,
+        CancelPaymentOrderEx,
+        GetOrderDetailsExternal,
+        OrderDetailsInq,
+        ConfirmPaymentOrderEx,
     }
 }

@@ -19,5 +19,6 @@ namespace Common.Constants
         public const int MT600 = 600;
         public const int MT610 = 610;
         public const int MT700 = 700;
+        public const int MT220 = 220;
     }
 }

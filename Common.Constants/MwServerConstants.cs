@@ -49,7 +49,7 @@ namespace Common.Constants
         public const string Index = "Index";
         public const string InvalidRequest = "InvalidRequest";
         public const string NotAuthorized = "NotAuthorized";
-        public const string RequestFieldsRequiredError = "RequestFieldsRequiredError";
+        public const string RequestFieldsRequiredError = "These fields are required: {0}";
         public const string TxnDateTime = "TxnDateTime";
         public const string UPGBillingReport = "UPGBillingReport";
         public const string UPGFeesManagement = "UPGFeesManagement";
@@ -75,5 +75,29 @@ namespace Common.Constants
         public const string MerchantName = "MerchantName";
         public const string MobileNumber = "MobileNumber";
         public const string NotAggregator = "NotAggregator";
+        public const string Amount = "Amount";
+        public const string AmountTrxn = "AmountTrxn";
+        public const string CardAcceptorIDcode = "CardAcceptorIDcode";
+        public const string CardAcceptorTerminalID = "CardAcceptorTerminalID";
+        public const string Currency = "Currency";
+        public const string DateTimeLocalTrxn = "DateTimeLocalTrxn";
+        public const string InvalidMerchantBank = "InvalidMerchantBank";
+        public const string InvalidOrder = "The order is {0}";
+        public const string MerchantId = "MerchantId";
+        public const string MerchantNotExistsError = "MerchantNotExistsError";
+        public const string MerchantNotWallet = "MerchantNotWallet";
+        public const string MID = "MID";
+        public const string Mobile = "Mobile";
+        public const string PWMSSecretKey = "PWMSSecretKey";
+        public const string SecureHash = "SecureHash";
+        public const string SecureHashError = "SecureHashError";
+        public const string ServiceCode = "ServiceCode";
+        public const string TechnicalProblem = "TechnicalProblem";
+        public const string TerminalId = "TerminalId";
+        public const string TerminalNotExistsError = "TerminalNotExistsError";
+        public const string TerminalNotMerchant = "TerminalNotMerchant";
+        public const string TerminalSecretKey = "TerminalSecretKey";
+        public const string TransactionError = "TransactionError";
+        public const string TransactionId = "TransactionId";
     }
 }

@@ -6,5 +6,7 @@ namespace Common.Constants
     public class PWMSCommunicatorConstants
     {
         public const string InvalidServiceCode = "InvalidServiceCode";
+        public const string Currency = "EGP";
+        public const string CurrencyAr = "ج.م";
     }
 }

@@ -5,6 +5,6 @@ namespace Common.Constants
 {
     public class SOLRANEXConstants
     {
-        public const string EGPCurrencyCode = "EGPCurrencyCode";
+        public const string EGPCurrencyCode = "818";
     }
 }

@@ -2,6 +2,6 @@ namespace Common.Constants
 {
     public enum TransactionLimitStatusEnum
     {
-        MerchantLimitExceeded,
+        MerchantLimitExceeded = TransactionLimitStatus.MaxBalanceLimit,
     }
 }

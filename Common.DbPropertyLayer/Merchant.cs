@@ -73,5 +73,6 @@ namespace Common.DbPropertyLayer
         public bool IsMobileSDK { get; set; }
         public long? SettlementId { get; set; }
         public int? TransactionLimitId { get; set; }
+        public bool IsActive { get; set; }
     }
 }

@@ -37,5 +37,7 @@ namespace Common.DbPropertyLayer
         public string WT_Domain { get; set; }
         public int? WT_HostRefId { get; set; }
         public string WT_PublicKey { get; set; }
+        public string SID { get; set; }
+        public string Token { get; set; }
     }
 }

@@ -9,7 +9,7 @@ namespace Common.DbPropertyLayer
         public decimal? Amount { get; set; }
         public string AuthCode { get; set; }
         public short? CurrencyId { get; set; }
-        public DateTime Date { get; set; }
+        public DateTime? Date { get; set; }
         public string Email { get; set; }
         public string ExternalReceiptNo { get; set; }
         public string ExtraInformation { get; set; }
@@ -29,5 +29,14 @@ namespace Common.DbPropertyLayer
         public int TxnTypeId { get; set; }
         public string URN { get; set; }
         public bool IsRefund { get; set; }
+        public Transaction Shallowcopy()
+        {
+            return (Transaction)MemberwiseClone();
+        }
+
+        public string CardHolderName { get; set; }
+        public bool IsRefunded { get; set; }
+        public int Reported { get; set; }
+        public string TahweelSchemeName { get; set; }
     }
 }

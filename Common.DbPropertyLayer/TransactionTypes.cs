@@ -9,5 +9,7 @@ namespace Common.DbPropertyLayer
         public int TransactionTypeId { get; set; }
         public string DisplayName { get; set; }
         public int? DTFTxnActionCode { get; set; }
+        public string MessageTypeID { get; set; }
+        public string ProcessingCode { get; set; }
     }
 }

@@ -28,5 +28,6 @@ namespace Common.DbPropertyLayer
         public bool IsDeleted { get; set; }
         public DateTime? CreationDate { get; set; }
         public string FBToken { get; set; }
+        public string Lang { get; set; }
     }
 }

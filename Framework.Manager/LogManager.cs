@@ -58,8 +58,8 @@ namespace Framework.Manager
 
         public static long LogCommunicationMessage(string internalRequest, string internalResponse, string externalRequest, string externalResponse,
             long transactionLogId, long? terminalNodeId, int? merchantRefId, int? messageTypeId, int? messageFormatId, long batchId,
-            string requestDateTime, long communicationLogId, string serviceName, string internalRequestDateTime, string internalResponseDateTime,
-            string externalRequestDateTime, string externalResponseDateTime, int? pwmsId = null)
+            string requestDateTime, long communicationLogId, string serviceName = null, string internalRequestDateTime = null, string internalResponseDateTime = null,
+            string externalRequestDateTime = null, string externalResponseDateTime = null, int? pwmsId = null)
         {
             var log = new CommunicationLog
             {
@@ -152,6 +152,17 @@ namespace Framework.Manager
             {
                 Console.Error.WriteLine("Event log failed: {0}", ex.Message);
             }
+        }
+
+        /// <summary>
+        /// LogCommunicationMessage in the background: the content (an encrypted response) is added to the log of trackingId
+        /// </summary>
+        public static void LogCommunicationMessageAsync(string url, string content, string methodName, string contentType, long communicationFlow,
+            long? status, int? transactionTypeId, int? messageTypeId, int? cardNumber, long? terminalId, string additionalInformation, long trackingId,
+            string communicationServiceName = null)
+        {
+            System.Threading.Tasks.Task.Run(() => LogCommunicationMessage(url, content, methodName, contentType, communicationFlow, status, transactionTypeId,
+                messageTypeId, cardNumber, terminalId.GetValueOrDefault(), additionalInformation, trackingId, communicationServiceName));
         }
 
         public static void LogCommunicationMessageAsync(string encryptedDataOut = null, string encryptedDataIn = null, string communicationKind = null)

@@ -66,6 +66,13 @@ namespace Framework.Manager
         {
             return GetConfParameter(ConfParameterConstants.IsMDRExceptional, bankId);
         }
+        /// <summary>
+        /// Whether the bank allows more than one refund of a transaction: its EnableMultiRefundTransactionPerBank parameter
+        /// </summary>
+        public static bool EnableMultiRefundTransactionPerBank(long bankId)
+        {
+            return GetConfParamBool(ConfParameterConstants.EnableMultiRefundTransactionPerBank, bankId);
+        }
 
     }
 }

@@ -72,6 +72,13 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.QueryFirst<Merchant>("SELECT * FROM \"Merchant\" WHERE \"MerchantName\" = @merchantName AND \"BankId\" = @bankId", new { merchantName, bankId });
         }
+        /// <summary>
+        /// Sets whether the merchant is active; returns the number of merchants changed
+        /// </summary>
+        public static int UpdateMerchant(Merchant updatedMerchant)
+        {
+            return DataAccess.Execute("UPDATE \"Merchant\" SET \"IsActive\" = @IsActive WHERE \"MerchantRefId\" = @MerchantRefId", updatedMerchant);
+        }
 
     }
 }

@@ -984,7 +984,8 @@ CREATE TABLE IF NOT EXISTS "Merchant" (
     "IsMerchantApp" boolean NOT NULL DEFAULT false,
     "IsMobileSDK" boolean NOT NULL DEFAULT false,
     "SettlementId" bigint,
-    "TransactionLimitId" integer
+    "TransactionLimitId" integer,
+    "IsActive" boolean NOT NULL DEFAULT false
 );
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "LastUpdateDate" timestamp;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp;
@@ -1053,6 +1054,7 @@ ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsMerchantApp" boolean NOT NULL
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsMobileSDK" boolean NOT NULL DEFAULT false;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "SettlementId" bigint;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "TransactionLimitId" integer;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsActive" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "MerchantBranch" (
     "Code" text,
@@ -1345,6 +1347,28 @@ CREATE TABLE IF NOT EXISTS "ParamtersUITab" (
 ALTER TABLE "ParamtersUITab" ADD COLUMN IF NOT EXISTS "DisplayOrder" integer;
 ALTER TABLE "ParamtersUITab" ADD COLUMN IF NOT EXISTS "TabName" text;
 
+CREATE TABLE IF NOT EXISTS "QROrder" (
+    "AdditionalDataField" text,
+    "Id" bigserial PRIMARY KEY,
+    "MerchantReference" text,
+    "MerchantRefId" integer,
+    "OrderId" text,
+    "OrderSource" integer NOT NULL DEFAULT 0,
+    "PWMSTxnId" bigint NOT NULL DEFAULT 0,
+    "TerminalNodeId" bigint NOT NULL DEFAULT 0,
+    "TransactionId" bigint NOT NULL DEFAULT 0,
+    "Validity" bigint NOT NULL DEFAULT 0
+);
+ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "AdditionalDataField" text;
+ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "MerchantReference" text;
+ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer;
+ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "OrderId" text;
+ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "OrderSource" integer NOT NULL DEFAULT 0;
+ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "PWMSTxnId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "TerminalNodeId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "TransactionId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "Validity" bigint NOT NULL DEFAULT 0;
+
 CREATE TABLE IF NOT EXISTS "QuestionsAnswerForSurvey" (
     "Id" bigserial PRIMARY KEY,
     "QuestionsForSurveyId" bigint NOT NULL DEFAULT 0,
@@ -1366,6 +1390,28 @@ ALTER TABLE "QuestionsForSurvey" ADD COLUMN IF NOT EXISTS "QuestionTitle" text;
 ALTER TABLE "QuestionsForSurvey" ADD COLUMN IF NOT EXISTS "QuestionTitleAr" text;
 ALTER TABLE "QuestionsForSurvey" ADD COLUMN IF NOT EXISTS "QuestionType" integer NOT NULL DEFAULT 0;
 ALTER TABLE "QuestionsForSurvey" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "RefundShadowBalance" (
+    "Id" bigserial PRIMARY KEY,
+    "TxnId" bigint NOT NULL DEFAULT 0,
+    "RunningDR" numeric NOT NULL DEFAULT 0,
+    "RunningDRCount" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "RefundShadowBalance" ADD COLUMN IF NOT EXISTS "TxnId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "RefundShadowBalance" ADD COLUMN IF NOT EXISTS "RunningDR" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "RefundShadowBalance" ADD COLUMN IF NOT EXISTS "RunningDRCount" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "RefundTransactionDetails" (
+    "Id" bigserial PRIMARY KEY,
+    "OriginalTxnId" bigint NOT NULL DEFAULT 0,
+    "RefundReason" text,
+    "RefundSource" integer NOT NULL DEFAULT 0,
+    "RefundUserCreatorId" text
+);
+ALTER TABLE "RefundTransactionDetails" ADD COLUMN IF NOT EXISTS "OriginalTxnId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "RefundTransactionDetails" ADD COLUMN IF NOT EXISTS "RefundReason" text;
+ALTER TABLE "RefundTransactionDetails" ADD COLUMN IF NOT EXISTS "RefundSource" integer NOT NULL DEFAULT 0;
+ALTER TABLE "RefundTransactionDetails" ADD COLUMN IF NOT EXISTS "RefundUserCreatorId" text;
 
 CREATE TABLE IF NOT EXISTS "SearchCommunicationLog" (
     "BatchId" bigint,
@@ -1589,7 +1635,9 @@ CREATE TABLE IF NOT EXISTS "Terminal" (
     "TerminalEmail" text,
     "WT_Domain" text,
     "WT_HostRefId" integer,
-    "WT_PublicKey" text
+    "WT_PublicKey" text,
+    "SID" text,
+    "Token" text
 );
 ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer;
 ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "TerminalId" numeric NOT NULL DEFAULT 0;
@@ -1622,6 +1670,8 @@ ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "TerminalEmail" text;
 ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "WT_Domain" text;
 ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "WT_HostRefId" integer;
 ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "WT_PublicKey" text;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "SID" text;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "Token" text;
 
 CREATE TABLE IF NOT EXISTS "TerminalActivationAudit" (
     "Id" serial PRIMARY KEY,
@@ -1700,7 +1750,7 @@ CREATE TABLE IF NOT EXISTS "Transaction" (
     "Amount" numeric,
     "AuthCode" text,
     "CurrencyId" smallint,
-    "Date" timestamp NOT NULL DEFAULT now(),
+    "Date" timestamp,
     "Email" text,
     "ExternalReceiptNo" text,
     "ExtraInformation" text,
@@ -1719,13 +1769,17 @@ CREATE TABLE IF NOT EXISTS "Transaction" (
     "TerminalNodeId" bigint NOT NULL DEFAULT 0,
     "TxnTypeId" integer NOT NULL DEFAULT 0,
     "URN" text,
-    "IsRefund" boolean NOT NULL DEFAULT false
+    "IsRefund" boolean NOT NULL DEFAULT false,
+    "CardHolderName" text,
+    "IsRefunded" boolean NOT NULL DEFAULT false,
+    "Reported" integer NOT NULL DEFAULT 0,
+    "TahweelSchemeName" text
 );
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "AggregatorId" bigint;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "Amount" numeric;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "AuthCode" text;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "CurrencyId" smallint;
-ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "Date" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "Date" timestamp;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "Email" text;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "ExternalReceiptNo" text;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "ExtraInformation" text;
@@ -1744,6 +1798,22 @@ ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TerminalNodeId" bigint NOT N
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TxnTypeId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "URN" text;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "IsRefund" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "CardHolderName" text;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "IsRefunded" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "Reported" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TahweelSchemeName" text;
+
+CREATE TABLE IF NOT EXISTS "TransactionFee" (
+    "Id" bigserial PRIMARY KEY,
+    "Amount" numeric NOT NULL DEFAULT 0,
+    "Date" timestamp NOT NULL DEFAULT now(),
+    "FeeType" integer NOT NULL DEFAULT 0,
+    "TransactionId" bigint NOT NULL DEFAULT 0
+);
+ALTER TABLE "TransactionFee" ADD COLUMN IF NOT EXISTS "Amount" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "TransactionFee" ADD COLUMN IF NOT EXISTS "Date" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "TransactionFee" ADD COLUMN IF NOT EXISTS "FeeType" integer NOT NULL DEFAULT 0;
+ALTER TABLE "TransactionFee" ADD COLUMN IF NOT EXISTS "TransactionId" bigint NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "TransactionFraudReport" (
     "AcquirerFees" text,
@@ -1844,12 +1914,16 @@ CREATE TABLE IF NOT EXISTS "TransactionTypes" (
     "IsRefund" boolean NOT NULL DEFAULT false,
     "TransactionTypeId" integer NOT NULL DEFAULT 0,
     "DisplayName" text,
-    "DTFTxnActionCode" integer
+    "DTFTxnActionCode" integer,
+    "MessageTypeID" text,
+    "ProcessingCode" text
 );
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "IsRefund" boolean NOT NULL DEFAULT false;
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "TransactionTypeId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "DisplayName" text;
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "DTFTxnActionCode" integer;
+ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "MessageTypeID" text;
+ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "ProcessingCode" text;
 
 CREATE TABLE IF NOT EXISTS "UPGAccountData" (
     "Id" bigserial PRIMARY KEY,
@@ -1894,6 +1968,34 @@ ALTER TABLE "UpdateShadowBalance" ADD COLUMN IF NOT EXISTS "NewRunningCR" numeri
 ALTER TABLE "UpdateShadowBalance" ADD COLUMN IF NOT EXISTS "NewRunningDR" numeric NOT NULL DEFAULT 0;
 ALTER TABLE "UpdateShadowBalance" ADD COLUMN IF NOT EXISTS "OldBalance" numeric NOT NULL DEFAULT 0;
 
+CREATE TABLE IF NOT EXISTS "UserNotification" (
+    "Id" bigserial PRIMARY KEY,
+    "Date" timestamp NOT NULL DEFAULT now(),
+    "From" text,
+    "FromName" text,
+    "ISOQR" text,
+    "IsPaid" boolean NOT NULL DEFAULT false,
+    "MerchantRefId" integer NOT NULL DEFAULT 0,
+    "Message" text,
+    "MessageAr" text,
+    "PWMSTransId" bigint NOT NULL DEFAULT 0,
+    "To" text,
+    "ToName" text,
+    "TransId" bigint
+);
+ALTER TABLE "UserNotification" ADD COLUMN IF NOT EXISTS "Date" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "UserNotification" ADD COLUMN IF NOT EXISTS "From" text;
+ALTER TABLE "UserNotification" ADD COLUMN IF NOT EXISTS "FromName" text;
+ALTER TABLE "UserNotification" ADD COLUMN IF NOT EXISTS "ISOQR" text;
+ALTER TABLE "UserNotification" ADD COLUMN IF NOT EXISTS "IsPaid" boolean NOT NULL DEFAULT false;
+ALTER TABLE "UserNotification" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "UserNotification" ADD COLUMN IF NOT EXISTS "Message" text;
+ALTER TABLE "UserNotification" ADD COLUMN IF NOT EXISTS "MessageAr" text;
+ALTER TABLE "UserNotification" ADD COLUMN IF NOT EXISTS "PWMSTransId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "UserNotification" ADD COLUMN IF NOT EXISTS "To" text;
+ALTER TABLE "UserNotification" ADD COLUMN IF NOT EXISTS "ToName" text;
+ALTER TABLE "UserNotification" ADD COLUMN IF NOT EXISTS "TransId" bigint;
+
 CREATE TABLE IF NOT EXISTS "UserPasswordHistory" (
     "Id" bigserial PRIMARY KEY,
     "ChangeDate" timestamp NOT NULL DEFAULT now(),
@@ -1927,7 +2029,8 @@ CREATE TABLE IF NOT EXISTS "UserProfile" (
     "TerminalNodeId" integer,
     "IsDeleted" boolean NOT NULL DEFAULT false,
     "CreationDate" timestamp,
-    "FBToken" text
+    "FBToken" text,
+    "Lang" text
 );
 ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
 ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "CreatedByUserName" text;
@@ -1951,6 +2054,7 @@ ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "TerminalNodeId" integer;
 ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "IsDeleted" boolean NOT NULL DEFAULT false;
 ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp;
 ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "FBToken" text;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "Lang" text;
 
 CREATE TABLE IF NOT EXISTS "UserProfileSurveysAnswer" (
     "Id" bigserial PRIMARY KEY,
@@ -2251,3 +2355,15 @@ SELECT 30, 'Ascii_High', 9 WHERE NOT EXISTS (SELECT 1 FROM "CommunicationMessage
 -- YallaBill's pay-link orders: the invoice cloud (stand-in stubs/invoice-cloud.py on 127.0.0.1:8099).
 INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
 SELECT 'InvoiceCloudServiceUrl', 'http://127.0.0.1:8099' WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = 'InvoiceCloudServiceUrl' AND c."BankId" IS NULL);
+
+-- PWMS wallet payments (ExecuteWallet, CheckMerchantLimit): the wallet's transaction types (message type 700, by the
+-- processing code of the service code), the requests' secure hash, push notifications through the SMS gateway stand-in.
+INSERT INTO "TransactionTypes" ("TransactionTypeId", "DisplayName", "IsRefund", "ProcessingCode", "MessageTypeID")
+SELECT v.id, v.name, v.refund, v.code, '700' FROM (VALUES (6, 'Wallet Sale', false, '0'), (12, 'P2M Refund', true, '1')) AS v(id, name, refund, code)
+WHERE NOT EXISTS (SELECT 1 FROM "TransactionTypes" t WHERE t."TransactionTypeId" = v.id);
+
+INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
+SELECT v.name, v.value FROM (VALUES
+    ('SecureHashEnabled', 'true'), ('CheckBalanceForBACC', 'false'), ('IsUseSignalR', 'false'),
+    ('EnableMultiRefundTransactionPerBank', 'false'), ('PushNotificationServiceUrl', 'http://127.0.0.1:8092/push')) AS v(name, value)
+WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = v.name AND c."BankId" IS NULL);

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using Common.DbPropertyLayer;
 
 namespace SOLRANEX.DBHelper
@@ -30,6 +32,18 @@ namespace SOLRANEX.DBHelper
         public static long SaveTransaction(Transaction transaction)
         {
             return DataAccess.Save(transaction, "ID");
+        }
+        /// <summary>
+        /// The transactions stored under an external receipt number (the reference a host or wallet gave them)
+        /// </summary>
+        public static List<Transaction> GetTransactionsByExternalReceiptNumber(string externalReceiptNo)
+        {
+            return DataAccess.Query<Transaction>("SELECT * FROM \"Transaction\" WHERE \"ExternalReceiptNo\" = @externalReceiptNo ORDER BY \"ID\"", new { externalReceiptNo });
+        }
+
+        public static void UpdateTransactionReportedState(long txnId, int reported)
+        {
+            DataAccess.Execute("UPDATE \"Transaction\" SET \"Reported\" = @reported WHERE \"ID\" = @txnId", new { txnId, reported });
         }
     }
 }

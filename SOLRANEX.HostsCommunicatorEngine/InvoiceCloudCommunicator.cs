@@ -11,13 +11,14 @@ namespace SOLRANEX.HostsCommunicatorEngine
 {
     /// <summary>
     /// Talks to the invoice cloud: a request goes as JSON to the address in the parameter InvoiceCloudServiceUrl
-    /// followed by the service, in the language asked, and the answer is read as the type asked for
+    /// followed by the service, in the language asked, and the answer is read as the type asked for; both are logged
+    /// unless logCommunication is false
     /// </summary>
     public class InvoiceCloudCommunicator
     {
         public static InvoiceCloudCommunicator Instance { get; } = new InvoiceCloudCommunicator();
 
-        public T SendRequest<T>(object request, InvoiceCloudCommunicatorServices service, CUBELang language = CUBELang.English)
+        public T SendRequest<T>(object request, InvoiceCloudCommunicatorServices service, CUBELang language = CUBELang.English, bool logCommunication = true)
         {
             var url = SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.InvoiceCloudServiceUrl).TrimEnd('/') + "/" + service;
             var requestJson = JsonConvert.SerializeObject(request);
@@ -26,8 +27,11 @@ namespace SOLRANEX.HostsCommunicatorEngine
                 client.DefaultRequestHeaders.Add(MwServerConstants.AcceptLanguageHeader, language.ToString());
                 var answer = client.PostAsync(url, new StringContent(requestJson, Encoding.UTF8, "application/json")).Result;
                 var answerJson = answer.Content.ReadAsStringAsync().Result;
-                LogManager.LogCommunicationMessage(null, null, RC5DataEncryption.EncryptData(requestJson),
-                    RC5DataEncryption.EncryptData(answerJson), 0, null, null, null, null, 0, null, null, 0, "InvoiceCloud." + service);
+                if (logCommunication)
+                {
+                    LogManager.LogCommunicationMessage(null, null, RC5DataEncryption.EncryptData(requestJson),
+                        RC5DataEncryption.EncryptData(answerJson), 0, null, null, null, null, 0, null, null, 0, "InvoiceCloud." + service);
+                }
                 return answer.IsSuccessStatusCode ? JsonConvert.DeserializeObject<T>(answerJson) : default(T);
             }
         }

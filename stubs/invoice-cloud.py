@@ -6,9 +6,11 @@ A POST to /<service> is a request to that service (InvoiceCloudCommunicatorServi
 the field names of the C# Ex/External responses:
   InitiateOrderExternal   makes an order from the request (id, order key, URL /pay/<key>, status "Not Paid")
   OrdersSearchEx          the merchant's orders, filtered where a filter is given, one page of them
-  FetchOrderDetails       one order, by OrderId or POID or OrderKey
-  OrderPaymentsSearchEx   the order's payments (none are made here: an empty list)
+  FetchOrderDetails       one order, by OrderId or POID or OrderKey (also as GetOrderDetailsExternal, OrderDetailsInq)
+  OrderPaymentsSearchEx   the order's payments (those ConfirmPaymentOrderEx recorded)
   CancelPaymentOrder      marks the order cancelled (a paid one can't be)
+  CancelPaymentOrderEx    gives the order the request's Status (1 not paid, 2 paid, 3 cancelled)
+  ConfirmPaymentOrderEx   records a payment of the order (PaymentRefNumber) and marks it paid
   SendReminder            answers that the reminder was sent (nothing is sent)
   FetchMerchantDashboard  counts and totals of the merchant's orders
 GET /pay/<key> answers the order as its payer opens it (the first opening is kept as OpenedOn).
@@ -82,6 +84,7 @@ def initiate_order(request):
                       "MaxNumberOfPayment", "MerchantId", "MerchantName", "TerminalId", "TerminalPublicKey",
                       "NotificationValue", "PayerName", "IsTahweel", "IsmVisa", "IsCard"):
             order[field] = request.get(field)
+        order["MaxNumberOfPayment"] = order["MaxNumberOfPayment"] or 0
         set_status(order, NOT_PAID)
         orders.append(order)
         payments[order["Id"]] = []
@@ -147,6 +150,33 @@ def cancel_payment_order(request):
             "OrderKey": order["OrderKey"], "OrderStatusId": order["OrderStatusId"], "OrderStatus": order["OrderStatus"]}
 
 
+def change_order_status(request):
+    order = find(request)
+    if order is None:
+        return failure("Order not found")
+    if request.get("Status") not in STATUS_NAMES:
+        return failure("Unknown status")
+    set_status(order, request["Status"])
+    order["IsPaid"] = order["OrderStatusId"] == PAID
+    return {"Success": True, "Message": None}
+
+
+def confirm_payment(request):
+    order = find(request)
+    if order is None:
+        return failure("Order not found")
+    if order["OrderStatusId"] == CANCELLED:
+        return failure("The order is cancelled")
+    with lock:
+        order["NumberOfPayment"] += 1
+        payments[order["Id"]].append({"Id": sum(len(p) for p in payments.values()) + 1, "OrderId": order["Id"], "TransactionDateTime": now(),
+                                      "Amount": order["Amount"], "CurrencyId": order["Currency"], "PaymentMethod": order["PaymentMethod"],
+                                      "TransactionReference": request.get("PaymentRefNumber"), "Status": "Paid"})
+        set_status(order, PAID)
+        order["IsPaid"] = True
+    return {"Success": True, "Message": None}
+
+
 def send_reminder(request):
     order = find({"OrderKey": request.get("OrderKey")}, request.get("MerchantId"))
     if order is None:
@@ -170,6 +200,10 @@ services = {
     "InitiateOrderExternal": initiate_order,
     "OrdersSearchEx": orders_search,
     "FetchOrderDetails": fetch_order_details,
+    "GetOrderDetailsExternal": fetch_order_details,
+    "OrderDetailsInq": fetch_order_details,
+    "CancelPaymentOrderEx": change_order_status,
+    "ConfirmPaymentOrderEx": confirm_payment,
     "OrderPaymentsSearchEx": order_payments_search,
     "CancelPaymentOrder": cancel_payment_order,
     "SendReminder": send_reminder,

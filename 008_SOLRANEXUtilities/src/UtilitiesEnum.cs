@@ -90,7 +90,14 @@ namespace SOLRANEX.Utilities
         AutomaticWithdrawal = 999,
         ManualWithdrawal = 1000,
         SaleMOTO = 1001,
-        SaleSVA = 1002
+        SaleSVA = 1002,
+        WalletPaymentTrxn = 1003,
+        PartialWalletPaymentTrxn = 1004,
+        PartialRefund = 1005,
+        BillPaymentPartialRefund = 1006,
+        CashRequest = 1007,
+        CashWalletTransfer = 1008,
+        CashWalletDeposite = 1009
     } //end enum transaction type lookup
 
     /// <summary>

@@ -85,7 +85,7 @@ namespace SOLRANEX.Tests
             var details = service.FetchOrderDetails(Signed(new FetchOrderDetailsRequest { Id = saved.OrderId, MerchantId = ours.Item1.MerchantId, TerminalId = terminalId }, user));
             Assert.Equal(150.5m, details.Amount);
             Assert.Equal("invoice.pdf", details.DocumentFileName);
-            Assert.Equal("Mona", service.GetOrderDetails(Signed(new GetOrderDetailsRequest { Id = saved.OrderId, MerchantId = ours.Item1.MerchantId, TerminalId = terminalId }, user)).PayerName);
+            Assert.Equal("Mona", service.GetOrderDetails(Signed(new GetOrderDetailsRequest { Id = saved.OrderId.ToString(), MerchantId = ours.Item1.MerchantId, TerminalId = terminalId }, user)).PayerName);
             Assert.Empty(service.OrderPaymentTransaction(Signed(new SearchPayLinkOrderPaymentReq { Id = saved.OrderId, MerchantId = ours.Item1.MerchantId }, user)).PaymentOrderTransactionSearchList);
             Assert.Equal(1, service.FetchMerchantDashboard(Signed(new FetchMerchantDashboardReq { MerchantId = ours.Item1.MerchantId, TerminalId = terminalId }, user)).TotalCountNotPaid);
             Assert.Equal(SuccessEnum.Success, service.SendOrderReminder(Signed(new SendOrderReminderReq { MerchantId = ours.Item1.MerchantId, TerminalId = terminalId, OrderKey = found.OrderKey }, user)).Success);

@@ -882,7 +882,7 @@ namespace SOLRANEX.PWMSManagement
             int TxnTypeId, long communicationLogId, int PWMSTxnId, string SenderSchemeName, string originalTahweelTransactionId, List<Transaction> originalTransactions, string payerAccount, string orderID = null, string AdditionalDataField = null)
         {
             Transaction transaction = new Transaction();
-            transaction.Date = GetDateTimeZone(bank: merchant.BankId);
+            transaction.Date = GetDateTimeZone(bankId: merchant.BankId);
 
             transaction.Amount = amount;
 
@@ -1416,5 +1416,9 @@ namespace SOLRANEX.PWMSManagement
             }
             return type;
         }
+    }
+
+    public class ExecuteWallet : ExecuteWallet<WalletTrxnReq, WalletTrxnRes>
+    {
     }
 }

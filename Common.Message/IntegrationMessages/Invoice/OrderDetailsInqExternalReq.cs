@@ -7,7 +7,7 @@ namespace Common.Message.IntegrationMessages.Invoice
     {
         public bool IncludeExpired { get; set; }
         public long OrderId { get; set; }
-        public long POID { get; set; }
+        public string POID { get; set; }
         public string OrderKey { get; set; }
     }
 }

@@ -20,7 +20,7 @@ namespace Common.Message.IntegrationMessages.Invoice
         public string Description { get; set; }
         public string Notes { get; set; }
         public bool IsPaid { get; set; }
-        public int? MaxNumberOfPayment { get; set; }
+        public int MaxNumberOfPayment { get; set; }
         public int NumberOfPayment { get; set; }
         public decimal MerchantId { get; set; }
         public string MerchantName { get; set; }

@@ -1,3 +1,4 @@
+using Common.Constants;
 using Framework.Definitions.YallaBill;
 
 namespace Common.Message.YallaBillMessages.InvoiceCloudMessages
@@ -6,6 +7,6 @@ namespace Common.Message.YallaBillMessages.InvoiceCloudMessages
     {
         public long OrderId { get; set; }
         public string OrderKey { get; set; }
-        public int Status { get; set; }
+        public OrderPaymentStatus Status { get; set; }
     }
 }

@@ -4,7 +4,7 @@ namespace Common.Message.YallaBillMessages.InvoiceCloudMessages
 {
     public class GetOrderDetailsRequest : YallaBillRequestBase
     {
-        public long Id { get; set; }
+        public string Id { get; set; }
         public decimal MerchantId { get; set; }
         public decimal TerminalId { get; set; }
     }

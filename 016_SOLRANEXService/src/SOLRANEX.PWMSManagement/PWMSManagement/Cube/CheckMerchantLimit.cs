@@ -10,7 +10,7 @@ using Framework.Core;
 using Framework.Definitions;
 using Framework.Manager;
 using SOLRANEX.HostsCommunicatorEngine;
-using Common.Message.MerchantManagementMessages;
+
 using Newtonsoft.Json;
 using SOLRANEX.DBHelper;
 using Common.Exceptions;
@@ -154,10 +154,10 @@ namespace SOLRANEX.PWMSManagement
                             orderDetailsInqExternalRes = InvoiceCloudCommunicator.Instance.SendRequest<OrderDetailsInqExternalRes>(orderDetailsInqReq, InvoiceCloudCommunicatorServices.OrderDetailsInq, this.RequestLanguage);
                             messageToBeLogged.AppendLine(string.Format("Cube: After Calling OrderDetailsInq Service {0} ", DateTime.Now));
                             ExternalResponse = JsonConvert.SerializeObject(orderDetailsInqExternalRes);
-                            if (orderDetailsInqExternalRes != null && orderDetailsInqExternalRes.Success && orderDetailsInqExternalRes.OrderStatus != (int)OrderPaymentStatus.Open && orderDetailsInqExternalRes.OrderStatus != (int)OrderPaymentStatus.TimedOut)
+                            if (orderDetailsInqExternalRes != null && orderDetailsInqExternalRes.Success && orderDetailsInqExternalRes.OrderStatusId != (int)OrderPaymentStatus.Open && orderDetailsInqExternalRes.OrderStatusId != (int)OrderPaymentStatus.TimedOut)
                             {
                                 responseParameter.IsOrderValid = false;
-                                throw new SOLRANEXSystemException(string.Format(MwServerConstants.InvalidOrder, ((OrderPaymentStatus)orderDetailsInqExternalRes.OrderStatus).ToString()));
+                                throw new SOLRANEXSystemException(string.Format(MwServerConstants.InvalidOrder, ((OrderPaymentStatus)orderDetailsInqExternalRes.OrderStatusId).ToString()));
                             }
                         }
                     }

@@ -6,7 +6,7 @@ using Framework.Core;
 using Framework.Definitions;
 using Framework.Manager;
 using SOLRANEX.HostsCommunicatorEngine;
-using Common.Message.MerchantManagementMessages;
+
 using Newtonsoft.Json;
 using SOLRANEX.DBHelper;
 using Common.Exceptions;

@@ -1,0 +1,8 @@
+namespace Common.Constants
+{
+    public enum ActionCode
+    {
+        Failed = 1,
+        TRXFAIL = 2,
+    }
+}

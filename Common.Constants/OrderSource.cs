@@ -1,0 +1,8 @@
+namespace Common.Constants
+{
+    public enum OrderSource
+    {
+        Interface = 1,
+        RetailWebPortal = 2,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Common.Constants
+{
+    public enum TransactionChannel
+    {
+        BRARONIA = 1,
+    }
+}

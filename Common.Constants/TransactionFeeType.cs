@@ -1,0 +1,8 @@
+namespace Common.Constants
+{
+    public enum TransactionFeeType
+    {
+        FEES = 1,
+        TIP = 2,
+    }
+}

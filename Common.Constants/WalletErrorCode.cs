@@ -1,0 +1,8 @@
+namespace Common.Constants
+{
+    public enum WalletErrorCode
+    {
+        Succcess = 0,
+        BusinessException = 1,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Common.Exceptions
+{
+    public class SOLRANEXTechnicalException : SOLRANEXException
+    {
+        public SOLRANEXTechnicalException(string message) : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Common.Message.BalanceManagement
+{
+    public class RefundShadowBalanceRes
+    {
+        public int StatusID { get; set; }
+    }
+}

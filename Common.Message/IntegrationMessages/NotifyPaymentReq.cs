@@ -1,0 +1,32 @@
+using SOLRANEX.Utilities;
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.IntegrationMessages
+{
+    public class NotifyPaymentReq
+    {
+        public string ActionCode { get; set; }
+        public string AdditionalFees { get; set; }
+        public string Amount { get; set; }
+        public string AuthorizationDateTime { get; set; }
+        public string Currency { get; set; }
+        public string DateTimeLocalTrxn { get; set; }
+        public string MerchantId { get; set; }
+        public string MerchantReference { get; set; }
+        public string Message { get; set; }
+        public string NetworkReference { get; set; }
+        public string OriginalTxnId { get; set; }
+        public string PaidThrough { get; set; }
+        public string PayerAccount { get; set; }
+        public string PayerName { get; set; }
+        public string SecureHash { get; set; }
+        public string SID { get; set; }
+        public string Status { get; set; }
+        public string SystemReference { get; set; }
+        public string TerminalId { get; set; }
+        public string Tip { get; set; }
+        public string Token { get; set; }
+        public TransactionTypeLookup TxnType { get; set; }
+    }
+}

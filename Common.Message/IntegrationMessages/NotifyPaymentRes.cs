@@ -1,0 +1,7 @@
+namespace Common.Message.IntegrationMessages
+{
+    public class NotifyPaymentRes
+    {
+        public bool Success { get; set; }
+    }
+}

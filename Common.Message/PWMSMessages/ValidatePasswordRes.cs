@@ -1,0 +1,13 @@
+using Framework.Definitions;
+using Framework.Definitions.Cube;
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.PWMSMessages
+{
+    public class ValidatePasswordRes : CubeResponseBase
+    {
+        public string MWActionCode { get; set; }
+        public string MWMessage { get; set; }
+    }
+}
