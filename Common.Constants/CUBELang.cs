@@ -9,5 +9,7 @@ namespace Common.Constants
         Ar,
         En,
         en,
+        none,
+        AR = Arabic,
     }
 }

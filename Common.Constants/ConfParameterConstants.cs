@@ -102,10 +102,15 @@ namespace Common.Constants
         public const string YallaBillEmail = "YallaBillEmail";
         public const string IsUseSignalR = "IsUseSignalR";
         public const string PushNotificationServiceUrl = "PushNotificationServiceUrl";
+        public const string BraroniaTokenizationServiceUrl = "BraroniaTokenizationServiceUrl";
         public const string EnableMultiRefundTransactionPerBank = "EnableMultiRefundTransactionPerBank";
         public const string PayInterfaceServiceUrl = "PayInterfaceServiceUrl";
         public const string IsValidityEnabled = "IsValidityEnabled";
         public const string SecureHashEnabled = "SecureHashEnabled";
         public const string TransactionValidityMinutes = "TransactionValidityMinutes";
+        public const string BraroNiaRoot = "BraroNiaRoot";
+        public const string ChildMerchantCountLimit = "ChildMerchantCountLimit";
+        public const string CodeTagQRHeight = "CodeTagQRHeight";
+        public const string CodeTagQRWidth = "CodeTagQRWidth";
     }
 }

@@ -8,5 +8,9 @@ namespace Common.Constants
         MerchantDigitalQrwithmVisa,
         TerminalAssociatedWithAccount,
         TerminalRelativeDigitalQrwithmVisa,
+        DigitalQRRelatedTerminals,
+        NumberOfTerminalsLinkedTomVisaAccount,
+        Terminal,
+        Terminals,
     }
 }

@@ -12,5 +12,7 @@ namespace Common.Constants
         UPG,
         Development,
         InvoicePayVAS,
+        TEST,
+        Develop = Development,
     }
 }

@@ -14,5 +14,8 @@ namespace Common.Constants
         Intra,
         local,
         Visa,
+        MADA,
+        MasterCard,
+        VISA,
     }
 }

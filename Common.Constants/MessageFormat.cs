@@ -33,5 +33,6 @@ namespace Common.Constants
         Solranex2FormatISO,
         Ascii_High,
         TXN_MOMOPayNotificationAPI = MOMOPayNotification,
+        ApplePay = TXN_ApplePay_API,
     }
 }

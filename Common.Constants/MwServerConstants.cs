@@ -99,5 +99,25 @@ namespace Common.Constants
         public const string TerminalSecretKey = "TerminalSecretKey";
         public const string TransactionError = "TransactionError";
         public const string TransactionId = "TransactionId";
+        public const string AggregatorMerchantLimitBiggerThenSubMerchant = "AggregatorMerchantLimitBiggerThenSubMerchant";
+        public const string CannotRegisterToApplePay = "CannotRegisterToApplePay";
+        public const string CheckWalletNumberError = "CheckWalletNumberError";
+        public const string HostNotExist = "HostNotExist";
+        public const string InvalidBankId = "InvalidBankId";
+        public const string InValidHostForApplePay = "InValidHostForApplePay";
+        public const string InvalidMerchantBranchId = "InvalidMerchantBranchId";
+        public const string InvalidMerchantName = "InvalidMerchantName";
+        public const string InvalidMerchantRefId = "InvalidMerchantRefId";
+        public const string InValidMomoPayData = "InValidMomoPayData";
+        public const string MissingBankConfigurationForApplePay = "MissingBankConfigurationForApplePay";
+        public const string MobileNumberNotAvailable = "MobileNumberNotAvailable";
+        public const string NotValidAquirerId = "NotValidAquirerId";
+        public const string NotValidMerchantId = "NotValidMerchantId";
+        public const string NotValidMerchantName = "NotValidMerchantName";
+        public const string SuggestedDigitalQRName = "SuggestedDigitalQRName";
+        public const string SuggestedVPOSTerminal = "SuggestedVPOSTerminal";
+        public const string SuggestedWebTerminal = "SuggestedWebTerminal";
+        public const string UPGAccountDataAlreadyExists = "UPGAccountDataAlreadyExists";
+        public const string VPOSTerminalDelete = "VPOSTerminalDelete";
     }
 }

@@ -28,5 +28,6 @@ namespace Common.Constants
         DeleteEntity,
         Status,
         UserResetPassword,
+        New = NEW,
     }
 }

@@ -4,5 +4,6 @@ namespace Common.Constants
     {
         InvalidResponse,
         TIME_OUT,
+        Success,
     }
 }

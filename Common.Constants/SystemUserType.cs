@@ -65,5 +65,6 @@ namespace Common.Constants
         SystemAdmin,
         SystemSupervisor,
         SystemUsers,
+        AggregatorUser,
     }
 }

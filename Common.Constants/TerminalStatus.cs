@@ -8,5 +8,6 @@ namespace Common.Constants
         Active = 0,
         Inactive = 1,
         Expired = 2,
+        Created,
     }
 }

@@ -30,5 +30,10 @@ namespace Common.DbPropertyLayer
         public bool Ecommerce_ICS_IsBankHost { get; set; }
         public string mVisaBin { get; set; }
         public bool Pos_ICS_IsBankHost { get; set; }
+        public string DomainNames { get; set; }
+        public string EncryptTo { get; set; }
+        public bool IsApplePay { get; set; }
+        public string PartnerMerchantName { get; set; }
+        public bool YallaPay { get; set; }
     }
 }

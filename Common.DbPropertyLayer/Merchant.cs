@@ -71,8 +71,22 @@ namespace Common.DbPropertyLayer
         public string ContactPersonPhone { get; set; }
         public bool IsMerchantApp { get; set; }
         public bool IsMobileSDK { get; set; }
-        public long? SettlementId { get; set; }
+        public int? SettlementId { get; set; }
         public int? TransactionLimitId { get; set; }
         public bool IsActive { get; set; }
+        public long? ApplePayAccountId { get; set; }
+        public string BankName { get; set; }
+        public long? BenefitAccountId { get; set; }
+        public string CategoryCodeName { get; set; }
+        public bool IsDeleted { get; set; }
+        public bool IsMDRExp { get; set; }
+        public bool IsTokenized { get; set; }
+        public int? SettlementAccountType { get; set; }
+        public int Terminals { get; set; }
+        public long? TokenizationAccountId { get; set; }
+        public bool VPOSEnabled { get; set; }
+        public bool YallaPay { get; set; }
+        public bool QRLink { get; set; }
+        public int TotalCount { get; set; }
     }
 }

@@ -7,5 +7,7 @@ namespace Common.DbPropertyLayer
     {
         public string FileName { get; set; }
         public string FilePath { get; set; }
+        public int? DocumentId { get; set; }
+        public bool IsDeleted { get; set; }
     }
 }

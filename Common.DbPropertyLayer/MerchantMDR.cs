@@ -12,5 +12,6 @@ namespace Common.DbPropertyLayer
         public decimal? MDRPercentage { get; set; }
         public decimal? MDRFixedAmount { get; set; }
         public int VersionStatus { get; set; }
+        public int MDRType { get; set; }
     }
 }

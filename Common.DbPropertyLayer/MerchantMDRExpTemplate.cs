@@ -1,3 +1,4 @@
+using Common.Constants;
 using System;
 using System.Collections.Generic;
 
@@ -8,5 +9,8 @@ namespace Common.DbPropertyLayer
         public int VersionStatus { get; set; }
         public long MerchantSettlementId { get; set; }
         public long Id { get; set; }
+        public int ChanelId { get; set; }
+        public string RuleOrder { get; set; }
+        public int TerminalTypeId { get; set; }
     }
 }

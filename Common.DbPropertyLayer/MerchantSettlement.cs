@@ -9,5 +9,6 @@ namespace Common.DbPropertyLayer
         public string SettBankAccName { get; set; }
         public string SettBankAccNumber { get; set; }
         public int SettlementAccountType { get; set; }
+        public string SettCurrency { get; set; }
     }
 }

@@ -7,5 +7,9 @@ namespace Common.DbPropertyLayer
     {
         public long Id { get; set; }
         public bool EnableMomoQRGenerator { get; set; }
+        public bool IsCommission { get; set; }
+        public bool IsDelivery { get; set; }
+        public bool IsLogisticFees { get; set; }
+        public bool IsMaster { get; set; }
     }
 }

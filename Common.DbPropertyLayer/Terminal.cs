@@ -6,6 +6,7 @@ namespace Common.DbPropertyLayer
     public class Terminal
     {
         public int NodeId { get; set; }
+        public bool YallaPay { get; set; }
         public int? MerchantRefId { get; set; }
         public decimal TerminalId { get; set; }
         public string Name { get; set; }
@@ -39,5 +40,7 @@ namespace Common.DbPropertyLayer
         public string WT_PublicKey { get; set; }
         public string SID { get; set; }
         public string Token { get; set; }
+        public bool AllowRefund { get; set; }
+        public bool IsDefaultTerminal { get; set; }
     }
 }

@@ -7,7 +7,7 @@ namespace Common.DbPropertyLayer
         public string MerchantIdTahweel { get; set; }
         public string ParentMsisdn { get; set; }
         public bool IsParent { get; set; }
-        public string IdentificationType { get; set; }
+        public int IdentificationType { get; set; }
         public string IdentificationNumber { get; set; }
         public string NationalId { get; set; }
         public int? IssuancePlaceOfficeId { get; set; }

@@ -101,5 +101,28 @@ namespace Framework.Manager
         private readonly HashSet<decimal> bookedMerchantIds = new HashSet<decimal>();
 
         public List<MerchantCategoryCode> MerchantCategoryCodeList { get; set; }
+        /// <summary>
+        /// Keeps the merchant (a saved one) in the cached merchants, or drops it (a deleted one)
+        /// </summary>
+        public void AddNewMerchant(CachedMerchant cachedMerchant)
+        {
+            lock (bookedMerchantIds)
+            {
+                MerchantList.RemoveAll(m => m.MerchantRefId == cachedMerchant.MerchantRefId);
+                if (!cachedMerchant.IsDeleted)
+                {
+                    MerchantList.Add(new Merchant { MerchantRefId = cachedMerchant.MerchantRefId, MerchantId = cachedMerchant.MerchantId, BankId = cachedMerchant.BankId, SettlementAccountType = cachedMerchant.SettlementAccountType });
+                }
+            }
+        }
+
+        public void DeleteBookedMerchantId(decimal merchantId)
+        {
+            lock (bookedMerchantIds)
+            {
+                bookedMerchantIds.Remove(merchantId);
+            }
+        }
+
     }
 }

@@ -12,7 +12,7 @@ namespace SOLRANEX.DBHelper
         /// TerminalRelativeDigitalQrwithmVisa: the terminals that use the digital QR terminal (node);
         /// GetUpdatedTerminalsCount, GetNotUpdatedTerminalsCount: the template's terminals that have, or have not, taken its configuration
         /// </summary>
-        public static EntityCount GetEntityCount(CountEntities entityToCount, long bankId, long templateId, long nodeId = 0, int? merchantRefId = null, long? p5 = null, long? p6 = null, long? p7 = null, int? terminalTypeId = null)
+        public static EntityCount GetEntityCount(CountEntities entityToCount, long bankId = 0, long templateId = 0, long nodeId = 0, int? merchantRefID = null, long? p5 = null, long? p6 = null, long? p7 = null, int? terminalTypeId = null)
         {
             string where;
             switch (entityToCount)
@@ -38,7 +38,7 @@ namespace SOLRANEX.DBHelper
                     throw new System.ArgumentOutOfRangeException(nameof(entityToCount));
             }
             return DataAccess.QueryFirst<EntityCount>("SELECT count(*)::int AS \"Count\" FROM \"Terminal\" t WHERE NOT t.\"IsDeleted\" AND " + where,
-                new { templateId, nodeId, merchantRefId, terminalTypeId });
+                new { templateId, nodeId, merchantRefId = merchantRefID, terminalTypeId });
         }
     }
 }

@@ -1,3 +1,4 @@
+using Common.Message.MerchantMessages;
 using System.Collections.Generic;
 
 namespace SOLRANEX.DBHelper
@@ -5,11 +6,11 @@ namespace SOLRANEX.DBHelper
     public static class CyberSourceAccountDBHelper
     {
         /// <summary>
-        /// The ids of the merchant's CyberSourceAccount accounts at its bank
+        /// The merchant's CyberSource accounts at its bank
         /// </summary>
-        public static List<int> GetCyberSourceAccountByMerchantRefId(int merchantRefId, long bankId)
+        public static List<CyberSourceAccountVM> GetCyberSourceAccountByMerchantRefId(int merchantRefId, long bankId)
         {
-            return DataAccess.Query<int>("SELECT \"Id\" FROM \"CyberSourceAccount\" WHERE \"MerchantRefId\" = @merchantRefId AND \"BankId\" = @bankId", new { merchantRefId, bankId });
+            return DataAccess.Query<CyberSourceAccountVM>("SELECT * FROM \"CyberSourceAccount\" WHERE \"MerchantRefId\" = @merchantRefId AND \"BankId\" = @bankId", new { merchantRefId, bankId });
         }
     }
 }

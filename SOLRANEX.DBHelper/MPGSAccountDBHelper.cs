@@ -1,3 +1,4 @@
+using Common.Message.MerchantMessages;
 using System.Collections.Generic;
 
 namespace SOLRANEX.DBHelper
@@ -5,11 +6,11 @@ namespace SOLRANEX.DBHelper
     public static class MPGSAccountDBHelper
     {
         /// <summary>
-        /// The ids of the merchant's MPGSAccount accounts at its bank
+        /// The merchant's MPGS accounts at its bank
         /// </summary>
-        public static List<int> GetMPGSAccountByMerchantRefId(int merchantRefId, long bankId)
+        public static List<MPGSAccountVM> GetMPGSAccountByMerchantRefId(int merchantRefId, long bankId)
         {
-            return DataAccess.Query<int>("SELECT \"Id\" FROM \"MPGSAccount\" WHERE \"MerchantRefId\" = @merchantRefId AND \"BankId\" = @bankId", new { merchantRefId, bankId });
+            return DataAccess.Query<MPGSAccountVM>("SELECT * FROM \"MPGSAccount\" WHERE \"MerchantRefId\" = @merchantRefId AND \"BankId\" = @bankId", new { merchantRefId, bankId });
         }
     }
 }

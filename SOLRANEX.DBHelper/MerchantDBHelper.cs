@@ -1,3 +1,4 @@
+using Common.Message.MerchantMessages;
 using System.Collections.Generic;
 using System;
 using Common.DbPropertyLayer;
@@ -26,7 +27,7 @@ namespace SOLRANEX.DBHelper
         /// <summary>
         /// The merchant's own ref id and those of the merchants under it, comma-separated
         /// </summary>
-        public static string GetChildMerchantIds(int merchantRefId)
+        public static string GetChildMerchantIds(decimal merchantRefId)
         {
             return string.Join(",", DataAccess.Query<int>(
                 "SELECT \"MerchantRefId\" FROM \"Merchant\" WHERE \"MerchantRefId\" = @merchantRefId OR \"MerchantParentId\" = @merchantRefId ORDER BY \"MerchantRefId\"",
@@ -79,6 +80,105 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.Execute("UPDATE \"Merchant\" SET \"IsActive\" = @IsActive WHERE \"MerchantRefId\" = @MerchantRefId", updatedMerchant);
         }
+        /// <summary>
+        /// Whether the aggregator has sub-merchants (not deleted)
+        /// </summary>
+        public static bool CheckFoundSubMerchantForAggregator(int merchantRefId)
+        {
+            return DataAccess.QueryFirst<bool>("SELECT EXISTS (SELECT 1 FROM \"Merchant\" WHERE \"AggregatorId\" = @merchantRefId AND NOT \"IsDeleted\")", new { merchantRefId });
+        }
 
+        public static List<Merchant> GetAllCustomMerchants(bool includeDeleted)
+        {
+            return DataAccess.Query<Merchant>("SELECT * FROM \"Merchant\" WHERE @includeDeleted OR NOT \"IsDeleted\" ORDER BY \"MerchantName\"", new { includeDeleted });
+        }
+
+        /// <summary>
+        /// The ref ids of the merchant's child merchants (not deleted)
+        /// </summary>
+        public static List<int> GetChildMerchantByMerchantRefId(int merchantRefId)
+        {
+            return DataAccess.Query<int>("SELECT \"MerchantRefId\" FROM \"Merchant\" WHERE \"MerchantParentId\" = @merchantRefId AND NOT \"IsDeleted\"", new { merchantRefId });
+        }
+
+        /// <summary>
+        /// How many mVisa accounts the bank's merchants have
+        /// </summary>
+        public static long GetCountMvisaAccountByBank(long bankId)
+        {
+            return DataAccess.QueryFirst<long>("SELECT COUNT(*) FROM \"mVisaAccount\" a JOIN \"Merchant\" m ON m.\"mVisaAccountId\" = a.\"Id\" WHERE m.\"BankId\" = @bankId", new { bankId });
+        }
+
+        /// <summary>
+        /// The aggregator's sub-merchants (not deleted)
+        /// </summary>
+        public static List<Merchant> GetMerchantByAggregatorId(decimal aggregatorRefId)
+        {
+            return DataAccess.Query<Merchant>("SELECT * FROM \"Merchant\" WHERE \"AggregatorId\" = @aggregatorRefId AND NOT \"IsDeleted\" ORDER BY \"MerchantName\"", new { aggregatorRefId });
+        }
+
+        /// <summary>
+        /// The merchants' exceptional discount rates
+        /// </summary>
+        public static List<MerchantExceptional> GetMerchantExceptional(GetMerchantExceptionalReq requestParameter)
+        {
+            return MerchantRates(false);
+        }
+
+        /// <summary>
+        /// The transaction limits of the aggregator's sub-merchants
+        /// </summary>
+        public static List<TransactionLimit> GetMerchantLimitByAggregatorId(int merchantRefId)
+        {
+            return DataAccess.Query<TransactionLimit>("SELECT l.* FROM \"TransactionLimit\" l JOIN \"Merchant\" m ON m.\"TransactionLimitId\" = l.\"Id\" WHERE m.\"AggregatorId\" = @merchantRefId AND NOT m.\"IsDeleted\"", new { merchantRefId });
+        }
+
+        /// <summary>
+        /// The merchants' discount rates: their MDR and their exceptional rates
+        /// </summary>
+        public static List<MerchantExceptional> GetMerchantMDRAndExceptional(GetMerchantMDRAndExceptionReq requestParameter)
+        {
+            return MerchantRates(true);
+        }
+
+        /// <summary>
+        /// The ref ids of the aggregator's sub-merchants (not deleted)
+        /// </summary>
+        public static List<int> GetSubMerchantIds(int merchantRefId)
+        {
+            return DataAccess.Query<int>("SELECT \"MerchantRefId\" FROM \"Merchant\" WHERE \"AggregatorId\" = @merchantRefId AND NOT \"IsDeleted\"", new { merchantRefId });
+        }
+
+        /// <summary>
+        /// The merchants (not deleted) by name, each with how many there are
+        /// </summary>
+        public static List<Merchant> SearchMerchantsGrid(SearchMerchantReq requestParameter)
+        {
+            return DataAccess.Query<Merchant>("SELECT m.*, COUNT(*) OVER () AS \"TotalCount\" FROM \"Merchant\" m WHERE NOT m.\"IsDeleted\" ORDER BY m.\"MerchantName\"");
+        }
+
+        /// <summary>
+        /// A merchant's id changed: the rows that name the merchant by its id name the new one
+        /// </summary>
+        public static void UpdateMerchantIdReferences(decimal oldMerchantId, decimal newMerchantId)
+        {
+            DataAccess.Execute("UPDATE \"MerchantData\" SET \"MerchantID\" = @newMerchantId WHERE \"MerchantID\" = @oldMerchantId", new { oldMerchantId, newMerchantId });
+        }
+
+
+        private static List<MerchantExceptional> MerchantRates(bool withMDR)
+        {
+            var sql = "SELECT m.\"MerchantId\", 'Exceptional' AS \"MDRType\", 2 AS \"TypeId\", e.\"TerminalTypeId\"::text AS \"TerminalType\", e.\"ChanelId\"::text AS \"Channel\", " +
+                "t.\"RuleOrder\" AS \"Rule\", e.\"AmountFrom\" AS \"From\", e.\"AmountTo\" AS \"To\", NULLIF(e.\"MDRFlat\", '')::numeric AS \"Flat\", NULLIF(e.\"MDRValue\", '')::numeric AS \"Percentage\", " +
+                "NULLIF(e.\"MinMDRLimits\", '')::numeric AS \"MinLimits\", NULLIF(e.\"MaxMDRLimits\", '')::numeric AS \"MaxLimits\" " +
+                "FROM \"MerchantMDRExceptional\" e JOIN \"MerchantMDRExpTemplate\" t ON t.\"Id\" = e.\"MerchantMDRExpTemplateId\" " +
+                "JOIN \"Merchant\" m ON m.\"SettlementId\" = t.\"MerchantSettlementId\" WHERE NOT e.\"IsDeleted\" AND NOT m.\"IsDeleted\"";
+            if (withMDR)
+            {
+                sql += " UNION ALL SELECT m.\"MerchantId\", 'MDR', 1, r.\"TerminalTypeId\"::text, r.\"ChannelId\"::text, NULL, NULL, NULL, r.\"MDRFixedAmount\", r.\"MDRPercentage\", NULL, NULL " +
+                    "FROM \"MerchantMDR\" r JOIN \"Merchant\" m ON m.\"SettlementId\" = r.\"MerchantSettlementId\" WHERE NOT m.\"IsDeleted\"";
+            }
+            return DataAccess.Query<MerchantExceptional>(sql);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Common.DbPropertyLayer;
 
@@ -12,5 +13,13 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.Query<MerchantMDR>("SELECT * FROM \"MerchantMDR\" WHERE \"MerchantSettlementId\" = @merchantSettlementId AND \"VersionStatus\" = @versionStatus ORDER BY \"Id\"", new { merchantSettlementId, versionStatus });
         }
+        /// <summary>
+        /// The MDR rows of the merchant's (an aggregator's) settlement
+        /// </summary>
+        public static List<MerchantMDR> GetMerchantMDRByAggregatorId(int merchantRefId)
+        {
+            return DataAccess.Query<MerchantMDR>("SELECT r.* FROM \"MerchantMDR\" r JOIN \"Merchant\" m ON m.\"SettlementId\" = r.\"MerchantSettlementId\" WHERE m.\"MerchantRefId\" = @merchantRefId", new { merchantRefId });
+        }
+
     }
 }

@@ -1,3 +1,4 @@
+using Common.Message.MerchantMessages;
 using System.Collections.Generic;
 
 namespace SOLRANEX.DBHelper
@@ -5,11 +6,11 @@ namespace SOLRANEX.DBHelper
     public static class MiGSAccountDBHelper
     {
         /// <summary>
-        /// The ids of the merchant's MiGSAccount accounts at its bank
+        /// The merchant's MiGS accounts at its bank
         /// </summary>
-        public static List<int> GetMiGSAccountByMerchantRefId(int merchantRefId, long bankId)
+        public static List<MiGSAccountVM> GetMiGSAccountByMerchantRefId(int merchantRefId, long bankId)
         {
-            return DataAccess.Query<int>("SELECT \"Id\" FROM \"MiGSAccount\" WHERE \"MerchantRefId\" = @merchantRefId AND \"BankId\" = @bankId", new { merchantRefId, bankId });
+            return DataAccess.Query<MiGSAccountVM>("SELECT * FROM \"MiGSAccount\" WHERE \"MerchantRefId\" = @merchantRefId AND \"BankId\" = @bankId", new { merchantRefId, bankId });
         }
     }
 }

@@ -145,6 +145,12 @@ CREATE TABLE IF NOT EXISTS "AggregatorAccount" (
 ALTER TABLE "AggregatorAccount" ADD COLUMN IF NOT EXISTS "AccountId" text;
 ALTER TABLE "AggregatorAccount" ADD COLUMN IF NOT EXISTS "AccountName" text;
 
+CREATE TABLE IF NOT EXISTS "ApplePayAccount" (
+    "InternalMerchantIdentifier" text,
+    "Id" serial PRIMARY KEY
+);
+ALTER TABLE "ApplePayAccount" ADD COLUMN IF NOT EXISTS "InternalMerchantIdentifier" text;
+
 CREATE TABLE IF NOT EXISTS "ApplicationVersion" (
     "BankId" bigint,
     "VersionNo" text,
@@ -344,7 +350,12 @@ CREATE TABLE IF NOT EXISTS "BankConfiguration" (
     "IsDisputeEnabled" boolean NOT NULL DEFAULT false,
     "Ecommerce_ICS_IsBankHost" boolean NOT NULL DEFAULT false,
     "mVisaBin" text,
-    "Pos_ICS_IsBankHost" boolean NOT NULL DEFAULT false
+    "Pos_ICS_IsBankHost" boolean NOT NULL DEFAULT false,
+    "DomainNames" text,
+    "EncryptTo" text,
+    "IsApplePay" boolean NOT NULL DEFAULT false,
+    "PartnerMerchantName" text,
+    "YallaPay" boolean NOT NULL DEFAULT false
 );
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "DigQR_IsmVisa" boolean NOT NULL DEFAULT false;
@@ -370,6 +381,11 @@ ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "IsDisputeEnabled" bool
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "Ecommerce_ICS_IsBankHost" boolean NOT NULL DEFAULT false;
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "mVisaBin" text;
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "Pos_ICS_IsBankHost" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "DomainNames" text;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "EncryptTo" text;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "IsApplePay" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "PartnerMerchantName" text;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "YallaPay" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "BankHost" (
     "Id" serial PRIMARY KEY,
@@ -378,6 +394,11 @@ CREATE TABLE IF NOT EXISTS "BankHost" (
 );
 ALTER TABLE "BankHost" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "BankHost" ADD COLUMN IF NOT EXISTS "HostRefId" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "BenefitAccount" (
+    "Id" serial PRIMARY KEY
+);
+
 
 CREATE TABLE IF NOT EXISTS "BenefitError" (
     "Error" text,
@@ -594,6 +615,11 @@ ALTER TABLE "DefinedTable" ADD COLUMN IF NOT EXISTS "ParameterId" integer NOT NU
 ALTER TABLE "DefinedTable" ADD COLUMN IF NOT EXISTS "Label" text;
 ALTER TABLE "DefinedTable" ADD COLUMN IF NOT EXISTS "Name" text;
 ALTER TABLE "DefinedTable" ADD COLUMN IF NOT EXISTS "ColId" integer;
+
+CREATE TABLE IF NOT EXISTS "EPGAccount" (
+    "Id" serial PRIMARY KEY
+);
+
 
 CREATE TABLE IF NOT EXISTS "EntityCount" (
     "Count" integer NOT NULL DEFAULT 0
@@ -983,9 +1009,23 @@ CREATE TABLE IF NOT EXISTS "Merchant" (
     "ContactPersonPhone" text,
     "IsMerchantApp" boolean NOT NULL DEFAULT false,
     "IsMobileSDK" boolean NOT NULL DEFAULT false,
-    "SettlementId" bigint,
+    "SettlementId" integer,
     "TransactionLimitId" integer,
-    "IsActive" boolean NOT NULL DEFAULT false
+    "IsActive" boolean NOT NULL DEFAULT false,
+    "ApplePayAccountId" bigint,
+    "BankName" text,
+    "BenefitAccountId" bigint,
+    "CategoryCodeName" text,
+    "IsDeleted" boolean NOT NULL DEFAULT false,
+    "IsMDRExp" boolean NOT NULL DEFAULT false,
+    "IsTokenized" boolean NOT NULL DEFAULT false,
+    "SettlementAccountType" integer,
+    "Terminals" integer NOT NULL DEFAULT 0,
+    "TokenizationAccountId" bigint,
+    "VPOSEnabled" boolean NOT NULL DEFAULT false,
+    "YallaPay" boolean NOT NULL DEFAULT false,
+    "QRLink" boolean NOT NULL DEFAULT false,
+    "TotalCount" integer NOT NULL DEFAULT 0
 );
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "LastUpdateDate" timestamp;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp;
@@ -1052,9 +1092,33 @@ ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "MerchantNameAr" text;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "ContactPersonPhone" text;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsMerchantApp" boolean NOT NULL DEFAULT false;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsMobileSDK" boolean NOT NULL DEFAULT false;
-ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "SettlementId" bigint;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "SettlementId" integer;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "TransactionLimitId" integer;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsActive" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "ApplePayAccountId" bigint;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "BankName" text;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "BenefitAccountId" bigint;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "CategoryCodeName" text;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsDeleted" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsMDRExp" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsTokenized" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "SettlementAccountType" integer;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "Terminals" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "TokenizationAccountId" bigint;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "VPOSEnabled" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "YallaPay" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "QRLink" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "MerchantActivationAudit" (
+    "Id" bigserial PRIMARY KEY,
+    "AuditDate" timestamp NOT NULL DEFAULT now(),
+    "IsActive" boolean NOT NULL DEFAULT false,
+    "MerchantRefId" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "MerchantActivationAudit" ADD COLUMN IF NOT EXISTS "AuditDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "MerchantActivationAudit" ADD COLUMN IF NOT EXISTS "IsActive" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantActivationAudit" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "MerchantBranch" (
     "Code" text,
@@ -1076,12 +1140,46 @@ CREATE TABLE IF NOT EXISTS "MerchantCategoryCode" (
 );
 ALTER TABLE "MerchantCategoryCode" ADD COLUMN IF NOT EXISTS "CatName" text;
 
+CREATE TABLE IF NOT EXISTS "MerchantData" (
+    "Id" bigserial PRIMARY KEY,
+    "AggregatorMerchantId" numeric,
+    "ApprovalDate" timestamp,
+    "ApprovalUserId" integer,
+    "BankId" bigint NOT NULL DEFAULT 0,
+    "DeletionDate" timestamp NOT NULL DEFAULT now(),
+    "DeletionUserId" integer,
+    "IsLocked" boolean NOT NULL DEFAULT false,
+    "MakerDate" timestamp,
+    "MakerUserId" integer,
+    "MerchantEmail" text,
+    "MerchantID" numeric NOT NULL DEFAULT 0,
+    "ParentMerchantId" numeric,
+    "UpdatedDate" timestamp NOT NULL DEFAULT now()
+);
+ALTER TABLE "MerchantData" ADD COLUMN IF NOT EXISTS "AggregatorMerchantId" numeric;
+ALTER TABLE "MerchantData" ADD COLUMN IF NOT EXISTS "ApprovalDate" timestamp;
+ALTER TABLE "MerchantData" ADD COLUMN IF NOT EXISTS "ApprovalUserId" integer;
+ALTER TABLE "MerchantData" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantData" ADD COLUMN IF NOT EXISTS "DeletionDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "MerchantData" ADD COLUMN IF NOT EXISTS "DeletionUserId" integer;
+ALTER TABLE "MerchantData" ADD COLUMN IF NOT EXISTS "IsLocked" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantData" ADD COLUMN IF NOT EXISTS "MakerDate" timestamp;
+ALTER TABLE "MerchantData" ADD COLUMN IF NOT EXISTS "MakerUserId" integer;
+ALTER TABLE "MerchantData" ADD COLUMN IF NOT EXISTS "MerchantEmail" text;
+ALTER TABLE "MerchantData" ADD COLUMN IF NOT EXISTS "MerchantID" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantData" ADD COLUMN IF NOT EXISTS "ParentMerchantId" numeric;
+ALTER TABLE "MerchantData" ADD COLUMN IF NOT EXISTS "UpdatedDate" timestamp NOT NULL DEFAULT now();
+
 CREATE TABLE IF NOT EXISTS "MerchantDocument" (
     "FileName" text,
-    "FilePath" text
+    "FilePath" text,
+    "DocumentId" integer,
+    "IsDeleted" boolean NOT NULL DEFAULT false
 );
 ALTER TABLE "MerchantDocument" ADD COLUMN IF NOT EXISTS "FileName" text;
 ALTER TABLE "MerchantDocument" ADD COLUMN IF NOT EXISTS "FilePath" text;
+ALTER TABLE "MerchantDocument" ADD COLUMN IF NOT EXISTS "DocumentId" integer;
+ALTER TABLE "MerchantDocument" ADD COLUMN IF NOT EXISTS "IsDeleted" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "MerchantDocuments" (
     "Id" bigserial PRIMARY KEY,
@@ -1193,7 +1291,8 @@ CREATE TABLE IF NOT EXISTS "MerchantMDR" (
     "TerminalTypeId" integer,
     "MDRPercentage" numeric,
     "MDRFixedAmount" numeric,
-    "VersionStatus" integer NOT NULL DEFAULT 0
+    "VersionStatus" integer NOT NULL DEFAULT 0,
+    "MDRType" integer NOT NULL DEFAULT 0
 );
 ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "MerchantSettlementId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "ChannelId" integer;
@@ -1201,14 +1300,63 @@ ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "TerminalTypeId" integer;
 ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "MDRPercentage" numeric;
 ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "MDRFixedAmount" numeric;
 ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "VersionStatus" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "MDRType" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "MerchantMDRExceptional" (
+    "ChanelId" integer NOT NULL DEFAULT 0,
+    "AmountFrom" text,
+    "AmountTo" text,
+    "BinFrom" text,
+    "BinTo" text,
+    "CreateDate" timestamp NOT NULL DEFAULT now(),
+    "DateFrom" text,
+    "DateTo" text,
+    "Id" bigserial PRIMARY KEY,
+    "InstallmentMonths" text,
+    "IsDeleted" boolean NOT NULL DEFAULT false,
+    "MaxMDRLimits" text,
+    "MDRFlat" text,
+    "MDRGuid" uuid,
+    "MDRValue" text,
+    "MerchantCatCodeId" text,
+    "MerchantId" text,
+    "MerchantMDRExpTemplateId" bigint NOT NULL DEFAULT 0,
+    "MinMDRLimits" text,
+    "TerminalTypeId" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "MerchantMDRExceptional" ADD COLUMN IF NOT EXISTS "ChanelId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantMDRExceptional" ADD COLUMN IF NOT EXISTS "AmountFrom" text;
+ALTER TABLE "MerchantMDRExceptional" ADD COLUMN IF NOT EXISTS "AmountTo" text;
+ALTER TABLE "MerchantMDRExceptional" ADD COLUMN IF NOT EXISTS "BinFrom" text;
+ALTER TABLE "MerchantMDRExceptional" ADD COLUMN IF NOT EXISTS "BinTo" text;
+ALTER TABLE "MerchantMDRExceptional" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "MerchantMDRExceptional" ADD COLUMN IF NOT EXISTS "DateFrom" text;
+ALTER TABLE "MerchantMDRExceptional" ADD COLUMN IF NOT EXISTS "DateTo" text;
+ALTER TABLE "MerchantMDRExceptional" ADD COLUMN IF NOT EXISTS "InstallmentMonths" text;
+ALTER TABLE "MerchantMDRExceptional" ADD COLUMN IF NOT EXISTS "IsDeleted" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantMDRExceptional" ADD COLUMN IF NOT EXISTS "MaxMDRLimits" text;
+ALTER TABLE "MerchantMDRExceptional" ADD COLUMN IF NOT EXISTS "MDRFlat" text;
+ALTER TABLE "MerchantMDRExceptional" ADD COLUMN IF NOT EXISTS "MDRGuid" uuid;
+ALTER TABLE "MerchantMDRExceptional" ADD COLUMN IF NOT EXISTS "MDRValue" text;
+ALTER TABLE "MerchantMDRExceptional" ADD COLUMN IF NOT EXISTS "MerchantCatCodeId" text;
+ALTER TABLE "MerchantMDRExceptional" ADD COLUMN IF NOT EXISTS "MerchantId" text;
+ALTER TABLE "MerchantMDRExceptional" ADD COLUMN IF NOT EXISTS "MerchantMDRExpTemplateId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantMDRExceptional" ADD COLUMN IF NOT EXISTS "MinMDRLimits" text;
+ALTER TABLE "MerchantMDRExceptional" ADD COLUMN IF NOT EXISTS "TerminalTypeId" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "MerchantMDRExpTemplate" (
     "VersionStatus" integer NOT NULL DEFAULT 0,
     "MerchantSettlementId" bigint NOT NULL DEFAULT 0,
-    "Id" bigserial PRIMARY KEY
+    "Id" bigserial PRIMARY KEY,
+    "ChanelId" integer NOT NULL DEFAULT 0,
+    "RuleOrder" text,
+    "TerminalTypeId" integer NOT NULL DEFAULT 0
 );
 ALTER TABLE "MerchantMDRExpTemplate" ADD COLUMN IF NOT EXISTS "VersionStatus" integer NOT NULL DEFAULT 0;
 ALTER TABLE "MerchantMDRExpTemplate" ADD COLUMN IF NOT EXISTS "MerchantSettlementId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantMDRExpTemplate" ADD COLUMN IF NOT EXISTS "ChanelId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantMDRExpTemplate" ADD COLUMN IF NOT EXISTS "RuleOrder" text;
+ALTER TABLE "MerchantMDRExpTemplate" ADD COLUMN IF NOT EXISTS "TerminalTypeId" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "MerchantRequest" (
     "Id" bigserial PRIMARY KEY,
@@ -1252,11 +1400,13 @@ CREATE TABLE IF NOT EXISTS "MerchantSettlement" (
     "Id" bigserial PRIMARY KEY,
     "SettBankAccName" text,
     "SettBankAccNumber" text,
-    "SettlementAccountType" integer NOT NULL DEFAULT 0
+    "SettlementAccountType" integer NOT NULL DEFAULT 0,
+    "SettCurrency" text
 );
 ALTER TABLE "MerchantSettlement" ADD COLUMN IF NOT EXISTS "SettBankAccName" text;
 ALTER TABLE "MerchantSettlement" ADD COLUMN IF NOT EXISTS "SettBankAccNumber" text;
 ALTER TABLE "MerchantSettlement" ADD COLUMN IF NOT EXISTS "SettlementAccountType" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantSettlement" ADD COLUMN IF NOT EXISTS "SettCurrency" text;
 
 CREATE TABLE IF NOT EXISTS "MiGSAccount" (
     "Id" serial PRIMARY KEY,
@@ -1270,9 +1420,17 @@ ALTER TABLE "MiGSAccount" ADD COLUMN IF NOT EXISTS "BankHostId" integer;
 
 CREATE TABLE IF NOT EXISTS "MomoPayAccount" (
     "Id" bigserial PRIMARY KEY,
-    "EnableMomoQRGenerator" boolean NOT NULL DEFAULT false
+    "EnableMomoQRGenerator" boolean NOT NULL DEFAULT false,
+    "IsCommission" boolean NOT NULL DEFAULT false,
+    "IsDelivery" boolean NOT NULL DEFAULT false,
+    "IsLogisticFees" boolean NOT NULL DEFAULT false,
+    "IsMaster" boolean NOT NULL DEFAULT false
 );
 ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "EnableMomoQRGenerator" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "IsCommission" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "IsDelivery" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "IsLogisticFees" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "IsMaster" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "NotificationObject" (
     "BankName" text,
@@ -1605,6 +1763,7 @@ ALTER TABLE "TahweelScheme" ADD COLUMN IF NOT EXISTS "TahweelSchemeId" text;
 
 CREATE TABLE IF NOT EXISTS "Terminal" (
     "NodeId" serial PRIMARY KEY,
+    "YallaPay" boolean NOT NULL DEFAULT false,
     "MerchantRefId" integer,
     "TerminalId" numeric NOT NULL DEFAULT 0,
     "Name" text,
@@ -1637,8 +1796,11 @@ CREATE TABLE IF NOT EXISTS "Terminal" (
     "WT_HostRefId" integer,
     "WT_PublicKey" text,
     "SID" text,
-    "Token" text
+    "Token" text,
+    "AllowRefund" boolean NOT NULL DEFAULT false,
+    "IsDefaultTerminal" boolean NOT NULL DEFAULT false
 );
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "YallaPay" boolean NOT NULL DEFAULT false;
 ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer;
 ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "TerminalId" numeric NOT NULL DEFAULT 0;
 ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "Name" text;
@@ -1672,6 +1834,8 @@ ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "WT_HostRefId" integer;
 ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "WT_PublicKey" text;
 ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "SID" text;
 ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "Token" text;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "AllowRefund" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Terminal" ADD COLUMN IF NOT EXISTS "IsDefaultTerminal" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "TerminalActivationAudit" (
     "Id" serial PRIMARY KEY,
@@ -1713,6 +1877,12 @@ ALTER TABLE "TerminalMerchant" ADD COLUMN IF NOT EXISTS "MerchantBranchId" bigin
 ALTER TABLE "TerminalMerchant" ADD COLUMN IF NOT EXISTS "IsPrimary" boolean NOT NULL DEFAULT false;
 ALTER TABLE "TerminalMerchant" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
 
+CREATE TABLE IF NOT EXISTS "TerminalMerchantBatch" (
+    "Id" bigserial PRIMARY KEY,
+    "MerchantRefId" bigint NOT NULL DEFAULT 0
+);
+ALTER TABLE "TerminalMerchantBatch" ADD COLUMN IF NOT EXISTS "MerchantRefId" bigint NOT NULL DEFAULT 0;
+
 CREATE TABLE IF NOT EXISTS "TerminalModel" (
     "TerminalTypeId" integer NOT NULL DEFAULT 0,
     "Id" serial PRIMARY KEY,
@@ -1744,6 +1914,25 @@ CREATE TABLE IF NOT EXISTS "TerminalType" (
 ALTER TABLE "TerminalType" ADD COLUMN IF NOT EXISTS "TypeName" text;
 ALTER TABLE "TerminalType" ADD COLUMN IF NOT EXISTS "InvetoryAllowed" boolean NOT NULL DEFAULT false;
 ALTER TABLE "TerminalType" ADD COLUMN IF NOT EXISTS "TerminalTemplate_Id" integer;
+
+CREATE TABLE IF NOT EXISTS "TokenizationAccount" (
+    "ApiKey" text,
+    "Id" serial PRIMARY KEY,
+    "OperatorId" text,
+    "SecretKey" text,
+    "TokenId" text,
+    "TokenizationType" text
+);
+ALTER TABLE "TokenizationAccount" ADD COLUMN IF NOT EXISTS "ApiKey" text;
+ALTER TABLE "TokenizationAccount" ADD COLUMN IF NOT EXISTS "OperatorId" text;
+ALTER TABLE "TokenizationAccount" ADD COLUMN IF NOT EXISTS "SecretKey" text;
+ALTER TABLE "TokenizationAccount" ADD COLUMN IF NOT EXISTS "TokenId" text;
+ALTER TABLE "TokenizationAccount" ADD COLUMN IF NOT EXISTS "TokenizationType" text;
+
+CREATE TABLE IF NOT EXISTS "TouchPointAccount" (
+    "Id" serial PRIMARY KEY
+);
+
 
 CREATE TABLE IF NOT EXISTS "Transaction" (
     "AggregatorId" bigint,
@@ -1858,9 +2047,17 @@ ALTER TABLE "TransactionFraudReport" ADD COLUMN IF NOT EXISTS "TransactionType" 
 
 CREATE TABLE IF NOT EXISTS "TransactionLimit" (
     "Id" serial PRIMARY KEY,
-    "MaxTransactionAmount" numeric
+    "MaxTxnLimit" numeric,
+    "MinTxnAmount" numeric,
+    "DailyLimitAmount" numeric,
+    "MaxTxnCountDay" integer,
+    "MonthlyLimitAmount" numeric
 );
-ALTER TABLE "TransactionLimit" ADD COLUMN IF NOT EXISTS "MaxTransactionAmount" numeric;
+ALTER TABLE "TransactionLimit" ADD COLUMN IF NOT EXISTS "MaxTxnLimit" numeric;
+ALTER TABLE "TransactionLimit" ADD COLUMN IF NOT EXISTS "MinTxnAmount" numeric;
+ALTER TABLE "TransactionLimit" ADD COLUMN IF NOT EXISTS "DailyLimitAmount" numeric;
+ALTER TABLE "TransactionLimit" ADD COLUMN IF NOT EXISTS "MaxTxnCountDay" integer;
+ALTER TABLE "TransactionLimit" ADD COLUMN IF NOT EXISTS "MonthlyLimitAmount" numeric;
 
 CREATE TABLE IF NOT EXISTS "TransactionMDRInformation" (
     "Id" bigserial PRIMARY KEY,
@@ -2098,7 +2295,7 @@ CREATE TABLE IF NOT EXISTS "WalletAccount" (
     "MerchantIdTahweel" text,
     "ParentMsisdn" text,
     "IsParent" boolean NOT NULL DEFAULT false,
-    "IdentificationType" text,
+    "IdentificationType" integer NOT NULL DEFAULT 0,
     "IdentificationNumber" text,
     "NationalId" text,
     "IssuancePlaceOfficeId" integer,
@@ -2109,7 +2306,7 @@ ALTER TABLE "WalletAccount" ADD COLUMN IF NOT EXISTS "MobileNumber" text;
 ALTER TABLE "WalletAccount" ADD COLUMN IF NOT EXISTS "MerchantIdTahweel" text;
 ALTER TABLE "WalletAccount" ADD COLUMN IF NOT EXISTS "ParentMsisdn" text;
 ALTER TABLE "WalletAccount" ADD COLUMN IF NOT EXISTS "IsParent" boolean NOT NULL DEFAULT false;
-ALTER TABLE "WalletAccount" ADD COLUMN IF NOT EXISTS "IdentificationType" text;
+ALTER TABLE "WalletAccount" ADD COLUMN IF NOT EXISTS "IdentificationType" integer NOT NULL DEFAULT 0;
 ALTER TABLE "WalletAccount" ADD COLUMN IF NOT EXISTS "IdentificationNumber" text;
 ALTER TABLE "WalletAccount" ADD COLUMN IF NOT EXISTS "NationalId" text;
 ALTER TABLE "WalletAccount" ADD COLUMN IF NOT EXISTS "IssuancePlaceOfficeId" integer;

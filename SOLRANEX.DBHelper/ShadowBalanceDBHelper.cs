@@ -1,3 +1,4 @@
+using Common.Message.MerchantMessages;
 using Common.Message.Framework.core;
 using Common.Constants;
 using Common.DbPropertyLayer;
@@ -11,7 +12,7 @@ namespace SOLRANEX.DBHelper
         /// <summary>
         /// Runs a shadow-balance request on the merchant's running amounts (in piasters). The merchant's balance is its AMS
         /// balance with the running debits (payments to it) added and the running credits (refunds) taken off. Update and
-        /// check refuse a transaction past the merchant's transaction limit, a payment that takes the balance past its
+        /// check refuse a payment past one of the merchant's transaction limits (LimitPassed), a payment that takes the balance past its
         /// maximum (unless ExcludeBalanceLimit) and a refund past the balance; update then holds the amount as running.
         /// Fail and complete take a held amount off the running ones (complete: the AMS balance holds it now).
         /// </summary>
@@ -34,16 +35,18 @@ namespace SOLRANEX.DBHelper
             if (method == MethodIdForUpdateShadowBalance.UpdateShadowBalance || method == MethodIdForUpdateShadowBalance.CheckBalanceLimit)
             {
                 var merchant = MerchantDBHelper.GetMerchant(requestParameter.MerchantRefId);
-                var maxTransaction = merchant?.TransactionLimitId == null ? null : TransactionLimitDBHelper.GetTransactionLimit(merchant.TransactionLimitId.Value);
-                if (maxTransaction.HasValue && requestParameter.TrxnAmount > maxTransaction.Value * (decimal)Math.Pow(10, requestParameter.DecimalPlace))
+                var limit = merchant?.TransactionLimitId == null ? null : TransactionLimitDBHelper.GetTransactionLimit(merchant.TransactionLimitId.Value);
+                var unit = (decimal)Math.Pow(10, requestParameter.DecimalPlace);
+                if (isDebit && limit != null)
                 {
-                    result.TransactionLimitStatus = (int)TransactionLimitStatus.MaxTransaction;
+                    result.TransactionLimitStatus = (int)LimitPassed(limit, requestParameter.MerchantRefId, requestParameter.TrxnAmount, unit);
                 }
-                else if (isDebit && !requestParameter.ExcludeBalanceLimit && ams?.MaxBalanceLimit > 0 && balance + requestParameter.TrxnAmount > ams.MaxBalanceLimit)
+                if (result.TransactionLimitStatus == 0 && isDebit && !requestParameter.ExcludeBalanceLimit && ams?.MaxBalanceLimit > 0
+                    && balance + requestParameter.TrxnAmount > ams.MaxBalanceLimit)
                 {
                     result.TransactionLimitStatus = (int)TransactionLimitStatus.MaxBalanceLimit;
                 }
-                else if (!isDebit && requestParameter.TrxnAmount > balance)
+                else if (result.TransactionLimitStatus == 0 && !isDebit && requestParameter.TrxnAmount > balance)
                 {
                     result.TransactionLimitStatus = (int)enuTransactionLimitStatus.MerchantHasNoEnoughBalance;
                 }
@@ -71,12 +74,86 @@ namespace SOLRANEX.DBHelper
             return result;
         }
         /// <summary>
+        /// The first of the merchant's transaction limits (in units, the amounts in piasters) that a payment passes: its least
+        /// and most, and the most of the day's and the month's stored payments (amount and, for the day, count)
+        /// </summary>
+        private static TransactionLimitStatus LimitPassed(TransactionLimit limit, int merchantRefId, decimal amount, decimal unit)
+        {
+            if (limit.MinTxnAmount.HasValue && amount < limit.MinTxnAmount.Value * unit)
+            {
+                return TransactionLimitStatus.MinTransaction;
+            }
+            if (limit.MaxTxnLimit.HasValue && amount > limit.MaxTxnLimit.Value * unit)
+            {
+                return TransactionLimitStatus.MaxTransaction;
+            }
+            var today = DataAccess.QueryFirst<PaymentsTotal>("SELECT COUNT(*) AS \"Count\", COALESCE(SUM(\"Amount\"), 0) AS \"Amount\" FROM \"Transaction\" " +
+                "WHERE \"MerchantRefId\" = @merchantRefId AND NOT \"IsRefund\" AND \"Date\" >= CURRENT_DATE", new { merchantRefId });
+            if (limit.MaxTxnCountDay.HasValue && today.Count + 1 > limit.MaxTxnCountDay.Value)
+            {
+                return TransactionLimitStatus.MaxCountTransactionDaily;
+            }
+            if (limit.DailyLimitAmount.HasValue && today.Amount + amount > limit.DailyLimitAmount.Value * unit)
+            {
+                return TransactionLimitStatus.MaxAmountTransactionDaily;
+            }
+            var month = DataAccess.QueryFirst<decimal>("SELECT COALESCE(SUM(\"Amount\"), 0) FROM \"Transaction\" " +
+                "WHERE \"MerchantRefId\" = @merchantRefId AND NOT \"IsRefund\" AND \"Date\" >= date_trunc('month', now())", new { merchantRefId });
+            if (limit.MonthlyLimitAmount.HasValue && month + amount > limit.MonthlyLimitAmount.Value * unit)
+            {
+                return TransactionLimitStatus.MaxAmountTransactionMonthly;
+            }
+            return 0;
+        }
+
+        private class PaymentsTotal
+        {
+            public long Count { get; set; }
+            public decimal Amount { get; set; }
+        }
+
+        /// <summary>
         /// Whether a merchant (of the bank, where one is given) has transactions running: amounts not settled yet
         /// </summary>
         public static bool CheckRunningTrxn(long? bankId = null)
         {
             return DataAccess.QueryFirst<bool>("SELECT EXISTS (SELECT 1 FROM \"ShadowBalance\" WHERE (\"RunningCR\" <> 0 OR \"RunningDR\" <> 0) " +
                 "AND (@bankId::bigint IS NULL OR \"BankId\" = @bankId::bigint))", new { bankId });
+        }
+        /// <summary>
+        /// The merchant's balances: its running (shadow) balance and its AMS balance
+        /// </summary>
+        public static List<MerchantBalance> GetMerchantBalance(int merchantRefId)
+        {
+            return DataAccess.Query<MerchantBalance>("SELECT m.\"MerchantId\"::text AS \"MerchantId\", m.\"MerchantName\", m.\"BankId\"::text AS \"AcquirerId\", COALESCE(s.\"RunningDR\" - s.\"RunningCR\", 0) AS \"shadowBalance\", " +
+                "COALESCE(a.\"Balance\", 0) AS \"amsBalance\", COUNT(*) OVER ()::int AS \"TotalCount\" FROM \"Merchant\" m LEFT JOIN \"ShadowBalance\" s ON s.\"MerchantRefId\" = m.\"MerchantRefId\" " +
+                "LEFT JOIN \"AMSBalance\" a ON a.\"MerchantRefID\" = m.\"MerchantRefId\" WHERE m.\"MerchantRefId\" = @merchantRefId", new { merchantRefId });
+        }
+
+        /// <summary>
+        /// The merchants whose AMS balance with their running one is below zero
+        /// </summary>
+        public static List<MerchantBalance> GetMerchantNegativeBalance(SearchMerchantNegativeBalanceReq requestParameter)
+        {
+            return DataAccess.Query<MerchantBalance>("SELECT m.\"MerchantId\"::text AS \"MerchantId\", m.\"MerchantName\", m.\"BankId\"::text AS \"AcquirerId\", COALESCE(s.\"RunningDR\" - s.\"RunningCR\", 0) AS \"shadowBalance\", " +
+                "COALESCE(a.\"Balance\", 0) AS \"amsBalance\", COUNT(*) OVER ()::int AS \"TotalCount\" FROM \"Merchant\" m LEFT JOIN \"ShadowBalance\" s ON s.\"MerchantRefId\" = m.\"MerchantRefId\" " +
+                "LEFT JOIN \"AMSBalance\" a ON a.\"MerchantRefID\" = m.\"MerchantRefId\" WHERE COALESCE(a.\"Balance\", 0) + COALESCE(s.\"RunningDR\" - s.\"RunningCR\", 0) < 0 ORDER BY m.\"MerchantName\"");
+        }
+
+        /// <summary>
+        /// A saved merchant has its running balance and its maximum balance (in piasters; an SVA account's or not)
+        /// </summary>
+        public static void UpdateShadowBalanceMerchantData(int merchantRefId, int isSVAAccount, decimal maximumBalance)
+        {
+            var merchant = MerchantDBHelper.GetMerchant(merchantRefId);
+            if (DataAccess.QueryFirst<ShadowBalance>("SELECT * FROM \"ShadowBalance\" WHERE \"MerchantRefId\" = @merchantRefId", new { merchantRefId }) == null)
+            {
+                DataAccess.Insert(new ShadowBalance { MerchantRefId = merchantRefId, BankId = merchant?.BankId }, "Id");
+            }
+            if (DataAccess.Execute("UPDATE \"AMSBalance\" SET \"MaxBalanceLimit\" = @maximumBalance WHERE \"MerchantRefID\" = @merchantRefId", new { merchantRefId, maximumBalance }) == 0)
+            {
+                DataAccess.Insert(new AMSBalance { MerchantRefID = merchantRefId, MaxBalanceLimit = maximumBalance, LastUpdateDate = DateTime.Now }, "AMSBalanceId");
+            }
         }
 
     }

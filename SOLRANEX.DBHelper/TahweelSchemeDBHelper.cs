@@ -1,3 +1,4 @@
+using System;
 using Common.DbPropertyLayer;
 
 namespace SOLRANEX.DBHelper
@@ -11,5 +12,10 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.QueryFirst<TahweelScheme>("SELECT * FROM \"TahweelScheme\" WHERE \"CubeBankId\" = @bankId ORDER BY \"Id\" LIMIT 1", new { bankId });
         }
+        public static TahweelScheme GetTahweelScheme(long tahweelSchemeId)
+        {
+            return DataAccess.QueryFirst<TahweelScheme>("SELECT * FROM \"TahweelScheme\" WHERE \"Id\" = @tahweelSchemeId", new { tahweelSchemeId });
+        }
+
     }
 }

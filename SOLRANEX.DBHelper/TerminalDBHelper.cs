@@ -146,5 +146,55 @@ namespace SOLRANEX.DBHelper
                     length = paged && request.DisplayLength > 0 ? request.DisplayLength : (int?)null
                 });
         }
+        /// <summary>
+        /// The terminals related to the digital QR terminal are no longer related to it
+        /// </summary>
+        public static void DeleteDigitalQRRelativeTerminals(int nodeId)
+        {
+            DataAccess.Execute("UPDATE \"Terminal\" SET \"DigQRNodeId\" = NULL WHERE \"DigQRNodeId\" = @nodeId", new { nodeId });
+        }
+
+        /// <summary>
+        /// The mVisa terminals related to the digital QR terminal are no longer related to it
+        /// </summary>
+        public static void DeleteDigitalQRRelativeTerminalsFormVisa(int nodeId)
+        {
+            DataAccess.Execute("UPDATE \"Terminal\" SET \"DigQRNodeId\" = NULL WHERE \"DigQRNodeId\" = @nodeId AND \"IsMVisa\"", new { nodeId });
+        }
+
+        public static List<Terminal> GetAllTerminalsByMerchantAndTerminalTypeName(int merchantRefId, TerminalTypes terminalType)
+        {
+            return DataAccess.Query<Terminal>("SELECT t.* FROM \"Terminal\" t JOIN \"TerminalMerchant\" tm ON tm.\"NodeId\" = t.\"NodeId\" WHERE tm.\"MerchantRefId\" = @merchantRefId AND t.\"TerminalTypeId\" = @type", new { merchantRefId, type = (int)terminalType });
+        }
+
+        public static int GetMaxTerminalId()
+        {
+            return DataAccess.QueryFirst<int>("SELECT COALESCE(MAX(\"TerminalId\"), 0)::int FROM \"Terminal\"");
+        }
+
+        /// <summary>
+        /// The merchant's digital QR terminal
+        /// </summary>
+        public static Terminal GetMerchantDigitalQRTerminal(int merchantRefId)
+        {
+            return DataAccess.QueryFirst<Terminal>("SELECT t.* FROM \"Terminal\" t JOIN \"TerminalMerchant\" tm ON tm.\"NodeId\" = t.\"NodeId\" WHERE tm.\"MerchantRefId\" = @merchantRefId AND t.\"TerminalTypeId\" = @digitalQR ORDER BY t.\"NodeId\" LIMIT 1", new { merchantRefId, digitalQR = (int)TerminalTypes.DigQR });
+        }
+
+        /// <summary>
+        /// The merchant's digital QR terminal that no channel (mVisa) uses
+        /// </summary>
+        public static Terminal GetMerchantDigitalQRTerminalWithNoChannel(int merchantRefId)
+        {
+            return DataAccess.QueryFirst<Terminal>("SELECT t.* FROM \"Terminal\" t JOIN \"TerminalMerchant\" tm ON tm.\"NodeId\" = t.\"NodeId\" WHERE tm.\"MerchantRefId\" = @merchantRefId AND t.\"TerminalTypeId\" = @digitalQR AND NOT t.\"IsMVisa\" ORDER BY t.\"NodeId\" LIMIT 1", new { merchantRefId, digitalQR = (int)TerminalTypes.DigQR });
+        }
+
+        /// <summary>
+        /// Suspends (or resumes) the mVisa and the wallet service of the merchant's digital QR terminals
+        /// </summary>
+        public static void SuspendServiceDigitalQRTerminalByMerchantRefId(int merchantRefId, bool suspendmVisa, bool suspendService)
+        {
+            DataAccess.Execute("UPDATE \"Terminal\" t SET \"SuspendmVisa\" = @suspendmVisa, \"SuspendTahweel\" = @suspendService FROM \"TerminalMerchant\" tm WHERE tm.\"NodeId\" = t.\"NodeId\" AND tm.\"MerchantRefId\" = @merchantRefId AND t.\"TerminalTypeId\" = @digitalQR", new { merchantRefId, suspendmVisa, suspendService, digitalQR = (int)TerminalTypes.DigQR });
+        }
+
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using Common.Message.TerminalMessages;
 using System.Collections.Generic;
 using Common.DbPropertyLayer;
@@ -20,5 +21,18 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.QueryFirst<TerminalMerchant>("SELECT * FROM \"TerminalMerchant\" WHERE \"NodeId\" = @nodeId AND \"MerchantRefId\" = @merchantRefId", new { nodeId, merchantRefId });
         }
+        /// <summary>
+        /// Whether terminals are still assigned to the merchant
+        /// </summary>
+        public static bool CheckTerminalsBeforDeleteMerchant(int merchantRefId)
+        {
+            return DataAccess.QueryFirst<bool>("SELECT EXISTS (SELECT 1 FROM \"TerminalMerchant\" WHERE \"MerchantRefId\" = @merchantRefId)", new { merchantRefId });
+        }
+
+        public static void DeleteTerminalMerchantRecords(int merchantRefId)
+        {
+            DataAccess.Execute("DELETE FROM \"TerminalMerchant\" WHERE \"MerchantRefId\" = @merchantRefId", new { merchantRefId });
+        }
+
     }
 }

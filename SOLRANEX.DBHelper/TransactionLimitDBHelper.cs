@@ -5,12 +5,9 @@ namespace SOLRANEX.DBHelper
 {
     public static class TransactionLimitDBHelper
     {
-        /// <summary>
-        /// The most a transaction of the limit may be
-        /// </summary>
-        public static decimal? GetTransactionLimit(int id)
+        public static TransactionLimit GetTransactionLimit(int id)
         {
-            return DataAccess.QueryFirst<decimal?>("SELECT \"MaxTransactionAmount\" FROM \"TransactionLimit\" WHERE \"Id\" = @id", new { id });
+            return DataAccess.QueryFirst<TransactionLimit>("SELECT * FROM \"TransactionLimit\" WHERE \"Id\" = @id", new { id });
         }
     }
 }

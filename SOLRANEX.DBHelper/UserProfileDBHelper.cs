@@ -101,6 +101,13 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.Query<UserProfile>("SELECT * FROM \"UserProfile\" WHERE \"MerchantRefId\" = @merchantRefId AND NOT \"IsDeleted\" ORDER BY \"UserId\"", new { merchantRefId });
         }
+        /// <summary>
+        /// Marks the merchant's users deleted
+        /// </summary>
+        public static void DeleteUserByMerchant(int merchantRefId)
+        {
+            DataAccess.Execute("UPDATE \"UserProfile\" SET \"IsDeleted\" = true WHERE \"MerchantRefId\" = @merchantRefId", new { merchantRefId });
+        }
 
     }
 }

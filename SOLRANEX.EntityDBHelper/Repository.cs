@@ -96,5 +96,21 @@ namespace SOLRANEX.EntityDBHelper
         {
             return type.IsClass && type.Namespace == typeof(Uow).Namespace && type.GetProperties().Any();
         }
+        public void InsertRange(IEnumerable<T> entities)
+        {
+            foreach (var entity in entities)
+            {
+                Insert(entity);
+            }
+        }
+
+        public void UpdateRange(IEnumerable<T> entities)
+        {
+            foreach (var entity in entities)
+            {
+                Update(entity);
+            }
+        }
+
     }
 }

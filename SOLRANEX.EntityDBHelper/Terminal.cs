@@ -17,5 +17,6 @@ namespace SOLRANEX.EntityDBHelper
         public VposTerminalConfig VposTerminalConfig { get; set; }
         [NotMapped]
         public decimal TerminalID { get { return TerminalId; } set { TerminalId = value; } }
+        public ICollection<TerminalActivationAudit> TerminalActivationAudits { get; set; } = new List<TerminalActivationAudit>();
     }
 }

@@ -51,5 +51,23 @@ namespace SOLRANEX.EntityDBHelper
         public Repository<UserProfile> UserProfile { get { return Repository<UserProfile>(); } }
         public Repository<VposTerminalConfig> VposTerminalConfig { get { return Repository<VposTerminalConfig>(); } }
         public Repository<WalletAccount> WalletAccount { get { return Repository<WalletAccount>(); } }
+        public Repository<AggregatorAccount> AggregatorAccount { get { return Repository<AggregatorAccount>(); } }
+        public Repository<ApplePayAccount> ApplePayAccount { get { return Repository<ApplePayAccount>(); } }
+        public Repository<BenefitAccount> BenefitAccount { get { return Repository<BenefitAccount>(); } }
+        public Repository<CyberSourceAccount> CyberSourceAccount { get { return Repository<CyberSourceAccount>(); } }
+        public Repository<EPGAccount> EPGAccount { get { return Repository<EPGAccount>(); } }
+        public Repository<MasterVisaAccount> MasterVisaAccount { get { return Repository<MasterVisaAccount>(); } }
+        public Repository<MerchantData> MerchantData { get { return Repository<MerchantData>(); } }
+        public Repository<MerchantDocument> MerchantDocument { get { return Repository<MerchantDocument>(); } }
+        public Repository<MerchantMDR> MerchantMDR { get { return Repository<MerchantMDR>(); } }
+        public Repository<MerchantMDRExpTemplate> MerchantMDRExpTemplate { get { return Repository<MerchantMDRExpTemplate>(); } }
+        public Repository<MerchantSettlement> MerchantSettlement { get { return Repository<MerchantSettlement>(); } }
+        public Repository<MiGSAccount> MiGSAccount { get { return Repository<MiGSAccount>(); } }
+        public Repository<MoMoPayAccount> MoMoPayAccount { get { return Repository<MoMoPayAccount>(); } }
+        public Repository<MPGSAccount> MPGSAccount { get { return Repository<MPGSAccount>(); } }
+        public Repository<TokenizationAccount> TokenizationAccount { get { return Repository<TokenizationAccount>(); } }
+        public Repository<TouchPointAccount> TouchPointAccount { get { return Repository<TouchPointAccount>(); } }
+        public Repository<TransactionLimit> TransactionLimit { get { return Repository<TransactionLimit>(); } }
+        public Repository<UPGAccountData> UPGAccountData { get { return Repository<UPGAccountData>(); } }
     }
 }

@@ -8,5 +8,6 @@ namespace SOLRANEX.EntityDBHelper
     /// </summary>
     public class VposTerminalConfig : Common.DbPropertyLayer.VposTerminalConfig
     {
+        public bool PaylinkEnabled { get; set; }
     }
 }

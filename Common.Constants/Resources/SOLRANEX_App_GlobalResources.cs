@@ -35,5 +35,6 @@ namespace Common.Constants.Resources
         public static string SystemNameForEmailTemplate => ResourceManager.GetString("SystemNameForEmailTemplate", Culture);
         public static string TerminalID => ResourceManager.GetString("TerminalID", Culture);
         public static bool CreateTerminalWithoutUser => string.Equals(ResourceManager.GetString("CreateTerminalWithoutUser", Culture), "true", StringComparison.OrdinalIgnoreCase);
+        public static bool CreateMerchantWithoutUser => bool.TryParse(ResourceManager.GetString("CreateMerchantWithoutUser", Culture), out var value) && value;
     }
 }

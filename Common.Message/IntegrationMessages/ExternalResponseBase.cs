@@ -1,3 +1,4 @@
+using Common.Constants;
 using System;
 using System.Collections.Generic;
 
@@ -5,5 +6,6 @@ namespace Common.Message.IntegrationMessages
 {
     public class ExternalResponseBase
     {
+        public RoutingResult RoutingResult { get; set; }
     }
 }

@@ -8,5 +8,11 @@ namespace Common.Message.MerchantMessages
         public string KeyId { get; set; }
         public string MerchantId { get; set; }
         public string SecretKey { get; set; }
+        public long BankHostId { get; set; }
+        public bool IsDeleted { get; set; }
+        public string APIKey { get; set; }
+        public string APIKeyIdentifier { get; set; }
+        public int Id { get; set; }
+        public int MerchantRefId { get; set; }
     }
 }

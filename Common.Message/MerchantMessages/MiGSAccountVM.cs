@@ -10,5 +10,9 @@ namespace Common.Message.MerchantMessages
         public string AMAPassword { get; set; }
         public string AMASecretHashKey { get; set; }
         public string AMAUser { get; set; }
+        public long BankHostId { get; set; }
+        public bool IsDeleted { get; set; }
+        public int Id { get; set; }
+        public int MerchantRefId { get; set; }
     }
 }

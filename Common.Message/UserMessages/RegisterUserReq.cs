@@ -16,5 +16,6 @@ namespace Common.Message.UserMessages
         public int NotificationMethod { get; set; }
         public string Phone { get; set; }
         public long? TerminalNodeId { get; set; }
+        public int MerchantRefId { get; set; }
     }
 }

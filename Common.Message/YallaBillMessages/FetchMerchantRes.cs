@@ -19,7 +19,7 @@ namespace Common.Message.YallaBillMessages
         public List<MerchantMDR> MerchantMDRListData { get; set; }
         public mVisaAccount MerchantmVisaAccount { get; set; }
         public MerchantSettlement MerchantSettlementAccount { get; set; }
-        public decimal? MerchantTransactionLimit { get; set; }
+        public TransactionLimit MerchantTransactionLimit { get; set; }
         public WalletAccount MerchantWalletAccount { get; set; }
     }
 }

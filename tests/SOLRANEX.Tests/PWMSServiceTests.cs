@@ -23,7 +23,7 @@ namespace SOLRANEX.Tests
         private static Merchant WalletMerchant(out decimal terminalId)
         {
             var walletId = (int)DataAccess.Insert(new WalletAccount { MobileNumber = "2011" + Numbers.Next(10000000, 99999999) }, "Id");
-            var limitId = (int)DataAccess.Insert(new TransactionLimit { MaxTransactionAmount = 100 }, "Id");
+            var limitId = (int)DataAccess.Insert(new TransactionLimit { MaxTxnLimit = 100 }, "Id");
             var bankId = DataAccess.Insert(new Bank { Name = "Wallet bank", IsActive = true, InsertionDate = DateTime.Now }, "Id");
             var merchant = new Merchant { MerchantId = Numbers.Next(100000, 999999), MerchantName = "Wallet shop", BankId = bankId, WalletAccountId = walletId, TransactionLimitId = limitId, IsActive = true };
             merchant.MerchantRefId = (int)DataAccess.Insert(merchant, "MerchantRefId");

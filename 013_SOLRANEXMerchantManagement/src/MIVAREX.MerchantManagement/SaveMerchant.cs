@@ -7,17 +7,18 @@ using Common.Message.IntegrationMessages.BraroniaTokenization;
 using Common.Message.MerchantMessages;
 using Framework.Core;
 using Framework.Manager;
-using MeezaDigitalIntegrationAdapter.QRParser;
 using SOLRANEX.DBHelper;
 using SOLRANEX.EntityDBHelper;
 using SOLRANEX.HostsCommunicatorEngine;
-using SOLRANEX.TransactionManagement;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Common.DbPropertyLayer.MeezaDigitalAdapterParameters;
 using SOLRANEX.Security;
 using Framework.Definitions;
+using Merchant = Common.DbPropertyLayer.Merchant;
+using Resources = Common.Constants.Resources;
+using TokenizationAccount = Common.DbPropertyLayer.TokenizationAccount;
+using WalletAccount = Common.DbPropertyLayer.WalletAccount;
 
 namespace SOLRANEX.MerchantManagement
 {
@@ -34,7 +35,7 @@ namespace SOLRANEX.MerchantManagement
                 bool canSaveWebTerminal = true;
                 if (existingMerchant != null)
                 {
-                    var count = CountDBHelper.GetEntityCount(Framework.Definitions.CountEntities.Terminal, merchantRefID: existingMerchant.MerchantRefId, terminalTypeId: 103);
+                    var count = CountDBHelper.GetEntityCount(Common.Constants.CountEntities.Terminal, merchantRefID: existingMerchant.MerchantRefId, terminalTypeId: 103);
                     if (count != null && count.Count > 0)
                     {
                         canSaveWebTerminal = false;

@@ -1,5 +1,6 @@
 using Common.Constants;
 using Common.Constants.Resources;
+using Resources = Common.Constants.Resources;
 using Common.DbPropertyLayer;
 using Common.Exceptions;
 using Common.Message.MerchantMessages;
@@ -39,7 +40,7 @@ namespace SOLRANEX.MerchantManagement
                 saveMerchantReq.MerchantMPGSAccount = new List<MPGSAccountVM>();
                 saveMerchantReq.MerchantCyberSourceAccount = new List<CyberSourceAccountVM>();
                 saveMerchantReq.MerchantMasterPassAccount = new MasterVisaAccount();
-                saveMerchantReq.MerchantmVisaAccount = new mVisaAccount();
+                saveMerchantReq.MerchantmVisaAccount = new Common.DbPropertyLayer.mVisaAccount();
                 saveMerchantReq.MerchantTransactionLimit = new TransactionLimit();
                 saveMerchantReq.MerchantSettlementData = new MerchantSettlement();
                 saveMerchantReq.MerchantAggregatorAccount = new AggregatorAccount();
@@ -291,7 +292,7 @@ namespace SOLRANEX.MerchantManagement
                 }
                 if (saveMerchantReq.MerchantmVisaAccount == null && request.MerchantmVisaAccount != null)
                 {
-                    saveMerchantReq.MerchantmVisaAccount = new mVisaAccount();
+                    saveMerchantReq.MerchantmVisaAccount = new Common.DbPropertyLayer.mVisaAccount();
                 }
                 serviceLogs.AppendLine($"--- End Get GetmVisaAccount Data from DB MerchantId: {request.Merchant.MerchantId} - MerchantRefId: {request.Merchant.MerchantRefId} - Date { DateTime.Now}");
 

@@ -1,3 +1,4 @@
+using Common.Message.MerchantMessages;
 using Framework.Definitions.Transform;
 using System;
 using System.Collections.Generic;
@@ -12,7 +13,7 @@ namespace Common.Message.Framework.core
         public decimal? AmountEnforce3DS { get; set; }
         public long? CategoryCodeId { get; set; }
         public long? CountryId { get; set; }
-        public List<int> CyberSourceAccountId { get; set; }
+        public List<CyberSourceAccountVM> CyberSourceAccountId { get; set; }
         public long? DigitalQRTerminalId { get; set; }
         public bool Enforce3DSecure { get; set; }
         public long? EPGAccountId { get; set; }
@@ -53,8 +54,8 @@ namespace Common.Message.Framework.core
         public string MerchantName { get; set; }
         public int MerchantRefIdForSupportServices { get; set; }
         public string MerchantSecureKey { get; set; }
-        public List<int> MiGSAccountId { get; set; }
-        public List<int> MPGSAccountId { get; set; }
+        public List<MiGSAccountVM> MiGSAccountId { get; set; }
+        public List<MPGSAccountVM> MPGSAccountId { get; set; }
         public long? mVisaAccountId { get; set; }
         public string NotifySecretKey { get; set; }
         public string NotifyURL { get; set; }

@@ -12,7 +12,7 @@ namespace Common.Message.IntegrationMessages.PWMS
         public decimal CoordinatesLongitude { get; set; }
         public long CubeBankId { get; set; }
         public string IdentificationNumber { get; set; }
-        public string IdentificationType { get; set; }
+        public int IdentificationType { get; set; }
         public bool IsMerchantActive { get; set; }
         public int? IssuancePlaceOfficeId { get; set; }
         public string MerchantCategoryCode { get; set; }

@@ -11,7 +11,6 @@ using SOLRANEX.DBHelper;
 
 
 
-using SOLRANEX.Definitions;
 
 using Framework.Definitions;
 using Common.Constants;

@@ -1,26 +1,19 @@
 using AutoMapper;
 using Common.Constants;
 using Common.DbPropertyLayer;
-using Common.Interface;
-using Common.Message.BankMessages;
 using Common.Message.Framework.core;
 using Common.Message.MerchantMessages;
-using Common.Message.SMSMessages;
 using Common.Message.TerminalMessages;
 using Framework.Core;
 using Framework.Manager;
 using SOLRANEX.DBHelper;
 using SOLRANEX.EntityDBHelper;
 using SOLRANEX.HostsCommunicatorEngine;
-using SOLRANEX.MerchantManagement.Common;
-using SOLRANEX.UserManagement.TransformOperation.Operations;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Common.Exceptions;
-using SOLRANEX.TransactionManagement.Common;
-using SOLRANEX.TransactionManagement.TransformOperation.Operations;
-using Utilities;
+
 
 namespace SOLRANEX.MerchantManagement
 {

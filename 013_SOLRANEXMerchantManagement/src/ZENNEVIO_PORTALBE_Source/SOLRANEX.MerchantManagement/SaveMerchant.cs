@@ -242,7 +242,7 @@ namespace SOLRANEX.MerchantManagement
                 if (requestParameter.MerchantmVisaAccount == null)
                 {
                     #region Check if mVisa Account will Remove
-                    Common.DbPropertyLayer.EntityCount entityCount = CountDBHelper.GetEntityCount(Framework.Definitions.CountEntities.NumberOfTerminalsLinkedTomVisaAccount, 0, 0, 0, requestParameter.Merchant.MerchantRefId, null, null, null, null);
+                    Common.DbPropertyLayer.EntityCount entityCount = CountDBHelper.GetEntityCount(Common.Constants.CountEntities.NumberOfTerminalsLinkedTomVisaAccount, 0, 0, 0, requestParameter.Merchant.MerchantRefId, null, null, null, null);
 
                     if (entityCount != null && entityCount.Count > 1)
                     {

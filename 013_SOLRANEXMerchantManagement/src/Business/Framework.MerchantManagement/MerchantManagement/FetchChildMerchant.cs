@@ -1,7 +1,6 @@
 using Common.Constants;
 using Common.DbPropertyLayer;
 using Common.Exceptions;
-using Common.Message.CommissionMessages;
 using Common.Message.MerchantMessages;
 using Framework.Core;
 using Framework.Manager;

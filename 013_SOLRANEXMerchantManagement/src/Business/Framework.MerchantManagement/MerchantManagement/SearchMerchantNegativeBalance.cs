@@ -35,7 +35,7 @@ namespace SOLRANEX.MerchantManagement
 
         protected override void Execute(T requestParameter, R responseParameter)
         {
-            Task Task = Task.Run(() =>
+            Task Task = System.Threading.Tasks.Task.Run(() =>
             {
                 int TotalCount = 0;
                 responseParameter.MerchantBalances = ShadowBalanceDBHelper.GetMerchantNegativeBalance(requestParameter as SearchMerchantNegativeBalanceReq);

@@ -1,5 +1,4 @@
 using AutoMapper;
-using Common.Definitions;
 using Common.DbPropertyLayer;
 using Common.Exceptions;
 using Common.Constants;
@@ -19,6 +18,8 @@ using SOLRANEX.Security;
 using Terminal = Common.DbPropertyLayer.Terminal;
 using TahweelScheme = Common.DbPropertyLayer.TahweelScheme;
 using WalletAccount = Common.DbPropertyLayer.WalletAccount;
+using TerminalMerchant = SOLRANEX.EntityDBHelper.TerminalMerchant;
+using TerminalActivationAudit = SOLRANEX.EntityDBHelper.TerminalActivationAudit;
 using SOLRANEX.HostsCommunicatorEngine;
 
 namespace SOLRANEX.MerchantManagement

@@ -5,23 +5,20 @@ using Common.DbPropertyLayer;
 using Common.Exceptions;
 using Common.Message;
 using Common.Message.CubeMessages;
-using Common.Message.DLHolderManagementMessages;
 using Common.Message.IntegrationMessages;
 using Common.Message.IntegrationMessages.ApplePay;
-using Common.Message.IntegrationMessages.IMMessages;
 using Common.Message.IntegrationMessages.PWMS;
 using Common.Message.MerchantMessages;
-using Common.Message.TerminalManagementMessages;
 using Common.Message.UserMessages;
 using Framework.Core;
 using Framework.Definitions;
-using Framework.Definitions.Collections.Generic;
 using Framework.Definitions.Transform;
 using Framework.Manager;
 using Hangfire;
 using SOLRANEX.Adapters;
 using SOLRANEX.DBHelper;
 using SOLRANEX.EntityDBHelper;
+using UserProfile = Common.DbPropertyLayer.UserProfile;
 using SOLRANEX.HostsCommunicatorEngine;
 using SOLRANEX.Security;
 using SOLRANEX.TerminalManagement;
@@ -33,7 +30,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Transactions;
-using TransactionManagement;
+
 
 namespace SOLRANEX.MerchantManagement
 {

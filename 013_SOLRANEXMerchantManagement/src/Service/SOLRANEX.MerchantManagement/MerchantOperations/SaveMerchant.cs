@@ -12,8 +12,6 @@ using Common.Message.MerchantMessages;
 using AutoMapper;
 using Common.Constants;
 using Common.DbPropertyLayer;
-using Common.Enumerations.Log;
-using Common.Enum;
 using Common.Message;
 using Common.Message.MerchantMessages;
 using Framework.Core;
@@ -21,20 +19,13 @@ using Framework.Definitions.Transform;
 using SOLRANEX.DBHelper;
 using SOLRANEX.EntityDBHelper;
 using SOLRANEX.HostsCommunicatorEngine;
-using MSSqlQueries = Common.Constants.MSSqlQueries;
 
 namespace SOLRANEX.MerchantManagement
 {
-    public class SaveMerchant<T, R> : TransformOperationBase<T, R>
+    public partial class SaveMerchant<T, R> : TransformOperationBase<T, R>
         where T : SaveMerchantReq, new()
         where R : SaveMerchantRes, new()
     {
-        private System.Text.StringBuilder serviceLogs;
-        private readonly AutoMapper.IMapper mapper;
-        private SOLRANEX.EntityDBHelper.Merchant merchantObj;
-        private List<SOLRANEX.EntityDBHelper.Terminal> terminalObj;
-        private Common.DbPropertyLayer.Terminal digitalQRTerminal;
-
         /// <summary>
         /// Create mVisaAccount
         /// </summary>
@@ -135,7 +126,7 @@ namespace SOLRANEX.MerchantManagement
                             this.serviceLogs.AppendLine("--- End TerminalSaveAudit MerchantId:" + requestParameter.Merchant.MerchantId + " - MerchantRefId: " + requestParameter.Merchant.MerchantRefId + " - Date " + DateTime.Now);
 
                             this.serviceLogs.AppendLine("--- Start CountDigitalQRRelatedTerminals MerchantId:" + requestParameter.Merchant.MerchantId + " - MerchantRefId: " + requestParameter.Merchant.MerchantRefId + " - Date " + DateTime.Now);
-                            int relatedTerminalsCount = CountDBHelper.GetEntityCount(Framework.Definitions.CountEntities.Terminals, 0, 0, terminalTemp.NodeId, null, null, null, null, null).Count;
+                            int relatedTerminalsCount = CountDBHelper.GetEntityCount(Common.Constants.CountEntities.Terminals, 0, 0, terminalTemp.NodeId, null, null, null, null, null).Count;
                             this.serviceLogs.AppendLine("--- End CountDigitalQRRelatedTerminals MerchantId:" + requestParameter.Merchant.MerchantId + " - MerchantRefId: " + requestParameter.Merchant.MerchantRefId + " - Date " + DateTime.Now);
                             if (relatedTerminalsCount > 0)
                             {

@@ -4,39 +4,27 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Text;
 using AutoMapper;
-using Common.CommunicationProtocol;
 using Common.Constants;
 using Common.Constants.Resources;
 using Common.DbPropertyLayer;
 using Common.Exceptions;
-using Common.Exceptions.Resources;
 using Common.Message.MerchantMessages;
 using Framework.Core;
 using Framework.Definitions;
-using Framework.Definitions.Core;
 using Framework.Definitions.Transform;
 using Framework.Manager;
-using MeezaDigitalIntegrationAdapter.QRParser;
-using SOLRANEX.Adapters.MSSGateway.MDR;
-using SOLRANEX.Adapters.TahweelGateway.SVA;
 using SOLRANEX.DBHelper;
 using SOLRANEX.EntityDBHelper;
-using SOLRANEX.MerchantManagement.Resources;
 using SOLRANEX.Security;
 using SOLRANEX.TerminalManagement;
 using Hangfire;
 using MerchantDBHelper = SOLRANEX.DBHelper.MerchantDBHelper;
-using SOLRANEX.TransactionManagement;
 using SOLRANEX.Utilities;
 
 namespace SOLRANEX.MerchantManagement
 {
     public partial class SaveMerchant<T, R> : TransformOperationBase<T, R> where T : SaveMerchantReq, new() where R : SaveMerchantRes, new()
     {
-        StringBuilder serviceLogs;
-        readonly IMapper mapper;
-        SOLRANEX.EntityDBHelper.Merchant merchantObj;
-
         protected override void Execute(T requestParameter, R responseParameter)
         {
             Common.DbPropertyLayer.Merchant existingMerchant = null;

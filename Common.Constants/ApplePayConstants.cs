@@ -1,0 +1,10 @@
+namespace Common.Constants
+{
+    public class ApplePayConstants
+    {
+        public enum TrasnactionType
+        {
+            AccountSetup = 1,
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.IntegrationMessages.PWMS
+{
+    public class UnRegisterMobileRes
+    {
+        public string Message { get; set; }
+        public bool Success { get; set; }
+    }
+}

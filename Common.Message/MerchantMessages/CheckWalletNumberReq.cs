@@ -1,0 +1,11 @@
+using Framework.Definitions.Transform;
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.MerchantMessages
+{
+    public class CheckWalletNumberReq : TransformRequestBase
+    {
+        public string MobileNumber { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using Framework.Definitions.Transform;
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.MerchantMessages
+{
+    public class GetMerchantExceptionalReq : TransformRequestBase
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using Common.DbPropertyLayer;
+using Framework.Definitions;
+using Framework.Definitions.Transform;
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.MerchantMessages
+{
+    public class SearchMerchantNegativeBalanceRes : TransformResponseBase
+    {
+        public List<MerchantBalance> MerchantBalances { get; set; }
+        public int TotalCount { get; set; }
+    }
+}

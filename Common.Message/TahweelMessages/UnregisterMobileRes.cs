@@ -1,0 +1,10 @@
+using Framework.Definitions.Transform;
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.TahweelMessages
+{
+    public class UnregisterMobileRes : TransformResponseBase
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+namespace SOLRANEX.EntityDBHelper
+{
+    /// <summary>
+    /// The unit of work's view of a MerchantMDRExpTemplate row
+    /// </summary>
+    public class MerchantMDRExpTemplate : Common.DbPropertyLayer.MerchantMDRExpTemplate
+    {
+        public List<object> MerchantMDRExceptionals { get; set; }
+    }
+}
