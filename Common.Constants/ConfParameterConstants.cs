@@ -112,5 +112,12 @@ namespace Common.Constants
         public const string ChildMerchantCountLimit = "ChildMerchantCountLimit";
         public const string CodeTagQRHeight = "CodeTagQRHeight";
         public const string CodeTagQRWidth = "CodeTagQRWidth";
+        public const string BankURL = "BankURL";
+        public const string ThreadCountBulkMerchantSave = "ThreadCountBulkMerchantSave";
+        public const string ThreadCountBulkMerchantValidation = "ThreadCountBulkMerchantValidation";
+        public const string ThreadCountBulkR2PSave = "ThreadCountBulkR2PSave";
+        public const string ThreadCountBulkR2PValidation = "ThreadCountBulkR2PValidation";
+        public const string ThreadCountBulkRefundSave = "ThreadCountBulkRefundSave";
+        public const string ThreadCountBulkRefundValidation = "ThreadCountBulkRefundValidation";
     }
 }

@@ -14,5 +14,10 @@ namespace Common.Constants
         InvoicePayVAS,
         TEST,
         Develop = Development,
+        Live,
+        LocalHost,
+        MerchantManagement,
+        Staging,
+        Standard,
     }
 }

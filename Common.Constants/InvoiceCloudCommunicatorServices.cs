@@ -16,5 +16,10 @@ namespace Common.Constants
         GetOrderDetailsExternal,
         OrderDetailsInq,
         ConfirmPaymentOrderEx,
+        FetchPaymentOrderDetails,
+        Initiate_Order,
+        OrderPaymentsSearch,
+        OrdersSearch,
+        ResendNotification,
     }
 }

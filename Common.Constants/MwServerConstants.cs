@@ -35,7 +35,7 @@ namespace Common.Constants
         public const string AccountId = "AccountId";
         public const string Password = "Password";
         public const string ReceiverMSISDN = "ReceiverMSISDN";
-        public const string SenderName = "SenderName";
+        public static string SenderName = "SenderName";
         public const string SMSText = "SMSText";
         public const string AuthorizationError = "AuthorizationError";
         public const string CreateAPIKeyError = "CreateAPIKeyError";
@@ -119,5 +119,20 @@ namespace Common.Constants
         public const string SuggestedWebTerminal = "SuggestedWebTerminal";
         public const string UPGAccountDataAlreadyExists = "UPGAccountDataAlreadyExists";
         public const string VPOSTerminalDelete = "VPOSTerminalDelete";
+        public const string InvalidDigiQrTerminal = "InvalidDigiQrTerminal";
+        public const string MerchantAcquirerIdAlreadyExist = "MerchantAcquirerIdAlreadyExist";
+        public const string NotValidIssuancePlaceOfficeId = "NotValidIssuancePlaceOfficeId";
+        public const string NotValidMerchantAcquirerId = "NotValidMerchantAcquirerId";
+        public const string NotValidMerchantAddress = "NotValidMerchantAddress";
+        public const string NotValidMerchantBACC = "NotValidMerchantBACC";
+        public const string NotValidMerchantCategoryCode = "NotValidMerchantCategoryCode";
+        public const string NotValidMerchantCityId = "NotValidMerchantCityId";
+        public const string NotValidMerchantCountryId = "NotValidMerchantCountryId";
+        public const string NotValidVposAcquirerId = "NotValidVposAcquirerId";
+        public const string NotValidWebAcquirerId = "NotValidWebAcquirerId";
+        public const string VposAcquirerIdAlreadyExist = "VposAcquirerIdAlreadyExist";
+        public const string VposAcquirerIdAlreadyExistOnFile = "VposAcquirerIdAlreadyExistOnFile";
+        public const string WebAcquirerIdAlreadyExist = "WebAcquirerIdAlreadyExist";
+        public const string WebAcquirerIdAlreadyExistOnFile = "WebAcquirerIdAlreadyExistOnFile";
     }
 }

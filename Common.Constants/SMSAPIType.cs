@@ -16,5 +16,6 @@ namespace Common.Constants
         UPG,
         Vodafone,
         Upg,
+        Mobile,
     }
 }

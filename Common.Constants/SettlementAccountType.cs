@@ -3,5 +3,9 @@ namespace Common.Constants
     public enum SettlementAccountType
     {
         IBAN,
+        AEAccount,
+        International,
+        LocalAccount,
+        SVA,
     }
 }

@@ -9,5 +9,7 @@ namespace Common.Constants
         public enum IdentificationType
         {
         }
+        public const string BraroNiaNetworkId = "BraroNiaNetworkId";
+        public const string TahweelNetworkID = "TahweelNetworkID";
     }
 }

@@ -41,5 +41,10 @@ namespace Common.Constants
         Digital_Qr = DigQR,
         POS = DesktopPOS,
         VPOS = VPos,
+        POSTerminal,
+        R2P,
+        SecondGeneration,
+        SoftPOS,
+        ThirdGeneration,
     }
 }

@@ -11,5 +11,6 @@ namespace Common.DbPropertyLayer
         public bool IsActive { get; set; }
         public byte[] Logo { get; set; }
         public DateTime InsertionDate { get; set; }
+        public bool IsUnThemedQREnabled { get; set; }
     }
 }

@@ -35,5 +35,8 @@ namespace Common.DbPropertyLayer
         public bool IsApplePay { get; set; }
         public string PartnerMerchantName { get; set; }
         public bool YallaPay { get; set; }
+        public bool IsMerchantApp { get; set; }
+        public bool IsMobileSDK { get; set; }
+        public bool VPOSEnabled { get; set; }
     }
 }

@@ -7,5 +7,6 @@ namespace Common.DbPropertyLayer
     {
         public string Name { get; set; }
         public long Id { get; set; }
+        public string PhoneCode { get; set; }
     }
 }

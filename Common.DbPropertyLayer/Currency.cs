@@ -8,6 +8,6 @@ namespace Common.DbPropertyLayer
         public string Describtion { get; set; }
         public long Id { get; set; }
         public string Name { get; set; }
-        public int? DecimalPlace { get; set; }
+        public int DecimalPlace { get; set; }
     }
 }

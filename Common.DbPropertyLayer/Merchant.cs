@@ -88,5 +88,10 @@ namespace Common.DbPropertyLayer
         public bool YallaPay { get; set; }
         public bool QRLink { get; set; }
         public int TotalCount { get; set; }
+        public int BankMDRTemplateId { get; set; }
+        public long? BulkMerchantMasterId { get; set; }
+        public bool CanRefund { get; set; }
+        public bool IsPayMobEnabled { get; set; }
+        public string MerchantPayLinkUrl { get; set; }
     }
 }

@@ -13,5 +13,9 @@ namespace Common.DbPropertyLayer
         public decimal? MDRFixedAmount { get; set; }
         public int VersionStatus { get; set; }
         public int MDRType { get; set; }
+        public decimal MaxMDRLimits { get; set; }
+        public decimal MDRFlat { get; set; }
+        public decimal MDRValue { get; set; }
+        public decimal MinMDRLimits { get; set; }
     }
 }

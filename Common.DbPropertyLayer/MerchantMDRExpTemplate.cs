@@ -12,5 +12,11 @@ namespace Common.DbPropertyLayer
         public int ChanelId { get; set; }
         public string RuleOrder { get; set; }
         public int TerminalTypeId { get; set; }
+        public bool IsAmountRule { get; set; }
+        public bool IsBinRule { get; set; }
+        public bool IsInstallment { get; set; }
+        public bool IsMCCRule { get; set; }
+        public bool IsMIDRule { get; set; }
+        public bool IsSeasonalRule { get; set; }
     }
 }

@@ -10,5 +10,7 @@ namespace Common.DbPropertyLayer
         public string SettBankAccNumber { get; set; }
         public int SettlementAccountType { get; set; }
         public string SettCurrency { get; set; }
+        public string SettCountry { get; set; }
+        public int SettDuration { get; set; }
     }
 }

@@ -12,7 +12,8 @@ namespace Common.DbPropertyLayer
         public bool IsmVisaEnabled { get; set; }
         public string SecretKey { get; set; }
         public string SecureKeyForUPG { get; set; }
-        public long? UPGMerchantId { get; set; }
+        public decimal UPGMerchantId { get; set; }
         public long? WebTerminalId { get; set; }
+        public string MerchantIdTahweel { get; set; }
     }
 }

@@ -21,5 +21,6 @@ namespace Framework.Definitions
         NotAuthorized = AccessException,
         Post = Success,
         Valid = Success,
+        TRUE,
     }
 }

@@ -123,6 +123,8 @@ namespace Framework.Manager
                 bookedMerchantIds.Remove(merchantId);
             }
         }
-
+        public List<BulkMerchantMaster> BulkMerchantMasterList { get; set; } = new List<BulkMerchantMaster>();
+        public List<BulkR2PMaster> BulkR2PMasterList { get; set; } = new List<BulkR2PMaster>();
+        public List<BulkRefundMaster> BulkRefundMasterList { get; set; } = new List<BulkRefundMaster>();
     }
 }

@@ -1,3 +1,4 @@
+using Common.DbPropertyLayer;
 using System.Collections.Generic;
 
 namespace SOLRANEX.DBHelper
@@ -11,5 +12,14 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.Query<long>("SELECT \"BankId\" FROM \"BankHost\" WHERE \"HostRefId\" = @hostRefId", new { hostRefId });
         }
+        /// <summary>
+        /// The bank's connection to the host of the service (the host's message format)
+        /// </summary>
+        public static BankHost GetBankHostMaster(int hostService, long bankId)
+        {
+            return DataAccess.QueryFirst<BankHost>("SELECT b.* FROM \"BankHost\" b JOIN \"Host\" h ON h.\"HostRefId\" = b.\"HostRefId\" " +
+                "WHERE b.\"BankId\" = @bankId AND h.\"CommunicationMessageFormatId\" = @hostService ORDER BY b.\"Id\" LIMIT 1", new { hostService, bankId });
+        }
+
     }
 }

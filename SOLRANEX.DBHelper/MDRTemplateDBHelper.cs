@@ -13,6 +13,10 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.Query<MerchantMDRExpTemplate>("SELECT * FROM \"MerchantMDRExpTemplate\" WHERE \"MerchantSettlementId\" = @bankMDRTemplateId ORDER BY \"Id\"", new { bankMDRTemplateId });
         }
+        public static List<MerchantMDRExpTemplate> GetMDRTemplateSelectByBankMDRTemplateId(int bankMDRTemplateId, long bankId)
+        {
+            return GetMerchantMDRTemplateByBankMDRTemplateId(bankMDRTemplateId);
+        }
 
     }
 }

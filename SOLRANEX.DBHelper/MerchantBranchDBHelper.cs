@@ -27,5 +27,22 @@ namespace SOLRANEX.DBHelper
             return DataAccess.Query<MerchantBranch>("SELECT * FROM \"MerchantBranch\" WHERE \"MerchantRefId\" = @merchantRefId ORDER BY \"Id\"", new { merchantRefId });
         }
 
+        /// <summary>
+        /// Adds the branch, or changes it where its id is set; returns its id
+        /// </summary>
+        public static long SaveMerchantBranch(MerchantBranch merchantBranch)
+        {
+            return DataAccess.Save(merchantBranch, "Id");
+        }
+
+        /// <summary>
+        /// The branches (not deleted) with their merchant's name, of the merchant and of a name holding the text, each when asked
+        /// </summary>
+        public static List<SearchMerchantBranch> SearchMerchantBranch(int? merchantRefId, string name)
+        {
+            return DataAccess.Query<SearchMerchantBranch>("SELECT b.\"Id\", b.\"Code\", b.\"Name\", b.\"MerchantRefId\", b.\"IsDeleted\", m.\"MerchantName\" FROM \"MerchantBranch\" b JOIN \"Merchant\" m ON m.\"MerchantRefId\" = b.\"MerchantRefId\" " +
+                "WHERE NOT b.\"IsDeleted\" AND (@merchantRefId::int IS NULL OR b.\"MerchantRefId\" = @merchantRefId::int) AND (@name::text IS NULL OR b.\"Name\" ILIKE '%' || @name::text || '%') ORDER BY b.\"Id\"",
+                new { merchantRefId, name });
+        }
     }
 }

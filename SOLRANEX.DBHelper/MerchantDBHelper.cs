@@ -180,5 +180,13 @@ namespace SOLRANEX.DBHelper
             }
             return DataAccess.Query<MerchantExceptional>(sql);
         }
+        /// <summary>
+        /// The MDR and exceptional rates of all merchants
+        /// </summary>
+        public static List<MerchantExceptional> GetMerchantMDRData(GetMerchantExceptionalReq requestParameter)
+        {
+            return MerchantRates(true);
+        }
+
     }
 }

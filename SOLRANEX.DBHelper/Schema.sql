@@ -309,13 +309,15 @@ CREATE TABLE IF NOT EXISTS "Bank" (
     "Name" text,
     "IsActive" boolean NOT NULL DEFAULT false,
     "Logo" bytea,
-    "InsertionDate" timestamp NOT NULL DEFAULT now()
+    "InsertionDate" timestamp NOT NULL DEFAULT now(),
+    "IsUnThemedQREnabled" boolean NOT NULL DEFAULT false
 );
 ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "Code" text;
 ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "Name" text;
 ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "IsActive" boolean NOT NULL DEFAULT false;
 ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "Logo" bytea;
 ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "InsertionDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "IsUnThemedQREnabled" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "BankBinOnus" (
     "Id" bigserial PRIMARY KEY,
@@ -355,7 +357,10 @@ CREATE TABLE IF NOT EXISTS "BankConfiguration" (
     "EncryptTo" text,
     "IsApplePay" boolean NOT NULL DEFAULT false,
     "PartnerMerchantName" text,
-    "YallaPay" boolean NOT NULL DEFAULT false
+    "YallaPay" boolean NOT NULL DEFAULT false,
+    "IsMerchantApp" boolean NOT NULL DEFAULT false,
+    "IsMobileSDK" boolean NOT NULL DEFAULT false,
+    "VPOSEnabled" boolean NOT NULL DEFAULT false
 );
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "DigQR_IsmVisa" boolean NOT NULL DEFAULT false;
@@ -386,6 +391,9 @@ ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "EncryptTo" text;
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "IsApplePay" boolean NOT NULL DEFAULT false;
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "PartnerMerchantName" text;
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "YallaPay" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "IsMerchantApp" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "IsMobileSDK" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "VPOSEnabled" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "BankHost" (
     "Id" serial PRIMARY KEY,
@@ -394,6 +402,16 @@ CREATE TABLE IF NOT EXISTS "BankHost" (
 );
 ALTER TABLE "BankHost" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "BankHost" ADD COLUMN IF NOT EXISTS "HostRefId" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "BankMDRTemplate" (
+    "Id" bigserial PRIMARY KEY,
+    "BankId" bigint NOT NULL DEFAULT 0,
+    "Name" text,
+    "TerminalTypeId" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "BankMDRTemplate" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "BankMDRTemplate" ADD COLUMN IF NOT EXISTS "Name" text;
+ALTER TABLE "BankMDRTemplate" ADD COLUMN IF NOT EXISTS "TerminalTypeId" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "BenefitAccount" (
     "Id" serial PRIMARY KEY
@@ -425,6 +443,388 @@ ALTER TABLE "BulkActions" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp NOT 
 ALTER TABLE "BulkActions" ADD COLUMN IF NOT EXISTS "OnSpot" boolean NOT NULL DEFAULT false;
 ALTER TABLE "BulkActions" ADD COLUMN IF NOT EXISTS "StatusId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "BulkActions" ADD COLUMN IF NOT EXISTS "UpdatedDate" timestamp;
+
+CREATE TABLE IF NOT EXISTS "BulkMerchantDetails" (
+    "Id" bigserial PRIMARY KEY,
+    "AcquirerId" text,
+    "Address" text,
+    "AggMerchantId" text,
+    "ApprovalId" bigint NOT NULL DEFAULT 0,
+    "BankAccNumber" text,
+    "BulkMerchantMasterId" bigint NOT NULL DEFAULT 0,
+    "CityId" text,
+    "CloudNotification" text,
+    "ContactPersonMobile" text,
+    "CountryId" text,
+    "CreateDate" timestamp NOT NULL DEFAULT now(),
+    "DailyLimitAmnt" text,
+    "DailyMaxTxnCount" text,
+    "DigitalQRMVisaMDRFlat" text,
+    "DigitalQRMVisaMDRMAX" text,
+    "DigitalQRMVisaMDRMIN" text,
+    "DigitalQRMVisaMDRValue" text,
+    "DigitalQRWalletTahweelMDRFlat" text,
+    "DigitalQRWalletTahweelMDRMAX" text,
+    "DigitalQRWalletTahweelMDRMIN" text,
+    "DigitalQRWalletTahweelMDRValue" text,
+    "EnableTermsAndConditions" text,
+    "FullName" text,
+    "InsertionMessage" text,
+    "IsAggregator" text,
+    "IsBulkR2P" text,
+    "IsEnforce3DS" text,
+    "IsInvoiceCloud" text,
+    "IsMDR" text,
+    "IsMeeza" text,
+    "IsMeezaSingleMessage" text,
+    "IsMiGS" text,
+    "IsMPGS" text,
+    "IsmVisa" text,
+    "IsmVisaSuspend" text,
+    "IsNPG" text,
+    "IsPaylink" text,
+    "IsPreAuthMeeza" text,
+    "IsSetmVisaBin" text,
+    "IsSettledByAggregator" text,
+    "IsTahweel" text,
+    "IsTahweelSuspend" text,
+    "IsVpos" text,
+    "MaxTxnAmnt" text,
+    "MCC" text,
+    "MDRExceptionTemplateId" text,
+    "MerchantAppEnabled" text,
+    "MerchantName" text,
+    "MerchantStatus" text,
+    "MiGSAccessCode" text,
+    "MiGSIsAuthCapture" text,
+    "MiGSMerchantId" text,
+    "MiGSPassword" text,
+    "MiGSSecretHashKey" text,
+    "MiGSUser" text,
+    "MiniPosDomesticCardMDRFlat" text,
+    "MiniPosDomesticCardMDRMAX" text,
+    "MiniPosDomesticCardMDRMIN" text,
+    "MiniPosDomesticCardMDRValue" text,
+    "MiniPosVisaMasterCardMDRFlat" text,
+    "MiniPosVisaMasterCardMDRMAX" text,
+    "MiniPosVisaMasterCardMDRMIN" text,
+    "MiniPosVisaMasterCardMDRValue" text,
+    "MinTxnAmnt" text,
+    "MonthlyLimitAmnt" text,
+    "MPGSIsAuthCapture" text,
+    "MPGSIsAuthCaptureSingleMessage" text,
+    "MPGSMerchantName" text,
+    "MPGSPassword" text,
+    "MPGSURL" text,
+    "MPGSUsername" text,
+    "NotificationMethod" text,
+    "NotificationURL" text,
+    "ParentMerchantId" text,
+    "PortalLoginUsername" text,
+    "PosDomesticCardMDRFlat" text,
+    "PosDomesticCardMDRMAX" text,
+    "PosDomesticCardMDRMIN" text,
+    "PosDomesticCardMDRValue" text,
+    "PosVisaMasterCardMDRFlat" text,
+    "PosVisaMasterCardMDRMAX" text,
+    "PosVisaMasterCardMDRMIN" text,
+    "PosVisaMasterCardMDRValue" text,
+    "RecordStatus" integer NOT NULL DEFAULT 0,
+    "RowNum" integer NOT NULL DEFAULT 0,
+    "SDKEnabled" text,
+    "SettCurrency" text,
+    "SettDuration" text,
+    "SettlementAccType" text,
+    "SVAMaxBalanceLimit" text,
+    "TahweelIdentNumber" text,
+    "TahweelIdentType" text,
+    "TahweelIssuancePlaceOfficeId" text,
+    "TahweelMobile" text,
+    "TahweelNationalId" text,
+    "TahweelRegisteration" text,
+    "UpdateDate" timestamp NOT NULL DEFAULT now(),
+    "UserCanRefund" text,
+    "UserEmail" text,
+    "ValidationMessage" text,
+    "VposAcquirerId" text,
+    "WebAcquirerId" text,
+    "WebTerminalDomesticCardMDRFlat" text,
+    "WebTerminalDomesticCardMDRMAX" text,
+    "WebTerminalDomesticCardMDRMIN" text,
+    "WebTerminalDomesticCardMDRValue" text,
+    "WebTerminalVisaMasterCardMDRFlat" text,
+    "WebTerminalVisaMasterCardMDRMAX" text,
+    "WebTerminalVisaMasterCardMDRMIN" text,
+    "WebTerminalVisaMasterCardMDRValue" text,
+    "TotalCount" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "AcquirerId" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "Address" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "AggMerchantId" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "ApprovalId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "BankAccNumber" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "BulkMerchantMasterId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "CityId" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "CloudNotification" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "ContactPersonMobile" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "CountryId" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "DailyLimitAmnt" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "DailyMaxTxnCount" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "DigitalQRMVisaMDRFlat" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "DigitalQRMVisaMDRMAX" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "DigitalQRMVisaMDRMIN" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "DigitalQRMVisaMDRValue" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "DigitalQRWalletTahweelMDRFlat" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "DigitalQRWalletTahweelMDRMAX" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "DigitalQRWalletTahweelMDRMIN" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "DigitalQRWalletTahweelMDRValue" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "EnableTermsAndConditions" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "FullName" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "InsertionMessage" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "IsAggregator" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "IsBulkR2P" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "IsEnforce3DS" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "IsInvoiceCloud" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "IsMDR" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "IsMeeza" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "IsMeezaSingleMessage" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "IsMiGS" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "IsMPGS" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "IsmVisa" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "IsmVisaSuspend" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "IsNPG" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "IsPaylink" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "IsPreAuthMeeza" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "IsSetmVisaBin" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "IsSettledByAggregator" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "IsTahweel" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "IsTahweelSuspend" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "IsVpos" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MaxTxnAmnt" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MCC" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MDRExceptionTemplateId" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MerchantAppEnabled" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MerchantName" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MerchantStatus" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MiGSAccessCode" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MiGSIsAuthCapture" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MiGSMerchantId" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MiGSPassword" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MiGSSecretHashKey" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MiGSUser" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MiniPosDomesticCardMDRFlat" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MiniPosDomesticCardMDRMAX" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MiniPosDomesticCardMDRMIN" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MiniPosDomesticCardMDRValue" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MiniPosVisaMasterCardMDRFlat" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MiniPosVisaMasterCardMDRMAX" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MiniPosVisaMasterCardMDRMIN" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MiniPosVisaMasterCardMDRValue" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MinTxnAmnt" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MonthlyLimitAmnt" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MPGSIsAuthCapture" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MPGSIsAuthCaptureSingleMessage" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MPGSMerchantName" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MPGSPassword" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MPGSURL" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "MPGSUsername" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "NotificationMethod" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "NotificationURL" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "ParentMerchantId" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "PortalLoginUsername" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "PosDomesticCardMDRFlat" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "PosDomesticCardMDRMAX" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "PosDomesticCardMDRMIN" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "PosDomesticCardMDRValue" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "PosVisaMasterCardMDRFlat" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "PosVisaMasterCardMDRMAX" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "PosVisaMasterCardMDRMIN" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "PosVisaMasterCardMDRValue" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "RecordStatus" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "RowNum" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "SDKEnabled" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "SettCurrency" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "SettDuration" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "SettlementAccType" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "SVAMaxBalanceLimit" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "TahweelIdentNumber" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "TahweelIdentType" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "TahweelIssuancePlaceOfficeId" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "TahweelMobile" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "TahweelNationalId" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "TahweelRegisteration" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "UpdateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "UserCanRefund" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "UserEmail" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "ValidationMessage" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "VposAcquirerId" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "WebAcquirerId" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "WebTerminalDomesticCardMDRFlat" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "WebTerminalDomesticCardMDRMAX" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "WebTerminalDomesticCardMDRMIN" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "WebTerminalDomesticCardMDRValue" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "WebTerminalVisaMasterCardMDRFlat" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "WebTerminalVisaMasterCardMDRMAX" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "WebTerminalVisaMasterCardMDRMIN" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "WebTerminalVisaMasterCardMDRValue" text;
+ALTER TABLE "BulkMerchantDetails" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "BulkMerchantMaster" (
+    "BankId" bigint NOT NULL DEFAULT 0,
+    "CreateDate" timestamp NOT NULL DEFAULT now(),
+    "FileName" text,
+    "FilePath" text,
+    "Id" bigserial PRIMARY KEY,
+    "MerchantCount" integer NOT NULL DEFAULT 0,
+    "Status" integer,
+    "UpdateDate" timestamp NOT NULL DEFAULT now(),
+    "UserId" integer NOT NULL DEFAULT 0,
+    "TotalCount" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "BulkMerchantMaster" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "BulkMerchantMaster" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "BulkMerchantMaster" ADD COLUMN IF NOT EXISTS "FileName" text;
+ALTER TABLE "BulkMerchantMaster" ADD COLUMN IF NOT EXISTS "FilePath" text;
+ALTER TABLE "BulkMerchantMaster" ADD COLUMN IF NOT EXISTS "MerchantCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkMerchantMaster" ADD COLUMN IF NOT EXISTS "Status" integer;
+ALTER TABLE "BulkMerchantMaster" ADD COLUMN IF NOT EXISTS "UpdateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "BulkMerchantMaster" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkMerchantMaster" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "BulkOrderFile" (
+    "TotalCount" integer NOT NULL DEFAULT 0,
+    "CreateionTime" timestamp NOT NULL DEFAULT now(),
+    "ErrorFilePath" text,
+    "FaildOrderCount" integer NOT NULL DEFAULT 0,
+    "FileDescription" text,
+    "FileName" text,
+    "FilePath" text,
+    "Id" bigserial PRIMARY KEY,
+    "MerchantRefID" integer NOT NULL DEFAULT 0,
+    "Status" text,
+    "SuccessOrderCount" integer NOT NULL DEFAULT 0,
+    "TotalNumberOfOrders" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "BulkOrderFile" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkOrderFile" ADD COLUMN IF NOT EXISTS "CreateionTime" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "BulkOrderFile" ADD COLUMN IF NOT EXISTS "ErrorFilePath" text;
+ALTER TABLE "BulkOrderFile" ADD COLUMN IF NOT EXISTS "FaildOrderCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkOrderFile" ADD COLUMN IF NOT EXISTS "FileDescription" text;
+ALTER TABLE "BulkOrderFile" ADD COLUMN IF NOT EXISTS "FileName" text;
+ALTER TABLE "BulkOrderFile" ADD COLUMN IF NOT EXISTS "FilePath" text;
+ALTER TABLE "BulkOrderFile" ADD COLUMN IF NOT EXISTS "MerchantRefID" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkOrderFile" ADD COLUMN IF NOT EXISTS "Status" text;
+ALTER TABLE "BulkOrderFile" ADD COLUMN IF NOT EXISTS "SuccessOrderCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkOrderFile" ADD COLUMN IF NOT EXISTS "TotalNumberOfOrders" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "BulkR2PDetails" (
+    "TotalCount" integer NOT NULL DEFAULT 0,
+    "Id" bigserial PRIMARY KEY,
+    "BillNumber" text,
+    "BulkR2PMasterId" bigint NOT NULL DEFAULT 0,
+    "CreateDate" timestamp NOT NULL DEFAULT now(),
+    "CustomerLabel" text,
+    "FixedConvenienceFees" text,
+    "LoyaltyNumber" text,
+    "MerchantRefId" integer NOT NULL DEFAULT 0,
+    "MobileNumber" text,
+    "PercentageConvenienceFees" text,
+    "PurposeOfTransaction" text,
+    "ReceiverId" text,
+    "RecordStatus" integer NOT NULL DEFAULT 0,
+    "RowNum" integer NOT NULL DEFAULT 0,
+    "TerminalLabel" text,
+    "TipsEnabled" text,
+    "TransactionAmount" text,
+    "TransactionReference" text,
+    "ValidationMessage" text
+);
+ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "BillNumber" text;
+ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "BulkR2PMasterId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "CustomerLabel" text;
+ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "FixedConvenienceFees" text;
+ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "LoyaltyNumber" text;
+ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "MobileNumber" text;
+ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "PercentageConvenienceFees" text;
+ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "PurposeOfTransaction" text;
+ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "ReceiverId" text;
+ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "RecordStatus" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "RowNum" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "TerminalLabel" text;
+ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "TipsEnabled" text;
+ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "TransactionAmount" text;
+ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "TransactionReference" text;
+ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "ValidationMessage" text;
+
+CREATE TABLE IF NOT EXISTS "BulkR2PMaster" (
+    "CreateDate" timestamp NOT NULL DEFAULT now(),
+    "FileName" text,
+    "FilePath" text,
+    "Id" bigserial PRIMARY KEY,
+    "MerchantRefId" integer NOT NULL DEFAULT 0,
+    "R2PCount" integer NOT NULL DEFAULT 0,
+    "Status" integer,
+    "UpdateDate" timestamp NOT NULL DEFAULT now(),
+    "UserId" integer NOT NULL DEFAULT 0,
+    "TotalCount" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "BulkR2PMaster" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "BulkR2PMaster" ADD COLUMN IF NOT EXISTS "FileName" text;
+ALTER TABLE "BulkR2PMaster" ADD COLUMN IF NOT EXISTS "FilePath" text;
+ALTER TABLE "BulkR2PMaster" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkR2PMaster" ADD COLUMN IF NOT EXISTS "R2PCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkR2PMaster" ADD COLUMN IF NOT EXISTS "Status" integer;
+ALTER TABLE "BulkR2PMaster" ADD COLUMN IF NOT EXISTS "UpdateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "BulkR2PMaster" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkR2PMaster" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "BulkRefundDetails" (
+    "Id" bigserial PRIMARY KEY,
+    "BulkRefundMasterId" bigint NOT NULL DEFAULT 0,
+    "CreateDate" timestamp NOT NULL DEFAULT now(),
+    "Message" text,
+    "RefundReason" text,
+    "RowNum" integer NOT NULL DEFAULT 0,
+    "Status" integer NOT NULL DEFAULT 0,
+    "SystemReference" text,
+    "TransactionAmount" text,
+    "TotalCount" double precision NOT NULL DEFAULT 0
+);
+ALTER TABLE "BulkRefundDetails" ADD COLUMN IF NOT EXISTS "BulkRefundMasterId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "BulkRefundDetails" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "BulkRefundDetails" ADD COLUMN IF NOT EXISTS "Message" text;
+ALTER TABLE "BulkRefundDetails" ADD COLUMN IF NOT EXISTS "RefundReason" text;
+ALTER TABLE "BulkRefundDetails" ADD COLUMN IF NOT EXISTS "RowNum" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkRefundDetails" ADD COLUMN IF NOT EXISTS "Status" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkRefundDetails" ADD COLUMN IF NOT EXISTS "SystemReference" text;
+ALTER TABLE "BulkRefundDetails" ADD COLUMN IF NOT EXISTS "TransactionAmount" text;
+ALTER TABLE "BulkRefundDetails" ADD COLUMN IF NOT EXISTS "TotalCount" double precision NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "BulkRefundMaster" (
+    "BankId" bigint NOT NULL DEFAULT 0,
+    "Count" integer NOT NULL DEFAULT 0,
+    "CreateDate" timestamp NOT NULL DEFAULT now(),
+    "FileName" text,
+    "FilePath" text,
+    "Id" bigserial PRIMARY KEY,
+    "Status" integer,
+    "UpdateDate" timestamp NOT NULL DEFAULT now(),
+    "UserId" integer NOT NULL DEFAULT 0,
+    "TotalCount" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "BulkRefundMaster" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "BulkRefundMaster" ADD COLUMN IF NOT EXISTS "Count" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkRefundMaster" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "BulkRefundMaster" ADD COLUMN IF NOT EXISTS "FileName" text;
+ALTER TABLE "BulkRefundMaster" ADD COLUMN IF NOT EXISTS "FilePath" text;
+ALTER TABLE "BulkRefundMaster" ADD COLUMN IF NOT EXISTS "Status" integer;
+ALTER TABLE "BulkRefundMaster" ADD COLUMN IF NOT EXISTS "UpdateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "BulkRefundMaster" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkRefundMaster" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "BulkTerminalDetails" (
     "Id" bigserial PRIMARY KEY,
@@ -564,19 +964,21 @@ ALTER TABLE "ConfigurationProfileParamter" ADD COLUMN IF NOT EXISTS "RowId" inte
 
 CREATE TABLE IF NOT EXISTS "Country" (
     "Name" text,
-    "Id" bigserial PRIMARY KEY
+    "Id" bigserial PRIMARY KEY,
+    "PhoneCode" text
 );
 ALTER TABLE "Country" ADD COLUMN IF NOT EXISTS "Name" text;
+ALTER TABLE "Country" ADD COLUMN IF NOT EXISTS "PhoneCode" text;
 
 CREATE TABLE IF NOT EXISTS "Currency" (
     "Describtion" text,
     "Id" bigserial PRIMARY KEY,
     "Name" text,
-    "DecimalPlace" integer
+    "DecimalPlace" integer NOT NULL DEFAULT 0
 );
 ALTER TABLE "Currency" ADD COLUMN IF NOT EXISTS "Describtion" text;
 ALTER TABLE "Currency" ADD COLUMN IF NOT EXISTS "Name" text;
-ALTER TABLE "Currency" ADD COLUMN IF NOT EXISTS "DecimalPlace" integer;
+ALTER TABLE "Currency" ADD COLUMN IF NOT EXISTS "DecimalPlace" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "CyberSourceAccount" (
     "Id" serial PRIMARY KEY,
@@ -852,9 +1254,11 @@ ALTER TABLE "InventoryTerminalHistory" ADD COLUMN IF NOT EXISTS "UserName" text;
 
 CREATE TABLE IF NOT EXISTS "IssuancePlaceOffice" (
     "Name" text,
-    "Id" bigserial PRIMARY KEY
+    "Id" bigserial PRIMARY KEY,
+    "GovernorateId" integer
 );
 ALTER TABLE "IssuancePlaceOffice" ADD COLUMN IF NOT EXISTS "Name" text;
+ALTER TABLE "IssuancePlaceOffice" ADD COLUMN IF NOT EXISTS "GovernorateId" integer;
 
 CREATE TABLE IF NOT EXISTS "LoginTrial" (
     "LastLoginDate" timestamp NOT NULL DEFAULT now(),
@@ -1025,7 +1429,12 @@ CREATE TABLE IF NOT EXISTS "Merchant" (
     "VPOSEnabled" boolean NOT NULL DEFAULT false,
     "YallaPay" boolean NOT NULL DEFAULT false,
     "QRLink" boolean NOT NULL DEFAULT false,
-    "TotalCount" integer NOT NULL DEFAULT 0
+    "TotalCount" integer NOT NULL DEFAULT 0,
+    "BankMDRTemplateId" integer NOT NULL DEFAULT 0,
+    "BulkMerchantMasterId" bigint,
+    "CanRefund" boolean NOT NULL DEFAULT false,
+    "IsPayMobEnabled" boolean NOT NULL DEFAULT false,
+    "MerchantPayLinkUrl" text
 );
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "LastUpdateDate" timestamp;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp;
@@ -1109,6 +1518,11 @@ ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "VPOSEnabled" boolean NOT NULL D
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "YallaPay" boolean NOT NULL DEFAULT false;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "QRLink" boolean NOT NULL DEFAULT false;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "BankMDRTemplateId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "BulkMerchantMasterId" bigint;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "CanRefund" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsPayMobEnabled" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "MerchantPayLinkUrl" text;
 
 CREATE TABLE IF NOT EXISTS "MerchantActivationAudit" (
     "Id" bigserial PRIMARY KEY,
@@ -1292,7 +1706,11 @@ CREATE TABLE IF NOT EXISTS "MerchantMDR" (
     "MDRPercentage" numeric,
     "MDRFixedAmount" numeric,
     "VersionStatus" integer NOT NULL DEFAULT 0,
-    "MDRType" integer NOT NULL DEFAULT 0
+    "MDRType" integer NOT NULL DEFAULT 0,
+    "MaxMDRLimits" numeric NOT NULL DEFAULT 0,
+    "MDRFlat" numeric NOT NULL DEFAULT 0,
+    "MDRValue" numeric NOT NULL DEFAULT 0,
+    "MinMDRLimits" numeric NOT NULL DEFAULT 0
 );
 ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "MerchantSettlementId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "ChannelId" integer;
@@ -1301,6 +1719,10 @@ ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "MDRPercentage" numeric;
 ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "MDRFixedAmount" numeric;
 ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "VersionStatus" integer NOT NULL DEFAULT 0;
 ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "MDRType" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "MaxMDRLimits" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "MDRFlat" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "MDRValue" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "MinMDRLimits" numeric NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "MerchantMDRExceptional" (
     "ChanelId" integer NOT NULL DEFAULT 0,
@@ -1350,13 +1772,25 @@ CREATE TABLE IF NOT EXISTS "MerchantMDRExpTemplate" (
     "Id" bigserial PRIMARY KEY,
     "ChanelId" integer NOT NULL DEFAULT 0,
     "RuleOrder" text,
-    "TerminalTypeId" integer NOT NULL DEFAULT 0
+    "TerminalTypeId" integer NOT NULL DEFAULT 0,
+    "IsAmountRule" boolean NOT NULL DEFAULT false,
+    "IsBinRule" boolean NOT NULL DEFAULT false,
+    "IsInstallment" boolean NOT NULL DEFAULT false,
+    "IsMCCRule" boolean NOT NULL DEFAULT false,
+    "IsMIDRule" boolean NOT NULL DEFAULT false,
+    "IsSeasonalRule" boolean NOT NULL DEFAULT false
 );
 ALTER TABLE "MerchantMDRExpTemplate" ADD COLUMN IF NOT EXISTS "VersionStatus" integer NOT NULL DEFAULT 0;
 ALTER TABLE "MerchantMDRExpTemplate" ADD COLUMN IF NOT EXISTS "MerchantSettlementId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "MerchantMDRExpTemplate" ADD COLUMN IF NOT EXISTS "ChanelId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "MerchantMDRExpTemplate" ADD COLUMN IF NOT EXISTS "RuleOrder" text;
 ALTER TABLE "MerchantMDRExpTemplate" ADD COLUMN IF NOT EXISTS "TerminalTypeId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantMDRExpTemplate" ADD COLUMN IF NOT EXISTS "IsAmountRule" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantMDRExpTemplate" ADD COLUMN IF NOT EXISTS "IsBinRule" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantMDRExpTemplate" ADD COLUMN IF NOT EXISTS "IsInstallment" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantMDRExpTemplate" ADD COLUMN IF NOT EXISTS "IsMCCRule" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantMDRExpTemplate" ADD COLUMN IF NOT EXISTS "IsMIDRule" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantMDRExpTemplate" ADD COLUMN IF NOT EXISTS "IsSeasonalRule" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "MerchantRequest" (
     "Id" bigserial PRIMARY KEY,
@@ -1401,12 +1835,16 @@ CREATE TABLE IF NOT EXISTS "MerchantSettlement" (
     "SettBankAccName" text,
     "SettBankAccNumber" text,
     "SettlementAccountType" integer NOT NULL DEFAULT 0,
-    "SettCurrency" text
+    "SettCurrency" text,
+    "SettCountry" text,
+    "SettDuration" integer NOT NULL DEFAULT 0
 );
 ALTER TABLE "MerchantSettlement" ADD COLUMN IF NOT EXISTS "SettBankAccName" text;
 ALTER TABLE "MerchantSettlement" ADD COLUMN IF NOT EXISTS "SettBankAccNumber" text;
 ALTER TABLE "MerchantSettlement" ADD COLUMN IF NOT EXISTS "SettlementAccountType" integer NOT NULL DEFAULT 0;
 ALTER TABLE "MerchantSettlement" ADD COLUMN IF NOT EXISTS "SettCurrency" text;
+ALTER TABLE "MerchantSettlement" ADD COLUMN IF NOT EXISTS "SettCountry" text;
+ALTER TABLE "MerchantSettlement" ADD COLUMN IF NOT EXISTS "SettDuration" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "MiGSAccount" (
     "Id" serial PRIMARY KEY,
@@ -2130,8 +2568,9 @@ CREATE TABLE IF NOT EXISTS "UPGAccountData" (
     "IsmVisaEnabled" boolean NOT NULL DEFAULT false,
     "SecretKey" text,
     "SecureKeyForUPG" text,
-    "UPGMerchantId" bigint,
-    "WebTerminalId" bigint
+    "UPGMerchantId" numeric NOT NULL DEFAULT 0,
+    "WebTerminalId" bigint,
+    "MerchantIdTahweel" text
 );
 ALTER TABLE "UPGAccountData" ADD COLUMN IF NOT EXISTS "DigitalQRTerminalId" bigint;
 ALTER TABLE "UPGAccountData" ADD COLUMN IF NOT EXISTS "IsDigitalQR" boolean NOT NULL DEFAULT false;
@@ -2139,8 +2578,9 @@ ALTER TABLE "UPGAccountData" ADD COLUMN IF NOT EXISTS "IsMeezaDigitalEnabled" bo
 ALTER TABLE "UPGAccountData" ADD COLUMN IF NOT EXISTS "IsmVisaEnabled" boolean NOT NULL DEFAULT false;
 ALTER TABLE "UPGAccountData" ADD COLUMN IF NOT EXISTS "SecretKey" text;
 ALTER TABLE "UPGAccountData" ADD COLUMN IF NOT EXISTS "SecureKeyForUPG" text;
-ALTER TABLE "UPGAccountData" ADD COLUMN IF NOT EXISTS "UPGMerchantId" bigint;
+ALTER TABLE "UPGAccountData" ADD COLUMN IF NOT EXISTS "UPGMerchantId" numeric NOT NULL DEFAULT 0;
 ALTER TABLE "UPGAccountData" ADD COLUMN IF NOT EXISTS "WebTerminalId" bigint;
+ALTER TABLE "UPGAccountData" ADD COLUMN IF NOT EXISTS "MerchantIdTahweel" text;
 
 CREATE TABLE IF NOT EXISTS "UpdateShadowBalance" (
     "CurrentRunningCRCount" text,

@@ -195,6 +195,14 @@ namespace SOLRANEX.DBHelper
         {
             DataAccess.Execute("UPDATE \"Terminal\" t SET \"SuspendmVisa\" = @suspendmVisa, \"SuspendTahweel\" = @suspendService FROM \"TerminalMerchant\" tm WHERE tm.\"NodeId\" = t.\"NodeId\" AND tm.\"MerchantRefId\" = @merchantRefId AND t.\"TerminalTypeId\" = @digitalQR", new { merchantRefId, suspendmVisa, suspendService, digitalQR = (int)TerminalTypes.DigQR });
         }
+        /// <summary>
+        /// The terminal of the terminal id with whether it is its merchant's primary one
+        /// </summary>
+        public static TerminalR2P GetTerminalR2PByTerminalId(decimal terminalId)
+        {
+            return DataAccess.QueryFirst<TerminalR2P>("SELECT t.\"TerminalId\" AS \"TerminalID\", t.\"Status\", t.\"TerminalTypeId\", COALESCE(tm.\"IsPrimary\", false) AS \"IsPrimary\" FROM \"Terminal\" t " +
+                "LEFT JOIN \"TerminalMerchant\" tm ON tm.\"NodeId\" = t.\"NodeId\" WHERE t.\"TerminalId\" = @terminalId AND NOT t.\"IsDeleted\" ORDER BY tm.\"IsPrimary\" DESC LIMIT 1", new { terminalId });
+        }
 
     }
 }

@@ -11,5 +11,20 @@ namespace SOLRANEX.DBHelper
             return DataAccess.QueryFirst<TerminalMerchantBatch>("SELECT * FROM \"TerminalMerchantBatch\" WHERE \"Id\" = @id", new { id });
         }
 
+        /// <summary>
+        /// Adds the batch, or changes it where its id is set; returns its id
+        /// </summary>
+        public static long SaveTerminalMerchantBatch(TerminalMerchantBatch terminalMerchantBatch)
+        {
+            return terminalMerchantBatch.Id = DataAccess.Save(terminalMerchantBatch, "Id");
+        }
+
+        /// <summary>
+        /// The batches, of the merchant when one is asked
+        /// </summary>
+        public static List<TerminalMerchantBatch> SearchTerminalMerchantBatch(long? merchantRefId)
+        {
+            return DataAccess.Query<TerminalMerchantBatch>("SELECT * FROM \"TerminalMerchantBatch\" WHERE @merchantRefId::bigint IS NULL OR \"MerchantRefId\" = @merchantRefId::bigint ORDER BY \"Id\"", new { merchantRefId });
+        }
     }
 }

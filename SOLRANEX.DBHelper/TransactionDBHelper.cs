@@ -6,9 +6,9 @@ namespace SOLRANEX.DBHelper
 {
     public static class TransactionDBHelper
     {
-        public static Transaction GetTransaction(long txnId)
+        public static TransactionData GetTransaction(long txnId)
         {
-            return DataAccess.QueryFirst<Transaction>("SELECT * FROM \"Transaction\" WHERE \"ID\" = @txnId", new { txnId });
+            return DataAccess.QueryFirst<TransactionData>("SELECT * FROM \"Transaction\" WHERE \"ID\" = @txnId", new { txnId });
         }
 
         /// <summary>

@@ -72,5 +72,13 @@ namespace SOLRANEX.DBHelper
         {
             return account.Id = DataAccess.Save(account, "Id");
         }
+        /// <summary>
+        /// The mVisa account of the (encrypted) account id
+        /// </summary>
+        public static mVisaAccount GetmVisaAccountSelectByAccountId(string accountId)
+        {
+            return DataAccess.QueryFirst<mVisaAccount>("SELECT * FROM \"mVisaAccount\" WHERE \"AccountId\" = @accountId", new { accountId });
+        }
+
     }
 }

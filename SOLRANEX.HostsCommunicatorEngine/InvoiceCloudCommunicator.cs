@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Common.Constants;
+using Common.Message.IntegrationMessages.Invoice;
 using Framework.Manager;
 using SOLRANEX.Security;
 using SOLRANEX.Utilities;
@@ -18,6 +19,14 @@ namespace SOLRANEX.HostsCommunicatorEngine
         public T SendRequest<T>(object request, InvoiceCloudCommunicatorServices service, CUBELang language = CUBELang.English, bool logCommunication = true)
         {
             return JsonServiceRequest.Send<T>(SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.InvoiceCloudServiceUrl).TrimEnd('/') + "/" + service, request, language, "InvoiceCloud." + service, logCommunication);
+        }
+
+        /// <summary>
+        /// An order initiation goes to the InitiateOrderExternal service
+        /// </summary>
+        public T SendRequest<T>(InitiateOrderExternalReq request)
+        {
+            return SendRequest<T>(request, InvoiceCloudCommunicatorServices.InitiateOrderExternal);
         }
 
         /// <summary>

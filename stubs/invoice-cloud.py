@@ -208,6 +208,11 @@ services = {
     "CancelPaymentOrder": cancel_payment_order,
     "SendReminder": send_reminder,
     "FetchMerchantDashboard": fetch_merchant_dashboard,
+    "Initiate_Order": initiate_order,
+    "OrdersSearch": orders_search,
+    "OrderPaymentsSearch": order_payments_search,
+    "FetchPaymentOrderDetails": fetch_order_details,
+    "ResendNotification": send_reminder,
 }
 
 

@@ -36,5 +36,7 @@ namespace Common.Constants.Resources
         public static string TerminalID => ResourceManager.GetString("TerminalID", Culture);
         public static bool CreateTerminalWithoutUser => string.Equals(ResourceManager.GetString("CreateTerminalWithoutUser", Culture), "true", StringComparison.OrdinalIgnoreCase);
         public static bool CreateMerchantWithoutUser => bool.TryParse(ResourceManager.GetString("CreateMerchantWithoutUser", Culture), out var value) && value;
+        public static string PoweredBy => ResourceManager.GetString("PoweredBy", Culture);
+        public static string WebSite => ResourceManager.GetString("WebSite", Culture);
     }
 }

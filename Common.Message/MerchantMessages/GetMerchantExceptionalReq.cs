@@ -6,5 +6,6 @@ namespace Common.Message.MerchantMessages
 {
     public class GetMerchantExceptionalReq : TransformRequestBase
     {
+        public int MerchantStatus { get; set; }
     }
 }

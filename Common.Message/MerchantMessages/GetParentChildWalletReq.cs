@@ -6,9 +6,10 @@ namespace Common.Message.MerchantMessages
 {
     public class GetParentChildWalletReq : TransformRequestBase
     {
-        public string BankId { get; set; }
+        public long? BankId { get; set; }
         public bool IsForExport { get; set; }
-        public string MerchantBranchId { get; set; }
-        public string MerchantRefId { get; set; }
+        public long? MerchantBranchId { get; set; }
+        public int MerchantRefId { get; set; }
+        public bool IsUnThemedEnabled { get; set; }
     }
 }

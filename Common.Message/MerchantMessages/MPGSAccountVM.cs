@@ -13,5 +13,6 @@ namespace Common.Message.MerchantMessages
         public string Password { get; set; }
         public string URL { get; set; }
         public string UserName { get; set; }
+        public long BankId { get; set; }
     }
 }

@@ -27,5 +27,11 @@ namespace Common.Message.MerchantMessages
         public long MerchantMDRExpTemplateId { get; set; }
         public string MinMDRLimits { get; set; }
         public TahweelScheme TahweelScheme { get; set; }
+        public bool IsAmountRule { get; set; }
+        public bool IsBinRule { get; set; }
+        public bool IsInstallment { get; set; }
+        public bool IsMCCRule { get; set; }
+        public bool IsMIDRule { get; set; }
+        public bool IsSeasonalRule { get; set; }
     }
 }

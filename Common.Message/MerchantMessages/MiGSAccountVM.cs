@@ -14,5 +14,6 @@ namespace Common.Message.MerchantMessages
         public bool IsDeleted { get; set; }
         public int Id { get; set; }
         public int MerchantRefId { get; set; }
+        public long BankId { get; set; }
     }
 }

@@ -17,5 +17,6 @@ namespace Common.Message.MerchantMessages
         public decimal VposTerminalTerminalId { get; set; }
         public decimal WalletTerminalId { get; set; }
         public decimal WebTerminalTerminalId { get; set; }
+        public bool WalletRegistered { get; set; }
     }
 }

@@ -2,7 +2,6 @@ using Common.Exceptions;
 using Common.Message.MerchantMessages;
 using Framework.Core;
 using SOLRANEX.DBHelper;
-using SOLRANEX.EntityDBHelper.EntityModels;
 using SOLRANEX.TerminalManagement;
 using SOLRANEX.UserManagement;
 using System.Transactions;

@@ -65,7 +65,7 @@ namespace Common.Message.Framework.core
         public long? TouchPointAccountId { get; set; }
         public string UPGAccessKey { get; set; }
         public long? UPGAccountId { get; set; }
-        public long? UPGMerchantId { get; set; }
+        public decimal UPGMerchantId { get; set; }
         public string UPGSecretKey { get; set; }
         public long? WalletAccountId { get; set; }
         public long? WebTerminalId { get; set; }

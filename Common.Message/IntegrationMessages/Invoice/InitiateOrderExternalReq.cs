@@ -29,5 +29,7 @@ namespace Common.Message.IntegrationMessages.Invoice
         public decimal TerminalId { get; set; }
         public string TerminalPublicKey { get; set; }
         public string TxnDateTime { get; set; }
+        public string BankURL { get; set; }
+        public string MerchantPayLinkUrl { get; set; }
     }
 }

@@ -9,5 +9,6 @@ namespace Common.Message.IntegrationMessages.Invoice
         public long OrderId { get; set; }
         public string POID { get; set; }
         public string OrderKey { get; set; }
+        public bool IgnoreVisitLog { get; set; }
     }
 }

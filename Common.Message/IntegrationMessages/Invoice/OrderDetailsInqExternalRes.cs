@@ -33,5 +33,6 @@ namespace Common.Message.IntegrationMessages.Invoice
         public string PayerName { get; set; }
         public string PayerAddress { get; set; }
         public int PaymentMethod { get; set; }
+        public string LastSeen { get; set; }
     }
 }

@@ -21,5 +21,7 @@ namespace Common.Message.IntegrationMessages.Invoice
         public string OrderStatus { get; set; }
         public int? MaxNumberOfPayment { get; set; }
         public int NumberOfPayment { get; set; }
+        public int Currency { get; set; }
+        public string DecimalFraction { get; set; }
     }
 }

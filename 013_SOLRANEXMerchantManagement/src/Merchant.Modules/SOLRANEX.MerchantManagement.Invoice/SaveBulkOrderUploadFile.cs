@@ -450,7 +450,7 @@ namespace SOLRANEX.MerchantManagement.Invoice
                                 BillerRefNumber = item.BillerRefNumber,
                                 CallBackURL = item.CallBackUrl,
                                 Currency = Convert.ToInt32(item.Currency),
-                                ExpiryDateTime = item.ExpiryDateTime,
+                                ExpiryDateTime = string.IsNullOrEmpty(item.ExpiryDateTime) ? (DateTime?)null : DateTime.ParseExact(item.ExpiryDateTime, "yyyyMMddHHmm", null),
                                 MerchantId =  merchantDetails.MerchantId,
                                 NotificationMethod = Convert.ToInt32(item.NotificationMethod),
                                 NotificationValue = item.NotificationValue,

@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using Common.Constants;
 using Common.DbPropertyLayer;
 using Common.Exceptions;
-using Common.Message.BankMessages;
 using Common.Message.MerchantMessages;
 using Framework.Core;
 using Framework.Definitions;

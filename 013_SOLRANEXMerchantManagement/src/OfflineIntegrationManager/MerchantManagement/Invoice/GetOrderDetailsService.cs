@@ -1,7 +1,6 @@
 #region using directives
 using System.Collections.Generic;
 using Common.DbPropertyLayer;
-using Common.Enumerations;
 using Framework.Core;
 using Common.Constants;
 using Common.Message.MerchantMessages.InvoiceCloudMessages;
@@ -11,7 +10,6 @@ using SOLRANEX.DBHelper;
 using Common.Message.IntegrationMessages.Invoice;
 using SOLRANEX.HostsCommunicatorEngine;
 using Common.Constants.Resources;
-using Common.DataModels;
 #endregion
 
 namespace SOLRANEX.MerchantManagement.Invoice
@@ -74,7 +72,7 @@ namespace SOLRANEX.MerchantManagement.Invoice
                 throw new SOLRANEXSystemException(MwServerConstants.ServerConnectionError);
             if (!invoiceResponse.Success)
                 throw new SOLRANEXBusinessException(invoiceResponse.Message);
-            if (long.Parse(invoiceResponse.TerminalId) != requestParameter.TerminalId || decimal.Parse(invoiceResponse.MerchantId) != requestParameter.MerchantId)
+            if (invoiceResponse.TerminalId != requestParameter.TerminalId || invoiceResponse.MerchantId != requestParameter.MerchantId)
                 throw new SOLRANEXNotAuthorizedException("Unauthroized");
 
             string _CurrencyName = CacheManager.Instance.CurrencyList.Find(x => x.Id == invoiceResponse.Currency).Describtion;

@@ -7,7 +7,6 @@ using Common.Message.MerchantMessages.InvoiceCloudMessages;
 using Common.Message.IntegrationMessages.Invoice;
 using SOLRANEX.DBHelper;
 using Common.DbPropertyLayer;
-using Common.DataModels;
 #endregion
 
 namespace SOLRANEX.MerchantManagement.Invoice

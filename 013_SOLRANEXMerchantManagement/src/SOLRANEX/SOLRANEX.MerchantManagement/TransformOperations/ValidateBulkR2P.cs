@@ -8,7 +8,6 @@ using Common.Exceptions;
 using Framework.Core;
 using Framework.Manager;
 using SOLRANEX.DBHelper;
-using SOLRANEX.Utilities.QRPayment;
 
 namespace SOLRANEX.MerchantManagement
 {

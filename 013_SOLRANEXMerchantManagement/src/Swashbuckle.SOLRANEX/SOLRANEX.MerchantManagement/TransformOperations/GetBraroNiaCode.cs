@@ -16,13 +16,10 @@ using Common.DbPropertyLayer;
 using SOLRANEX.DBHelper;
 
 
-using SOLRANEX.Definitions;
 
 using Framework.Definitions;
 using Common.Constants;
 
-using Common.Utility;
-using MeezaDigitalIntegrationAdapter.QRParser.Enumeration;
 namespace SOLRANEX.MerchantManagement
 {
     public class GetBraroNiaCode<T, R>

@@ -8,6 +8,8 @@ using Framework.Manager;
 using Framework.Definitions;
 using SOLRANEX.DBHelper;
 using SOLRANEX.EntityDBHelper;
+using Merchant = Common.DbPropertyLayer.Merchant;
+using Terminal = Common.DbPropertyLayer.Terminal;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

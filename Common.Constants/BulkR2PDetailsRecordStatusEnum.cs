@@ -1,0 +1,8 @@
+namespace Common.Constants
+{
+    public enum BulkR2PDetailsRecordStatusEnum
+    {
+        Invalid = 2,
+        Valid = 1,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Common.Constants
+{
+    public enum BulkRefundDetailsStatusType
+    {
+        Invalid = 2,
+        Valid = 1,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Common.Constants
+{
+    public enum BulkUploadStatus
+    {
+        Completed,
+        Failed,
+        Pending,
+        Processed,
+    }
+}

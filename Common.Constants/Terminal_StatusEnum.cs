@@ -1,0 +1,7 @@
+namespace Common.Constants
+{
+    public enum Terminal_StatusEnum
+    {
+        Active,
+    }
+}

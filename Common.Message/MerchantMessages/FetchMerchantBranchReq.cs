@@ -1,0 +1,9 @@
+using Framework.Definitions.Transform;
+
+namespace Common.Message.MerchantMessages
+{
+    public class FetchMerchantBranchReq : TransformRequestBase
+    {
+        public long Id { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using Framework.Definitions.Transform;
+
+namespace Common.Message.MerchantMessages.InvoiceCloudMessages
+{
+    public class FetchBulkOrderUploadFileReq : TransformRequestBase
+    {
+        public long Id { get; set; }
+    }
+}

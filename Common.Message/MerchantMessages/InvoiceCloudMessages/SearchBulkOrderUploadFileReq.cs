@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+using Framework.Definitions.Transform;
+
+namespace Common.Message.MerchantMessages.InvoiceCloudMessages
+{
+    public class SearchBulkOrderUploadFileReq : TransformRequestBase
+    {
+        public decimal MerchantId { get; set; }
+    }
+}

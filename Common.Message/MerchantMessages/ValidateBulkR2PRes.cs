@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+using Framework.Definitions.Transform;
+
+namespace Common.Message.MerchantMessages
+{
+    public class ValidateBulkR2PRes : TransformResponseBase
+    {
+        public long TicketId { get; set; }
+    }
+}
