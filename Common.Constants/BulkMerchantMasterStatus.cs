@@ -13,5 +13,12 @@ namespace Common.Constants
         StartSave = 9,
         StopExecuting = 10,
         SuspendedByAdmin = 11,
+        Failed,
+        PartiallySaved,
+        ReSave,
+        Saved,
+        Saving,
+        Stopped,
+        Validated,
     }
 }

@@ -11,5 +11,7 @@ namespace Common.Constants
         en,
         none,
         AR = Arabic,
+        ARABIC,
+        ENGLISH,
     }
 }

@@ -19,6 +19,8 @@ namespace Common.Constants
         public const string DefaultCurrency = "DefaultCurrency";
         public const string PWMSServiceUrl = "PWMSServiceUrl";
         public const string InvoiceCloudServiceUrl = "InvoiceCloudServiceUrl";
+        public const string IdentityServiceUrl = "IdentityServiceUrl";
+        public const string ThreeDSServerUrl = "ThreeDSServerUrl";
         public const string AcquirerFeesPercentage = "AcquirerFeesPercentage";
         public const string MailFrom = "MailFrom";
         public const string NotAllowedForPts = "NotAllowedForPts";
@@ -119,5 +121,7 @@ namespace Common.Constants
         public const string ThreadCountBulkR2PValidation = "ThreadCountBulkR2PValidation";
         public const string ThreadCountBulkRefundSave = "ThreadCountBulkRefundSave";
         public const string ThreadCountBulkRefundValidation = "ThreadCountBulkRefundValidation";
+        public const string IsCheckMobileSDK = "IsCheckMobileSDK";
+        public const string TokenExpirationTimeLimit = "TokenExpirationTimeLimit";
     }
 }

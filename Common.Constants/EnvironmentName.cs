@@ -19,5 +19,7 @@ namespace Common.Constants
         MerchantManagement,
         Staging,
         Standard,
+        Prod,
+        Test,
     }
 }

@@ -5,5 +5,13 @@ namespace Common.Constants
         Err_SystemIsInMaintenanceMode,
         Err_SystemIsInSettlementMode,
         BalanceManagementError,
+        CouldNotPerformTransaction,
+        GeneralErrorMessage,
+        HostNotAvailable,
+        InternalProcessingError,
+        InvalidRequest,
+        InvalidTransactionAmount,
+        PayerLimitReached,
+        PayerNotFound,
     }
 }

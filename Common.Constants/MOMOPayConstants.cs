@@ -19,6 +19,7 @@ namespace Common.Constants
         PayoutTransferRequest,
         RefundRequest,
         RequestToPayRequest,
+        Refund,
         }
 
         public enum PartyIdTypeEnum

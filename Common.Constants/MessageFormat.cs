@@ -34,5 +34,7 @@ namespace Common.Constants
         Ascii_High,
         TXN_MOMOPayNotificationAPI = MOMOPayNotification,
         ApplePay = TXN_ApplePay_API,
+        GenerateExternalQR,
+        RESTful,
     }
 }

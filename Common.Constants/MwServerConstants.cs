@@ -134,5 +134,23 @@ namespace Common.Constants
         public const string VposAcquirerIdAlreadyExistOnFile = "VposAcquirerIdAlreadyExistOnFile";
         public const string WebAcquirerIdAlreadyExist = "WebAcquirerIdAlreadyExist";
         public const string WebAcquirerIdAlreadyExistOnFile = "WebAcquirerIdAlreadyExistOnFile";
+        public const string AnotherSessionLogin = "AnotherSessionLogin";
+        public const string AuthorizationHeader = "AuthorizationHeader";
+        public const string ClientId = "ClientId";
+        public const string InActiveMerchantOrTerminal = "InActiveMerchantOrTerminal";
+        public const string InvalidAmount = "InvalidAmount";
+        public const string InvalidChannel = "InvalidChannel";
+        public const string InvalidMomoPayData = "InvalidMomoPayData";
+        public const string InvalidSecureHashKey = "InvalidSecureHashKey";
+        public const string InvalidTerminal = "InvalidTerminal";
+        public const string InvalidTerminalChannel = "InvalidTerminalChannel";
+        public const string InvalidTxnId = "InvalidTxnId";
+        public const string MobileSDKNotAllowed = "MobileSDKNotAllowed";
+        public const string RepeatedMerchants = "RepeatedMerchants";
+        public const string SecureHashEmpty = "SecureHashEmpty";
+        public const string SessionTokenExpired = "SessionTokenExpired";
+        public const string SetOnlyOneTipOrConvenienceFeeFixedOrConvenienceFeePercentage = "SetOnlyOneTipOrConvenienceFeeFixedOrConvenienceFeePercentage";
+        public const string ThreeDSSecretKey = "ThreeDSSecretKey";
+        public const string Unauthorized = "Unauthorized";
     }
 }

@@ -66,5 +66,7 @@ namespace Common.Constants
         SystemSupervisor,
         SystemUsers,
         AggregatorUser,
+        MassPayAPIUser,
+        MassPaySubUser,
     }
 }

@@ -46,5 +46,7 @@ namespace Common.Constants
         SecondGeneration,
         SoftPOS,
         ThirdGeneration,
+        APPSTORE,
+        ECOMMERCE,
     }
 }

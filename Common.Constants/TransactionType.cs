@@ -9,5 +9,6 @@ namespace Common.Constants
         CashOutWithCrossBank,
         DomesticFundTransferToWallet,
         WithdrawalAtATM,
+        R2P,
     }
 }

@@ -25,5 +25,8 @@ namespace Common.DbPropertyLayer
         public string TransactionAmount { get; set; }
         public string TransactionReference { get; set; }
         public string ValidationMessage { get; set; }
+        public string InsertionMessage { get; set; }
+        public long? QROrderId { get; set; }
+        public DateTime UpdateDate { get; set; }
     }
 }

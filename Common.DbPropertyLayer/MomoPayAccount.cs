@@ -11,5 +11,7 @@ namespace Common.DbPropertyLayer
         public bool IsDelivery { get; set; }
         public bool IsLogisticFees { get; set; }
         public bool IsMaster { get; set; }
+        public string APIUserId { get; set; }
+        public string APIUserPassword { get; set; }
     }
 }

@@ -29,5 +29,8 @@ namespace Common.DbPropertyLayer
         public DateTime? CreationDate { get; set; }
         public string FBToken { get; set; }
         public string Lang { get; set; }
+        public string ApiAuthToken { get; set; }
+        public DateTime? ApiAuthTokenExpireTime { get; set; }
+        public string SecureHashKey { get; set; }
     }
 }

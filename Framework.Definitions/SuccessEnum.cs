@@ -22,5 +22,6 @@ namespace Framework.Definitions
         Post = Success,
         Valid = Success,
         TRUE,
+        Upgradation,
     }
 }

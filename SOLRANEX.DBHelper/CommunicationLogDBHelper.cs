@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Common.DbPropertyLayer;
 using Common.Message.CommnuicationLogMessages;
@@ -18,5 +19,14 @@ namespace SOLRANEX.DBHelper
                 "\"InternalResponseDateTime\" AS \"InternalResponseLogDateTime\", \"ExternalRequestDateTime\" AS \"ExternalRequestLogDateTime\", " +
                 "\"ExternalResponseDateTime\" AS \"ExternalResponseLogDateTime\", count(*) OVER () AS \"TotalCount\" FROM \"CommunicationLog\" ORDER BY \"Id\" DESC");
         }
+        /// <summary>
+        /// Whether a request of the terminal with the same request date and time was logged before
+        /// </summary>
+        public static bool CheckRequestReplay(decimal terminalId, string requestDateTime)
+        {
+            return DataAccess.QueryFirst<bool>("SELECT EXISTS (SELECT 1 FROM \"CommunicationLog\" l JOIN \"Terminal\" t ON t.\"NodeId\" = l.\"TerminalNodeId\" " +
+                "WHERE t.\"TerminalId\" = @terminalId AND l.\"RequestDateTime\" = @requestDateTime)", new { terminalId, requestDateTime });
+        }
+
     }
 }

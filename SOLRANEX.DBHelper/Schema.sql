@@ -738,7 +738,10 @@ CREATE TABLE IF NOT EXISTS "BulkR2PDetails" (
     "TipsEnabled" text,
     "TransactionAmount" text,
     "TransactionReference" text,
-    "ValidationMessage" text
+    "ValidationMessage" text,
+    "InsertionMessage" text,
+    "QROrderId" bigint,
+    "UpdateDate" timestamp NOT NULL DEFAULT now()
 );
 ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
 ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "BillNumber" text;
@@ -759,6 +762,9 @@ ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "TipsEnabled" text;
 ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "TransactionAmount" text;
 ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "TransactionReference" text;
 ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "ValidationMessage" text;
+ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "InsertionMessage" text;
+ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "QROrderId" bigint;
+ALTER TABLE "BulkR2PDetails" ADD COLUMN IF NOT EXISTS "UpdateDate" timestamp NOT NULL DEFAULT now();
 
 CREATE TABLE IF NOT EXISTS "BulkR2PMaster" (
     "CreateDate" timestamp NOT NULL DEFAULT now(),
@@ -871,6 +877,12 @@ ALTER TABLE "BulkTerminalMaster" ADD COLUMN IF NOT EXISTS "Status" integer;
 ALTER TABLE "BulkTerminalMaster" ADD COLUMN IF NOT EXISTS "TerminalCount" integer NOT NULL DEFAULT 0;
 ALTER TABLE "BulkTerminalMaster" ADD COLUMN IF NOT EXISTS "UpdateDate" timestamp;
 ALTER TABLE "BulkTerminalMaster" ADD COLUMN IF NOT EXISTS "UserId" integer;
+
+CREATE TABLE IF NOT EXISTS "Channel" (
+    "SecretKey" text,
+    "Id" bigserial PRIMARY KEY
+);
+ALTER TABLE "Channel" ADD COLUMN IF NOT EXISTS "SecretKey" text;
 
 CREATE TABLE IF NOT EXISTS "CommunicationLog" (
     "Id" bigserial PRIMARY KEY,
@@ -1862,13 +1874,52 @@ CREATE TABLE IF NOT EXISTS "MomoPayAccount" (
     "IsCommission" boolean NOT NULL DEFAULT false,
     "IsDelivery" boolean NOT NULL DEFAULT false,
     "IsLogisticFees" boolean NOT NULL DEFAULT false,
-    "IsMaster" boolean NOT NULL DEFAULT false
+    "IsMaster" boolean NOT NULL DEFAULT false,
+    "APIUserId" text,
+    "APIUserPassword" text
 );
 ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "EnableMomoQRGenerator" boolean NOT NULL DEFAULT false;
 ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "IsCommission" boolean NOT NULL DEFAULT false;
 ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "IsDelivery" boolean NOT NULL DEFAULT false;
 ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "IsLogisticFees" boolean NOT NULL DEFAULT false;
 ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "IsMaster" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "APIUserId" text;
+ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "APIUserPassword" text;
+
+CREATE TABLE IF NOT EXISTS "MomoPayCallBackRequest" (
+    "Id" bigserial PRIMARY KEY,
+    "CallBackStatus" integer NOT NULL DEFAULT 0,
+    "CallBackType" integer NOT NULL DEFAULT 0,
+    "HostRefId" integer NOT NULL DEFAULT 0,
+    "IdGuid" uuid,
+    "MerchantReference" text,
+    "MerchantRefId" integer NOT NULL DEFAULT 0,
+    "MobileNumber" text,
+    "MomoPayApiPassword" text,
+    "MomoPayApiUser" text,
+    "MomoPaySubMerchantsData" text,
+    "RequestStr" text,
+    "TerminalNodeId" bigint NOT NULL DEFAULT 0
+);
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "CallBackStatus" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "CallBackType" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "HostRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "IdGuid" uuid;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "MerchantReference" text;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "MobileNumber" text;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "MomoPayApiPassword" text;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "MomoPayApiUser" text;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "MomoPaySubMerchantsData" text;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "RequestStr" text;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "TerminalNodeId" bigint NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "MomoPaySubMerchantData" (
+    "MerchantId" text,
+    "TerminalId" text
+);
+ALTER TABLE "MomoPaySubMerchantData" ADD COLUMN IF NOT EXISTS "MerchantId" text;
+ALTER TABLE "MomoPaySubMerchantData" ADD COLUMN IF NOT EXISTS "TerminalId" text;
 
 CREATE TABLE IF NOT EXISTS "NotificationObject" (
     "BankName" text,
@@ -1950,20 +2001,28 @@ CREATE TABLE IF NOT EXISTS "QROrder" (
     "MerchantRefId" integer,
     "OrderId" text,
     "OrderSource" integer NOT NULL DEFAULT 0,
-    "PWMSTxnId" bigint NOT NULL DEFAULT 0,
+    "PWMSTxnId" bigint,
     "TerminalNodeId" bigint NOT NULL DEFAULT 0,
     "TransactionId" bigint NOT NULL DEFAULT 0,
-    "Validity" bigint NOT NULL DEFAULT 0
+    "Validity" bigint NOT NULL DEFAULT 0,
+    "BillNumber" text,
+    "mVisaOrderId" bigint,
+    "ReqTerminalNodeId" integer NOT NULL DEFAULT 0,
+    "TransactionReference" text
 );
 ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "AdditionalDataField" text;
 ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "MerchantReference" text;
 ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer;
 ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "OrderId" text;
 ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "OrderSource" integer NOT NULL DEFAULT 0;
-ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "PWMSTxnId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "PWMSTxnId" bigint;
 ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "TerminalNodeId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "TransactionId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "Validity" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "BillNumber" text;
+ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "mVisaOrderId" bigint;
+ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "ReqTerminalNodeId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "TransactionReference" text;
 
 CREATE TABLE IF NOT EXISTS "QuestionsAnswerForSurvey" (
     "Id" bigserial PRIMARY KEY,
@@ -2353,6 +2412,51 @@ ALTER TABLE "TerminalType" ADD COLUMN IF NOT EXISTS "TypeName" text;
 ALTER TABLE "TerminalType" ADD COLUMN IF NOT EXISTS "InvetoryAllowed" boolean NOT NULL DEFAULT false;
 ALTER TABLE "TerminalType" ADD COLUMN IF NOT EXISTS "TerminalTemplate_Id" integer;
 
+CREATE TABLE IF NOT EXISTS "ThreeDSTrxn" (
+    "AccessCode" text,
+    "Amount" numeric,
+    "CardType" text,
+    "Command" text,
+    "Currency" integer NOT NULL DEFAULT 0,
+    "Gateway" text,
+    "GatewayType" text,
+    "Is3ds2" text,
+    "Lang" text,
+    "MerchantAccount" text,
+    "MerchantName" text,
+    "MerchTxnRef" text,
+    "OrderInfo" text,
+    "PaymentServerURL" text,
+    "ResponseURL" text,
+    "ReturnURL" text,
+    "SecureHash" text,
+    "SecureHashType" text,
+    "ThreeDSId" text,
+    "ThreeDSXID" text,
+    "Version" text
+);
+ALTER TABLE "ThreeDSTrxn" ADD COLUMN IF NOT EXISTS "AccessCode" text;
+ALTER TABLE "ThreeDSTrxn" ADD COLUMN IF NOT EXISTS "Amount" numeric;
+ALTER TABLE "ThreeDSTrxn" ADD COLUMN IF NOT EXISTS "CardType" text;
+ALTER TABLE "ThreeDSTrxn" ADD COLUMN IF NOT EXISTS "Command" text;
+ALTER TABLE "ThreeDSTrxn" ADD COLUMN IF NOT EXISTS "Currency" integer NOT NULL DEFAULT 0;
+ALTER TABLE "ThreeDSTrxn" ADD COLUMN IF NOT EXISTS "Gateway" text;
+ALTER TABLE "ThreeDSTrxn" ADD COLUMN IF NOT EXISTS "GatewayType" text;
+ALTER TABLE "ThreeDSTrxn" ADD COLUMN IF NOT EXISTS "Is3ds2" text;
+ALTER TABLE "ThreeDSTrxn" ADD COLUMN IF NOT EXISTS "Lang" text;
+ALTER TABLE "ThreeDSTrxn" ADD COLUMN IF NOT EXISTS "MerchantAccount" text;
+ALTER TABLE "ThreeDSTrxn" ADD COLUMN IF NOT EXISTS "MerchantName" text;
+ALTER TABLE "ThreeDSTrxn" ADD COLUMN IF NOT EXISTS "MerchTxnRef" text;
+ALTER TABLE "ThreeDSTrxn" ADD COLUMN IF NOT EXISTS "OrderInfo" text;
+ALTER TABLE "ThreeDSTrxn" ADD COLUMN IF NOT EXISTS "PaymentServerURL" text;
+ALTER TABLE "ThreeDSTrxn" ADD COLUMN IF NOT EXISTS "ResponseURL" text;
+ALTER TABLE "ThreeDSTrxn" ADD COLUMN IF NOT EXISTS "ReturnURL" text;
+ALTER TABLE "ThreeDSTrxn" ADD COLUMN IF NOT EXISTS "SecureHash" text;
+ALTER TABLE "ThreeDSTrxn" ADD COLUMN IF NOT EXISTS "SecureHashType" text;
+ALTER TABLE "ThreeDSTrxn" ADD COLUMN IF NOT EXISTS "ThreeDSId" text;
+ALTER TABLE "ThreeDSTrxn" ADD COLUMN IF NOT EXISTS "ThreeDSXID" text;
+ALTER TABLE "ThreeDSTrxn" ADD COLUMN IF NOT EXISTS "Version" text;
+
 CREATE TABLE IF NOT EXISTS "TokenizationAccount" (
     "ApiKey" text,
     "Id" serial PRIMARY KEY,
@@ -2667,7 +2771,10 @@ CREATE TABLE IF NOT EXISTS "UserProfile" (
     "IsDeleted" boolean NOT NULL DEFAULT false,
     "CreationDate" timestamp,
     "FBToken" text,
-    "Lang" text
+    "Lang" text,
+    "ApiAuthToken" text,
+    "ApiAuthTokenExpireTime" timestamp,
+    "SecureHashKey" text
 );
 ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
 ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "CreatedByUserName" text;
@@ -2692,6 +2799,9 @@ ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "IsDeleted" boolean NOT NULL 
 ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp;
 ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "FBToken" text;
 ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "Lang" text;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "ApiAuthToken" text;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "ApiAuthTokenExpireTime" timestamp;
+ALTER TABLE "UserProfile" ADD COLUMN IF NOT EXISTS "SecureHashKey" text;
 
 CREATE TABLE IF NOT EXISTS "UserProfileSurveysAnswer" (
     "Id" bigserial PRIMARY KEY,
@@ -2790,6 +2900,20 @@ ALTER TABLE "mVisaAccount" ADD COLUMN IF NOT EXISTS "IsTemp" boolean NOT NULL DE
 ALTER TABLE "mVisaAccount" ADD COLUMN IF NOT EXISTS "mVisaRange" integer NOT NULL DEFAULT 0;
 ALTER TABLE "mVisaAccount" ADD COLUMN IF NOT EXISTS "mVisaSequence" integer NOT NULL DEFAULT 0;
 ALTER TABLE "mVisaAccount" ADD COLUMN IF NOT EXISTS "LastUpdateDateTime" timestamp;
+
+CREATE TABLE IF NOT EXISTS "mVisaOrder" (
+    "Id" bigserial PRIMARY KEY,
+    "Amount" numeric,
+    "Date" timestamp NOT NULL DEFAULT now(),
+    "OrderId" text,
+    "Status" integer NOT NULL DEFAULT 0,
+    "TerminalNodeId" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "mVisaOrder" ADD COLUMN IF NOT EXISTS "Amount" numeric;
+ALTER TABLE "mVisaOrder" ADD COLUMN IF NOT EXISTS "Date" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "mVisaOrder" ADD COLUMN IF NOT EXISTS "OrderId" text;
+ALTER TABLE "mVisaOrder" ADD COLUMN IF NOT EXISTS "Status" integer NOT NULL DEFAULT 0;
+ALTER TABLE "mVisaOrder" ADD COLUMN IF NOT EXISTS "TerminalNodeId" integer NOT NULL DEFAULT 0;
 
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "MessageType" integer NOT NULL DEFAULT 0;
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "AdditionalExternalRequest" text;

@@ -33,6 +33,15 @@ namespace SOLRANEX.DBHelper
         {
             DataAccess.Execute("DELETE FROM \"TerminalMerchant\" WHERE \"MerchantRefId\" = @merchantRefId", new { merchantRefId });
         }
+        /// <summary>
+        /// Whether the terminal (by its terminal id) is one of the master merchant's (by its merchant id) in the bank
+        /// </summary>
+        public static bool MomoPayValidateMerchantWithMasterMerchant(long masterMerchantId, long terminalId, long bankId)
+        {
+            return DataAccess.QueryFirst<bool>("SELECT EXISTS (SELECT 1 FROM \"TerminalMerchant\" tm JOIN \"Terminal\" t ON t.\"NodeId\" = tm.\"NodeId\" " +
+                "JOIN \"Merchant\" m ON m.\"MerchantRefId\" = tm.\"MerchantRefId\" WHERE t.\"TerminalId\" = @terminalId AND m.\"MerchantId\" = @masterMerchantId AND m.\"BankId\" = @bankId)",
+                new { masterMerchantId, terminalId, bankId });
+        }
 
     }
 }

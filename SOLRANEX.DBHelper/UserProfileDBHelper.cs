@@ -108,6 +108,32 @@ namespace SOLRANEX.DBHelper
         {
             DataAccess.Execute("UPDATE \"UserProfile\" SET \"IsDeleted\" = true WHERE \"MerchantRefId\" = @merchantRefId", new { merchantRefId });
         }
+        public static string GetSecureHashKeyByUserId(int userId)
+        {
+            return DataAccess.QueryFirst<string>("SELECT \"SecureHashKey\" FROM \"UserProfile\" WHERE \"UserId\" = @userId", new { userId });
+        }
+
+        /// <summary>
+        /// The user signed in to the API with the token
+        /// </summary>
+        public static UserProfile GetUserProfileByApiAuthToken(string authHeader)
+        {
+            return DataAccess.QueryFirst<UserProfile>("SELECT * FROM \"UserProfile\" WHERE \"ApiAuthToken\" = @authHeader", new { authHeader });
+        }
+
+        public static bool IsUserApiTokenExpired(int userId, DateTime now)
+        {
+            return DataAccess.QueryFirst<bool>("SELECT COALESCE(\"ApiAuthTokenExpireTime\" < @now, true) FROM \"UserProfile\" WHERE \"UserId\" = @userId", new { userId, now });
+        }
+
+        /// <summary>
+        /// Keeps the user's API token, its expiry and secret key; without a token the user is signed out of the API
+        /// </summary>
+        public static void UserApiLogin(int userId, string authHeader = null, DateTime? authTokenExpireTime = null, string secretKey = null)
+        {
+            DataAccess.Execute("UPDATE \"UserProfile\" SET \"ApiAuthToken\" = @authHeader, \"ApiAuthTokenExpireTime\" = @authTokenExpireTime, " +
+                "\"SecureHashKey\" = COALESCE(@secretKey, \"SecureHashKey\") WHERE \"UserId\" = @userId", new { userId, authHeader, authTokenExpireTime, secretKey });
+        }
 
     }
 }

@@ -18,6 +18,14 @@ namespace SOLRANEX.Utilities
             return amountInPiasters.GetValueOrDefault() / (decimal)Math.Pow(10, decimalFraction);
         }
 
+        /// <summary>
+        /// The amount as an outside API takes it: two decimals, invariant
+        /// </summary>
+        public static string ToString(decimal amount)
+        {
+            return FormatAmount(amount);
+        }
+
         public static string FormatAmount(decimal amount, int precision = 2)
         {
             return amount.ToString("F" + precision, CultureInfo.InvariantCulture);

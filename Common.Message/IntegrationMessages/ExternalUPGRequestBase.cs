@@ -5,5 +5,6 @@ namespace Common.Message.IntegrationMessages
 {
     public class ExternalUPGRequestBase
     {
+        public string ServiceURl { get; set; }
     }
 }

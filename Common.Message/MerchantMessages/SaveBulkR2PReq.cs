@@ -6,5 +6,6 @@ namespace Common.Message.MerchantMessages
 {
     public class SaveBulkR2PReq : TransformRequestBase
     {
+        public long BulkR2PMasterId { get; set; }
     }
 }

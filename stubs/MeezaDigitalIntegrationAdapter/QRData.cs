@@ -38,11 +38,27 @@ namespace MeezaDigitalIntegrationAdapter.QRParser
     public class AdditionalDataFieldTemplate
     {
         public string StoreLabel { get; set; }
+        public string BillNumber { get; set; }
+        public string CustomerLabel { get; set; }
+        public string PurposeOfTransaction { get; set; }
+        public string ReferenceLabel { get; set; }
+        public string TerminalLabel { get; set; }
     }
 
     public class AdditionalData
     {
         public long? BranchID { get; set; }
+    }
+
+    public class ILVItem
+    {
+        public string Tag { get; set; }
+        public string Value { get; set; }
+
+        public override string ToString()
+        {
+            return Tag + Value.Length.ToString("D2") + Value;
+        }
     }
 
     public static class QRConstants

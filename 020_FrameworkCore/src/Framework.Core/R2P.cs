@@ -102,7 +102,7 @@ namespace Framework.Core
                 var externalRequestReference = Guid.NewGuid();
                 var addAdditionalConfiguration = new MOMOPayConfigurations
                 {
-                    TransactionType = MOMOPayTransactionType.Refund,
+                    TransactionType = MOMOPayConstants.MOMOPayTransactionType.Refund,
                     RequestReferenceId = externalRequestReference.ToString()
                 };
 

@@ -50,7 +50,7 @@ namespace Common.Message.Framework.core
         public string Lat { get; set; }
         public long? MasterPathAccountId { get; set; }
         public string MerchantAcqIdForSupportServices { get; set; }
-        public decimal? MerchantIdForSupportServices { get; set; }
+        public decimal MerchantIdForSupportServices { get; set; }
         public string MerchantName { get; set; }
         public int MerchantRefIdForSupportServices { get; set; }
         public string MerchantSecureKey { get; set; }

@@ -4,7 +4,6 @@ using Common.Message.MerchantMessages;
 using Framework.Definitions.Transform;
 using Framework.Core;
 using SOLRANEX.DBHelper;
-using SOLRANEX.Definitions;
 
 using Common.DbPropertyLayer;
 using Framework.Manager;
@@ -13,7 +12,6 @@ using SOLRANEX.Security;
 using Common.Constants;
 using Framework.Definitions;
 
-using Common.Utility;
 
 namespace SOLRANEX.MerchantManagement
 {

@@ -2,7 +2,6 @@ using Common.Constants;
 using Common.Exceptions;
 using Common.Message.CubeMessages;
 using Common.Message.IntegrationMessages;
-using Framework.Interfaces.Message;
 using Framework.Manager;
 using KellermanSoftware.CompareNetObjects;
 using SOLRANEX.Adapters;

@@ -5,7 +5,6 @@ using Framework.Manager;
 using Framework.Definitions;
 using Common.Message;
 using MeezaDigitalIntegrationAdapter.QRParser;
-using SOLRANEX.Utilities.Logging;
 using System.Web;
 
 namespace Framework.Core

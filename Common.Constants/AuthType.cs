@@ -1,0 +1,10 @@
+namespace Common.Constants
+{
+    public enum AuthType
+    {
+        ApiToken,
+        APIToken,
+        MerchanntSecretKey,
+        PublicToken,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Common.Constants
+{
+    public enum ThreeDSServerCommunicatorActions
+    {
+        Create3DSTransaction,
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.DbPropertyLayer
+{
+    public class MomoPaySubMerchantData
+    {
+        public string MerchantId { get; set; }
+        public string TerminalId { get; set; }
+    }
+}

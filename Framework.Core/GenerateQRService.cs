@@ -1,0 +1,8 @@
+using Common.Message.CubeMessages.PayLink;
+
+namespace Framework.Core
+{
+    public class GenerateQRService : GenerateQR<GenerateQRReq, GenerateQRRes>
+    {
+    }
+}
