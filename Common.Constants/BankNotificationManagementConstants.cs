@@ -16,5 +16,6 @@ namespace Common.Constants
         public const string VoidRefund = "VoidRefund";
         public const string LoginUser = "LoginUser";
         public const string ResetPassword = "ResetPassword";
+        public const string SendReceipt = "SendReceipt";
     }
 }

@@ -20,5 +20,10 @@ namespace Common.Constants
         Saving,
         Stopped,
         Validated,
+        Deleting,
+        Error,
+        FinishedError,
+        FinishedSuccessfully,
+        UploadedCompleted,
     }
 }

@@ -23,5 +23,7 @@ namespace Common.Constants
         public const string TerminalRelatedToOneMerchant = "TerminalRelatedToOneMerchant";
         public const string TokenizationResponseError = "TokenizationResponseError";
         public const string UpdateMerchantAtTahweelError = "UpdateMerchantAtTahweelError";
+        public const string InvalidRequest = "InvalidRequest";
+        public const string InvalidUserName = "InvalidUserName";
     }
 }

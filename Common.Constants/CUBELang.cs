@@ -13,5 +13,7 @@ namespace Common.Constants
         AR = Arabic,
         ARABIC,
         ENGLISH,
+        ar_eg,
+        en_us,
     }
 }

@@ -105,6 +105,7 @@ namespace Common.Constants
         public const string IsUseSignalR = "IsUseSignalR";
         public const string PushNotificationServiceUrl = "PushNotificationServiceUrl";
         public const string BraroniaTokenizationServiceUrl = "BraroniaTokenizationServiceUrl";
+        public const string TokenizationServiceUrl = "TokenizationServiceUrl";
         public const string EnableMultiRefundTransactionPerBank = "EnableMultiRefundTransactionPerBank";
         public const string PayInterfaceServiceUrl = "PayInterfaceServiceUrl";
         public const string IsValidityEnabled = "IsValidityEnabled";
@@ -123,5 +124,16 @@ namespace Common.Constants
         public const string ThreadCountBulkRefundValidation = "ThreadCountBulkRefundValidation";
         public const string IsCheckMobileSDK = "IsCheckMobileSDK";
         public const string TokenExpirationTimeLimit = "TokenExpirationTimeLimit";
+        public const string DCCHostId = "DCCHostId";
+        public const string EnableRefundConvFeesWithmVisaRefund = "EnableRefundConvFeesWithmVisaRefund";
+        public const string EnableRefundConvFeesWithNPSRefund = "EnableRefundConvFeesWithNPSRefund";
+        public const string EnableRefundConvFeesWithTahweelRefund = "EnableRefundConvFeesWithTahweelRefund";
+        public const string EnableRefundConvFeesWithVisaOrMasterCardRefund = "EnableRefundConvFeesWithVisaOrMasterCardRefund";
+        public const string EnableRefundWithConvFees = "EnableRefundWithConvFees";
+        public const string IsEnableOfflineRefundNPS = "IsEnableOfflineRefundNPS";
+        public const string OrderPaymentBodyEmailTemplate = "OrderPaymentBodyEmailTemplate";
+        public const string OrderPaymentSubjectEmailTemplate = "OrderPaymentSubjectEmailTemplate";
+        public const string SendOrderNotificationToMerchant = "SendOrderNotificationToMerchant";
+        public const string TokenizationEnabled = "TokenizationEnabled";
     }
 }

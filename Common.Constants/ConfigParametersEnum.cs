@@ -10,5 +10,6 @@ namespace Common.Constants
         Currency,
         TerminalModel,
         TerminalType,
+        IsAutoBatch,
     }
 }

@@ -21,5 +21,7 @@ namespace Common.Constants
         Standard,
         Prod,
         Test,
+        DEVELOPMENT,
+        DevEnv,
     }
 }

@@ -5,5 +5,6 @@ namespace Common.Constants
     /// </summary>
     public static class GlobalConstants
     {
+        public const char Semicolon = ';';
     }
 }

@@ -9,6 +9,7 @@ namespace Common.Constants
 
         // the fields of a request's secure hash
         public const string MerchantId = "MerchantId";
+        public const string OrderId = "OrderId";
         public const string TerminalId = "TerminalId";
         public const string TxnDateTime = "TxnDateTime";
     }

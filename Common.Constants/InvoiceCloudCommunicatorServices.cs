@@ -21,5 +21,12 @@ namespace Common.Constants
         OrderPaymentsSearch,
         OrdersSearch,
         ResendNotification,
+        ConfirmPaymentOrder,
+        ConfirmPaymentOrderRevert,
+        FetchInvoiceEx,
+        NotifyInvoice,
+        OrderStatusInqEx,
+        UpdatePaymentOrderStatus,
+        VoidInvoicePayment,
     }
 }

@@ -43,7 +43,17 @@ namespace Common.Constants
             PURCHASE,
             VOID,
             CeateCheckoutSession,
-            MANUALPAY
+            MANUALPAY,
+            Auth,
+            AuthCapture,
+            Verify,
+            Authorization,
+            NormalRefund,
+            PartialRefund
         }
+
+        public const string MerchantNotAllowedAuthCapture = "MerchantNotAllowedAuthCapture";
+        public const string MerchantNotAllowedPurchase = "MerchantNotAllowedPurchase";
+        public const string MPGSTransactionNotFound = "MPGSTransactionNotFound";
     }
 }

@@ -20,5 +20,19 @@ namespace Common.Constants
         public const int MT610 = 610;
         public const int MT700 = 700;
         public const int MT220 = 220;
+        public const string MT0100 = "0100";
+        public const string MT0200 = "0200";
+        public const string MT0220 = "0220";
+        public const string MT0400 = "0400";
+        public const string MT0904 = "0904";
+        public const string MT1100 = "1100";
+        public const string MT1200 = "1200";
+        public const string MT1220 = "1220";
+        public const string MT1400 = "1400";
+        public const string MT1420 = "1420";
+        /// <summary>
+        /// The mVisa P2M reversal (advice) request, message type 0420
+        /// </summary>
+        public const int mVisaP2MReversalRequest = 420;
     }
 }

@@ -8,5 +8,20 @@ namespace Common.Constants
         public const string MessaageTemplate = "<SubmitSMSRequest><AccountId>{0}</AccountId><Password>{1}</Password><SecureHash>{2}</SecureHash><SMSList><SenderName>{3}</SenderName><ReceiverMSISDN>{4}</ReceiverMSISDN><SMSText>{5}</SMSText></SMSList></SubmitSMSRequest>";
         public const string MiGSURLFormat = "MiGSURLFormat";
         public const string SuccessActionCode = "SuccessActionCode";
+        public const string AMT = "AMT";
+        public const string BN = "BN";
+        public const string CRD = "CRD";
+        public const string CUR = "CUR";
+        public const string DT = "DT";
+        public const string MerchantNotAllowedFor3DS = "MerchantNotAllowedFor3DS";
+        public const string MID = "MID";
+        public const string MN = "MN";
+        public const string MTID = "MTID";
+        public const string refundPC = "refundPC";
+        public const string RL = "RL";
+        public const string RN = "RN";
+        public const string saleCapture = "saleCapture";
+        public const string voidPC = "voidPC";
+        public const string VoidsaleAuth = "VoidsaleAuth";
     }
 }

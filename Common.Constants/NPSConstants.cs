@@ -6,5 +6,6 @@ namespace Common.Constants
         /// The host id of the NPS host in the hosts table
         /// </summary>
         public const int NPSHostId = 6;
+        public const string UcafMessage = "UcafMessage";
     }
 }

@@ -8,5 +8,16 @@ namespace Common.Constants
         Refund_Received,
         Refund_Request,
         Request_Money,
+        AuthMVisaMerchantCredit,
+        AuthMVisaMerchantDebit,
+        MERCHANT_APPRVOED_REFUNDED,
+        mVisaRefundConsumer,
+        mVisaReversalConsumer,
+        P2M_Refund,
+        RefundSaleResMessage,
+        TRANSACTION_AUTHORISATION,
+        TRANSACTION_AUTHORISATION_REFUND,
+        TransactionReceivedMessage,
+        TransactionSentMessage,
     }
 }

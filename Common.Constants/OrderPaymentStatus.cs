@@ -8,5 +8,7 @@ namespace Common.Constants
         Open = 1,
         Paid = 2,
         TimedOut = 4,
+        InProgress,
+        New,
     }
 }

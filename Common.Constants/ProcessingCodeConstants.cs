@@ -18,5 +18,23 @@ namespace Common.Constants
         public const int PC7 = 7;
         public const int PC8 = 8;
         public const int PC9 = 9;
+        public const string PC000000 = "PC000000";
+        public const string PC002000 = "PC002000";
+        public const string PC020000 = "PC020000";
+        public const string PC170000 = "PC170000";
+        public const string PC200000 = "PC200000";
+        public const string PC200100 = "PC200100";
+        public const string PC200200 = "PC200200";
+        public const string PC200300 = "PC200300";
+        public const string PC220000 = "PC220000";
+        public const string PC280000 = "PC280000";
+        public const string PC310000 = "PC310000";
+        public const string PC340000 = "PC340000";
+        public const string PC510000 = "PC510000";
+        public const string PC700000 = "PC700000";
+        public const string PC920000 = "PC920000";
+        public const string PC960000 = "PC960000";
+        public const string PC970000 = "PC970000";
+        public const string PC990000 = "PC990000";
     }
 }

@@ -4,6 +4,9 @@ namespace Common.Constants
     {
         public enum TrasnactionType
         {
+            None,
+            Balance,
+            Refund
         }
     }
 }

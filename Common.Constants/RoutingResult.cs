@@ -5,5 +5,8 @@ namespace Common.Constants
         InvalidResponse,
         TIME_OUT,
         Success,
+        HostTimeUnsatisfy,
+        UnableToReceiveResponse,
+        UnableToSendRequest,
     }
 }

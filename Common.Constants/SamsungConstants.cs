@@ -4,6 +4,8 @@ namespace Common.Constants
     {
         public enum TrasnactionType
         {
+        None,
+        Refund,
         }
     }
 }

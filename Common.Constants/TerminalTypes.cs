@@ -48,5 +48,6 @@ namespace Common.Constants
         ThirdGeneration,
         APPSTORE,
         ECOMMERCE,
+        Sdk,
     }
 }

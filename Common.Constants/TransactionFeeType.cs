@@ -4,5 +4,7 @@ namespace Common.Constants
     {
         FEES = 1,
         TIP = 2,
+        Fee = FEES,
+        Tips = TIP,
     }
 }

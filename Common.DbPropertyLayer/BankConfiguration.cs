@@ -38,5 +38,11 @@ namespace Common.DbPropertyLayer
         public bool IsMerchantApp { get; set; }
         public bool IsMobileSDK { get; set; }
         public bool VPOSEnabled { get; set; }
+        public bool IgnoreDMCardNotPresent { get; set; }
+        public bool IgnoreDMCardPresent { get; set; }
+        public string NPGECommerceAcquirerCode { get; set; }
+        public string NPSECommerceAcquirerCode { get; set; }
+        public string NPSPOSAcquirerCode { get; set; }
+        public string mVisaAcquirerCode { get; set; }
     }
 }

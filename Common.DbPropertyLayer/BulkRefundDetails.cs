@@ -15,5 +15,7 @@ namespace Common.DbPropertyLayer
         public string SystemReference { get; set; }
         public string TransactionAmount { get; set; }
         public double TotalCount { get; set; }
+        public string ExternalTxnId { get; set; }
+        public DateTime UpdateDate { get; set; }
     }
 }

@@ -8,5 +8,6 @@ namespace Common.DbPropertyLayer
         public string Name { get; set; }
         public long Id { get; set; }
         public string PhoneCode { get; set; }
+        public string Iso { get; set; }
     }
 }

@@ -9,5 +9,6 @@ namespace Common.DbPropertyLayer
         public long Id { get; set; }
         public string Name { get; set; }
         public int DecimalPlace { get; set; }
+        public string DescriptionAr { get; set; }
     }
 }

@@ -50,6 +50,7 @@ namespace Common.DbPropertyLayer
         public long? MasterPathAccountId { get; set; }
         public decimal MerchantId { get; set; }
         public string MerchantName { get; set; }
+        [System.ComponentModel.DataAnnotations.Key]
         public int MerchantRefId { get; set; }
         public string MerchantSecureKey { get; set; }
         public long? mVisaAccountId { get; set; }

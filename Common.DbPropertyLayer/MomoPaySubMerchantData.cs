@@ -7,5 +7,6 @@ namespace Common.DbPropertyLayer
     {
         public string MerchantId { get; set; }
         public string TerminalId { get; set; }
+        public decimal DeliveryAmount { get; set; }
     }
 }

@@ -12,9 +12,9 @@ namespace Common.DbPropertyLayer
         public string OrderId { get; set; }
         public int OrderSource { get; set; }
         public long? PWMSTxnId { get; set; }
-        public long TerminalNodeId { get; set; }
-        public long TransactionId { get; set; }
-        public long Validity { get; set; }
+        public long? TerminalNodeId { get; set; }
+        public long? TransactionId { get; set; }
+        public long? Validity { get; set; }
         public string BillNumber { get; set; }
         public long? mVisaOrderId { get; set; }
         public int ReqTerminalNodeId { get; set; }

@@ -9,6 +9,6 @@ namespace Common.DbPropertyLayer
         public long OriginalTxnId { get; set; }
         public string RefundReason { get; set; }
         public int RefundSource { get; set; }
-        public string RefundUserCreatorId { get; set; }
+        public int? RefundUserCreatorId { get; set; }
     }
 }

@@ -10,6 +10,6 @@ namespace Common.DbPropertyLayer
         public string OperatorId { get; set; }
         public string SecretKey { get; set; }
         public string TokenId { get; set; }
-        public string TokenizationType { get; set; }
+        public int TokenizationType { get; set; }
     }
 }

@@ -16,16 +16,16 @@ namespace Common.DbPropertyLayer
         public long ID { get; set; }
         public string InvoiceNumber { get; set; }
         public long? MerchantBranchId { get; set; }
-        public decimal MerchantId { get; set; }
+        public decimal? MerchantId { get; set; }
         public int? MerchantRefId { get; set; }
         public string Mobile { get; set; }
         public string OrderId { get; set; }
         public long? OriginalTxnId { get; set; }
         public string ReceiptToken { get; set; }
-        public int ResponseCode { get; set; }
+        public int? ResponseCode { get; set; }
         public string STAN { get; set; }
         public decimal TerminalId { get; set; }
-        public long TerminalNodeId { get; set; }
+        public long? TerminalNodeId { get; set; }
         public int TxnTypeId { get; set; }
         public string URN { get; set; }
         public bool IsRefund { get; set; }
@@ -38,5 +38,29 @@ namespace Common.DbPropertyLayer
         public bool IsRefunded { get; set; }
         public int Reported { get; set; }
         public string TahweelSchemeName { get; set; }
+        public int? AcquirerId { get; set; }
+        public string ApplicationId { get; set; }
+        public string ApplicationLabel { get; set; }
+        public string ApplicationName { get; set; }
+        public int BatchNo { get; set; }
+        public string CardNo { get; set; }
+        public long DCCTxnId { get; set; }
+        public int? FeeAmount { get; set; }
+        public int? HostRefId { get; set; }
+        public string InstallCampaign { get; set; }
+        public string InvoiceReference1 { get; set; }
+        public string InvoiceReference2 { get; set; }
+        public string InvoiceReference3 { get; set; }
+        public bool? IsOfflinePinValid { get; set; }
+        public bool? IsOnlinePinValid { get; set; }
+        public double Lat { get; set; }
+        public double Lng { get; set; }
+        public string MerchantName { get; set; }
+        public string PosConditionCode { get; set; }
+        public decimal? RRN { get; set; }
+        public int? TipAmount { get; set; }
+        public decimal TotalAmountRefunded { get; set; }
+        public int TransactionMethodId { get; set; }
+        public long? SettlementId { get; set; }
     }
 }

@@ -9,5 +9,6 @@ namespace Common.DbPropertyLayer
         public long BankId { get; set; }
         public string Bin { get; set; }
         public int HostRefId { get; set; }
+        public int? HostId { get; set; }
     }
 }

@@ -11,5 +11,6 @@ namespace Common.DbPropertyLayer
         public int? DTFTxnActionCode { get; set; }
         public string MessageTypeID { get; set; }
         public string ProcessingCode { get; set; }
+        public int TransactionChannel { get; set; }
     }
 }

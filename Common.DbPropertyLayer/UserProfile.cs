@@ -12,6 +12,7 @@ namespace Common.DbPropertyLayer
         public long? BankId { get; set; }
         public string CurrentSessionId { get; set; }
         public DateTime? LastActivityDate { get; set; }
+        [System.ComponentModel.DataAnnotations.Key]
         public int UserId { get; set; }
         public string UserName { get; set; }
         public string UserType { get; set; }

@@ -11,5 +11,6 @@ namespace Common.DbPropertyLayer
         public string OrderId { get; set; }
         public int Status { get; set; }
         public int TerminalNodeId { get; set; }
+        public long? mVisaTransactionId { get; set; }
     }
 }

@@ -1,4 +1,5 @@
 using System.Linq;
+using Common.Constants;
 using SOLRANEX.DBHelper;
 using SOLRANEX.HostsCommunicatorEngine;
 
@@ -40,6 +41,12 @@ namespace Framework.Core
             factory.HostsList = factory.HostsList.Select(h => factory.GetHost(h.HostID) ?? h).ToList();
             HostsFactory = factory;
             BankFactory = new BankCommunicatorFactory();
+            MiGSHostId = factory.HostsList.Where(h => h.MessageFormat == MessageFormat.MiGS).Select(h => h.HostID).FirstOrDefault();
         }
+
+        /// <summary>
+        /// The MiGS host, where a card sale goes when its own host cannot be reached; 0 when there is none
+        /// </summary>
+        public int MiGSHostId { get; set; }
     }
 }

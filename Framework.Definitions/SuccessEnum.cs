@@ -23,5 +23,8 @@ namespace Framework.Definitions
         Valid = Success,
         TRUE,
         Upgradation,
+        CommunicationError,
+        Exception,
+        PWMSBussinessFault,
     }
 }

@@ -1,3 +1,4 @@
+using Common.Constants;
 using System.Linq;
 using System;
 using System.Collections.Generic;
@@ -45,6 +46,8 @@ namespace Framework.Manager
             MerchantList = DataAccess.Query<Merchant>("SELECT * FROM \"Merchant\"");
             MerchantCategoryCodeList = DataAccess.Query<MerchantCategoryCode>("SELECT * FROM \"MerchantCategoryCode\"");
             TerminalIDsList = DataAccess.Query<decimal>("SELECT \"TerminalId\" FROM \"Terminal\"");
+            BankConfigurationlist = DataAccess.Query<BankConfiguration>("SELECT * FROM \"BankConfiguration\"");
+            TransactionResponseList = DataAccess.Query<TransactionResponse>("SELECT * FROM \"TransactionResponse\"");
         }
 
         public BankConfiguration GetBankConfiguration(long bankId)
@@ -123,8 +126,47 @@ namespace Framework.Manager
                 bookedMerchantIds.Remove(merchantId);
             }
         }
+
         public List<BulkMerchantMaster> BulkMerchantMasterList { get; set; } = new List<BulkMerchantMaster>();
         public List<BulkR2PMaster> BulkR2PMasterList { get; set; } = new List<BulkR2PMaster>();
         public List<BulkRefundMaster> BulkRefundMasterList { get; set; } = new List<BulkRefundMaster>();
+        public List<BankConfiguration> BankConfigurationlist { get; set; }
+        public List<TransactionResponse> TransactionResponseList { get; set; }
+
+        /// <summary>
+        /// The text shown for a host's action code, null when the code is unknown; displayMessage asks for the text
+        /// shown to users (the only text kept)
+        /// </summary>
+        public string GetTransactionResponse(string actionCode, bool displayMessage)
+        {
+            var response = TransactionResponseList.FirstOrDefault(r => r.ActionCode == actionCode);
+            return response == null ? null : response.Description;
+        }
+
+        /// <summary>
+        /// The text of the action code given as a number (0 is "00")
+        /// </summary>
+        public string GetTransactionResponseDescription(int actionCode)
+        {
+            return GetTransactionResponse(actionCode.ToString("00"), true);
+        }
+
+        /// <summary>
+        /// The transaction type of a message type and processing code (TransactionTypes), 0 when none is configured
+        /// </summary>
+        public int WrapTransactionLookup(int messageTypeId, int processingCode, bool isOfflinePinValid, string messageFormat = null)
+        {
+            var transactionType = TransactionTypesList.FirstOrDefault(t => t.MessageTypeID == messageTypeId.ToString("0000") && t.ProcessingCode == processingCode.ToString("000000"));
+            return transactionType != null ? transactionType.TransactionTypeId : 0;
+        }
+
+        /// <summary>
+        /// The display name of the transaction type
+        /// </summary>
+        public string WrapTransactionTypeName(int txnTypeId, CUBELang language)
+        {
+            var transactionType = TransactionTypesList.FirstOrDefault(t => t.TransactionTypeId == txnTypeId);
+            return transactionType == null ? null : transactionType.DisplayName;
+        }
     }
 }

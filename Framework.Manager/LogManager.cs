@@ -1,4 +1,3 @@
-using Framework.Definitions;
 using System;
 using Common.Constants;
 using Common.DbPropertyLayer;
@@ -57,8 +56,8 @@ namespace Framework.Manager
         }
 
         public static long LogCommunicationMessage(string internalRequest, string internalResponse, string externalRequest, string externalResponse,
-            long transactionLogId, long? terminalNodeId, int? merchantRefId, int? messageTypeId, int? messageFormatId, long batchId,
-            string requestDateTime, long communicationLogId, string serviceName = null, string internalRequestDateTime = null, string internalResponseDateTime = null,
+            long transactionLogId, long? terminalNodeId, int? merchantRefId, int? messageTypeId = null, int? messageFormatId = null, long batchId = 0,
+            string requestDateTime = null, long communicationLogId = 0, string serviceName = null, string internalRequestDateTime = null, string internalResponseDateTime = null,
             string externalRequestDateTime = null, string externalResponseDateTime = null, int? pwmsId = null)
         {
             var log = new CommunicationLog
@@ -107,6 +106,48 @@ namespace Framework.Manager
         }
 
         /// <summary>
+        /// The form the mVisa operations use: the external request or response (reqMessage, resMessage) of the
+        /// transaction txnId, its times, and the service (iMD); with parentLogID the parts now given are added to that
+        /// log. The loyalty token addresses, codes, session, message id, device and IMEI have no column and are not kept
+        /// </summary>
+        public static long LogCommunicationMessage(string reqLoyaltyGenerateTokenAddr, string resLoyaltyGenerateTokenAddr, string reqMessage, string resMessage,
+            long txnId, int? terminalNode, int? merchantRefId, int? fromCode, int? toCode, long sessionId, string MsgID, long? parentLogID, string iMD,
+            string deviceID, string imei, string requestDateTime, string responseDateTime)
+        {
+            var log = new CommunicationLog
+            {
+                ExternalRequest = reqMessage,
+                ExternalResponse = resMessage,
+                TransactionLogId = txnId,
+                TerminalNodeId = terminalNode,
+                MerchantRefId = merchantRefId,
+                ServiceName = iMD,
+                ExternalRequestDateTime = requestDateTime,
+                ExternalResponseDateTime = responseDateTime,
+                CreationDate = DateTime.Now
+            };
+            return SaveCommunicationLog(log, parentLogID.GetValueOrDefault());
+        }
+
+        /// <summary>
+        /// The form the NPS refund uses: a new log of the external message (ExternalMessageType) with the merchant,
+        /// terminal node and mode (the message origin) given; ParentId, the log it follows, is kept as its transaction log id
+        /// </summary>
+        public static long LogCommunicationMessage(string ExternalMessageType, long? MerchantId = null, long? TerminalId = null, int? ModeId = null, long? ParentId = null)
+        {
+            var log = new CommunicationLog
+            {
+                ExternalRequest = ExternalMessageType,
+                MerchantRefId = MerchantId.HasValue && MerchantId.Value <= int.MaxValue ? (int?)MerchantId.Value : null,
+                TerminalNodeId = TerminalId,
+                MessageOriginId = ModeId,
+                TransactionLogId = ParentId,
+                CreationDate = DateTime.Now
+            };
+            return SaveCommunicationLog(log, 0);
+        }
+
+        /// <summary>
         /// A new log is inserted; with the id of an earlier one, the parts now given are added to it
         /// </summary>
         private static long SaveCommunicationLog(CommunicationLog log, long communicationLogId)
@@ -122,6 +163,7 @@ namespace Framework.Manager
                 "\"ExternalResponseDateTime\" = COALESCE(@ExternalResponseDateTime, \"ExternalResponseDateTime\") WHERE \"Id\" = @Id", log);
             return communicationLogId;
         }
+
         public static void LogMessage(string message, MessageEventTypes eventType)
         {
             LogMessage(message, eventType.ToString());
@@ -135,6 +177,19 @@ namespace Framework.Manager
         public static void LogMessage(string message, int eventType)
         {
             LogMessage(message, eventType.ToString());
+        }
+
+        public static void LogMessage(string message, SOLRANEXLogSeverity severity)
+        {
+            LogMessage(message, severity.ToString());
+        }
+
+        /// <summary>
+        /// A message of a middleware module (MWModule), with its severity (Severity)
+        /// </summary>
+        public static void LogMessage(string message, int severity, int module)
+        {
+            LogMessage(string.Format("[{0}] {1}", (MWModule)module, message), ((Severity)severity).ToString());
         }
 
         public static void LogMessage(System.Text.StringBuilder serviceLogs, string serviceName)
@@ -163,6 +218,15 @@ namespace Framework.Manager
         {
             System.Threading.Tasks.Task.Run(() => LogCommunicationMessage(url, content, methodName, contentType, communicationFlow, status, transactionTypeId,
                 messageTypeId, cardNumber, terminalId.GetValueOrDefault(), additionalInformation, trackingId, communicationServiceName));
+        }
+
+        /// <summary>
+        /// The form the NPS refund uses: in the background, the external response (ExternalMessageType) is added to the
+        /// log whose id its callers pass as MerchantId
+        /// </summary>
+        public static void LogCommunicationMessageAsync(long MerchantId, string ExternalMessageType)
+        {
+            System.Threading.Tasks.Task.Run(() => SaveCommunicationLog(new CommunicationLog { ExternalResponse = ExternalMessageType }, MerchantId));
         }
 
         public static void LogCommunicationMessageAsync(string encryptedDataOut = null, string encryptedDataIn = null, string communicationKind = null)

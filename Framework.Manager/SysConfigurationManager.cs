@@ -59,6 +59,7 @@ namespace Framework.Manager
         public static void ReloadAllConfParameters()
         {
         }
+
         /// <summary>
         /// Whether the bank allows exceptional merchant discount rates: its IsMDRExceptional parameter
         /// </summary>
@@ -66,6 +67,7 @@ namespace Framework.Manager
         {
             return GetConfParameter(ConfParameterConstants.IsMDRExceptional, bankId);
         }
+
         /// <summary>
         /// Whether the bank allows more than one refund of a transaction: its EnableMultiRefundTransactionPerBank parameter
         /// </summary>
@@ -74,5 +76,12 @@ namespace Framework.Manager
             return GetConfParamBool(ConfParameterConstants.EnableMultiRefundTransactionPerBank, bankId);
         }
 
+        /// <summary>
+        /// The date (yyyyMMdd) of NPS's latest cutover, as the NPS listener keeps it
+        /// </summary>
+        public static ConfParameter GetCutoverNPS()
+        {
+            return GetConfParameter(ConfParameterConstants.CutoverNPSEnvVar);
+        }
     }
 }

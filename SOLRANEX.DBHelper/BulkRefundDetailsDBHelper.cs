@@ -21,5 +21,14 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.Query<BulkRefundDetails>("SELECT *, COUNT(*) OVER () AS \"TotalCount\" FROM \"BulkRefundDetails\" WHERE \"BulkRefundMasterId\" = @BulkRefundMasterId ORDER BY \"RowNum\"", new { requestParameter.BulkRefundMasterId });
         }
+
+        /// <summary>
+        /// The row with the given id, or (id 0) all rows of the upload in file order
+        /// </summary>
+        public static List<BulkRefundDetails> GetBulkRefundDetails(long id, long bulkRefundMasterId)
+        {
+            return DataAccess.Query<BulkRefundDetails>("SELECT * FROM \"BulkRefundDetails\" WHERE (@id > 0 AND \"Id\" = @id) OR (@id = 0 AND \"BulkRefundMasterId\" = @bulkRefundMasterId) ORDER BY \"RowNum\"",
+                new { id, bulkRefundMasterId });
+        }
     }
 }

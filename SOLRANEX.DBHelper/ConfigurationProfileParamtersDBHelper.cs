@@ -1,3 +1,4 @@
+using Common.Constants;
 using Common.DbPropertyLayer;
 using System.Collections.Generic;
 
@@ -22,6 +23,15 @@ namespace SOLRANEX.DBHelper
         public static void SaveConfigurationProfileParamter(ConfigurationProfileParamter parameter)
         {
             DataAccess.Save(parameter, "Id");
+        }
+
+        /// <summary>
+        /// The value the configuration profile gives the parameter of that name, if any
+        /// </summary>
+        public static ConfigurationProfileParamter GetConfigurationProfileParamter(int configurationProfileId, ConfigParametersEnum parameter)
+        {
+            return DataAccess.QueryFirst<ConfigurationProfileParamter>("SELECT v.* FROM \"ConfigurationProfileParamter\" v JOIN \"Parameter\" p ON p.\"Id\" = v.\"ParameterId\" " +
+                "WHERE v.\"ConfigurationProfileId\" = @configurationProfileId AND p.\"Name\" = @name ORDER BY v.\"Id\" LIMIT 1", new { configurationProfileId, name = parameter.ToString() });
         }
     }
 }

@@ -7,9 +7,9 @@ namespace SOLRANEX.DBHelper
     {
         /// <summary>
         /// Counts the (not deleted) terminals asked for:
-        /// AllowedMerchantTerminal, TerminalAssociatedWithAccount: the merchant's terminals (of the type, where given);
-        /// MerchantDigitalQrwithmVisa: the merchant's terminals with mVisa;
-        /// TerminalRelativeDigitalQrwithmVisa: the terminals that use the digital QR terminal (node);
+        /// AllowedMerchantTerminal, TerminalAssociatedWithAccount, Terminal: the merchant's terminals (of the type, where given);
+        /// MerchantDigitalQrwithmVisa, NumberOfTerminalsLinkedTomVisaAccount: the merchant's terminals with mVisa;
+        /// TerminalRelativeDigitalQrwithmVisa, DigitalQRRelatedTerminals, Terminals: the terminals that use the digital QR terminal (node);
         /// GetUpdatedTerminalsCount, GetNotUpdatedTerminalsCount: the template's terminals that have, or have not, taken its configuration
         /// </summary>
         public static EntityCount GetEntityCount(CountEntities entityToCount, long bankId = 0, long templateId = 0, long nodeId = 0, int? merchantRefID = null, long? p5 = null, long? p6 = null, long? p7 = null, int? terminalTypeId = null)
@@ -19,13 +19,17 @@ namespace SOLRANEX.DBHelper
             {
                 case CountEntities.AllowedMerchantTerminal:
                 case CountEntities.TerminalAssociatedWithAccount:
+                case CountEntities.Terminal:
                     where = "EXISTS (SELECT 1 FROM \"TerminalMerchant\" tm WHERE tm.\"NodeId\" = t.\"NodeId\" AND tm.\"MerchantRefId\" = @merchantRefId) " +
                         "AND (@terminalTypeId::int IS NULL OR t.\"TerminalTypeId\" = @terminalTypeId::int)";
                     break;
                 case CountEntities.MerchantDigitalQrwithmVisa:
+                case CountEntities.NumberOfTerminalsLinkedTomVisaAccount:
                     where = "EXISTS (SELECT 1 FROM \"TerminalMerchant\" tm WHERE tm.\"NodeId\" = t.\"NodeId\" AND tm.\"MerchantRefId\" = @merchantRefId) AND t.\"IsMVisa\"";
                     break;
                 case CountEntities.TerminalRelativeDigitalQrwithmVisa:
+                case CountEntities.DigitalQRRelatedTerminals:
+                case CountEntities.Terminals:
                     where = "t.\"DigQRNodeId\" = @nodeId";
                     break;
                 case CountEntities.GetUpdatedTerminalsCount:

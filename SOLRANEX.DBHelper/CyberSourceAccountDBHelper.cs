@@ -12,5 +12,15 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.Query<CyberSourceAccountVM>("SELECT * FROM \"CyberSourceAccount\" WHERE \"MerchantRefId\" = @merchantRefId AND \"BankId\" = @bankId", new { merchantRefId, bankId });
         }
+
+        /// <summary>
+        /// The merchant's CyberSource account at its bank for the host that carries the transaction
+        /// </summary>
+        public static CyberSourceAccountVM GetCyberSourceAccountByMerchantRefIdTxn(int merchantRefId, long bankId, int hostRefId)
+        {
+            return DataAccess.QueryFirst<CyberSourceAccountVM>("SELECT a.*, b.\"HostRefId\" FROM \"CyberSourceAccount\" a JOIN \"BankHost\" b ON b.\"Id\" = a.\"BankHostId\" " +
+                "WHERE a.\"MerchantRefId\" = @merchantRefId AND a.\"BankId\" = @bankId AND b.\"HostRefId\" = @hostRefId AND NOT a.\"IsDeleted\" ORDER BY a.\"Id\" LIMIT 1",
+                new { merchantRefId, bankId, hostRefId });
+        }
     }
 }

@@ -12,5 +12,15 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.Query<MPGSAccountVM>("SELECT * FROM \"MPGSAccount\" WHERE \"MerchantRefId\" = @merchantRefId AND \"BankId\" = @bankId", new { merchantRefId, bankId });
         }
+
+        /// <summary>
+        /// The merchant's MPGS account at its bank for the host that carries the transaction
+        /// </summary>
+        public static MPGSAccountVM GetMPGSAccountByMerchantRefIdTxn(int merchantRefId, long bankId, int hostRefId)
+        {
+            return DataAccess.QueryFirst<MPGSAccountVM>("SELECT a.* FROM \"MPGSAccount\" a JOIN \"BankHost\" b ON b.\"Id\" = a.\"BankHostId\" " +
+                "WHERE a.\"MerchantRefId\" = @merchantRefId AND a.\"BankId\" = @bankId AND b.\"HostRefId\" = @hostRefId AND NOT a.\"IsDeleted\" ORDER BY a.\"Id\" LIMIT 1",
+                new { merchantRefId, bankId, hostRefId });
+        }
     }
 }

@@ -21,5 +21,21 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.Save(qrOrder, "Id");
         }
+
+        /// <summary>
+        /// The QR order paid through the mVisa order with the given id
+        /// </summary>
+        public static QROrder GetQROrderBymVisaOrderId(long mVisaOrderId)
+        {
+            return DataAccess.QueryFirst<QROrder>("SELECT * FROM \"QROrder\" WHERE \"mVisaOrderId\" = @mVisaOrderId ORDER BY \"Id\" DESC LIMIT 1", new { mVisaOrderId });
+        }
+
+        /// <summary>
+        /// The QR order that the transaction with the given id paid
+        /// </summary>
+        public static QROrder GetQROrderByTransactionId(long transactionId)
+        {
+            return DataAccess.QueryFirst<QROrder>("SELECT * FROM \"QROrder\" WHERE \"TransactionId\" = @transactionId ORDER BY \"Id\" DESC LIMIT 1", new { transactionId });
+        }
     }
 }

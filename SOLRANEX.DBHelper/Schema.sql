@@ -360,7 +360,13 @@ CREATE TABLE IF NOT EXISTS "BankConfiguration" (
     "YallaPay" boolean NOT NULL DEFAULT false,
     "IsMerchantApp" boolean NOT NULL DEFAULT false,
     "IsMobileSDK" boolean NOT NULL DEFAULT false,
-    "VPOSEnabled" boolean NOT NULL DEFAULT false
+    "VPOSEnabled" boolean NOT NULL DEFAULT false,
+    "IgnoreDMCardNotPresent" boolean NOT NULL DEFAULT false,
+    "IgnoreDMCardPresent" boolean NOT NULL DEFAULT false,
+    "NPGECommerceAcquirerCode" text,
+    "NPSECommerceAcquirerCode" text,
+    "NPSPOSAcquirerCode" text,
+    "mVisaAcquirerCode" text
 );
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "DigQR_IsmVisa" boolean NOT NULL DEFAULT false;
@@ -394,6 +400,12 @@ ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "YallaPay" boolean NOT 
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "IsMerchantApp" boolean NOT NULL DEFAULT false;
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "IsMobileSDK" boolean NOT NULL DEFAULT false;
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "VPOSEnabled" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "IgnoreDMCardNotPresent" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "IgnoreDMCardPresent" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "NPGECommerceAcquirerCode" text;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "NPSECommerceAcquirerCode" text;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "NPSPOSAcquirerCode" text;
+ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "mVisaAcquirerCode" text;
 
 CREATE TABLE IF NOT EXISTS "BankHost" (
     "Id" serial PRIMARY KEY,
@@ -798,7 +810,9 @@ CREATE TABLE IF NOT EXISTS "BulkRefundDetails" (
     "Status" integer NOT NULL DEFAULT 0,
     "SystemReference" text,
     "TransactionAmount" text,
-    "TotalCount" double precision NOT NULL DEFAULT 0
+    "TotalCount" double precision NOT NULL DEFAULT 0,
+    "ExternalTxnId" text,
+    "UpdateDate" timestamp NOT NULL DEFAULT now()
 );
 ALTER TABLE "BulkRefundDetails" ADD COLUMN IF NOT EXISTS "BulkRefundMasterId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "BulkRefundDetails" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
@@ -809,6 +823,8 @@ ALTER TABLE "BulkRefundDetails" ADD COLUMN IF NOT EXISTS "Status" integer NOT NU
 ALTER TABLE "BulkRefundDetails" ADD COLUMN IF NOT EXISTS "SystemReference" text;
 ALTER TABLE "BulkRefundDetails" ADD COLUMN IF NOT EXISTS "TransactionAmount" text;
 ALTER TABLE "BulkRefundDetails" ADD COLUMN IF NOT EXISTS "TotalCount" double precision NOT NULL DEFAULT 0;
+ALTER TABLE "BulkRefundDetails" ADD COLUMN IF NOT EXISTS "ExternalTxnId" text;
+ALTER TABLE "BulkRefundDetails" ADD COLUMN IF NOT EXISTS "UpdateDate" timestamp NOT NULL DEFAULT now();
 
 CREATE TABLE IF NOT EXISTS "BulkRefundMaster" (
     "BankId" bigint NOT NULL DEFAULT 0,
@@ -977,30 +993,58 @@ ALTER TABLE "ConfigurationProfileParamter" ADD COLUMN IF NOT EXISTS "RowId" inte
 CREATE TABLE IF NOT EXISTS "Country" (
     "Name" text,
     "Id" bigserial PRIMARY KEY,
-    "PhoneCode" text
+    "PhoneCode" text,
+    "Iso" text
 );
 ALTER TABLE "Country" ADD COLUMN IF NOT EXISTS "Name" text;
 ALTER TABLE "Country" ADD COLUMN IF NOT EXISTS "PhoneCode" text;
+ALTER TABLE "Country" ADD COLUMN IF NOT EXISTS "Iso" text;
 
 CREATE TABLE IF NOT EXISTS "Currency" (
     "Describtion" text,
     "Id" bigserial PRIMARY KEY,
     "Name" text,
-    "DecimalPlace" integer NOT NULL DEFAULT 0
+    "DecimalPlace" integer NOT NULL DEFAULT 0,
+    "DescriptionAr" text
 );
 ALTER TABLE "Currency" ADD COLUMN IF NOT EXISTS "Describtion" text;
 ALTER TABLE "Currency" ADD COLUMN IF NOT EXISTS "Name" text;
 ALTER TABLE "Currency" ADD COLUMN IF NOT EXISTS "DecimalPlace" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Currency" ADD COLUMN IF NOT EXISTS "DescriptionAr" text;
 
 CREATE TABLE IF NOT EXISTS "CyberSourceAccount" (
     "Id" serial PRIMARY KEY,
     "MerchantRefId" integer NOT NULL DEFAULT 0,
     "BankId" bigint NOT NULL DEFAULT 0,
-    "BankHostId" integer
+    "BankHostId" integer,
+    "MerchantId" text,
+    "KeyId" text,
+    "SecretKey" text,
+    "APIKey" text,
+    "APIKeyIdentifier" text,
+    "ThirdPartyCertificationNumber" text,
+    "IsDeleted" boolean NOT NULL DEFAULT false
 );
 ALTER TABLE "CyberSourceAccount" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "CyberSourceAccount" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "CyberSourceAccount" ADD COLUMN IF NOT EXISTS "BankHostId" integer;
+ALTER TABLE "CyberSourceAccount" ADD COLUMN IF NOT EXISTS "MerchantId" text;
+ALTER TABLE "CyberSourceAccount" ADD COLUMN IF NOT EXISTS "KeyId" text;
+ALTER TABLE "CyberSourceAccount" ADD COLUMN IF NOT EXISTS "SecretKey" text;
+ALTER TABLE "CyberSourceAccount" ADD COLUMN IF NOT EXISTS "APIKey" text;
+ALTER TABLE "CyberSourceAccount" ADD COLUMN IF NOT EXISTS "APIKeyIdentifier" text;
+ALTER TABLE "CyberSourceAccount" ADD COLUMN IF NOT EXISTS "ThirdPartyCertificationNumber" text;
+ALTER TABLE "CyberSourceAccount" ADD COLUMN IF NOT EXISTS "IsDeleted" boolean NOT NULL DEFAULT false;
+
+CREATE TABLE IF NOT EXISTS "DCCTransaction" (
+    "Id" bigserial PRIMARY KEY,
+    "ExchangeRate" text,
+    "ForeignAmount" text,
+    "ForeignCurrency" text
+);
+ALTER TABLE "DCCTransaction" ADD COLUMN IF NOT EXISTS "ExchangeRate" text;
+ALTER TABLE "DCCTransaction" ADD COLUMN IF NOT EXISTS "ForeignAmount" text;
+ALTER TABLE "DCCTransaction" ADD COLUMN IF NOT EXISTS "ForeignCurrency" text;
 
 CREATE TABLE IF NOT EXISTS "DataTransferFile" (
     "Id" bigserial PRIMARY KEY,
@@ -1031,9 +1075,18 @@ ALTER TABLE "DefinedTable" ADD COLUMN IF NOT EXISTS "Name" text;
 ALTER TABLE "DefinedTable" ADD COLUMN IF NOT EXISTS "ColId" integer;
 
 CREATE TABLE IF NOT EXISTS "EPGAccount" (
-    "Id" serial PRIMARY KEY
+    "Id" serial PRIMARY KEY,
+    "Customer" text,
+    "Password" text,
+    "SSLCertContent" text,
+    "SSLCertPassword" text,
+    "UserName" text
 );
-
+ALTER TABLE "EPGAccount" ADD COLUMN IF NOT EXISTS "Customer" text;
+ALTER TABLE "EPGAccount" ADD COLUMN IF NOT EXISTS "Password" text;
+ALTER TABLE "EPGAccount" ADD COLUMN IF NOT EXISTS "SSLCertContent" text;
+ALTER TABLE "EPGAccount" ADD COLUMN IF NOT EXISTS "SSLCertPassword" text;
+ALTER TABLE "EPGAccount" ADD COLUMN IF NOT EXISTS "UserName" text;
 
 CREATE TABLE IF NOT EXISTS "EntityCount" (
     "Count" integer NOT NULL DEFAULT 0
@@ -1329,11 +1382,35 @@ CREATE TABLE IF NOT EXISTS "MPGSAccount" (
     "Id" serial PRIMARY KEY,
     "MerchantRefId" integer NOT NULL DEFAULT 0,
     "BankId" bigint NOT NULL DEFAULT 0,
-    "BankHostId" integer
+    "BankHostId" integer,
+    "MerchantName" text,
+    "UserName" text,
+    "Password" text,
+    "URL" text,
+    "IsDeleted" boolean NOT NULL DEFAULT false
 );
 ALTER TABLE "MPGSAccount" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "MPGSAccount" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "MPGSAccount" ADD COLUMN IF NOT EXISTS "BankHostId" integer;
+ALTER TABLE "MPGSAccount" ADD COLUMN IF NOT EXISTS "MerchantName" text;
+ALTER TABLE "MPGSAccount" ADD COLUMN IF NOT EXISTS "UserName" text;
+ALTER TABLE "MPGSAccount" ADD COLUMN IF NOT EXISTS "Password" text;
+ALTER TABLE "MPGSAccount" ADD COLUMN IF NOT EXISTS "URL" text;
+ALTER TABLE "MPGSAccount" ADD COLUMN IF NOT EXISTS "IsDeleted" boolean NOT NULL DEFAULT false;
+
+CREATE TABLE IF NOT EXISTS "MPGSTransaction" (
+    "Id" bigserial PRIMARY KEY,
+    "AuthCode" text,
+    "CubeOriginalTxnId" bigint NOT NULL DEFAULT 0,
+    "MPGSTxnId" text,
+    "OrderId" text,
+    "TxnType" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "MPGSTransaction" ADD COLUMN IF NOT EXISTS "AuthCode" text;
+ALTER TABLE "MPGSTransaction" ADD COLUMN IF NOT EXISTS "CubeOriginalTxnId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MPGSTransaction" ADD COLUMN IF NOT EXISTS "MPGSTxnId" text;
+ALTER TABLE "MPGSTransaction" ADD COLUMN IF NOT EXISTS "OrderId" text;
+ALTER TABLE "MPGSTransaction" ADD COLUMN IF NOT EXISTS "TxnType" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "MasterVisaAccount" (
     "Id" bigserial PRIMARY KEY,
@@ -1916,10 +1993,34 @@ ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "TerminalNodeId" b
 
 CREATE TABLE IF NOT EXISTS "MomoPaySubMerchantData" (
     "MerchantId" text,
-    "TerminalId" text
+    "TerminalId" text,
+    "DeliveryAmount" numeric NOT NULL DEFAULT 0
 );
 ALTER TABLE "MomoPaySubMerchantData" ADD COLUMN IF NOT EXISTS "MerchantId" text;
 ALTER TABLE "MomoPaySubMerchantData" ADD COLUMN IF NOT EXISTS "TerminalId" text;
+ALTER TABLE "MomoPaySubMerchantData" ADD COLUMN IF NOT EXISTS "DeliveryAmount" numeric NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "NPSSettlement" (
+    "Id" bigserial PRIMARY KEY,
+    "BankId" bigint NOT NULL DEFAULT 0,
+    "LastTransactionId" bigint NOT NULL DEFAULT 0
+);
+ALTER TABLE "NPSSettlement" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "NPSSettlement" ADD COLUMN IF NOT EXISTS "LastTransactionId" bigint NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "NPSTransactionDetails" (
+    "Id" bigserial PRIMARY KEY,
+    "CaptureDate" text,
+    "EncryptedCardNo" text,
+    "ExternalReceiptToken" text,
+    "Token3D" text,
+    "TransactionId" bigint NOT NULL DEFAULT 0
+);
+ALTER TABLE "NPSTransactionDetails" ADD COLUMN IF NOT EXISTS "CaptureDate" text;
+ALTER TABLE "NPSTransactionDetails" ADD COLUMN IF NOT EXISTS "EncryptedCardNo" text;
+ALTER TABLE "NPSTransactionDetails" ADD COLUMN IF NOT EXISTS "ExternalReceiptToken" text;
+ALTER TABLE "NPSTransactionDetails" ADD COLUMN IF NOT EXISTS "Token3D" text;
+ALTER TABLE "NPSTransactionDetails" ADD COLUMN IF NOT EXISTS "TransactionId" bigint NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "NotificationObject" (
     "BankName" text,
@@ -1928,7 +2029,21 @@ CREATE TABLE IF NOT EXISTS "NotificationObject" (
     "Password" text,
     "SystemName" text,
     "UserName" text,
-    "UserRoleName" text
+    "UserRoleName" text,
+    "AmountFormatted" text,
+    "InvoicePaymentMethod" text,
+    "IsArabic" boolean NOT NULL DEFAULT false,
+    "MerchantName" text,
+    "MerchantReference" text,
+    "OrderId" text,
+    "PaidDate" text,
+    "PayerName" text,
+    "PaymentRefNumber" text,
+    "RelatedTxnTotalAmount" text,
+    "TipFormatted" text,
+    "TotalAmountFormatted" text,
+    "TotalAmountWithoutAnotherTxnFormatted" text,
+    "TransactionType" integer NOT NULL DEFAULT 0
 );
 ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "BankName" text;
 ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "FullName" text;
@@ -1937,6 +2052,20 @@ ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "Password" text;
 ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "SystemName" text;
 ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "UserName" text;
 ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "UserRoleName" text;
+ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "AmountFormatted" text;
+ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "InvoicePaymentMethod" text;
+ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "IsArabic" boolean NOT NULL DEFAULT false;
+ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "MerchantName" text;
+ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "MerchantReference" text;
+ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "OrderId" text;
+ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "PaidDate" text;
+ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "PayerName" text;
+ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "PaymentRefNumber" text;
+ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "RelatedTxnTotalAmount" text;
+ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "TipFormatted" text;
+ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "TotalAmountFormatted" text;
+ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "TotalAmountWithoutAnotherTxnFormatted" text;
+ALTER TABLE "NotificationObject" ADD COLUMN IF NOT EXISTS "TransactionType" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "OrderDocuments" (
     "Id" bigserial PRIMARY KEY,
@@ -1994,6 +2123,36 @@ CREATE TABLE IF NOT EXISTS "ParamtersUITab" (
 ALTER TABLE "ParamtersUITab" ADD COLUMN IF NOT EXISTS "DisplayOrder" integer;
 ALTER TABLE "ParamtersUITab" ADD COLUMN IF NOT EXISTS "TabName" text;
 
+CREATE TABLE IF NOT EXISTS "PointDetail" (
+    "Id" bigserial PRIMARY KEY,
+    "CardTransactionId" bigint,
+    "PointTransactionId" bigint NOT NULL DEFAULT 0,
+    "TotalAmountByCard" bigint NOT NULL DEFAULT 0,
+    "TotalAmountByPoint" bigint NOT NULL DEFAULT 0,
+    "RedeemedTouchPoints" bigint
+);
+ALTER TABLE "PointDetail" ADD COLUMN IF NOT EXISTS "CardTransactionId" bigint;
+ALTER TABLE "PointDetail" ADD COLUMN IF NOT EXISTS "PointTransactionId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "PointDetail" ADD COLUMN IF NOT EXISTS "TotalAmountByCard" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "PointDetail" ADD COLUMN IF NOT EXISTS "TotalAmountByPoint" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "PointDetail" ADD COLUMN IF NOT EXISTS "RedeemedTouchPoints" bigint;
+
+CREATE TABLE IF NOT EXISTS "PushPaymentOrder" (
+    "Id" bigserial PRIMARY KEY,
+    "MerchantRefId" integer NOT NULL DEFAULT 0,
+    "NodeId" integer NOT NULL DEFAULT 0,
+    "Status" integer NOT NULL DEFAULT 0,
+    "ExpiryDateTime" timestamp NOT NULL DEFAULT now(),
+    "UpdateTime" timestamp,
+    "TxnId" bigint
+);
+ALTER TABLE "PushPaymentOrder" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "PushPaymentOrder" ADD COLUMN IF NOT EXISTS "NodeId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "PushPaymentOrder" ADD COLUMN IF NOT EXISTS "Status" integer NOT NULL DEFAULT 0;
+ALTER TABLE "PushPaymentOrder" ADD COLUMN IF NOT EXISTS "ExpiryDateTime" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "PushPaymentOrder" ADD COLUMN IF NOT EXISTS "UpdateTime" timestamp;
+ALTER TABLE "PushPaymentOrder" ADD COLUMN IF NOT EXISTS "TxnId" bigint;
+
 CREATE TABLE IF NOT EXISTS "QROrder" (
     "AdditionalDataField" text,
     "Id" bigserial PRIMARY KEY,
@@ -2002,9 +2161,9 @@ CREATE TABLE IF NOT EXISTS "QROrder" (
     "OrderId" text,
     "OrderSource" integer NOT NULL DEFAULT 0,
     "PWMSTxnId" bigint,
-    "TerminalNodeId" bigint NOT NULL DEFAULT 0,
-    "TransactionId" bigint NOT NULL DEFAULT 0,
-    "Validity" bigint NOT NULL DEFAULT 0,
+    "TerminalNodeId" bigint,
+    "TransactionId" bigint,
+    "Validity" bigint,
     "BillNumber" text,
     "mVisaOrderId" bigint,
     "ReqTerminalNodeId" integer NOT NULL DEFAULT 0,
@@ -2016,9 +2175,9 @@ ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer;
 ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "OrderId" text;
 ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "OrderSource" integer NOT NULL DEFAULT 0;
 ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "PWMSTxnId" bigint;
-ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "TerminalNodeId" bigint NOT NULL DEFAULT 0;
-ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "TransactionId" bigint NOT NULL DEFAULT 0;
-ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "Validity" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "TerminalNodeId" bigint;
+ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "TransactionId" bigint;
+ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "Validity" bigint;
 ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "BillNumber" text;
 ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "mVisaOrderId" bigint;
 ALTER TABLE "QROrder" ADD COLUMN IF NOT EXISTS "ReqTerminalNodeId" integer NOT NULL DEFAULT 0;
@@ -2061,12 +2220,12 @@ CREATE TABLE IF NOT EXISTS "RefundTransactionDetails" (
     "OriginalTxnId" bigint NOT NULL DEFAULT 0,
     "RefundReason" text,
     "RefundSource" integer NOT NULL DEFAULT 0,
-    "RefundUserCreatorId" text
+    "RefundUserCreatorId" integer
 );
 ALTER TABLE "RefundTransactionDetails" ADD COLUMN IF NOT EXISTS "OriginalTxnId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "RefundTransactionDetails" ADD COLUMN IF NOT EXISTS "RefundReason" text;
 ALTER TABLE "RefundTransactionDetails" ADD COLUMN IF NOT EXISTS "RefundSource" integer NOT NULL DEFAULT 0;
-ALTER TABLE "RefundTransactionDetails" ADD COLUMN IF NOT EXISTS "RefundUserCreatorId" text;
+ALTER TABLE "RefundTransactionDetails" ADD COLUMN IF NOT EXISTS "RefundUserCreatorId" integer;
 
 CREATE TABLE IF NOT EXISTS "SearchCommunicationLog" (
     "BatchId" bigint,
@@ -2128,6 +2287,41 @@ ALTER TABLE "SearchSystemLog" ADD COLUMN IF NOT EXISTS "FileIndex" integer;
 ALTER TABLE "SearchSystemLog" ADD COLUMN IF NOT EXISTS "ID" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "SearchSystemLog" ADD COLUMN IF NOT EXISTS "ParentEventLogId" bigint;
 ALTER TABLE "SearchSystemLog" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "Settlement" (
+    "Id" bigserial PRIMARY KEY,
+    "BatchId" integer NOT NULL DEFAULT 0,
+    "Date" timestamp NOT NULL DEFAULT now(),
+    "MerchantId" numeric NOT NULL DEFAULT 0,
+    "MerchantRefId" integer NOT NULL DEFAULT 0,
+    "RefundCount" integer NOT NULL DEFAULT 0,
+    "RefundTotals" integer NOT NULL DEFAULT 0,
+    "SalesCount" integer NOT NULL DEFAULT 0,
+    "SaleTotals" integer NOT NULL DEFAULT 0,
+    "TerminalId" numeric NOT NULL DEFAULT 0,
+    "TerminalNodeId" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "Settlement" ADD COLUMN IF NOT EXISTS "BatchId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Settlement" ADD COLUMN IF NOT EXISTS "Date" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "Settlement" ADD COLUMN IF NOT EXISTS "MerchantId" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "Settlement" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Settlement" ADD COLUMN IF NOT EXISTS "RefundCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Settlement" ADD COLUMN IF NOT EXISTS "RefundTotals" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Settlement" ADD COLUMN IF NOT EXISTS "SalesCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Settlement" ADD COLUMN IF NOT EXISTS "SaleTotals" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Settlement" ADD COLUMN IF NOT EXISTS "TerminalId" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "Settlement" ADD COLUMN IF NOT EXISTS "TerminalNodeId" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "SettlementTotals" (
+    "RefundTotalAmount" bigint NOT NULL DEFAULT 0,
+    "RefundTotalCount" integer NOT NULL DEFAULT 0,
+    "SaleTotalAmount" bigint NOT NULL DEFAULT 0,
+    "SaleTotalCount" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "SettlementTotals" ADD COLUMN IF NOT EXISTS "RefundTotalAmount" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "SettlementTotals" ADD COLUMN IF NOT EXISTS "RefundTotalCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SettlementTotals" ADD COLUMN IF NOT EXISTS "SaleTotalAmount" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "SettlementTotals" ADD COLUMN IF NOT EXISTS "SaleTotalCount" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "ShadowBalance" (
     "Id" bigserial PRIMARY KEY,
@@ -2376,9 +2570,21 @@ ALTER TABLE "TerminalMerchant" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer 
 
 CREATE TABLE IF NOT EXISTS "TerminalMerchantBatch" (
     "Id" bigserial PRIMARY KEY,
-    "MerchantRefId" bigint NOT NULL DEFAULT 0
+    "MerchantRefId" bigint NOT NULL DEFAULT 0,
+    "BatchId" numeric NOT NULL DEFAULT 0,
+    "CloseDate" timestamp NOT NULL DEFAULT now(),
+    "ClosedBy" text,
+    "NodeId" integer NOT NULL DEFAULT 0,
+    "OpenDate" timestamp NOT NULL DEFAULT now(),
+    "Status" integer NOT NULL DEFAULT 0
 );
 ALTER TABLE "TerminalMerchantBatch" ADD COLUMN IF NOT EXISTS "MerchantRefId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "TerminalMerchantBatch" ADD COLUMN IF NOT EXISTS "BatchId" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "TerminalMerchantBatch" ADD COLUMN IF NOT EXISTS "CloseDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "TerminalMerchantBatch" ADD COLUMN IF NOT EXISTS "ClosedBy" text;
+ALTER TABLE "TerminalMerchantBatch" ADD COLUMN IF NOT EXISTS "NodeId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "TerminalMerchantBatch" ADD COLUMN IF NOT EXISTS "OpenDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "TerminalMerchantBatch" ADD COLUMN IF NOT EXISTS "Status" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "TerminalModel" (
     "TerminalTypeId" integer NOT NULL DEFAULT 0,
@@ -2463,18 +2669,21 @@ CREATE TABLE IF NOT EXISTS "TokenizationAccount" (
     "OperatorId" text,
     "SecretKey" text,
     "TokenId" text,
-    "TokenizationType" text
+    "TokenizationType" integer NOT NULL DEFAULT 0
 );
 ALTER TABLE "TokenizationAccount" ADD COLUMN IF NOT EXISTS "ApiKey" text;
 ALTER TABLE "TokenizationAccount" ADD COLUMN IF NOT EXISTS "OperatorId" text;
 ALTER TABLE "TokenizationAccount" ADD COLUMN IF NOT EXISTS "SecretKey" text;
 ALTER TABLE "TokenizationAccount" ADD COLUMN IF NOT EXISTS "TokenId" text;
-ALTER TABLE "TokenizationAccount" ADD COLUMN IF NOT EXISTS "TokenizationType" text;
+ALTER TABLE "TokenizationAccount" ADD COLUMN IF NOT EXISTS "TokenizationType" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "TouchPointAccount" (
-    "Id" serial PRIMARY KEY
+    "Id" serial PRIMARY KEY,
+    "SubMerchantId" text,
+    "SubMerchantName" text
 );
-
+ALTER TABLE "TouchPointAccount" ADD COLUMN IF NOT EXISTS "SubMerchantId" text;
+ALTER TABLE "TouchPointAccount" ADD COLUMN IF NOT EXISTS "SubMerchantName" text;
 
 CREATE TABLE IF NOT EXISTS "Transaction" (
     "AggregatorId" bigint,
@@ -2488,23 +2697,47 @@ CREATE TABLE IF NOT EXISTS "Transaction" (
     "ID" bigserial PRIMARY KEY,
     "InvoiceNumber" text,
     "MerchantBranchId" bigint,
-    "MerchantId" numeric NOT NULL DEFAULT 0,
+    "MerchantId" numeric,
     "MerchantRefId" integer,
     "Mobile" text,
     "OrderId" text,
     "OriginalTxnId" bigint,
     "ReceiptToken" text,
-    "ResponseCode" integer NOT NULL DEFAULT 0,
+    "ResponseCode" integer,
     "STAN" text,
     "TerminalId" numeric NOT NULL DEFAULT 0,
-    "TerminalNodeId" bigint NOT NULL DEFAULT 0,
+    "TerminalNodeId" bigint,
     "TxnTypeId" integer NOT NULL DEFAULT 0,
     "URN" text,
     "IsRefund" boolean NOT NULL DEFAULT false,
     "CardHolderName" text,
     "IsRefunded" boolean NOT NULL DEFAULT false,
     "Reported" integer NOT NULL DEFAULT 0,
-    "TahweelSchemeName" text
+    "TahweelSchemeName" text,
+    "AcquirerId" integer,
+    "ApplicationId" text,
+    "ApplicationLabel" text,
+    "ApplicationName" text,
+    "BatchNo" integer NOT NULL DEFAULT 0,
+    "CardNo" text,
+    "DCCTxnId" bigint NOT NULL DEFAULT 0,
+    "FeeAmount" integer,
+    "HostRefId" integer,
+    "InstallCampaign" text,
+    "InvoiceReference1" text,
+    "InvoiceReference2" text,
+    "InvoiceReference3" text,
+    "IsOfflinePinValid" boolean,
+    "IsOnlinePinValid" boolean,
+    "Lat" double precision NOT NULL DEFAULT 0,
+    "Lng" double precision NOT NULL DEFAULT 0,
+    "MerchantName" text,
+    "PosConditionCode" text,
+    "RRN" numeric,
+    "TipAmount" integer,
+    "TotalAmountRefunded" numeric NOT NULL DEFAULT 0,
+    "TransactionMethodId" integer NOT NULL DEFAULT 0,
+    "SettlementId" bigint
 );
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "AggregatorId" bigint;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "Amount" numeric;
@@ -2516,16 +2749,16 @@ ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "ExternalReceiptNo" text;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "ExtraInformation" text;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "InvoiceNumber" text;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "MerchantBranchId" bigint;
-ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "MerchantId" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "MerchantId" numeric;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "Mobile" text;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "OrderId" text;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "OriginalTxnId" bigint;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "ReceiptToken" text;
-ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "ResponseCode" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "ResponseCode" integer;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "STAN" text;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TerminalId" numeric NOT NULL DEFAULT 0;
-ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TerminalNodeId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TerminalNodeId" bigint;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TxnTypeId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "URN" text;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "IsRefund" boolean NOT NULL DEFAULT false;
@@ -2533,6 +2766,44 @@ ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "CardHolderName" text;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "IsRefunded" boolean NOT NULL DEFAULT false;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "Reported" integer NOT NULL DEFAULT 0;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TahweelSchemeName" text;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "AcquirerId" integer;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "ApplicationId" text;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "ApplicationLabel" text;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "ApplicationName" text;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "BatchNo" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "CardNo" text;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "DCCTxnId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "FeeAmount" integer;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "HostRefId" integer;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "InstallCampaign" text;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "InvoiceReference1" text;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "InvoiceReference2" text;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "InvoiceReference3" text;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "IsOfflinePinValid" boolean;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "IsOnlinePinValid" boolean;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "Lat" double precision NOT NULL DEFAULT 0;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "Lng" double precision NOT NULL DEFAULT 0;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "MerchantName" text;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "PosConditionCode" text;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "RRN" numeric;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TipAmount" integer;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TotalAmountRefunded" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TransactionMethodId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "SettlementId" bigint;
+
+CREATE TABLE IF NOT EXISTS "TransactionDetails" (
+    "Id" bigserial PRIMARY KEY,
+    "DeviceFingerprint" text,
+    "InstallmentMonths" integer,
+    "IPAddress" text,
+    "TransactionId" bigint NOT NULL DEFAULT 0,
+    "TxnSource" text
+);
+ALTER TABLE "TransactionDetails" ADD COLUMN IF NOT EXISTS "DeviceFingerprint" text;
+ALTER TABLE "TransactionDetails" ADD COLUMN IF NOT EXISTS "InstallmentMonths" integer;
+ALTER TABLE "TransactionDetails" ADD COLUMN IF NOT EXISTS "IPAddress" text;
+ALTER TABLE "TransactionDetails" ADD COLUMN IF NOT EXISTS "TransactionId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "TransactionDetails" ADD COLUMN IF NOT EXISTS "TxnSource" text;
 
 CREATE TABLE IF NOT EXISTS "TransactionFee" (
     "Id" bigserial PRIMARY KEY,
@@ -2639,15 +2910,99 @@ ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MDRFlat" numer
 ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MinMDRLimits" numeric;
 ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "TahweelScheme" integer;
 
+CREATE TABLE IF NOT EXISTS "TransactionReceipt" (
+    "AggregatorId" text,
+    "Amount" numeric,
+    "AuthCode" text,
+    "BankId" bigint,
+    "BatchNo" text,
+    "CardHolderName" text,
+    "CardNo" text,
+    "Currency" text,
+    "CurrencyId" integer,
+    "Date" timestamp NOT NULL DEFAULT now(),
+    "ExtraInformation" text,
+    "FeeAmount" numeric,
+    "HostRefID" integer NOT NULL DEFAULT 0,
+    "Id" bigserial PRIMARY KEY,
+    "InstallCampaign" text,
+    "IsOfflinePinValid" boolean,
+    "IsOnlinePinValid" boolean,
+    "MerchantAddress" text,
+    "MerchantCity" text,
+    "MerchantId" text,
+    "MerchantName" text,
+    "MerchantRefId" text,
+    "MerchRefTxn" text,
+    "MonoLogo" bytea,
+    "ReceiptNo" text,
+    "ReceiptToken" text,
+    "ResponseCode" integer NOT NULL DEFAULT 0,
+    "RRN" text,
+    "Signature" bytea,
+    "STAN" text,
+    "TerminalId" text,
+    "TerminalName" text,
+    "TerminalNodeId" text,
+    "TipAmount" integer,
+    "TransactionMethod" text,
+    "TxnTypeId" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "AggregatorId" text;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "Amount" numeric;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "AuthCode" text;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "BatchNo" text;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "CardHolderName" text;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "CardNo" text;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "Currency" text;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "CurrencyId" integer;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "Date" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "ExtraInformation" text;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "FeeAmount" numeric;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "HostRefID" integer NOT NULL DEFAULT 0;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "InstallCampaign" text;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "IsOfflinePinValid" boolean;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "IsOnlinePinValid" boolean;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "MerchantAddress" text;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "MerchantCity" text;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "MerchantId" text;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "MerchantName" text;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "MerchantRefId" text;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "MerchRefTxn" text;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "MonoLogo" bytea;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "ReceiptNo" text;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "ReceiptToken" text;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "ResponseCode" integer NOT NULL DEFAULT 0;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "RRN" text;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "Signature" bytea;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "STAN" text;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "TerminalId" text;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "TerminalName" text;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "TerminalNodeId" text;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "TipAmount" integer;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "TransactionMethod" text;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "TxnTypeId" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "TransactionResponse" (
+    "Id" serial PRIMARY KEY,
+    "ActionCode" text,
+    "Description" text
+);
+ALTER TABLE "TransactionResponse" ADD COLUMN IF NOT EXISTS "ActionCode" text;
+ALTER TABLE "TransactionResponse" ADD COLUMN IF NOT EXISTS "Description" text;
+
 CREATE TABLE IF NOT EXISTS "TransactionRoute" (
     "Id" bigserial PRIMARY KEY,
     "BankId" bigint NOT NULL DEFAULT 0,
     "Bin" text,
-    "HostRefId" integer NOT NULL DEFAULT 0
+    "HostRefId" integer NOT NULL DEFAULT 0,
+    "HostId" integer
 );
 ALTER TABLE "TransactionRoute" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "TransactionRoute" ADD COLUMN IF NOT EXISTS "Bin" text;
 ALTER TABLE "TransactionRoute" ADD COLUMN IF NOT EXISTS "HostRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "TransactionRoute" ADD COLUMN IF NOT EXISTS "HostId" integer;
 
 CREATE TABLE IF NOT EXISTS "TransactionTypes" (
     "IsRefund" boolean NOT NULL DEFAULT false,
@@ -2655,7 +3010,8 @@ CREATE TABLE IF NOT EXISTS "TransactionTypes" (
     "DisplayName" text,
     "DTFTxnActionCode" integer,
     "MessageTypeID" text,
-    "ProcessingCode" text
+    "ProcessingCode" text,
+    "TransactionChannel" integer NOT NULL DEFAULT 0
 );
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "IsRefund" boolean NOT NULL DEFAULT false;
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "TransactionTypeId" integer NOT NULL DEFAULT 0;
@@ -2663,6 +3019,42 @@ ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "DisplayName" text;
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "DTFTxnActionCode" integer;
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "MessageTypeID" text;
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "ProcessingCode" text;
+ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "TransactionChannel" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "TransactionWithToken" (
+    "Amount" numeric,
+    "AuthCode" text,
+    "CurrencyId" smallint,
+    "Date" timestamp,
+    "ExternalReceiptNo" text,
+    "PosConditionCode" text,
+    "ResponseCode" integer,
+    "STAN" text,
+    "Token" text,
+    "TransactionMethodId" integer NOT NULL DEFAULT 0,
+    "TxnTypeId" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "TransactionWithToken" ADD COLUMN IF NOT EXISTS "Amount" numeric;
+ALTER TABLE "TransactionWithToken" ADD COLUMN IF NOT EXISTS "AuthCode" text;
+ALTER TABLE "TransactionWithToken" ADD COLUMN IF NOT EXISTS "CurrencyId" smallint;
+ALTER TABLE "TransactionWithToken" ADD COLUMN IF NOT EXISTS "Date" timestamp;
+ALTER TABLE "TransactionWithToken" ADD COLUMN IF NOT EXISTS "ExternalReceiptNo" text;
+ALTER TABLE "TransactionWithToken" ADD COLUMN IF NOT EXISTS "PosConditionCode" text;
+ALTER TABLE "TransactionWithToken" ADD COLUMN IF NOT EXISTS "ResponseCode" integer;
+ALTER TABLE "TransactionWithToken" ADD COLUMN IF NOT EXISTS "STAN" text;
+ALTER TABLE "TransactionWithToken" ADD COLUMN IF NOT EXISTS "Token" text;
+ALTER TABLE "TransactionWithToken" ADD COLUMN IF NOT EXISTS "TransactionMethodId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "TransactionWithToken" ADD COLUMN IF NOT EXISTS "TxnTypeId" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "TransactionsToken" (
+    "Id" bigserial PRIMARY KEY,
+    "CreateDate" timestamp NOT NULL DEFAULT now(),
+    "OriginalTrxnId" bigint NOT NULL DEFAULT 0,
+    "Token" text
+);
+ALTER TABLE "TransactionsToken" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "TransactionsToken" ADD COLUMN IF NOT EXISTS "OriginalTrxnId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "TransactionsToken" ADD COLUMN IF NOT EXISTS "Token" text;
 
 CREATE TABLE IF NOT EXISTS "UPGAccountData" (
     "Id" bigserial PRIMARY KEY,
@@ -2901,19 +3293,55 @@ ALTER TABLE "mVisaAccount" ADD COLUMN IF NOT EXISTS "mVisaRange" integer NOT NUL
 ALTER TABLE "mVisaAccount" ADD COLUMN IF NOT EXISTS "mVisaSequence" integer NOT NULL DEFAULT 0;
 ALTER TABLE "mVisaAccount" ADD COLUMN IF NOT EXISTS "LastUpdateDateTime" timestamp;
 
+CREATE TABLE IF NOT EXISTS "mVisaAdvice" (
+    "Id" bigserial PRIMARY KEY,
+    "CreationDate" timestamp NOT NULL DEFAULT now(),
+    "RRN" text
+);
+ALTER TABLE "mVisaAdvice" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "mVisaAdvice" ADD COLUMN IF NOT EXISTS "RRN" text;
+
 CREATE TABLE IF NOT EXISTS "mVisaOrder" (
     "Id" bigserial PRIMARY KEY,
     "Amount" numeric,
     "Date" timestamp NOT NULL DEFAULT now(),
     "OrderId" text,
     "Status" integer NOT NULL DEFAULT 0,
-    "TerminalNodeId" integer NOT NULL DEFAULT 0
+    "TerminalNodeId" integer NOT NULL DEFAULT 0,
+    "mVisaTransactionId" bigint
 );
 ALTER TABLE "mVisaOrder" ADD COLUMN IF NOT EXISTS "Amount" numeric;
 ALTER TABLE "mVisaOrder" ADD COLUMN IF NOT EXISTS "Date" timestamp NOT NULL DEFAULT now();
 ALTER TABLE "mVisaOrder" ADD COLUMN IF NOT EXISTS "OrderId" text;
 ALTER TABLE "mVisaOrder" ADD COLUMN IF NOT EXISTS "Status" integer NOT NULL DEFAULT 0;
 ALTER TABLE "mVisaOrder" ADD COLUMN IF NOT EXISTS "TerminalNodeId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "mVisaOrder" ADD COLUMN IF NOT EXISTS "mVisaTransactionId" bigint;
+
+CREATE TABLE IF NOT EXISTS "mVisaTransaction" (
+    "AcquirerCode" text,
+    "B62" text,
+    "ConsumerPAN" text,
+    "Id" bigserial PRIMARY KEY,
+    "MerchantType" text,
+    "mVisaMerchantName" text,
+    "mVisaTerminalName" text,
+    "POSCondCode" text,
+    "POSEntryMode" text,
+    "ReferenceNumber" text,
+    "TransactionId" bigint,
+    "versions" text
+);
+ALTER TABLE "mVisaTransaction" ADD COLUMN IF NOT EXISTS "AcquirerCode" text;
+ALTER TABLE "mVisaTransaction" ADD COLUMN IF NOT EXISTS "B62" text;
+ALTER TABLE "mVisaTransaction" ADD COLUMN IF NOT EXISTS "ConsumerPAN" text;
+ALTER TABLE "mVisaTransaction" ADD COLUMN IF NOT EXISTS "MerchantType" text;
+ALTER TABLE "mVisaTransaction" ADD COLUMN IF NOT EXISTS "mVisaMerchantName" text;
+ALTER TABLE "mVisaTransaction" ADD COLUMN IF NOT EXISTS "mVisaTerminalName" text;
+ALTER TABLE "mVisaTransaction" ADD COLUMN IF NOT EXISTS "POSCondCode" text;
+ALTER TABLE "mVisaTransaction" ADD COLUMN IF NOT EXISTS "POSEntryMode" text;
+ALTER TABLE "mVisaTransaction" ADD COLUMN IF NOT EXISTS "ReferenceNumber" text;
+ALTER TABLE "mVisaTransaction" ADD COLUMN IF NOT EXISTS "TransactionId" bigint;
+ALTER TABLE "mVisaTransaction" ADD COLUMN IF NOT EXISTS "versions" text;
 
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "MessageType" integer NOT NULL DEFAULT 0;
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "AdditionalExternalRequest" text;
@@ -2948,7 +3376,7 @@ ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "MomoPayRemittanceWithNewCapabilitie
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "MomoPaySMSVersion" integer NOT NULL DEFAULT 0;
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "MoMoPayTargetEnvironment" text;
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "SSLCertPassword" text;
-ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "StoreId" bigint;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "StoreId" text;
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "TPClientId" bigint;
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "TPEncryptionKey" text;
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "TPMerchantId" bigint;
@@ -2959,12 +3387,19 @@ ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "SamsungPaySDKJS" text;
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "SSLCertData" text;
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "SSLCertFile" text;
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "TPClientSecret" text;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "Name" text;
 
 CREATE TABLE IF NOT EXISTS "BankCommunicator" (
     "BankId" bigserial PRIMARY KEY,
-    "IsActive" boolean NOT NULL DEFAULT false
+    "IsActive" boolean NOT NULL DEFAULT false,
+    "HostsOrderEcommerce" text,
+    "HostsOrderPOS" text,
+    "Name" text
 );
 ALTER TABLE "BankCommunicator" ADD COLUMN IF NOT EXISTS "IsActive" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankCommunicator" ADD COLUMN IF NOT EXISTS "HostsOrderEcommerce" text;
+ALTER TABLE "BankCommunicator" ADD COLUMN IF NOT EXISTS "HostsOrderPOS" text;
+ALTER TABLE "BankCommunicator" ADD COLUMN IF NOT EXISTS "Name" text;
 
 -- Seed rows that the jobs need to start: the configuration parameters the framework reads, and lookups.
 INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
@@ -3127,4 +3562,9 @@ INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
 SELECT v.name, v.value FROM (VALUES
     ('SecureHashEnabled', 'true'), ('CheckBalanceForBACC', 'false'), ('IsUseSignalR', 'false'),
     ('EnableMultiRefundTransactionPerBank', 'false'), ('PushNotificationServiceUrl', 'http://127.0.0.1:8092/push')) AS v(name, value)
+WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = v.name AND c."BankId" IS NULL);
+
+-- The range new merchant ids are drawn from (GetNewMerchantId)
+INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
+SELECT v.name, v.value FROM (VALUES ('MerchantIdsFrom', '100000000'), ('MerchantIdsTo', '999999999')) AS v(name, value)
 WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = v.name AND c."BankId" IS NULL);

@@ -22,6 +22,7 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.QueryFirst<Terminal>("SELECT * FROM \"Terminal\" WHERE \"TerminalId\" = @terminalId", new { terminalId });
         }
+
         /// <summary>
         /// The merchant's first terminal
         /// </summary>
@@ -29,6 +30,7 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.QueryFirst<Terminal>("SELECT * FROM \"Terminal\" WHERE \"MerchantRefId\" = @merchantRefId ORDER BY \"NodeId\" LIMIT 1", new { merchantRefId });
         }
+
         /// <summary>
         /// Marks the terminal deleted
         /// </summary>
@@ -146,6 +148,7 @@ namespace SOLRANEX.DBHelper
                     length = paged && request.DisplayLength > 0 ? request.DisplayLength : (int?)null
                 });
         }
+
         /// <summary>
         /// The terminals related to the digital QR terminal are no longer related to it
         /// </summary>
@@ -195,6 +198,7 @@ namespace SOLRANEX.DBHelper
         {
             DataAccess.Execute("UPDATE \"Terminal\" t SET \"SuspendmVisa\" = @suspendmVisa, \"SuspendTahweel\" = @suspendService FROM \"TerminalMerchant\" tm WHERE tm.\"NodeId\" = t.\"NodeId\" AND tm.\"MerchantRefId\" = @merchantRefId AND t.\"TerminalTypeId\" = @digitalQR", new { merchantRefId, suspendmVisa, suspendService, digitalQR = (int)TerminalTypes.DigQR });
         }
+
         /// <summary>
         /// The terminal of the terminal id with whether it is its merchant's primary one
         /// </summary>
@@ -204,5 +208,13 @@ namespace SOLRANEX.DBHelper
                 "LEFT JOIN \"TerminalMerchant\" tm ON tm.\"NodeId\" = t.\"NodeId\" WHERE t.\"TerminalId\" = @terminalId AND NOT t.\"IsDeleted\" ORDER BY tm.\"IsPrimary\" DESC LIMIT 1", new { terminalId });
         }
 
+        /// <summary>
+        /// The (not deleted) terminal of the mVisa account with the given encrypted account id
+        /// </summary>
+        public static Terminal GetTerminalBymVisaAccountId(string encryptedmVisaAccountId)
+        {
+            return DataAccess.QueryFirst<Terminal>("SELECT t.* FROM \"Terminal\" t JOIN \"mVisaAccount\" a ON a.\"Id\" = t.\"mVisaAccountId\" " +
+                "WHERE a.\"AccountId\" = @encryptedmVisaAccountId AND NOT t.\"IsDeleted\" ORDER BY t.\"NodeId\" LIMIT 1", new { encryptedmVisaAccountId });
+        }
     }
 }

@@ -12,6 +12,24 @@ namespace SOLRANEX.DBHelper
         }
 
         /// <summary>
+        /// The terminal's batch with the batch number
+        /// </summary>
+        public static TerminalMerchantBatch GetTerminalMerchantBatch(int merchantRefId, int nodeId, decimal batchId)
+        {
+            return DataAccess.QueryFirst<TerminalMerchantBatch>("SELECT * FROM \"TerminalMerchantBatch\" WHERE \"MerchantRefId\" = @merchantRefId AND \"NodeId\" = @nodeId AND \"BatchId\" = @batchId ORDER BY \"Id\" DESC LIMIT 1",
+                new { merchantRefId, nodeId, batchId });
+        }
+
+        /// <summary>
+        /// The terminal's latest batch
+        /// </summary>
+        public static TerminalMerchantBatch GetTerminalMerchantBatch(int merchantRefId, int nodeId)
+        {
+            return DataAccess.QueryFirst<TerminalMerchantBatch>("SELECT * FROM \"TerminalMerchantBatch\" WHERE \"MerchantRefId\" = @merchantRefId AND \"NodeId\" = @nodeId ORDER BY \"Id\" DESC LIMIT 1",
+                new { merchantRefId, nodeId });
+        }
+
+        /// <summary>
         /// Adds the batch, or changes it where its id is set; returns its id
         /// </summary>
         public static long SaveTerminalMerchantBatch(TerminalMerchantBatch terminalMerchantBatch)

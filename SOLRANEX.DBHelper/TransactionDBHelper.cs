@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Common.Constants;
 using Common.DbPropertyLayer;
 
 namespace SOLRANEX.DBHelper
@@ -33,6 +34,7 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.Save(transaction, "ID");
         }
+
         /// <summary>
         /// The transactions stored under an external receipt number (the reference a host or wallet gave them)
         /// </summary>
@@ -44,6 +46,137 @@ namespace SOLRANEX.DBHelper
         public static void UpdateTransactionReportedState(long txnId, int reported)
         {
             DataAccess.Execute("UPDATE \"Transaction\" SET \"Reported\" = @reported WHERE \"ID\" = @txnId", new { txnId, reported });
+        }
+
+        /// <summary>
+        /// The transactions of the terminal's batch, each with the card token kept for it, for the batch upload
+        /// </summary>
+        public static List<TransactionWithToken> GetAllTransactionWithTokenForUploadBatch(decimal batchId, int nodeId, int merchantRefId)
+        {
+            return DataAccess.Query<TransactionWithToken>("SELECT t.*, (SELECT k.\"Token\" FROM \"TransactionsToken\" k WHERE k.\"OriginalTrxnId\" = t.\"ID\" ORDER BY k.\"Id\" DESC LIMIT 1) AS \"Token\" " +
+                "FROM \"Transaction\" t WHERE t.\"BatchNo\" = @batchId AND t.\"TerminalNodeId\" = @nodeId AND t.\"MerchantRefId\" = @merchantRefId ORDER BY t.\"ID\"",
+                new { batchId, nodeId, merchantRefId });
+        }
+
+        /// <summary>
+        /// The STAN of the terminal's latest transaction in the batch; with a STAN given, that STAN where a transaction
+        /// of the batch has it (null where none has)
+        /// </summary>
+        public static string GetLastStanForTransaction(int merchantRefId, int nodeId, int batchId, string systemTraceNr = null)
+        {
+            return DataAccess.QueryFirst<string>("SELECT \"STAN\" FROM \"Transaction\" WHERE \"MerchantRefId\" = @merchantRefId AND \"TerminalNodeId\" = @nodeId AND \"BatchNo\" = @batchId " +
+                "AND (@systemTraceNr::text IS NULL OR \"STAN\" = @systemTraceNr::text) ORDER BY \"ID\" DESC LIMIT 1", new { merchantRefId, nodeId, batchId, systemTraceNr });
+        }
+
+        /// <summary>
+        /// The counts and amounts (in piasters) of the approved sales and refunds of the terminal's batch through the host
+        /// with the given HostID, that no settlement holds yet
+        /// </summary>
+        public static SettlementTotals GetSettlementTotals(int nodeId, int merchantRefId, int batchId, int hostId)
+        {
+            return DataAccess.QueryFirst<SettlementTotals>("SELECT COUNT(*) FILTER (WHERE NOT \"IsRefund\")::int AS \"SaleTotalCount\", COALESCE(SUM(\"Amount\") FILTER (WHERE NOT \"IsRefund\"), 0)::bigint AS \"SaleTotalAmount\", " +
+                "COUNT(*) FILTER (WHERE \"IsRefund\")::int AS \"RefundTotalCount\", COALESCE(SUM(\"Amount\") FILTER (WHERE \"IsRefund\"), 0)::bigint AS \"RefundTotalAmount\" FROM \"Transaction\" " +
+                "WHERE \"TerminalNodeId\" = @nodeId AND \"MerchantRefId\" = @merchantRefId AND \"BatchNo\" = @batchId AND \"ResponseCode\" = 0 AND \"SettlementId\" IS NULL " +
+                "AND (\"HostRefId\" IS NULL OR \"HostRefId\" IN (SELECT \"HostRefId\" FROM \"Host\" WHERE \"HostId\" = @hostId))", new { nodeId, merchantRefId, batchId, hostId });
+        }
+
+        /// <summary>
+        /// Any one transaction of the terminal's batch, null where the batch has none
+        /// </summary>
+        public static Transaction GetTransactionByBatchNodeMerchant(decimal batchId, int nodeId, long merchantRefId)
+        {
+            return DataAccess.QueryFirst<Transaction>("SELECT * FROM \"Transaction\" WHERE \"BatchNo\" = @batchId AND \"TerminalNodeId\" = @nodeId AND \"MerchantRefId\" = @merchantRefId ORDER BY \"ID\" DESC LIMIT 1",
+                new { batchId, nodeId, merchantRefId });
+        }
+
+        /// <summary>
+        /// The latest transaction stored under the external receipt number, of the terminal id given where one is
+        /// </summary>
+        public static Transaction GetTransactionByExternalReceiptNumber(string externalReceiptNo, decimal? merchantId, decimal? terminalId)
+        {
+            return DataAccess.QueryFirst<Transaction>("SELECT * FROM \"Transaction\" WHERE \"ExternalReceiptNo\" = @externalReceiptNo AND (@merchantId::numeric IS NULL OR \"MerchantId\" = @merchantId::numeric) " +
+                "AND (@terminalId::numeric IS NULL OR \"TerminalId\" = @terminalId::numeric) ORDER BY \"ID\" DESC LIMIT 1", new { externalReceiptNo, merchantId, terminalId });
+        }
+
+        /// <summary>
+        /// The latest transaction of the terminal id stored under the external receipt number
+        /// </summary>
+        public static TransactionData GetTransactionByExternalReceiptNumberAndTerminal(string externalReceiptNo, decimal terminalId)
+        {
+            return DataAccess.QueryFirst<TransactionData>("SELECT * FROM \"Transaction\" WHERE \"ExternalReceiptNo\" = @externalReceiptNo AND \"TerminalId\" = @terminalId ORDER BY \"ID\" DESC LIMIT 1",
+                new { externalReceiptNo, terminalId });
+        }
+
+        /// <summary>
+        /// The transactions that name the transaction as their original (its refunds, voids and cash-outs)
+        /// </summary>
+        public static List<Transaction> GetTransactionByOriginalTxnId(long originalTxnId)
+        {
+            return DataAccess.Query<Transaction>("SELECT * FROM \"Transaction\" WHERE \"OriginalTxnId\" = @originalTxnId ORDER BY \"ID\"", new { originalTxnId });
+        }
+
+        /// <summary>
+        /// The latest transaction with the retrieval reference number (its external receipt number), narrowed to the
+        /// terminal id, the invoice number and the merchant id where they are given
+        /// </summary>
+        public static TransactionData GetTransactionByRRN(string rrn, decimal? terminalId = null, string invoiceNo = null, decimal? merchantId = null)
+        {
+            return DataAccess.QueryFirst<TransactionData>("SELECT * FROM \"Transaction\" WHERE \"ExternalReceiptNo\" = @rrn AND (@terminalId::numeric IS NULL OR \"TerminalId\" = @terminalId::numeric) " +
+                "AND (@invoiceNo::text IS NULL OR \"InvoiceNumber\" = @invoiceNo::text) AND (@merchantId::numeric IS NULL OR \"MerchantId\" = @merchantId::numeric) ORDER BY \"ID\" DESC LIMIT 1",
+                new { rrn, terminalId, invoiceNo, merchantId });
+        }
+
+        /// <summary>
+        /// The latest transaction of the terminal's batch with the STAN
+        /// </summary>
+        public static Transaction GetTransactionByStan(int batchId, int nodeId, int merchantRefId, string stan)
+        {
+            return DataAccess.QueryFirst<Transaction>("SELECT * FROM \"Transaction\" WHERE \"BatchNo\" = @batchId AND \"TerminalNodeId\" = @nodeId AND \"MerchantRefId\" = @merchantRefId AND \"STAN\" = @stan ORDER BY \"ID\" DESC LIMIT 1",
+                new { batchId, nodeId, merchantRefId, stan });
+        }
+
+        /// <summary>
+        /// The transaction that the void of the terminal's batch with the STAN voided
+        /// </summary>
+        public static Transaction GetTransactionByVoidStan(int batchId, int nodeId, int merchantRefId, string stan)
+        {
+            return DataAccess.QueryFirst<Transaction>("SELECT o.* FROM \"Transaction\" v JOIN \"Transaction\" o ON o.\"ID\" = v.\"OriginalTxnId\" WHERE v.\"BatchNo\" = @batchId AND v.\"TerminalNodeId\" = @nodeId " +
+                "AND v.\"MerchantRefId\" = @merchantRefId AND v.\"STAN\" = @stan AND v.\"TxnTypeId\" IN (@void, @voidPreAuth) ORDER BY v.\"ID\" DESC LIMIT 1",
+                new { batchId, nodeId, merchantRefId, stan, @void = (int)TransactionTypeEnums.Void, voidPreAuth = (int)TransactionTypeEnums.VoidPreAuth });
+        }
+
+        /// <summary>
+        /// The receipt of the transaction with the receipt token
+        /// </summary>
+        public static TransactionReceipt GetTransactionReceipt(string receiptToken)
+        {
+            return DataAccess.QueryFirst<TransactionReceipt>("SELECT * FROM \"TransactionReceipt\" WHERE \"ReceiptToken\" = @receiptToken ORDER BY \"Id\" DESC LIMIT 1", new { receiptToken });
+        }
+
+        /// <summary>
+        /// The receipt of the transaction with the given id
+        /// </summary>
+        public static TransactionReceipt GetTransactionReceipt(long transactionId)
+        {
+            return DataAccess.QueryFirst<TransactionReceipt>("SELECT * FROM \"TransactionReceipt\" WHERE \"Id\" = @transactionId", new { transactionId });
+        }
+
+        /// <summary>
+        /// The receipts of the transactions stored under the external receipt number
+        /// </summary>
+        public static List<TransactionReceipt> GetTransactionReceiptByExternalReceiptNo(string externalReceiptNo)
+        {
+            return DataAccess.Query<TransactionReceipt>("SELECT * FROM \"TransactionReceipt\" WHERE \"ReceiptNo\" = @externalReceiptNo ORDER BY \"Id\"", new { externalReceiptNo });
+        }
+
+        /// <summary>
+        /// The void done in the terminal's batch on the transaction with the STAN
+        /// </summary>
+        public static Transaction GetVoidTransactionByStan(int batchId, int nodeId, int merchantRefId, string stan)
+        {
+            return DataAccess.QueryFirst<Transaction>("SELECT v.* FROM \"Transaction\" v JOIN \"Transaction\" o ON o.\"ID\" = v.\"OriginalTxnId\" WHERE o.\"BatchNo\" = @batchId AND o.\"TerminalNodeId\" = @nodeId " +
+                "AND o.\"MerchantRefId\" = @merchantRefId AND o.\"STAN\" = @stan AND v.\"TxnTypeId\" IN (@void, @voidPreAuth) ORDER BY v.\"ID\" DESC LIMIT 1",
+                new { batchId, nodeId, merchantRefId, stan, @void = (int)TransactionTypeEnums.Void, voidPreAuth = (int)TransactionTypeEnums.VoidPreAuth });
         }
     }
 }

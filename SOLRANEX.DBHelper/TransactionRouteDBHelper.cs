@@ -9,7 +9,7 @@ namespace SOLRANEX.DBHelper
         /// <summary>
         /// The routes of the BIN at the bank; routes are kept per bank, so the merchant does not narrow them
         /// </summary>
-        public static List<TransactionRoute> GetTransactionRoutes(string bin, long bankId, int merchantRefId)
+        public static List<TransactionRoute> GetTransactionRoutes(string bin, long? bankId, int merchantRefId)
         {
             return DataAccess.Query<TransactionRoute>("SELECT * FROM \"TransactionRoute\" WHERE \"Bin\" = @bin AND \"BankId\" = @bankId ORDER BY \"Id\"", new { bin, bankId });
         }
@@ -26,6 +26,7 @@ namespace SOLRANEX.DBHelper
         {
             DataAccess.Execute("DELETE FROM \"TransactionRoute\" WHERE \"BankId\" = @bankId AND \"HostRefId\" = @hostRefId", new { bankId, hostRefId });
         }
+
         public static void DeleteTransactionRoute(long id)
         {
             DataAccess.Execute("DELETE FROM \"TransactionRoute\" WHERE \"Id\" = @id", new { id });

@@ -71,6 +71,7 @@ namespace SOLRANEX.DBHelper
             page.ForEach(u => u.TotalCount = users.Count);
             return page;
         }
+
         /// <summary>
         /// The terminal's (not deleted) users
         /// </summary>
@@ -94,6 +95,7 @@ namespace SOLRANEX.DBHelper
         {
             return GetUserProfileByUserNameDeletedORNot(userName);
         }
+
         /// <summary>
         /// The merchant's users that are not deleted
         /// </summary>
@@ -101,6 +103,7 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.Query<UserProfile>("SELECT * FROM \"UserProfile\" WHERE \"MerchantRefId\" = @merchantRefId AND NOT \"IsDeleted\" ORDER BY \"UserId\"", new { merchantRefId });
         }
+
         /// <summary>
         /// Marks the merchant's users deleted
         /// </summary>
@@ -108,6 +111,7 @@ namespace SOLRANEX.DBHelper
         {
             DataAccess.Execute("UPDATE \"UserProfile\" SET \"IsDeleted\" = true WHERE \"MerchantRefId\" = @merchantRefId", new { merchantRefId });
         }
+
         public static string GetSecureHashKeyByUserId(int userId)
         {
             return DataAccess.QueryFirst<string>("SELECT \"SecureHashKey\" FROM \"UserProfile\" WHERE \"UserId\" = @userId", new { userId });
@@ -135,5 +139,12 @@ namespace SOLRANEX.DBHelper
                 "\"SecureHashKey\" = COALESCE(@secretKey, \"SecureHashKey\") WHERE \"UserId\" = @userId", new { userId, authHeader, authTokenExpireTime, secretKey });
         }
 
+        /// <summary>
+        /// The terminal's first (not deleted) user
+        /// </summary>
+        public static UserProfile GetUserProfileByTerminalNodeId(int nodeId)
+        {
+            return DataAccess.QueryFirst<UserProfile>("SELECT * FROM \"UserProfile\" WHERE \"TerminalNodeId\" = @nodeId AND NOT \"IsDeleted\" ORDER BY \"UserId\" LIMIT 1", new { nodeId });
+        }
     }
 }

@@ -56,12 +56,18 @@ namespace SOLRANEX.EntityDBHelper
 
         private static void Save(object entity)
         {
+            // the merchant save updates each account of the request, also those the merchant has not: nothing to save
+            if (entity == null)
+            {
+                return;
+            }
             var type = entity.GetType();
             var key = type.GetProperty(Key(type));
             foreach (var reference in type.GetProperties().Where(p => IsEntity(p.PropertyType)))
             {
                 var referred = reference.GetValue(entity);
-                var idProperty = type.GetProperty(reference.Name + "Id") ?? type.GetProperty(reference.Name + "_Id");
+                var foreignKey = (System.ComponentModel.DataAnnotations.Schema.ForeignKeyAttribute)Attribute.GetCustomAttribute(reference, typeof(System.ComponentModel.DataAnnotations.Schema.ForeignKeyAttribute));
+                var idProperty = type.GetProperty(foreignKey != null ? foreignKey.Name : reference.Name + "Id") ?? type.GetProperty(reference.Name + "_Id");
                 if (referred != null && idProperty != null)
                 {
                     Save(referred);

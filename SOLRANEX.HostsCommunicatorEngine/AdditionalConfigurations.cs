@@ -1,9 +1,10 @@
-using System;
-using System.Collections.Generic;
-
 namespace SOLRANEX.HostsCommunicatorEngine
 {
+    /// <summary>
+    /// Settings a host needs for one message beyond the message itself
+    /// </summary>
     public class AdditionalConfigurations
     {
+        public bool IsWebRequest { get; set; }
     }
 }

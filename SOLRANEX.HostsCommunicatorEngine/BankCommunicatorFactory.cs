@@ -7,7 +7,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
 {
     public class BankCommunicatorFactory
     {
-        public BankCommunicator GetBank(long bankId)
+        public BankCommunicator GetBank(long? bankId)
         {
             return DataAccess.QueryFirst<BankCommunicator>("SELECT * FROM \"BankCommunicator\" WHERE \"BankId\" = @bankId", new { bankId });
         }

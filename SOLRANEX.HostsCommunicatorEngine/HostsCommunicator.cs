@@ -50,6 +50,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
         {
             throw new NotSupportedException();
         }
+
         public string APIUserId { get; set; }
         public string APIUserPassword { get; set; }
         public long? BankId { get; set; }
@@ -78,7 +79,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
         public string MoMoPayTargetEnvironment { get; set; }
         public int ServerPort { get; set; }
         public string SSLCertPassword { get; set; }
-        public long? StoreId { get; set; }
+        public string StoreId { get; set; }
         public long? TPClientId { get; set; }
         public string TPEncryptionKey { get; set; }
         public long? TPMerchantId { get; set; }
@@ -96,5 +97,6 @@ namespace SOLRANEX.HostsCommunicatorEngine
         public string SSLCertFile { get; set; }
         public string TPClientSecret { get; set; }
         public int WriteTimeout { get; set; }
+        public string Name { get; set; }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System;
 using System.Net.Http;
 using System.Text;
 using Common.Message.IntegrationMessages;
@@ -37,5 +39,9 @@ namespace SOLRANEX.HostsCommunicatorEngine
                 return new SharedRes { ResponseCode = answer.StatusCode, ResponseStr = answer.Content.ReadAsStringAsync().Result };
             }
         }
+
+        public long CommunicationLogId { get; set; }
+        public List<Exception> ListExceptionLogs { get; set; }
+        public string MerchantId { get; set; }
     }
 }

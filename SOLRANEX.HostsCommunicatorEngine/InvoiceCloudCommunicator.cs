@@ -37,5 +37,17 @@ namespace SOLRANEX.HostsCommunicatorEngine
         {
             return SecureHash.GenerateSecureHash(SecureHashGenerator.ComposeData(fields), SysConfigurationManager.GetConfParameterValue(key));
         }
+
+        /// <summary>
+        /// The secure hash of an order status inquiry: its time and order id, keyed with the invoice cloud secret
+        /// </summary>
+        public string GetOrderStatusHmac(OrderStatusInqExReq orderStatusRequest)
+        {
+            return GenerateRequestSecureHash(new Dictionary<string, string>
+            {
+                { InvoiceCloudCommunicatorConstants.TxnDateTime, orderStatusRequest.TxnDateTime },
+                { InvoiceCloudCommunicatorConstants.OrderId, orderStatusRequest.OrderId.ToString() }
+            }, InvoiceCloudCommunicatorConstants.INVSecretKey);
+        }
     }
 }

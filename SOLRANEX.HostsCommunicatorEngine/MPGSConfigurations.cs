@@ -8,7 +8,6 @@ namespace SOLRANEX.HostsCommunicatorEngine
     {
         public string _3DSecureId { get; set; }
         public string AuthCode { get; set; }
-        public bool IsWebRequest { get; set; }
         public bool MerchantIsAuthCapture { get; set; }
         public bool MerchantIsAuthCaptureOneShot { get; set; }
         public string MerchantName { get; set; }
@@ -19,5 +18,9 @@ namespace SOLRANEX.HostsCommunicatorEngine
         public string TranactionNo { get; set; }
         public string URL { get; set; }
         public MPGSConstants.TransactionType TrxnType { get; set; }
+        public bool Is3ds2 { get; set; }
+        public bool IsSubMerchant { get; set; }
+        public decimal MerchantId { get; set; }
+        public decimal TerminalId { get; set; }
     }
 }

@@ -1,4 +1,6 @@
+using System;
 using System.Text;
+using Common.Message.IntegrationMessages;
 using SOLRANEX.ISOEngine;
 using SOLRANEX.Utilities;
 
@@ -22,6 +24,14 @@ namespace SOLRANEX.HostsCommunicatorEngine
         public void SendMessage(byte[] message)
         {
             SendMessage(message, null, null, null);
+        }
+
+        /// <summary>
+        /// A transaction request sent to NPG, its answer read as an ISO response
+        /// </summary>
+        public new IsoMessageRes SendMessage(ExternalRequestBase message)
+        {
+            throw new NotImplementedException(); // GAP
         }
     }
 }

@@ -231,6 +231,15 @@ namespace SOLRANEX.HostsCommunicatorEngine
             responses[uniqueTransactionID] = response;
         }
 
+        /// <summary>
+        /// The response kept for the transaction, null when none came
+        /// </summary>
+        public IsoMessage GetIsoMessage(string uniqueTransactionID)
+        {
+            IsoMessage response;
+            return responses.TryGetValue(uniqueTransactionID, out response) ? response : null;
+        }
+
         public ManualResetEvent GetManualResetEvent(string uniqueTransactionID)
         {
             ManualResetEvent responseEvent;

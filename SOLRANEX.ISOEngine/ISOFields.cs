@@ -13,5 +13,6 @@ namespace SOLRANEX.ISOEngine
         F7 = TransmissionDateTime,
         F37 = TraceNumber,
         F39 = ResponseCode,
+        RetrievalReferenceNumber,
     }
 }

@@ -8,9 +8,9 @@ namespace SOLRANEX.Utilities
     /// </summary>
     public static class AmountConverter
     {
-        public static long ConvertToPiaster(decimal amount, int decimalFraction)
+        public static long ConvertToPiaster(decimal? amount, int decimalFraction)
         {
-            return (long)Math.Round(amount * (decimal)Math.Pow(10, decimalFraction), MidpointRounding.AwayFromZero);
+            return (long)Math.Round(amount.GetValueOrDefault() * (decimal)Math.Pow(10, decimalFraction), MidpointRounding.AwayFromZero);
         }
 
         public static decimal ConvertFromPiaster(decimal? amountInPiasters, int decimalFraction = 2)

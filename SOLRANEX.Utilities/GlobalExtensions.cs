@@ -11,5 +11,13 @@ namespace SOLRANEX.Utilities
         {
             return text == null ? null : Regex.Replace(text, "[,\"\\r\\n\\t]", " ");
         }
+
+        /// <summary>
+        /// The card number masked as UtilityExtensions.MaskCard masks it
+        /// </summary>
+        public static string MaskCard(string cardNumber)
+        {
+            return UtilityExtensions.MaskCard(cardNumber);
+        }
     }
 }

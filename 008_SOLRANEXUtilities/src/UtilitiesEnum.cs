@@ -97,7 +97,11 @@ namespace SOLRANEX.Utilities
         BillPaymentPartialRefund = 1006,
         CashRequest = 1007,
         CashWalletTransfer = 1008,
-        CashWalletDeposite = 1009
+        CashWalletDeposite = 1009,
+        Void = 1010,
+        ConsumerPresented = 1011,
+        CASH_OUT = 1012,
+        Cashout = CASH_OUT
     } //end enum transaction type lookup
 
     /// <summary>

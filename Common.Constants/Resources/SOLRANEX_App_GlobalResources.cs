@@ -38,5 +38,6 @@ namespace Common.Constants.Resources
         public static bool CreateMerchantWithoutUser => bool.TryParse(ResourceManager.GetString("CreateMerchantWithoutUser", Culture), out var value) && value;
         public static string PoweredBy => ResourceManager.GetString("PoweredBy", Culture);
         public static string WebSite => ResourceManager.GetString("WebSite", Culture);
+        public static string CustomerReceiptPoweredBy => ResourceManager.GetString("CustomerReceiptPoweredBy", Culture);
     }
 }

@@ -23,7 +23,7 @@ namespace Common.Message.BankNotificationManagement
         public string TerminalNodeId { get; set; }
         public string TransactionAmount { get; set; }
         public DateTime TransactionDateTime { get; set; }
-        public long? TransactionId { get; set; }
+        public string TransactionId { get; set; }
         public string UserName { get; set; }
     }
 }

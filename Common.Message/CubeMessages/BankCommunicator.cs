@@ -7,5 +7,8 @@ namespace Common.Message.CubeMessages
     {
         public long BankId { get; set; }
         public bool IsActive { get; set; }
+        public string HostsOrderEcommerce { get; set; }
+        public string HostsOrderPOS { get; set; }
+        public string Name { get; set; }
     }
 }

@@ -6,7 +6,6 @@ namespace Common.Message.CubeMessages
 {
     public class R2PRes : ResponseBase
     {
-        public List<string> Errors { get; set; }
         public string ExternalRequest { get; set; }
         public string ExternalResponse { get; set; }
         public string ISOQR { get; set; }

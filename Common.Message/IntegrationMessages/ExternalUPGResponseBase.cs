@@ -19,5 +19,12 @@ namespace Common.Message.IntegrationMessages
         public string TxnDate { get; set; }
         public string TxnId { get; set; }
         public string Validity { get; set; }
+        public List<string> Errors { get; set; }
+        public string ErrorTicket { get; set; }
+        public string ExportFileUrl { get; set; }
+        public bool IsLockForPipelineApproval { get; set; }
+        public bool IsSubmittedForApproval { get; set; }
+        public string NetworkReference { get; set; }
+        public string PipelineId { get; set; }
     }
 }

@@ -28,5 +28,11 @@ namespace Common.Message.IntegrationMessages
         public string Tip { get; set; }
         public string Token { get; set; }
         public TransactionTypeLookup TxnType { get; set; }
+        public string CurrencyTwo { get; set; }
+        public string CurrencyTwoValue { get; set; }
+        public string CustomerMobile { get; set; }
+        public string Email { get; set; }
+        public string MerchantCustomerId { get; set; }
+        public string MessageCustomer { get; set; }
     }
 }

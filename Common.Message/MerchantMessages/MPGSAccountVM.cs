@@ -14,5 +14,6 @@ namespace Common.Message.MerchantMessages
         public string URL { get; set; }
         public string UserName { get; set; }
         public long BankId { get; set; }
+        public bool IsSubMerchant { get; set; }
     }
 }

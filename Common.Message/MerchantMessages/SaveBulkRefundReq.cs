@@ -6,5 +6,6 @@ namespace Common.Message.MerchantMessages
 {
     public class SaveBulkRefundReq : TransformRequestBase
     {
+        public long BulkRefundMasterId { get; set; }
     }
 }

@@ -23,7 +23,7 @@ namespace Common.Message.PWMSMessages
         public string ReferenceNumber { get; set; }
         public string RefundReason { get; set; }
         public int? RefundSource { get; set; }
-        public string RefundUserCreatorId { get; set; }
+        public int? RefundUserCreatorId { get; set; }
         public string SecureHash { get; set; }
         public decimal SenderIDcode { get; set; }
         public string SenderMobileNumber { get; set; }

@@ -16,7 +16,6 @@ using System.Linq;
 using SOLRANEX.Security;
 using Framework.Definitions;
 using Merchant = Common.DbPropertyLayer.Merchant;
-using Resources = Common.Constants.Resources;
 using TokenizationAccount = Common.DbPropertyLayer.TokenizationAccount;
 using WalletAccount = Common.DbPropertyLayer.WalletAccount;
 

@@ -1,6 +1,5 @@
 using Common.Constants;
 using Common.Constants.Resources;
-using Resources = Common.Constants.Resources;
 using Common.DbPropertyLayer;
 using Common.Exceptions;
 using Common.Message.MerchantMessages;

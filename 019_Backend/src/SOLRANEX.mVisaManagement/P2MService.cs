@@ -511,10 +511,10 @@ namespace SOLRANEX.mVisaManagement
                             throw new SOLRANEXSystemException(orderDetailsRes?.Message ?? MwServerConstants.ServerConnectionError);
                         }
 
-                        if (orderDetailsRes.OrderStatus != (int)OrderPaymentStatus.New && orderDetailsRes.OrderStatus != (int)OrderPaymentStatus.InProgress)
+                        if (orderDetailsRes.OrderStatusId != (int)OrderPaymentStatus.New && orderDetailsRes.OrderStatusId != (int)OrderPaymentStatus.InProgress)
                         {
                             throw new SOLRANEXSystemException(String.Format(MwServerConstants.InvalidOrder,
-                                (OrderPaymentStatus)orderDetailsRes.OrderStatus));
+                                (OrderPaymentStatus)orderDetailsRes.OrderStatusId));
                         }
                     }
                 }

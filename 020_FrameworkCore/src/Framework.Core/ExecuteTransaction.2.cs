@@ -6,7 +6,6 @@ using Framework.Manager;
 using Common.Constants;
 using Common.Message.CubeMessages;
 using Common.DbPropertyLayer;
-using Common.ErrorLogging;
 using Common.Exceptions;
 using Common.Message.Framework.core;
 

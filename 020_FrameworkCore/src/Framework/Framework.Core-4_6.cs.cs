@@ -1,6 +1,4 @@
 using Common.Constants;
-using Common.Message.Framework.MWServer;
-using Common.Message.Framework.Authorise;
 using Common.Message.Framework.core;
 using Common.Message.CubeMessages;
 using Framework.Manager;

@@ -4,7 +4,6 @@ using Framework.Core;
 using Framework.Definitions;
 using Framework.Manager;
 using SOLRANEX.DBHelper;
-using SOLRANEX.TransactionManagement.BusinessRules;
 using SOLRANEX.Utilities;
 
 namespace SOLRANEX.TransactionManagement

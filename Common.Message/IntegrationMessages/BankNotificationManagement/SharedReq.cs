@@ -28,7 +28,7 @@ namespace Common.Message.IntegrationMessages.BankNotificationManagement
         public string TranCode { get; set; }
         public string TransactionAmount { get; set; }
         public string TransactionDateTime { get; set; }
-        public long? TransactionId { get; set; }
+        public string TransactionId { get; set; }
         public string UserName { get; set; }
     }
 }

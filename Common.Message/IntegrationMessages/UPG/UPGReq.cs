@@ -22,8 +22,28 @@ namespace Common.Message.IntegrationMessages.UPG
         public string PurposeOfTransaction { get; set; }
         public string SecureHash { get; set; }
         public bool TahweelQR { get; set; }
-        public long? TerminalId { get; set; }
+        public string TerminalId { get; set; }
         public bool Tip { get; set; }
         public string Validity { get; set; }
+        public string AuditLogSessionId { get; set; }
+        public string CardHolderName { get; set; }
+        public string CurrentUserBankId { get; set; }
+        public int? CurrentUserId { get; set; }
+        public string CVV2 { get; set; }
+        public string DateExpiration { get; set; }
+        public string ExpiryDate { get; set; }
+        public bool HasToken { get; set; }
+        public bool IsForExport { get; set; }
+        public bool IsForPDFExport { get; set; }
+        public bool IsServiceRefund { get; set; }
+        public string PAN { get; set; }
+        public string PipelineParentId { get; set; }
+        public string RefundReason { get; set; }
+        public string RequestIp { get; set; }
+        public string SessionId { get; set; }
+        public long TransactionId { get; set; }
+        public int TxnId { get; set; }
+        public string UserName { get; set; }
+        public string UserPassword { get; set; }
     }
 }

@@ -6,10 +6,7 @@ using Common.Message.CubeMessages;
 using Common.Message.Framework.core;
 using Common.Message.IntegrationMessages.BraroniaTokenization;
 using Common.Message.NPGMessages;
-using Common.Message.TransactionManagement;
-using Common.Message.TransactionManagement.Core;
 using Framework.Manager;
-using Framework.Manager.TransactionManagement;
 using SOLRANEX.HostsCommunicatorEngine;
 using SOLRANEX.Adapters;
 using SOLRANEX.DBHelper;
@@ -20,6 +17,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Common.Message.IntegrationMessages.Tokenization;
+using Merchant = Common.DbPropertyLayer.Merchant;
+using Terminal = Common.DbPropertyLayer.Terminal;
 
 namespace Framework.Core
 {

@@ -19,15 +19,12 @@ using Common.Constants.Resources;
 using System.Globalization;
 
 using System.Security.Cryptography;
-using Common.Message.Framework.core.Request.ESM;
 
 using System.ServiceModel.Channels;
 using System.ServiceModel;
 using System.Web.Script.Serialization;
-using HtmlSanitization.Library;
 using Common.Message.IntegrationMessages;
 using Common.Message.IntegrationMessages.Tokenization;
-using Framework.Manager.Messaging;
 
 
 namespace Framework.Core

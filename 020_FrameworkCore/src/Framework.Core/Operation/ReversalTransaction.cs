@@ -26,7 +26,7 @@ namespace Framework.Core
             R result = new R();
             try
             {
-                dstHost = Framework.Manager.MWServer.Instance.HostsFactory.GetHost(requestParameter.HostId);
+                dstHost = Framework.Core.MWServer.Instance.HostsFactory.GetHost(requestParameter.HostId);
                 if (dstHost != null && dstHost.MessageFormat == Common.Constants.MessageFormat.CyberSource)
                 {
                     Common.Message.IntegrationMessages.CyberSource.ProcessPaymentReq cyberSourceRequest = null;

@@ -4,9 +4,7 @@ using Common.Constants;
 using Common.DbPropertyLayer;
 using Common.Exceptions;
 using Common.Message.CubeMessages;
-using Common.Message.CubeMessages.InvoiceCloudMessages;
 using Common.Message.IntegrationMessages;
-using Common.Message.IntegrationMessages.Common;
 using SOLRANEX.HostsCommunicatorEngine;
 using SOLRANEX.Security;
 using SOLRANEX.EntityDBHelper;
@@ -17,11 +15,9 @@ using System.Linq;
 using Common.Message.IntegrationMessages.Invoice;
 using Newtonsoft.Json;
 using Framework.Manager;
-using Common.Message.Contracts;
 using Common.Message.IntegrationMessages.MPGS;
-using SOLRANEX.Security.MPGSROYADApple.Encryption;
+using Transaction = Common.DbPropertyLayer.Transaction;
 
-using static SOLRANEX.Utilities.Tracking;
 
 namespace Framework.Core
 {

@@ -11,24 +11,13 @@ using Common.Exceptions;
 using Common.Message.Framework.core;
 using SOLRANEX.Adapters;
 using Framework.Manager;
-using Framework.Manager.Helper;
 using Hangfire;
 using KellermanSoftware.CompareNetObjects;
-using Common.Message.CubeMessages.ECR;
-using SOLRANEX.MPGSgateway;
 using SOLRANEX.Security;
-using Common.Helpers;
-using Framework.Core.RestActions;
-using Common.Message.CubeMessages.MOTO;
 using Common.Message.CubeMessages.PayLink;
 using Framework.Definitions;
-using Framework.Manager.CoreSystem;
-using Framework.Core.Scheduler;
 using RestSharp;
 using Newtonsoft.Json;
-using Framework.Core.Helpers;
-using Framework.Core.Profiles;
-using Common.Message.Framework.transaction;
 using Microsoft.Win32;
 
 namespace Framework.Core

@@ -1,6 +1,5 @@
 using Common.Message.Framework.core;
 using Common.Constants;
-using Common.Definitions;
 using Common.Exceptions;
 using SOLRANEX.DBHelper;
 using SOLRANEX.HostsCommunicatorEngine;

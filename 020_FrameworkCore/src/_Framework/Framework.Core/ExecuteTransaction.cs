@@ -1,24 +1,18 @@
 using Common.Constants;
 using Common.DbPropertyLayer;
 using Common.Exceptions;
-using Common.Helpers;
 using Common.Message.Framework.core;
 using Common.Message.CubeMessages;
-using Framework.Core.Helpers;
 using Framework.Definitions;
 using Framework.Manager;
-using Framework.Manager.CubeManagement;
-using Interfaces.CubeManagement;
 using SOLRANEX.HostsCommunicatorEngine;
 using SOLRANEX.ISOEngine;
 using SOLRANEX.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Framework.Interfaces.Repositories;
 using SOLRANEX.Adapters;
 using Hangfire;
-using FollowPayMessages.RequestMessages.Followpay;
 using Common.Message.BankNotificationManagement;
 
 namespace Framework.Core

@@ -3,7 +3,6 @@
 using Common.Constants;
 using Common.DbPropertyLayer;
 using Common.Message.CubeMessages;
-using Common.Message.IntegrationMessages.RC4;
 using Framework.Manager;
 using Hangfire;
 using MeezaDigitalIntegrationAdapter.QRParser;
@@ -13,17 +12,17 @@ using SOLRANEX.HostsCommunicatorEngine;
 using SOLRANEX.ISOEngine;
 using SOLRANEX.Security;
 using SOLRANEX.Utilities;
-using SOLRANEX.Utilities.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security;
 using System.Security.Cryptography;
-using Common.Constants.Enums;
 using Common.Exceptions;
 using Common.Message.BalanceManagement;
 using Common.Message.BankNotificationManagement;
 using Common.Message.IntegrationMessages.Tokenization;
+using Merchant = Common.DbPropertyLayer.Merchant;
+using Terminal = Common.DbPropertyLayer.Terminal;
 
 #endregion Imports
 
@@ -485,10 +484,10 @@ namespace Framework.Core
                     transaction.ProcessingCode == ProcessingCodeConstants.PC220000 ||
                     transaction.ProcessingCode == ProcessingCodeConstants.PC200300)
                 {
-                    originalTrxn = TransactionDBHelper.GetTransactionByRRN(transaction.TransactionNo, new decimal(transactionTerminal.TerminalId));
+                    originalTrxn = TransactionDBHelper.GetTransactionByRRN(transaction.TransactionNo, transactionTerminal.TerminalId);
                     if (originalTrxn == null)
                     {
-                        originalTrxn = TransactionDBHelper.GetTransactionByExternalReceiptNumber(transaction.TransactionNo, null, new decimal(transactionTerminal.TerminalId));
+                        originalTrxn = TransactionDBHelper.GetTransactionByExternalReceiptNumber(transaction.TransactionNo, null, transactionTerminal.TerminalId);
                     }
 
                     if (originalTrxn != null && originalTrxn.HostRefId > 0)

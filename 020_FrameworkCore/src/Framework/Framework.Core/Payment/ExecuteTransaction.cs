@@ -1,10 +1,6 @@
 using Common.Constants;
 using Common.Message.CubeMessages;
-using Common.Message.CubeMessages.Authentication;
 using System;
-using Common.Message.CubeMessages.QueryIxvoTiaUsingCardNo;
-using SecurityEngine = SOLRANEX.Security.SecurityEngine;
-using MessageHandler = SOLRANEX.Adapters.MessageHandler;
 using Framework.Manager;
 using Hangfire.Server;
 using Common.DbPropertyLayer;

@@ -4,7 +4,6 @@ using Common.Exceptions;
 using Common.Message;
 using Common.Message.CubeMessages;
 using Common.Message.Framework.core;
-using Framework.Core.Interfaces;
 using Framework.Manager;
 using Hangfire;
 using Newtonsoft.Json;

@@ -285,7 +285,7 @@ namespace SOLRANEX.mVisaManagement
             if (modeConf != null && bool.TryParse(modeConf.ParamValue, out Mode) && Mode == true)
             {
                 ActionCodeForResponse = "96";
-                throw new SOLRANEXBusinessException(GetErrorMessage(ErrorMessagesEnum.SystemUnderMaintenance));
+                throw new SOLRANEXBusinessException(GetErrorMessage(ErrorMessagesEnum.SystemUnderMaintenance, RequestLanguage));
             }
 
             #endregion
@@ -342,7 +342,7 @@ namespace SOLRANEX.mVisaManagement
             if (!checkActivityMerchantAndTerminalRes.IsValid)
             {
                 ActionCodeForResponse = "03";
-                throw new SOLRANEXBusinessException(GetErrorMessage(ErrorMessagesEnum.TerminalOrMerchantSuspended));
+                throw new SOLRANEXBusinessException(GetErrorMessage(ErrorMessagesEnum.TerminalOrMerchantSuspended, RequestLanguage));
             }
 
             #endregion

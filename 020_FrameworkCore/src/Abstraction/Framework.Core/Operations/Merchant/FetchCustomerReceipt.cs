@@ -5,7 +5,6 @@ using Common.DbPropertyLayer;
 using Common.Exceptions;
 using Common.Message.TransactionMessages;
 using Framework.Definitions;
-using Framework.Definitions.Operation;
 using Framework.Manager;
 using System.Collections.Generic;
 using Newtonsoft.Json;

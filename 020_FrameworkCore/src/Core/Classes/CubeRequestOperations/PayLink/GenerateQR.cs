@@ -224,7 +224,7 @@ namespace Framework.Core
             req.PurposeOfTransaction = requestParameter.PurposeOfTransaction;
             req.SecureHash = merchantChannel.UPGSecretKey;
             req.TahweelQR = requestParameter.TahweelQR;
-            req.TerminalId = merchantChannel.DigitalQRTerminalId;
+            req.TerminalId = merchantChannel.DigitalQRTerminalId.ToString();
             req.Tip = requestParameter.Tip;
             req.Validity = requestParameter.Validity;
             req.MaxNumberOfPayment = requestParameter.MaxNumberOfPayment;

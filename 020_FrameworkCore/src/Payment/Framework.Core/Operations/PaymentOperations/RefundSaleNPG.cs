@@ -8,11 +8,8 @@ using Common.Message.Framework.core;
 using Common.Message.IntegrationMessages;
 using Common.Message.NPGMessages;
 using Framework.Definitions;
-using Framework.Definitions.Exceptions;
 using Framework.Definitions.Transform;
-using Framework.HostsCommunicatorEngine.HSMManager;
 using Framework.Manager;
-using Framework.Manager.HSMManager;
 using Hangfire;
 using Newtonsoft.Json;
 using SOLRANEX.Adapters;
@@ -24,6 +21,8 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Transactions;
+using Transaction = Common.DbPropertyLayer.Transaction;
+using TransactionManager = Framework.Manager.TransactionManager;
 
 namespace Framework.Core
 {

@@ -6,9 +6,7 @@ using Common.Message.BalanceManagement;
 using Common.Message.CubeMessages;
 using Common.Message.EBCMessages;
 using Common.Message.Framework.core;
-using Common.Message.Framework.ExternalKeys;
 using Common.Message.IntegrationMessages;
-using Common.Message.IntegrationMessages.Wise;
 using Common.Message.mVisaMessages;
 using SOLRANEX.Adapters;
 using SOLRANEX.DBHelper;
@@ -502,7 +500,7 @@ namespace SOLRANEX.mVisaManagement
             validateShadowBalanceReq.TxnTypeId = (int)TransactionTypeLookup.CASH_OUT;
             validateShadowBalanceReq.CurrencyId = requestParameter?.Transaction.CurrencyId == null ? (int?)null : (int)requestParameter?.Transaction.CurrencyId;
 
-            validateShadowBalanceResponse = validateShadowBalance.ShadowBalanceCheckLimit(validateShadowBalanceReq, isTestCase: false, setChecklimit: false);
+            validateShadowBalanceResponse = validateShadowBalance.ShadowBalanceCheckLimit(validateShadowBalanceReq);
 
             isShadowUpdated = validateShadowBalanceResponse.IsShadowUpdated;
 

@@ -6,23 +6,10 @@ using Common.DbPropertyLayer;
 using Common.Exceptions;
 using Common.Message.CubeMessages;
 using Common.Message.Framework.core;
-using Common.Message.Framework.fraud;
-using Common.Message.HostsMessages;
 using Framework.Manager;
 using Hangfire;
-using SOLRANEX.ConfigurationAccessor;
-using SOLRANEX.Database.EntityDBHelper;
-using SOLRANEX.Logging.Helper;
-using SOLRANEX.Security.SecureHash;
 using SOLRANEX.Utilities;
 using MeezaDigitalIntegrationAdapter.QRParser;
-using Framework.Manager.ConfigurationBase;
-using Common.Resources;
-using Common.Message.HostsMessages.HpsMessages;
-using SOLRANEX.CommunicationChannels;
-using Common.Message.CubeMessages.ExternalTopUpMessages;
-using Framework.Core.ExternalTopUp;
-using SOLRANEX.HrmPolicyEnforcement;
 
 namespace Framework.Core
 {

@@ -1,6 +1,4 @@
-using Common.DbPropertyLayer;
-
-namespace Common.Message.TerminalMessages
+namespace Common.DbPropertyLayer
 {
     /// <summary>
     /// A merchant of a terminal, with the merchant's name and PayLink flag and the branch's name

@@ -1,0 +1,11 @@
+namespace Common.Constants
+{
+    public enum BalanceLimitTransactionType
+    {
+        OriginalCredit,
+        Payout,
+        PreAuthorization,
+        Purchase,
+        Verification,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Common.Constants
+{
+    public enum BulkRefundStatus
+    {
+        Approved,
+        Error,
+        InProgress,
+        Invalid,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Common.Constants
+{
+    public enum EntryMode
+    {
+        Chip,
+        Fallback,
+        ManualEntry,
+        Swipe,
+    }
+}

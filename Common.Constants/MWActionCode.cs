@@ -1,0 +1,11 @@
+namespace Common.Constants
+{
+    public enum MWActionCode
+    {
+        GetTransactionBatchDetailsAndTryAgain,
+        SettlementError,
+        Timeout,
+        TryAgainWithOtherPaymentMethod,
+        TryWithDifferentAmountOrCancel,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Common.Constants
+{
+    public enum NotificationChannel
+    {
+        App,
+        BillPayment,
+        Integration,
+        P2M,
+    }
+}

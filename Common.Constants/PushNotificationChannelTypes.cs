@@ -1,0 +1,10 @@
+namespace Common.Constants
+{
+    public enum PushNotificationChannelTypes
+    {
+        CashIn,
+        POS,
+        Wallet,
+        Web,
+    }
+}

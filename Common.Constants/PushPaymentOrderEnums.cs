@@ -1,0 +1,11 @@
+namespace Common.Constants
+{
+    public class PushPaymentOrderEnums
+    {
+        public enum PushOrderStatus
+        {
+            NEW,
+            Paid
+        }
+    }
+}

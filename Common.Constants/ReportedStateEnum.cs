@@ -1,0 +1,9 @@
+namespace Common.Constants
+{
+    public enum ReportedStateEnum
+    {
+        Failed,
+        Pending,
+        Rejected,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Common.Constants
+{
+    public enum TokenizationCommunicatorActions
+    {
+        Create,
+        CreatePaymentToken,
+        GetPaymentToken,
+        GetSingle,
+    }
+}

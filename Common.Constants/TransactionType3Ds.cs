@@ -1,0 +1,8 @@
+namespace Common.Constants
+{
+    public enum TransactionType3Ds
+    {
+        CardRefund,
+        CardVerificationp,
+    }
+}

@@ -1,0 +1,13 @@
+namespace Common.Constants
+{
+    public enum TransactionTypeEnums
+    {
+        Pay,
+        PreAuth,
+        Purchase,
+        Refund,
+        RefundPreAuth,
+        Void,
+        VoidPreAuth,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Common.Constants
+{
+    public enum UserNotificationChannelEnum
+    {
+        BalanceAndSettlement,
+        CompensationAgreement,
+        NotSet,
+        Transactions,
+        UserManagement,
+    }
+}

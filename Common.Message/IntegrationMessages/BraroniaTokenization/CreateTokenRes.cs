@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.IntegrationMessages.BraroniaTokenization
+{
+    public class CreateTokenRes
+    {
+        public string Message { get; set; }
+        public bool Success { get; set; }
+        public string Token { get; set; }
+    }
+}

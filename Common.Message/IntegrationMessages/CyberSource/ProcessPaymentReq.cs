@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.IntegrationMessages.CyberSource
+{
+    public class ProcessPaymentReq : ExternalRequestBase
+    {
+        public ClientReferenceInformation clientReferenceInformation { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.IntegrationMessages
+{
+    public class IsoMessageReq : ExternalRequestBase
+    {
+        public string ISO { get; set; }
+        public byte[] MessageBuffer { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using Framework.Definitions;
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.IntegrationMessages.Tokenization
+{
+    public class GetPaymentTokenRes : ResponseBase
+    {
+        public List<CardTokens> PaymentTokenList { get; set; }
+    }
+}

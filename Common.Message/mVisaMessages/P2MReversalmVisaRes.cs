@@ -1,0 +1,11 @@
+using Framework.Definitions.Transform;
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.mVisaMessages
+{
+    public class P2MReversalmVisaRes : TransformResponseBase
+    {
+        public byte[] ResponseMessageBuffer { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+using Common.Message.TransactionMessages;
+
+namespace Framework.Core
+{
+    public class FetchCustomerReceipt : FetchCustomerReceipt<FetchCustomerReceiptReq, FetchCustomerReceiptRes>
+    {
+    }
+}

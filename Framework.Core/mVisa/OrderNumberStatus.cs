@@ -1,0 +1,7 @@
+namespace Framework.Core.mVisa
+{
+    public enum OrderNumberStatus
+    {
+        Available,
+    }
+}

@@ -1,0 +1,8 @@
+using Common.Message.MerchantMessages;
+
+namespace SOLRANEX.MerchantManagement
+{
+    public class FetchMerchant : FetchMerchant<FetchMerchantReq, FetchMerchantRes>
+    {
+    }
+}

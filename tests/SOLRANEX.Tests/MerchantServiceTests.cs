@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Common.Constants;
+using Common.DbPropertyLayer;
+using Common.Message.MerchantMessages;
+using Framework.Definitions;
+using SOLRANEX.DBHelper;
+using SOLRANEX.Services.Transform;
+using Xunit;
+
+namespace SOLRANEX.Tests
+{
+    public class MerchantServiceTests
+    {
+        private static long NewBank()
+        {
+            var bankId = DataAccess.Insert(new Bank { Name = "Merchants " + Guid.NewGuid().ToString("N"), IsActive = true }, "Id");
+            DataAccess.Insert(new BankConfiguration { BankId = bankId }, "Id");
+            return bankId;
+        }
+
+        private static T Signed<T>(T request, UserProfile user) where T : Framework.Definitions.Transform.TransformRequestBase
+        {
+            request.CurrentUserId = user.UserId;
+            request.SessionId = user.CurrentSessionId;
+            return request;
+        }
+
+        /// <summary>
+        /// A merchant save as the portal sends it: the merchant, its settlement and transaction limit, no other accounts
+        /// </summary>
+        private static SaveMerchantReq SaveRequest(UserProfile user, Merchant merchant, MerchantSettlement settlement, TransactionLimit limit, string userName = null)
+        {
+            return Signed(new SaveMerchantReq
+            {
+                Merchant = merchant, MerchantSettlementData = settlement, MerchantTransactionLimit = limit, MerchantUserName = userName,
+                MerchantUserEmail = userName == null ? null : userName + "@example.com", MerchantUserFullName = merchant.MerchantName,
+                MerchantMDRExceptional = new List<MerchantMDRExceptionalVM>(), MerchantMDRExpTemplate = new List<MerchantMDRExpTemplate>(),
+                MerchantMDRListData = new List<MerchantMDR>(), MerchantDocuments = new List<MerchantDocuments>(), MerchantMiGSAccount = new List<MiGSAccountVM>(),
+                MerchantMPGSAccount = new List<MPGSAccountVM>(), MerchantCyberSourceAccount = new List<CyberSourceAccountVM>()
+            }, user);
+        }
+
+        private static void Saved(SaveMerchantRes saved)
+        {
+            Assert.True(saved.Success == SuccessEnum.Success, saved.Success + " " + saved.ErrorTicket + " " + string.Join(", ", saved.Errors ?? new List<string>()));
+        }
+
+        [Fact]
+        public void A_merchant_is_saved_with_its_settlement_and_limit_fetched_changed_and_deleted()
+        {
+            var user = Database.SignedInUser();
+            var service = new MerchantService();
+            var bankId = NewBank();
+            var merchantId = service.GetNewMerchantId(Signed(new GetNewMerchantIdReq { BankId = bankId }, user)).MerchantId;
+            var saved = service.Save(SaveRequest(user, new Merchant { MerchantName = "Giza Gifts", BankId = bankId, MerchantId = merchantId, CategoryCodeId = 5947, IsActive = true },
+                new MerchantSettlement { SettCurrency = "818" }, new TransactionLimit { MaxTxnLimit = 3000, MinTxnAmount = 1 }, "g" + Guid.NewGuid().ToString("N").Substring(0, 10)));
+            Saved(saved);
+
+            var fetched = service.Fetch(Signed(new FetchMerchantReq { MerchantRefId = saved.MerchantRefId }, user));
+            Assert.Equal("Giza Gifts", fetched.Merchant.MerchantName);
+            Assert.Equal(3000, fetched.MerchantTransactionLimit.MaxTxnLimit);
+            Assert.NotNull(fetched.MerchantSettlementAccount);
+
+            fetched.Merchant.MerchantName = "Giza Gifts House";
+            fetched.MerchantTransactionLimit.MaxTxnLimit = 4000;
+            Saved(service.Save(SaveRequest(user, fetched.Merchant, fetched.MerchantSettlementAccount, fetched.MerchantTransactionLimit)));
+            var changed = service.Fetch(Signed(new FetchMerchantReq { MerchantRefId = saved.MerchantRefId }, user));
+            Assert.Equal("Giza Gifts House", changed.Merchant.MerchantName);
+            Assert.Equal(4000, changed.MerchantTransactionLimit.MaxTxnLimit);
+            Assert.Contains(service.Search(Signed(new SearchMerchantReq(), user)).Merchants, m => m.MerchantRefId == saved.MerchantRefId);
+
+            // the merchant's balance account, which a background job of the save opens on the host: a merchant is deleted with its balance
+            if (AMSBalanceDBHelper.GetMerchantAMSBalance(saved.MerchantRefId) == null)
+            {
+                DataAccess.Insert(new AMSBalance { MerchantRefID = saved.MerchantRefId }, "AMSBalanceId");
+            }
+            changed.Merchant.IsDeleted = true;
+            Saved(service.Save(SaveRequest(user, changed.Merchant, changed.MerchantSettlementAccount, changed.MerchantTransactionLimit)));
+            Assert.True(MerchantDBHelper.GetMerchant(saved.MerchantRefId).IsDeleted);
+            Assert.DoesNotContain(service.FetchAll(Signed(new FetchAllMerchantReq(), user)).Merchants, m => m.MerchantRefId == saved.MerchantRefId);
+        }
+
+        [Fact]
+        public void A_merchant_without_a_merchant_id_or_with_an_account_its_bank_has_no_host_for_is_refused()
+        {
+            var user = Database.SignedInUser();
+            var service = new MerchantService();
+            var bankId = NewBank();
+            var noId = service.Save(SaveRequest(user, new Merchant { MerchantName = "No id", BankId = bankId, IsActive = true }, new MerchantSettlement(), new TransactionLimit()));
+            Assert.Equal(new[] { MwServerConstants.InvalidMerchantId }, noId.Errors);
+
+            var request = SaveRequest(user, new Merchant { MerchantName = "Apple shop", BankId = bankId, MerchantId = new Random().Next(100000000, 999999999), IsActive = true },
+                new MerchantSettlement(), new TransactionLimit());
+            request.ApplePayAccount = new ApplePayAccount();
+            var apple = service.Save(request);
+            Assert.True(apple.Errors != null && apple.Errors.SequenceEqual(new[] { MwServerConstants.HostNotExist }), apple.Success + " " + string.Join(", ", apple.Errors ?? new List<string>()));
+        }
+
+        [Fact]
+        public void Branches_and_batches_are_saved_for_a_merchant_and_found_again()
+        {
+            var user = Database.SignedInUser();
+            var service = new MerchantService();
+            var merchant = new Merchant { MerchantName = "Delta Crafts", BankId = NewBank(), MerchantId = new Random().Next(100000000, 999999999), IsActive = true };
+            merchant.MerchantRefId = (int)DataAccess.Insert(merchant, "MerchantRefId");
+
+            Assert.Equal(new[] { MwServerConstants.MerchantNotExistsError },
+                service.SaveMerchantBranch(Signed(new SaveMerchantBranchReq { MerchantBranch = new MerchantBranch { MerchantRefId = int.MaxValue, Name = "Nowhere" } }, user)).Errors);
+            var branchId = service.SaveMerchantBranch(Signed(new SaveMerchantBranchReq { MerchantBranch = new MerchantBranch { MerchantRefId = merchant.MerchantRefId, Name = "Smouha", Code = "SM" } }, user)).Id;
+            Assert.Equal("Smouha", service.FetchMerchantBranch(Signed(new FetchMerchantBranchReq { Id = branchId }, user)).MerchantBranch.Name);
+            Assert.Single(service.FetchAllMerchantBranch(Signed(new FetchAllMerchantBranchReq { MerchantRefId = merchant.MerchantRefId }, user)).MerchantBranches);
+            var found = service.SearchMerchantBranch(Signed(new SearchMerchantBranchReq { MerchantRefId = merchant.MerchantRefId, Name = "smou" }, user)).MerchantBranches.Single();
+            Assert.Equal("Delta Crafts", found.MerchantName);
+
+            var batchId = service.SaveMerchantBatch(Signed(new SaveMerchantBatchReq { TerminalMerchantBatch = new TerminalMerchantBatch { MerchantRefId = merchant.MerchantRefId } }, user)).Id;
+            Assert.Equal(merchant.BankId, service.FetchMerchantBatch(Signed(new FetchMerchantBatchReq { Id = (int)batchId }, user)).BankId);
+            Assert.Single(service.SearchMerchantBatch(Signed(new SearchMerchantBatchsReq { MerchantRefId = merchant.MerchantRefId }, user)).TerminalMerchantBatches);
+        }
+
+        [Fact]
+        public void A_merchant_id_is_free_for_its_own_merchant_only()
+        {
+            var user = Database.SignedInUser();
+            var service = new MerchantService();
+            var merchant = new Merchant { MerchantName = "Aswan Spices", BankId = NewBank(), MerchantId = new Random().Next(100000000, 999999999), IsActive = true };
+            merchant.MerchantRefId = (int)DataAccess.Insert(merchant, "MerchantRefId");
+            Assert.False(service.ValidateMerchantId(Signed(new ValidateMerchantIdReq { MerchantId = merchant.MerchantId }, user)).IsValid);
+            Assert.True(service.ValidateMerchantId(Signed(new ValidateMerchantIdReq { MerchantId = merchant.MerchantId, MerchantRefId = merchant.MerchantRefId }, user)).IsValid);
+        }
+    }
+}
