@@ -6,5 +6,11 @@ namespace Common.DbPropertyLayer
         public int MerchantRefId { get; set; }
         public long BankId { get; set; }
         public int? BankHostId { get; set; }
+        public string AMAAccessCode { get; set; }
+        public string AMAMerchantId { get; set; }
+        public string AMAPassword { get; set; }
+        public string AMASecretHashKey { get; set; }
+        public string AMAUser { get; set; }
+        public bool IsDeleted { get; set; }
     }
 }

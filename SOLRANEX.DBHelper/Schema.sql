@@ -1939,11 +1939,23 @@ CREATE TABLE IF NOT EXISTS "MiGSAccount" (
     "Id" serial PRIMARY KEY,
     "MerchantRefId" integer NOT NULL DEFAULT 0,
     "BankId" bigint NOT NULL DEFAULT 0,
-    "BankHostId" integer
+    "BankHostId" integer,
+    "AMAAccessCode" text,
+    "AMAMerchantId" text,
+    "AMAPassword" text,
+    "AMASecretHashKey" text,
+    "AMAUser" text,
+    "IsDeleted" boolean NOT NULL DEFAULT false
 );
 ALTER TABLE "MiGSAccount" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "MiGSAccount" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "MiGSAccount" ADD COLUMN IF NOT EXISTS "BankHostId" integer;
+ALTER TABLE "MiGSAccount" ADD COLUMN IF NOT EXISTS "AMAAccessCode" text;
+ALTER TABLE "MiGSAccount" ADD COLUMN IF NOT EXISTS "AMAMerchantId" text;
+ALTER TABLE "MiGSAccount" ADD COLUMN IF NOT EXISTS "AMAPassword" text;
+ALTER TABLE "MiGSAccount" ADD COLUMN IF NOT EXISTS "AMASecretHashKey" text;
+ALTER TABLE "MiGSAccount" ADD COLUMN IF NOT EXISTS "AMAUser" text;
+ALTER TABLE "MiGSAccount" ADD COLUMN IF NOT EXISTS "IsDeleted" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "MomoPayAccount" (
     "Id" bigserial PRIMARY KEY,

@@ -17,6 +17,12 @@ namespace SOLRANEX.EntityDBHelper
                 cfg.CreateMap(entity, entity);
                 cfg.CreateMap(entity.BaseType, entity.BaseType);
             }
+            // the view model of an entity (MiGSAccountVM) that a save hands in maps by its property names onto the entity
+            var entities = typeof(AutoMapperConfig).Assembly.GetTypes().Where(t => t.Namespace == typeof(AutoMapperConfig).Namespace && !t.IsNested).ToDictionary(t => t.Name + "VM");
+            foreach (var viewModel in typeof(AutoMapperConfig).Assembly.GetTypes().Where(t => t.Namespace != null && t.Namespace.StartsWith("Common.Message") && entities.ContainsKey(t.Name)))
+            {
+                cfg.CreateMap(viewModel, entities[viewModel.Name]);
+            }
         }).CreateMapper();
     }
 }

@@ -24,12 +24,12 @@ namespace SOLRANEX.EntityDBHelper
 
         public void Insert(T entity)
         {
-            uow.Pending.Add(() => Save(entity));
+            uow.Pending.Add(() => Save(entity, uow.Added));
         }
 
         public void Update(T entity)
         {
-            uow.Pending.Add(() => Save(entity));
+            uow.Pending.Add(() => Save(entity, uow.Added));
         }
 
         public void Delete(object id)
@@ -54,7 +54,7 @@ namespace SOLRANEX.EntityDBHelper
             return keyed != null ? keyed.Name : type.GetProperty("Id") != null ? "Id" : "NodeId";
         }
 
-        private static void Save(object entity)
+        private static void Save(object entity, Dictionary<string, object> added)
         {
             // the merchant save updates each account of the request, also those the merchant has not: nothing to save
             if (entity == null)
@@ -70,11 +70,17 @@ namespace SOLRANEX.EntityDBHelper
                 var idProperty = type.GetProperty(foreignKey != null ? foreignKey.Name : reference.Name + "Id") ?? type.GetProperty(reference.Name + "_Id");
                 if (referred != null && idProperty != null)
                 {
-                    Save(referred);
+                    Save(referred, added);
                     idProperty.SetValue(entity, Convert.ChangeType(KeyOf(referred), Nullable.GetUnderlyingType(idProperty.PropertyType) ?? idProperty.PropertyType));
                 }
             }
+            // as the unit of work of the first commit did, a reference left at 0 points at the row of its type written before it in this commit
+            foreach (var reference in type.GetProperties().Where(p => p.Name != key.Name && p.CanWrite && added.ContainsKey(p.Name) && (Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType).IsPrimitive && Convert.ToDecimal(p.GetValue(entity) ?? -1) == 0))
+            {
+                reference.SetValue(entity, Convert.ChangeType(added[reference.Name], Nullable.GetUnderlyingType(reference.PropertyType) ?? reference.PropertyType));
+            }
             var id = DataAccess.Save(entity, key.Name);
+            added[key.Name != "Id" ? key.Name : type.Name + "Id"] = id;
             key.SetValue(entity, Convert.ChangeType(id, key.PropertyType));
             foreach (var collection in type.GetProperties().Where(p => p.PropertyType != typeof(string) && typeof(IEnumerable).IsAssignableFrom(p.PropertyType) && p.PropertyType.IsGenericType))
             {
@@ -83,12 +89,12 @@ namespace SOLRANEX.EntityDBHelper
                 foreach (var item in items)
                 {
                     var itemType = item.GetType();
-                    var foreignKey = itemType.GetProperty(type.Name + key.Name) ?? itemType.GetProperty(type.Name + "_" + key.Name) ?? itemType.GetProperty(type.Name + "Id") ?? itemType.GetProperty(key.Name);
+                    var foreignKey = itemType.GetProperty(type.Name + key.Name) ?? itemType.GetProperty(type.Name + "_" + key.Name) ?? (key.Name != "Id" ? itemType.GetProperty(key.Name) : null) ?? itemType.GetProperty(type.Name + "Id");
                     if (foreignKey != null)
                     {
                         foreignKey.SetValue(item, Convert.ChangeType(id, Nullable.GetUnderlyingType(foreignKey.PropertyType) ?? foreignKey.PropertyType));
                     }
-                    Save(item);
+                    Save(item, added);
                 }
             }
         }

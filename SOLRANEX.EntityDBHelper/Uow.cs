@@ -12,6 +12,7 @@ namespace SOLRANEX.EntityDBHelper
     public class Uow
     {
         internal readonly List<Action> Pending = new List<Action>();
+        internal readonly Dictionary<string, object> Added = new Dictionary<string, object>();
 
         public Uow(RepositoryProvider repositoryProvider)
         {
@@ -29,6 +30,7 @@ namespace SOLRANEX.EntityDBHelper
                     write();
                 }
                 Pending.Clear();
+                Added.Clear();
                 scope.Complete();
             }
             return Task.FromResult(0);

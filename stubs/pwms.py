@@ -2,7 +2,8 @@
 """Stand-in for the PWMS wallet system, which can't be had here.
 
 It listens on 127.0.0.1 (port from the first argument, 8094 by default). A POST to /pwms/<action> is a request
-to that action: the stand-in keeps no wallets and no logs of its own, so it answers each action as taken, with
+to that action: a merchant that it registers gets a wallet merchant id made of the bank's and its own id;
+the stand-in keeps no wallets and no logs of its own, so it answers each action as taken, with
 the request's own fields echoed back, and with empty lists for the log searches (GetCommunicationLogs, GetExceptionLogs).
 """
 import json
@@ -17,6 +18,9 @@ class Handler(BaseHTTPRequestHandler):
         request = json.loads(self.rfile.read(length) or b"{}")
         answer = dict(request)
         answer.update({"Success": True, "Message": None, "Action": action})
+        if action == "RegisterMerchant":
+            # the wallet system's own id of the merchant that it registers
+            answer["MerchantIdTahweel"] = "TW" + str(request.get("TahweelBankId") or 0) + str(request.get("MID") or "")
         if action in ("GetCommunicationLogs", "GetExceptionLogs"):
             answer.update({"TotalCount": 0, "Logs": []})
         body = json.dumps(answer).encode()

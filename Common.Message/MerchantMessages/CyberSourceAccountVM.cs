@@ -14,6 +14,7 @@ namespace Common.Message.MerchantMessages
         public string APIKeyIdentifier { get; set; }
         public int Id { get; set; }
         public int MerchantRefId { get; set; }
+        public long BankId { get; set; }
         public int HostRefId { get; set; }
         public string ThirdPartyCertificationNumber { get; set; }
     }

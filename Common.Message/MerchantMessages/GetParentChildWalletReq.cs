@@ -7,7 +7,6 @@ namespace Common.Message.MerchantMessages
     public class GetParentChildWalletReq : TransformRequestBase
     {
         public long? BankId { get; set; }
-        public bool IsForExport { get; set; }
         public long? MerchantBranchId { get; set; }
         public int MerchantRefId { get; set; }
         public bool IsUnThemedEnabled { get; set; }

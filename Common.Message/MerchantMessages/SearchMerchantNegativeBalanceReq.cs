@@ -6,6 +6,5 @@ namespace Common.Message.MerchantMessages
 {
     public class SearchMerchantNegativeBalanceReq : TransformRequestBase
     {
-        public bool IsForExport { get; set; }
     }
 }

@@ -6,6 +6,7 @@ using Common.DbPropertyLayer;
 using Common.Message.MerchantMessages;
 using Framework.Definitions;
 using SOLRANEX.DBHelper;
+using SOLRANEX.Security;
 using SOLRANEX.Services.Transform;
 using Xunit;
 
@@ -128,6 +129,31 @@ namespace SOLRANEX.Tests
             merchant.MerchantRefId = (int)DataAccess.Insert(merchant, "MerchantRefId");
             Assert.False(service.ValidateMerchantId(Signed(new ValidateMerchantIdReq { MerchantId = merchant.MerchantId }, user)).IsValid);
             Assert.True(service.ValidateMerchantId(Signed(new ValidateMerchantIdReq { MerchantId = merchant.MerchantId, MerchantRefId = merchant.MerchantRefId }, user)).IsValid);
+        }
+
+        [Fact]
+        public void A_merchant_keeps_its_card_accounts_and_its_wallet_is_registered_with_the_wallet_system()
+        {
+            Users.LastText("0"); // starts the stand-ins, the wallet system's among them
+            var user = Database.SignedInUser();
+            var service = new MerchantService();
+            var bankId = NewBank();
+            var bankHostId = (int)DataAccess.Insert(new BankHost { BankId = bankId, HostRefId = 2 }, "Id");
+            DataAccess.Insert(new TahweelScheme { CubeBankId = bankId, TahweelBankId = "11", TahweelSchemeId = "3" }, "Id");
+            var request = SaveRequest(user, new Merchant { MerchantName = "Siwa Dates", BankId = bankId, MerchantId = service.GetNewMerchantId(Signed(new GetNewMerchantIdReq { BankId = bankId }, user)).MerchantId,
+                CategoryCodeId = 5411, IsActive = true, IsTahweel = true, IsTerminalsActive = true }, new MerchantSettlement { SettCurrency = "818" }, new TransactionLimit());
+            request.MerchantMPGSAccount.Add(new MPGSAccountVM { BankId = bankId, BankHostId = bankHostId, MerchantName = RC4DataEncryption.EncryptData("SIWA"), UserName = RC4DataEncryption.EncryptData("siwa"), Password = RC4DataEncryption.EncryptData("p4ss") });
+            request.MerchantMiGSAccount.Add(new MiGSAccountVM { BankId = bankId, BankHostId = bankHostId, AMAMerchantId = RC4DataEncryption.EncryptData("SIWA1"), AMAAccessCode = RC4DataEncryption.EncryptData("AC") });
+            request.MerchantWalletAccount = new WalletAccount { MobileNumber = "201011114444", IsParent = true, IdentificationType = 1, IdentificationNumber = "29001011234567", NationalId = "29001011234567" };
+            var saved = service.Save(request);
+            Saved(saved);
+
+            var fetched = service.Fetch(Signed(new FetchMerchantReq { MerchantRefId = saved.MerchantRefId }, user));
+            Assert.Equal("SIWA", RC4DataEncryption.DecryptData(fetched.MerchantMPGSAccount.Single().MerchantName));
+            Assert.Equal("SIWA1", RC4DataEncryption.DecryptData(fetched.MerchantMiGSAccount.Single().AMAMerchantId));
+            var wallet = WalletAccountDBHelper.GetWalletAccountById(MerchantDBHelper.GetMerchant(saved.MerchantRefId).WalletAccountId.Value);
+            Assert.Equal("TW11" + saved.MerchantId, wallet.MerchantIdTahweel);
+            Assert.NotNull(TerminalDBHelper.GetMerchantDigitalQRTerminal(saved.MerchantRefId));
         }
     }
 }

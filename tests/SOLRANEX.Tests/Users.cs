@@ -60,7 +60,9 @@ namespace SOLRANEX.Tests
             });
             AppDomain.CurrentDomain.ProcessExit += (sender, e) => started.Kill();
             AppDomain.CurrentDomain.DomainUnload += (sender, e) => started.Kill();
-            for (int i = 0; i < 60 && !Listening(port); i++)
+            // the host listens from its first service on: it is ready when it says that all are open
+            var log = Path.Combine(root, "tests/SOLRANEX.Tests/bin/" + port + ".log");
+            for (int i = 0; i < 120 && !(Listening(port) && (port != 8080 || File.Exists(log) && File.ReadAllText(log).Contains("services open"))); i++)
             {
                 Thread.Sleep(500);
             }

@@ -27,7 +27,7 @@ namespace Common.Message.IntegrationMessages.UPG
         public string Validity { get; set; }
         public string AuditLogSessionId { get; set; }
         public string CardHolderName { get; set; }
-        public string CurrentUserBankId { get; set; }
+        public long? CurrentUserBankId { get; set; }
         public int? CurrentUserId { get; set; }
         public string CVV2 { get; set; }
         public string DateExpiration { get; set; }
@@ -37,7 +37,7 @@ namespace Common.Message.IntegrationMessages.UPG
         public bool IsForPDFExport { get; set; }
         public bool IsServiceRefund { get; set; }
         public string PAN { get; set; }
-        public string PipelineParentId { get; set; }
+        public long? PipelineParentId { get; set; }
         public string RefundReason { get; set; }
         public string RequestIp { get; set; }
         public string SessionId { get; set; }
