@@ -2,7 +2,8 @@
 """Stand-in for the PWMS wallet system, which can't be had here.
 
 It listens on 127.0.0.1 (port from the first argument, 8094 by default). A POST to /pwms/<action> is a request
-to that action: a merchant that it registers gets a wallet merchant id made of the bank's and its own id;
+to that action: a merchant that it registers gets a wallet merchant id made of the bank's and its own id,
+a deposit or refund the next number of its wallet transactions;
 the stand-in keeps no wallets and no logs of its own, so it answers each action as taken, with
 the request's own fields echoed back, and with empty lists for the log searches (GetCommunicationLogs, GetExceptionLogs).
 """
@@ -12,6 +13,8 @@ from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 
 
 class Handler(BaseHTTPRequestHandler):
+    transactions = 0
+
     def do_POST(self):
         action = self.path.rstrip("/").split("/")[-1]
         length = int(self.headers.get("Content-Length") or 0)
@@ -21,6 +24,10 @@ class Handler(BaseHTTPRequestHandler):
         if action == "RegisterMerchant":
             # the wallet system's own id of the merchant that it registers
             answer["MerchantIdTahweel"] = "TW" + str(request.get("TahweelBankId") or 0) + str(request.get("MID") or "")
+        if action in ("Deposit_EX", "ConfirmRefundTransfer"):
+            # the wallet transaction that the deposit or refund makes
+            Handler.transactions += 1
+            answer["TxnId"] = str(Handler.transactions)
         if action in ("GetCommunicationLogs", "GetExceptionLogs"):
             answer.update({"TotalCount": 0, "Logs": []})
         body = json.dumps(answer).encode()

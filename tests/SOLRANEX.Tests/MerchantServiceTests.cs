@@ -155,5 +155,24 @@ namespace SOLRANEX.Tests
             Assert.Equal("TW11" + saved.MerchantId, wallet.MerchantIdTahweel);
             Assert.NotNull(TerminalDBHelper.GetMerchantDigitalQRTerminal(saved.MerchantRefId));
         }
+
+        [Fact]
+        public void Tahweel_deposits_advices_and_mobile_unregistrations_go_to_the_wallet_system_and_an_incomplete_one_is_refused()
+        {
+            Users.LastText("0"); // starts the stand-ins, the wallet system's among them
+            var user = Database.SignedInUser();
+            var service = new MerchantService();
+            var bankId = NewBank();
+            var schemeId = (int)DataAccess.Insert(new TahweelScheme { CubeBankId = bankId, TahweelBankId = "11", TahweelSchemeId = "3" }, "Id");
+
+            var deposit = service.Deposit(Signed(new Common.Message.TahweelMessages.DepositReq { Amount = 50, SenderMobileNumber = "201011114444", ReceiverMobileNumber = "201011115555" }, user));
+            Assert.Equal(SuccessEnum.Success, deposit.Success);
+            Assert.False(string.IsNullOrEmpty(deposit.TxnId));
+            Assert.Equal(SuccessEnum.Success, service.ForceAdvice(Signed(new Common.Message.TahweelMessages.ForceAdviceReq { AdviceId = "A1", Amount = 20, OriginalTransactionId = "77", TransactionTypeID = 1, SenderMerchantId = "201011114444", ReceiverMerchantId = "TW11" }, user)).Success);
+            Assert.Equal(SuccessEnum.Success, service.UnRegisterMobile(Signed(new Common.Message.TahweelMessages.UnregisterMobileReq { BankId = bankId, MobileNumber = "201011114444", TahweelSchemeId = schemeId }, user)).Success);
+
+            Assert.Equal(new[] { MwServerConstants.InvalidRequest }, service.Deposit(Signed(new Common.Message.TahweelMessages.DepositReq { Amount = 0, SenderMobileNumber = "201011114444" }, user)).Errors);
+            Assert.Equal(new[] { MwServerConstants.InvalidRequest }, service.UnRegisterMobile(Signed(new Common.Message.TahweelMessages.UnregisterMobileReq { BankId = bankId, TahweelSchemeId = schemeId }, user)).Errors);
+        }
     }
 }
