@@ -6,6 +6,6 @@ namespace SOLRANEX.EntityDBHelper
     /// </summary>
     public class MerchantMDRExpTemplate : Common.DbPropertyLayer.MerchantMDRExpTemplate
     {
-        public List<object> MerchantMDRExceptionals { get; set; }
+        public ICollection<MerchantMDRExceptional> MerchantMDRExceptionals { get; set; } = new List<MerchantMDRExceptional>();
     }
 }

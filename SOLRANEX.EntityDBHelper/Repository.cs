@@ -24,12 +24,12 @@ namespace SOLRANEX.EntityDBHelper
 
         public void Insert(T entity)
         {
-            uow.Pending.Add(() => Save(entity, uow.Added));
+            uow.Pending.Add(() => Save(entity, uow));
         }
 
         public void Update(T entity)
         {
-            uow.Pending.Add(() => Save(entity, uow.Added));
+            uow.Pending.Add(() => Save(entity, uow));
         }
 
         public void Delete(object id)
@@ -54,7 +54,7 @@ namespace SOLRANEX.EntityDBHelper
             return keyed != null ? keyed.Name : type.GetProperty("Id") != null ? "Id" : "NodeId";
         }
 
-        private static void Save(object entity, Dictionary<string, object> added)
+        private static void Save(object entity, Uow uow)
         {
             // the merchant save updates each account of the request, also those the merchant has not: nothing to save
             if (entity == null)
@@ -70,17 +70,14 @@ namespace SOLRANEX.EntityDBHelper
                 var idProperty = type.GetProperty(foreignKey != null ? foreignKey.Name : reference.Name + "Id") ?? type.GetProperty(reference.Name + "_Id");
                 if (referred != null && idProperty != null)
                 {
-                    Save(referred, added);
+                    Save(referred, uow);
                     idProperty.SetValue(entity, Convert.ChangeType(KeyOf(referred), Nullable.GetUnderlyingType(idProperty.PropertyType) ?? idProperty.PropertyType));
                 }
             }
-            // as the unit of work of the first commit did, a reference left at 0 points at the row of its type written before it in this commit
-            foreach (var reference in type.GetProperties().Where(p => p.Name != key.Name && p.CanWrite && added.ContainsKey(p.Name) && (Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType).IsPrimitive && Convert.ToDecimal(p.GetValue(entity) ?? -1) == 0))
-            {
-                reference.SetValue(entity, Convert.ChangeType(added[reference.Name], Nullable.GetUnderlyingType(reference.PropertyType) ?? reference.PropertyType));
-            }
+            Resolve(entity, uow.Added);
             var id = DataAccess.Save(entity, key.Name);
-            added[key.Name != "Id" ? key.Name : type.Name + "Id"] = id;
+            uow.Added[key.Name != "Id" ? key.Name : type.Name + "Id"] = id;
+            uow.Written.Add(entity);
             key.SetValue(entity, Convert.ChangeType(id, key.PropertyType));
             foreach (var collection in type.GetProperties().Where(p => p.PropertyType != typeof(string) && typeof(IEnumerable).IsAssignableFrom(p.PropertyType) && p.PropertyType.IsGenericType))
             {
@@ -94,9 +91,24 @@ namespace SOLRANEX.EntityDBHelper
                     {
                         foreignKey.SetValue(item, Convert.ChangeType(id, Nullable.GetUnderlyingType(foreignKey.PropertyType) ?? foreignKey.PropertyType));
                     }
-                    Save(item, added);
+                    Save(item, uow);
                 }
             }
+        }
+
+        /// <summary>
+        /// As the unit of work of the first commit did, a reference that the code left at 0 points at the row of its type
+        /// written in the same commit (a new terminal's merchant, set before the new merchant had its id); true where one did
+        /// </summary>
+        internal static bool Resolve(object entity, Dictionary<string, object> added)
+        {
+            var key = Key(entity.GetType());
+            var references = entity.GetType().GetProperties().Where(p => p.Name != key && p.CanWrite && added.ContainsKey(p.Name) && (Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType).IsPrimitive && Convert.ToDecimal(p.GetValue(entity) ?? -1) == 0).ToList();
+            foreach (var reference in references)
+            {
+                reference.SetValue(entity, Convert.ChangeType(added[reference.Name], Nullable.GetUnderlyingType(reference.PropertyType) ?? reference.PropertyType));
+            }
+            return references.Any();
         }
 
         private static object KeyOf(object entity)

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Transactions;
+using SOLRANEX.DBHelper;
 
 namespace SOLRANEX.EntityDBHelper
 {
@@ -13,6 +15,7 @@ namespace SOLRANEX.EntityDBHelper
     {
         internal readonly List<Action> Pending = new List<Action>();
         internal readonly Dictionary<string, object> Added = new Dictionary<string, object>();
+        internal readonly List<object> Written = new List<object>();
 
         public Uow(RepositoryProvider repositoryProvider)
         {
@@ -29,8 +32,13 @@ namespace SOLRANEX.EntityDBHelper
                 {
                     write();
                 }
+                foreach (var entity in Written.Where(e => SOLRANEX.EntityDBHelper.Repository<object>.Resolve(e, Added)))
+                {
+                    DataAccess.Save(entity, SOLRANEX.EntityDBHelper.Repository<object>.Key(entity.GetType()));
+                }
                 Pending.Clear();
                 Added.Clear();
+                Written.Clear();
                 scope.Complete();
             }
             return Task.FromResult(0);

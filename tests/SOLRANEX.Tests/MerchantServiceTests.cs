@@ -132,7 +132,7 @@ namespace SOLRANEX.Tests
         }
 
         [Fact]
-        public void A_merchant_keeps_its_card_accounts_and_its_wallet_is_registered_with_the_wallet_system()
+        public void A_merchant_keeps_its_card_accounts_and_exceptional_MDR_and_its_wallet_is_registered_with_the_wallet_system()
         {
             Users.LastText("0"); // starts the stand-ins, the wallet system's among them
             var user = Database.SignedInUser();
@@ -144,6 +144,8 @@ namespace SOLRANEX.Tests
                 CategoryCodeId = 5411, IsActive = true, IsTahweel = true, IsTerminalsActive = true }, new MerchantSettlement { SettCurrency = "818" }, new TransactionLimit());
             request.MerchantMPGSAccount.Add(new MPGSAccountVM { BankId = bankId, BankHostId = bankHostId, MerchantName = RC4DataEncryption.EncryptData("SIWA"), UserName = RC4DataEncryption.EncryptData("siwa"), Password = RC4DataEncryption.EncryptData("p4ss") });
             request.MerchantMiGSAccount.Add(new MiGSAccountVM { BankId = bankId, BankHostId = bankHostId, AMAMerchantId = RC4DataEncryption.EncryptData("SIWA1"), AMAAccessCode = RC4DataEncryption.EncryptData("AC") });
+            request.MerchantMDRExpTemplate.Add(new MerchantMDRExpTemplate { ChanelId = 1, TerminalTypeId = 101, RuleOrder = "1", IsAmountRule = true });
+            request.MerchantMDRExceptional.Add(new MerchantMDRExceptionalVM { ChanelId = 1, TerminalTypeId = 101, RuleOrder = "1", IsAmountRule = true, AmountFrom = "10", AmountTo = "100", MDRValue = "1.5", MDRFlat = "0", MinMDRLimits = "0", MaxMDRLimits = "5" });
             request.MerchantWalletAccount = new WalletAccount { MobileNumber = "201011114444", IsParent = true, IdentificationType = 1, IdentificationNumber = "29001011234567", NationalId = "29001011234567" };
             var saved = service.Save(request);
             Saved(saved);
@@ -151,6 +153,7 @@ namespace SOLRANEX.Tests
             var fetched = service.Fetch(Signed(new FetchMerchantReq { MerchantRefId = saved.MerchantRefId }, user));
             Assert.Equal("SIWA", RC4DataEncryption.DecryptData(fetched.MerchantMPGSAccount.Single().MerchantName));
             Assert.Equal("SIWA1", RC4DataEncryption.DecryptData(fetched.MerchantMiGSAccount.Single().AMAMerchantId));
+            Assert.Equal("1.5", service.FetchMerchantMDRTemplate(Signed(new FetchMerchantMDRTemplateReq { MerchantSettlementId = (int)MerchantDBHelper.GetMerchant(saved.MerchantRefId).SettlementId, TerminalTypeId = 101 }, user)).MerchantMDRExceptional.Single().MDRValue);
             var wallet = WalletAccountDBHelper.GetWalletAccountById(MerchantDBHelper.GetMerchant(saved.MerchantRefId).WalletAccountId.Value);
             Assert.Equal("TW11" + saved.MerchantId, wallet.MerchantIdTahweel);
             Assert.NotNull(TerminalDBHelper.GetMerchantDigitalQRTerminal(saved.MerchantRefId));
