@@ -14,7 +14,7 @@ namespace SOLRANEX.EntityDBHelper
     public class Uow
     {
         internal readonly List<Action> Pending = new List<Action>();
-        internal readonly Dictionary<string, object> Added = new Dictionary<string, object>();
+        internal readonly Dictionary<string, object> Added = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         internal readonly List<object> Written = new List<object>();
 
         public Uow(RepositoryProvider repositoryProvider)
