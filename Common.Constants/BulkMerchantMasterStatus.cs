@@ -1,14 +1,18 @@
 namespace Common.Constants
 {
+    /// <summary>
+    /// A bulk file's status after the validation's (BulkMerchantStatusEnum), in the same column: a validated (2) or partly
+    /// validated (3) file can be saved, a save under way (9) can be stopped
+    /// </summary>
     public enum BulkMerchantMasterStatus
     {
         CompletedWithErrors = 5,
         ExcelFileCreated = 2,
-        ExcelFileUploaded = 1,
+        ExcelFileUploaded = 3,
         ExecutionError = 7,
         Faild = 6,
         Finished = 4,
-        InProgress = 3,
+        InProgress = 9,
         SaveFailed = 8,
         StartSave = 9,
         StopExecuting = 10,

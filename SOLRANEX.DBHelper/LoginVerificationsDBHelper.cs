@@ -6,14 +6,15 @@ namespace SOLRANEX.DBHelper
     public static class LoginVerificationsDBHelper
     {
         /// <summary>
-        /// True when the code given is one the user was sent today and it has not expired yet
+        /// True when the code given is one the user was sent and it has not expired yet
         /// </summary>
         public static bool CheckIfLoginVerfictinCodeExpired(int userId, string verificationCode, DateTime now)
         {
             return DataAccess.QueryFirst<int>(
                 "SELECT count(*) FROM \"LoginVerification\" WHERE \"UserId\" = @userId AND \"VerifactionCode\" = @verificationCode " +
-                "AND \"Date\"::date = @now::date AND \"ExpiryTime\" >= @time",
-                new { userId, verificationCode, now, time = now.TimeOfDay }) > 0;
+                // the expiry is a time of day: one before the code's own time is on the next day
+                "AND \"Date\"::date + \"ExpiryTime\" + CASE WHEN \"ExpiryTime\" < \"Date\"::time THEN interval '1 day' ELSE interval '0' END >= @now",
+                new { userId, verificationCode, now }) > 0;
         }
 
         public static void SaveLoginVerifications(LoginVerification loginVerification)

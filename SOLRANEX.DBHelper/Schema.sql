@@ -3522,7 +3522,8 @@ SELECT v.id, v.name, v.inventory FROM (VALUES
 WHERE NOT EXISTS (SELECT 1 FROM "TerminalType" t WHERE t."Id" = v.id);
 
 INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
-SELECT v.name, v.value FROM (VALUES ('ThreadCountBulkTerminalValidation', '1'), ('ThreadCountBulkTerminalSave', '1')) AS v(name, value)
+SELECT v.name, v.value FROM (VALUES ('ThreadCountBulkTerminalValidation', '1'), ('ThreadCountBulkTerminalSave', '1'), ('ThreadCountBulkMerchantValidation', '1'), ('ThreadCountBulkMerchantSave', '1'),
+    ('ThreadCountBulkR2PValidation', '1'), ('ThreadCountBulkR2PSave', '1'), ('ThreadCountBulkRefundValidation', '1'), ('ThreadCountBulkRefundSave', '1')) AS v(name, value)
 WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = v.name AND c."BankId" IS NULL);
 
 INSERT INTO "ParamtersUITab" ("Id", "TabName", "DisplayOrder")

@@ -15,6 +15,8 @@ namespace SOLRANEX.Host
     {
         public static void Main(string[] args)
         {
+            // Mono reads the serializers' configuration section on first use, not safely from two requests at once: read it first
+            ConfigurationManager.GetSection("system.runtime.serialization/dataContractSerializer");
             SOLRANEX.DBHelper.SchemaManager.EnsureSchema();
 
             GlobalConfiguration.Configuration.UseMemoryStorage();
