@@ -80,5 +80,22 @@ namespace SOLRANEX.Tests
             Assert.Equal((int)BulkMerchantMasterStatus.CompletedWithErrors, Master(validated.TicketId, (int)BulkMerchantMasterStatus.CompletedWithErrors, (int)BulkMerchantMasterStatus.SaveFailed, (int)BulkMerchantMasterStatus.Finished).Status);
             Assert.Single(DataAccess.Query<Merchant>("SELECT * FROM \"Merchant\" WHERE \"MerchantName\" = @name AND \"BankId\" = @bankId", new { name, bankId }));
         }
+
+        [Fact]
+        public void A_bulk_refund_file_marks_rows_of_unknown_transactions_invalid_and_a_file_that_is_not_saving_cannot_be_stopped()
+        {
+            var user = Database.SignedInUser();
+            var service = new MerchantService();
+            var refunds = "[[{\"Key\":\"SystemReference\",\"Value\":\"999999999\"},{\"Key\":\"TransactionAmount\",\"Value\":\"10\"},{\"Key\":\"RefundReason\",\"Value\":\"damaged\"}]]";
+            var validated = service.ValidateBulkRefund(new ValidateBulkRefundReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, BankId = user.BankId ?? 1, Count = 1, FileName = "refunds.xlsx", FilePath = "/tmp/refunds.xlsx", Refund = refunds, CurrentUserExtensionMenus = new string[0] });
+            Assert.Equal(SuccessEnum.Success, validated.Success);
+            BulkRefundDetails row = null;
+            for (int i = 0; i < 100 && row == null; i++, Thread.Sleep(200))
+            {
+                row = BulkRefundDetailsDBHelper.GetBulkRefundDetails(0, validated.TicketId).FirstOrDefault(d => !string.IsNullOrEmpty(d.Message));
+            }
+            Assert.Equal("System Reference not valid.", row.Message);
+            Assert.Contains("not enabled to stop execution", service.StopSaveBulkRefund(new StopSaveBulkRefundReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, BulkRefundMasterId = validated.TicketId }).Errors.Single());
+        }
     }
 }
