@@ -138,7 +138,7 @@ namespace SOLRANEX.MerchantManagement.Invoice
             {
                 var ErrorFileName = Guid.NewGuid().ToString() + ".txt";
 
-                var ErrorFilePath = HostingEnvironment.MapPath("~/BulkOrderUploadErrors/");
+                var ErrorFilePath = HostingEnvironment.MapPath("~/BulkOrderUploadErrors/") ?? AppDomain.CurrentDomain.BaseDirectory + "BulkOrderUploadErrors/"; // the host is no IIS site: its own folder
 
                 var index = 0;
                 var ErrorList = new List<string>();
