@@ -58,8 +58,19 @@ namespace SOLRANEX.Tests
                 UseShellExecute = false,
                 RedirectStandardInput = true
             });
-            AppDomain.CurrentDomain.ProcessExit += (sender, e) => started.Kill();
-            AppDomain.CurrentDomain.DomainUnload += (sender, e) => started.Kill();
+            EventHandler stop = (sender, e) =>
+            {
+                // an exception here, at the test run's end, brings the test host down
+                try
+                {
+                    if (!started.HasExited) started.Kill();
+                }
+                catch (Exception)
+                {
+                }
+            };
+            AppDomain.CurrentDomain.ProcessExit += stop;
+            AppDomain.CurrentDomain.DomainUnload += stop;
             // the host listens from its first service on: it is ready when it says that all are open
             var log = Path.Combine(root, "tests/SOLRANEX.Tests/bin/" + port + ".log");
             for (int i = 0; i < 120 && !(Listening(port) && (port != 8080 || File.Exists(log) && File.ReadAllText(log).Contains("services open"))); i++)
