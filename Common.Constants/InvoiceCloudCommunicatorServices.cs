@@ -28,5 +28,6 @@ namespace Common.Constants
         OrderStatusInqEx,
         UpdatePaymentOrderStatus,
         VoidInvoicePayment,
+        GetInvoiceExternal,
     }
 }

@@ -93,5 +93,6 @@ namespace Common.Constants
         TCP_ISO8583,
         UPGTransaction,
         Xml,
+        TouchPoints,
     }
 }

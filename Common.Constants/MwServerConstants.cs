@@ -205,5 +205,10 @@ namespace Common.Constants
         public const string TransactionNotFound = "TransactionNotFound";
         public const string TransactionNotRelatedToThisMerchant = "TransactionNotRelatedToThisMerchant";
         public const string TxState = "TxState";
+        public const string CardHolderName = "CardHolderName";
+        public const string DateExpiration = "DateExpiration";
+        public const string InValidHostForPoint = "InValidHostForPoint";
+        public const string InvalidMobileNumber = "InvalidMobileNumber";
+        public const string PointNotConfigureInBank = "PointNotConfigureInBank";
     }
 }

@@ -36,5 +36,7 @@ namespace Common.Constants
         UPG_Kiosk,
         UPG_PG,
         Verification,
+        AddValue,
+        Inquiry,
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using Common.DbPropertyLayer;
 
 namespace SOLRANEX.DBHelper
@@ -9,5 +10,13 @@ namespace SOLRANEX.DBHelper
             benefitError.CreationDate = System.DateTime.Now;
             DataAccess.Insert(benefitError, "LogId");
         }
+        /// <summary>
+        /// The error that Benefit logged for the payment
+        /// </summary>
+        public static BenefitError GetBenefitError(Guid id)
+        {
+            return DataAccess.QueryFirst<BenefitError>("SELECT * FROM \"BenefitError\" WHERE \"Id\" = @id ORDER BY \"CreationDate\" DESC LIMIT 1", new { id = id.ToString() });
+        }
+
     }
 }

@@ -187,6 +187,13 @@ namespace SOLRANEX.DBHelper
         {
             return MerchantRates(true);
         }
+        /// <summary>
+        /// The merchants whose contact phone is the mobile number (a WhatsApp pay request names the merchant by it)
+        /// </summary>
+        public static List<Merchant> GetMerchantByMobile(string mobileNumber)
+        {
+            return DataAccess.Query<Merchant>("SELECT * FROM \"Merchant\" WHERE \"ContactPersonPhone\" = @mobileNumber AND NOT \"IsDeleted\" ORDER BY \"MerchantRefId\"", new { mobileNumber });
+        }
 
     }
 }

@@ -178,5 +178,13 @@ namespace SOLRANEX.DBHelper
                 "AND o.\"MerchantRefId\" = @merchantRefId AND o.\"STAN\" = @stan AND v.\"TxnTypeId\" IN (@void, @voidPreAuth) ORDER BY v.\"ID\" DESC LIMIT 1",
                 new { batchId, nodeId, merchantRefId, stan, @void = (int)TransactionTypeEnums.Void, voidPreAuth = (int)TransactionTypeEnums.VoidPreAuth });
         }
+        /// <summary>
+        /// The transaction that carries the payment's extra information (Benefit's payment id)
+        /// </summary>
+        public static Transaction GetTransactionByExtraInformation(string extraInfo)
+        {
+            return DataAccess.QueryFirst<Transaction>("SELECT * FROM \"Transaction\" WHERE \"ExtraInformation\" = @extraInfo ORDER BY \"ID\" DESC LIMIT 1", new { extraInfo });
+        }
+
     }
 }
