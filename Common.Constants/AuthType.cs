@@ -6,5 +6,6 @@ namespace Common.Constants
         APIToken,
         MerchanntSecretKey,
         PublicToken,
+        NotificationsAPIRefKey,
     }
 }

@@ -15,5 +15,6 @@ namespace Common.Constants
         ENGLISH,
         ar_eg,
         en_us,
+        english,
     }
 }

@@ -135,5 +135,6 @@ namespace Common.Constants
         public const string OrderPaymentSubjectEmailTemplate = "OrderPaymentSubjectEmailTemplate";
         public const string SendOrderNotificationToMerchant = "SendOrderNotificationToMerchant";
         public const string TokenizationEnabled = "TokenizationEnabled";
+        public const string NotificationSecureHashEnabled = "NotificationSecureHashEnabled";
     }
 }

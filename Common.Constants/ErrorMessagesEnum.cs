@@ -38,5 +38,8 @@ namespace Common.Constants
         Trxn_No_Exist,
         TxnNotSupported,
         WebRequestRefundNotAllow,
+        ERR_UNABLE_TO_REVERSE,
+        MerchantInactive,
+        OrderNotAllowed,
     }
 }

@@ -29,5 +29,7 @@ namespace Common.Constants
         UpdatePaymentOrderStatus,
         VoidInvoicePayment,
         GetInvoiceExternal,
+        CPConfirmPayment,
+        CPOrderDetailsInq,
     }
 }

@@ -94,5 +94,11 @@ namespace Common.Constants
         UPGTransaction,
         Xml,
         TouchPoints,
+        BrazilOmnicanal,
+        ConfigurableApi,
+        DIRECT_API_ITOCHU,
+        DIRECT_API_KCCHOST1,
+        MeezaHost,
+        PGQR,
     }
 }

@@ -23,5 +23,7 @@ namespace Common.Constants
         public const string saleCapture = "saleCapture";
         public const string voidPC = "voidPC";
         public const string VoidsaleAuth = "VoidsaleAuth";
+        public const string MeezaCapture = "MeezaCapture";
+        public const string MeezaTID = "MeezaTID";
     }
 }

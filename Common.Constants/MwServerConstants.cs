@@ -210,5 +210,11 @@ namespace Common.Constants
         public const string InValidHostForPoint = "InValidHostForPoint";
         public const string InvalidMobileNumber = "InvalidMobileNumber";
         public const string PointNotConfigureInBank = "PointNotConfigureInBank";
+        public const string ErrorWhileGenerateSecureHash = "ErrorWhileGenerateSecureHash";
+        public const string InvalidCapterRequestForOriginalTransaction = "InvalidCapterRequestForOriginalTransaction";
+        public const string InvalidEmailTo = "InvalidEmailTo";
+        public const string InvalidTransactionCaptureAmount = "InvalidTransactionCaptureAmount";
+        public const string RequestTokenNotFound = "RequestTokenNotFound";
+        public const string TransactionAlreadyCaptured = "TransactionAlreadyCaptured";
     }
 }

@@ -19,5 +19,9 @@ namespace Common.Constants
         TRANSACTION_AUTHORISATION_REFUND,
         TransactionReceivedMessage,
         TransactionSentMessage,
+        Payment_link_transaction,
+        Payment_send,
+        Refund_from,
+        Void_transaction,
     }
 }

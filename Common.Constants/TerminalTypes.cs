@@ -49,5 +49,6 @@ namespace Common.Constants
         APPSTORE,
         ECOMMERCE,
         Sdk,
+        UPG,
     }
 }

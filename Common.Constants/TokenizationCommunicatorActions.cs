@@ -6,5 +6,6 @@ namespace Common.Constants
         CreatePaymentToken,
         GetPaymentToken,
         GetSingle,
+        GetPaymentTokenApi,
     }
 }

@@ -20,5 +20,6 @@ namespace Common.Constants
         SMS,
         Wallet,
         Web,
+        UPG,
     }
 }

@@ -9,7 +9,7 @@ namespace Common.DbPropertyLayer
     public class Host
     {
         public int HostRefId { get; set; }
-        public int HostId { get; set; }
+        public int? HostId { get; set; }
         public string HostName { get; set; }
         public long? BankId { get; set; }
         public string ServerIp1 { get; set; }
@@ -24,5 +24,6 @@ namespace Common.DbPropertyLayer
         public int ReadTimeout { get; set; }
         public int WriteTimeout { get; set; }
         public int TotalCount { get; set; }
+        public string CommunicationMessageFormatName { get; set; }
     }
 }

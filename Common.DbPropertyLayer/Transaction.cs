@@ -25,7 +25,7 @@ namespace Common.DbPropertyLayer
         public int? ResponseCode { get; set; }
         public string STAN { get; set; }
         public decimal TerminalId { get; set; }
-        public long? TerminalNodeId { get; set; }
+        public int? TerminalNodeId { get; set; }
         public int TxnTypeId { get; set; }
         public string URN { get; set; }
         public bool IsRefund { get; set; }
@@ -58,9 +58,10 @@ namespace Common.DbPropertyLayer
         public string MerchantName { get; set; }
         public string PosConditionCode { get; set; }
         public decimal? RRN { get; set; }
-        public int? TipAmount { get; set; }
+        public decimal? TipAmount { get; set; }
         public decimal TotalAmountRefunded { get; set; }
         public int TransactionMethodId { get; set; }
         public long? SettlementId { get; set; }
+        public bool IsCaptured { get; set; }
     }
 }

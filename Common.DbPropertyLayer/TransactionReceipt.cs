@@ -8,7 +8,7 @@ namespace Common.DbPropertyLayer
         public string AggregatorId { get; set; }
         public decimal? Amount { get; set; }
         public string AuthCode { get; set; }
-        public long? BankId { get; set; }
+        public long BankId { get; set; }
         public string BatchNo { get; set; }
         public string CardHolderName { get; set; }
         public string CardNo { get; set; }
@@ -35,7 +35,7 @@ namespace Common.DbPropertyLayer
         public string RRN { get; set; }
         public byte[] Signature { get; set; }
         public string STAN { get; set; }
-        public string TerminalId { get; set; }
+        public decimal TerminalId { get; set; }
         public string TerminalName { get; set; }
         public string TerminalNodeId { get; set; }
         public int? TipAmount { get; set; }

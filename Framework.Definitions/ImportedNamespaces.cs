@@ -4,3 +4,14 @@ namespace Common.Message.ServerMessages { }
 namespace Framework.Core.Exceptions { }
 namespace Framework.Core.PayLink { }
 namespace Framework.Definitions.Exceptions { }
+namespace Common.LogModule { }
+namespace SOLRANEX.Adapters.MSPGSPayment { }
+namespace Common.Constants.Events { }
+namespace Common.Message.CubeMessages.Workflow { }
+namespace Common.Message.EventModel { }
+namespace Common.Message.SchedulerMessages { }
+namespace Common.Message.IntegrationMessages.TahweelOne { }
+namespace Framework.Core.ServiceProviders.TahweelOne { }
+namespace Common.Message.CubeMessages.MVisa { }
+namespace Framework.Utilities { }
+namespace Common.Constants.CubeEnums { }

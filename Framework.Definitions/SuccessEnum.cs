@@ -26,5 +26,7 @@ namespace Framework.Definitions
         CommunicationError,
         Exception,
         PWMSBussinessFault,
+        Error,
+        MarketWarriorError,
     }
 }

@@ -1171,7 +1171,7 @@ ALTER TABLE "Governorate" ADD COLUMN IF NOT EXISTS "Name" text;
 
 CREATE TABLE IF NOT EXISTS "Host" (
     "HostRefId" serial PRIMARY KEY,
-    "HostId" integer NOT NULL DEFAULT 0,
+    "HostId" integer,
     "HostName" text,
     "BankId" bigint,
     "ServerIp1" text,
@@ -1185,9 +1185,10 @@ CREATE TABLE IF NOT EXISTS "Host" (
     "ConnectionTimeout" integer NOT NULL DEFAULT 0,
     "ReadTimeout" integer NOT NULL DEFAULT 0,
     "WriteTimeout" integer NOT NULL DEFAULT 0,
-    "TotalCount" integer NOT NULL DEFAULT 0
+    "TotalCount" integer NOT NULL DEFAULT 0,
+    "CommunicationMessageFormatName" text
 );
-ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "HostId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "HostId" integer;
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "HostName" text;
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "BankId" bigint;
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "ServerIp1" text;
@@ -1202,6 +1203,7 @@ ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "ConnectionTimeout" integer NOT NULL
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "ReadTimeout" integer NOT NULL DEFAULT 0;
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "WriteTimeout" integer NOT NULL DEFAULT 0;
 ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Host" ADD COLUMN IF NOT EXISTS "CommunicationMessageFormatName" text;
 
 CREATE TABLE IF NOT EXISTS "HostBINs" (
     "Id" serial PRIMARY KEY,
@@ -2718,7 +2720,7 @@ CREATE TABLE IF NOT EXISTS "Transaction" (
     "ResponseCode" integer,
     "STAN" text,
     "TerminalId" numeric NOT NULL DEFAULT 0,
-    "TerminalNodeId" bigint,
+    "TerminalNodeId" integer,
     "TxnTypeId" integer NOT NULL DEFAULT 0,
     "URN" text,
     "IsRefund" boolean NOT NULL DEFAULT false,
@@ -2746,10 +2748,11 @@ CREATE TABLE IF NOT EXISTS "Transaction" (
     "MerchantName" text,
     "PosConditionCode" text,
     "RRN" numeric,
-    "TipAmount" integer,
+    "TipAmount" numeric,
     "TotalAmountRefunded" numeric NOT NULL DEFAULT 0,
     "TransactionMethodId" integer NOT NULL DEFAULT 0,
-    "SettlementId" bigint
+    "SettlementId" bigint,
+    "IsCaptured" boolean NOT NULL DEFAULT false
 );
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "AggregatorId" bigint;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "Amount" numeric;
@@ -2770,7 +2773,7 @@ ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "ReceiptToken" text;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "ResponseCode" integer;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "STAN" text;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TerminalId" numeric NOT NULL DEFAULT 0;
-ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TerminalNodeId" bigint;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TerminalNodeId" integer;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TxnTypeId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "URN" text;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "IsRefund" boolean NOT NULL DEFAULT false;
@@ -2798,10 +2801,11 @@ ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "Lng" double precision NOT NU
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "MerchantName" text;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "PosConditionCode" text;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "RRN" numeric;
-ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TipAmount" integer;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TipAmount" numeric;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TotalAmountRefunded" numeric NOT NULL DEFAULT 0;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TransactionMethodId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "SettlementId" bigint;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "IsCaptured" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "TransactionDetails" (
     "Id" bigserial PRIMARY KEY,
@@ -2926,7 +2930,7 @@ CREATE TABLE IF NOT EXISTS "TransactionReceipt" (
     "AggregatorId" text,
     "Amount" numeric,
     "AuthCode" text,
-    "BankId" bigint,
+    "BankId" bigint NOT NULL DEFAULT 0,
     "BatchNo" text,
     "CardHolderName" text,
     "CardNo" text,
@@ -2953,7 +2957,7 @@ CREATE TABLE IF NOT EXISTS "TransactionReceipt" (
     "RRN" text,
     "Signature" bytea,
     "STAN" text,
-    "TerminalId" text,
+    "TerminalId" numeric NOT NULL DEFAULT 0,
     "TerminalName" text,
     "TerminalNodeId" text,
     "TipAmount" integer,
@@ -2963,7 +2967,7 @@ CREATE TABLE IF NOT EXISTS "TransactionReceipt" (
 ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "AggregatorId" text;
 ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "Amount" numeric;
 ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "AuthCode" text;
-ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "BatchNo" text;
 ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "CardHolderName" text;
 ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "CardNo" text;
@@ -2989,7 +2993,7 @@ ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "ResponseCode" integer
 ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "RRN" text;
 ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "Signature" bytea;
 ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "STAN" text;
-ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "TerminalId" text;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "TerminalId" numeric NOT NULL DEFAULT 0;
 ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "TerminalName" text;
 ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "TerminalNodeId" text;
 ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "TipAmount" integer;

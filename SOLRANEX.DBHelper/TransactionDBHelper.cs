@@ -185,6 +185,10 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.QueryFirst<Transaction>("SELECT * FROM \"Transaction\" WHERE \"ExtraInformation\" = @extraInfo ORDER BY \"ID\" DESC LIMIT 1", new { extraInfo });
         }
+        public static int GetCountCapturedOfTransaction(long iD)
+        {
+            throw new NotImplementedException(); // GAP
+        }
 
     }
 }

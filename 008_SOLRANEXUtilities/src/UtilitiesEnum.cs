@@ -101,7 +101,11 @@ namespace SOLRANEX.Utilities
         Void = 1010,
         ConsumerPresented = 1011,
         CASH_OUT = 1012,
-        Cashout = CASH_OUT
+        Cashout = CASH_OUT,
+        Void_Sale = VoidSale,
+        Sales_Void = VoidSale,
+        Payment_Link = 1013,
+        Payment_Link_Refund = 1014
     } //end enum transaction type lookup
 
     /// <summary>

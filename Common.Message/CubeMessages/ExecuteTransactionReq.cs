@@ -111,5 +111,10 @@ namespace Common.Message.CubeMessages
         public string vpc_3DSXID { get; set; }
         public string vpc_OrderId { get; set; }
         public string vpc_VerToken { get; set; }
+        public bool IsNotify { get; set; }
+        public string vpc_3DSECI { get; set; }
+        public string vpc_3DSenrolled { get; set; }
+        public string vpc_3DSstatus { get; set; }
+        public string vpc_VerType { get; set; }
     }
 }

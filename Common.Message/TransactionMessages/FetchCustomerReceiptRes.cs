@@ -8,7 +8,7 @@ namespace Common.Message.TransactionMessages
     public class FetchCustomerReceiptRes : TransformResponseBase
     {
         public bool BankHasTemplate { get; set; }
-        public long? BankId { get; set; }
+        public long BankId { get; set; }
         public string CardHolderName { get; set; }
         public int? CurrencyId { get; set; }
         public string MailBody { get; set; }
@@ -22,7 +22,7 @@ namespace Common.Message.TransactionMessages
         public string ReceiptNo { get; set; }
         public string ReceiptToken { get; set; }
         public int ResponseCode { get; set; }
-        public string TerminalId { get; set; }
+        public decimal TerminalId { get; set; }
         public string TerminalNodeId { get; set; }
         public DateTime TransactionDateTime { get; set; }
         public long TransactionId { get; set; }

@@ -50,7 +50,7 @@ namespace SOLRANEX.Tests
             Assert.Equal(hostRefId, fetched.Host.HostRefId);
             Assert.Equal(4, fetched.Host.CommuncationMessageTypeId);
             Assert.Equal(new[] { bin }, fetched.HostBINsList.Select(b => b.BIN));
-            var communicator = MWServer.Instance.HostsFactory.GetHost(fetched.Host.HostId);
+            var communicator = MWServer.Instance.HostsFactory.GetHost(fetched.Host.HostId.Value);
             Assert.IsType<MPGSHostsCommunicator>(communicator);
             Assert.Equal("127.0.0.1", communicator.ServerIP);
             Assert.Equal(8095, communicator.ServerPort);

@@ -10,5 +10,6 @@ namespace Common.Message.IntegrationMessages.Invoice
         public string POID { get; set; }
         public string OrderKey { get; set; }
         public bool IgnoreVisitLog { get; set; }
+        public long MerchantId { get; set; }
     }
 }

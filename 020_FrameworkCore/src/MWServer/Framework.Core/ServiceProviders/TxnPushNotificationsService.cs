@@ -37,6 +37,8 @@ using Framework.Core.ServiceProviders.TahweelOne;
 using Common.Message.CubeMessages.MVisa;
 using Framework.Utilities;
 using Common.Message.IntegrationMessages.MPGS;
+using Transaction = Common.DbPropertyLayer.Transaction;
+using MessageType = Common.Constants.MessageFormat;
 
 namespace Framework.Core
 {
@@ -223,7 +225,7 @@ namespace Framework.Core
                     PayerAccount = txnPushNotificationDto.PayerAccount,
                     PayerName = txnPushNotificationDto.PayerName,
                     ActionCode = txnPushNotificationDto.ActionCode,
-                    SID = txnPushNotificationDto.SID,
+                    SID = txnPushNotificationDto.SID?.ToString(),
                     Token = txnPushNotificationDto.Token,
                     OriginalTxnId = txnPushNotificationDto.OriginalTxnId == null ? string.Empty : txnPushNotificationDto.OriginalTxnId.ToString(),
                     Status = "Success"
@@ -524,7 +526,7 @@ namespace Framework.Core
             {
                 throw new SOLRANEXBusinessException(invoiceGetOrderDetailsRes.Message);
             }
-            if (invoiceGetOrderDetailsRes.OrderStatus != (int)ExternalOrderOrderStatus.Unpaid && invoiceGetOrderDetailsRes.OrderStatus != (int)ExternalOrderOrderStatus.Unprocessed && invoiceGetOrderDetailsRes.OrderStatus != (int)ExternalOrderOrderStatus.PartialPaid)
+            if (invoiceGetOrderDetailsRes.OrderStatusId != (int)ExternalOrderOrderStatus.Unpaid && invoiceGetOrderDetailsRes.OrderStatusId != (int)ExternalOrderOrderStatus.Unprocessed && invoiceGetOrderDetailsRes.OrderStatusId != (int)ExternalOrderOrderStatus.PartialPaid)
             {
                 throw new SOLRANEXBusinessException(GetErrorMessage(ErrorMessagesEnum.OrderNotAllowed));
             }

@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+using Framework.Definitions;
+
+namespace Common.Message.Framework.core
+{
+    public class VoidAuthTransactionBaseRes : ResponseBase
+    {
+    }
+}
