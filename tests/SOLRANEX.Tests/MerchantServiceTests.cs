@@ -134,7 +134,7 @@ namespace SOLRANEX.Tests
         [Fact]
         public void A_merchant_keeps_its_card_accounts_and_exceptional_MDR_and_its_wallet_is_registered_with_the_wallet_system()
         {
-            Users.LastText("0"); // starts the stand-ins, the wallet system's among them
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Users).TypeHandle);
             var user = Database.SignedInUser();
             var service = new MerchantService();
             var bankId = NewBank();
@@ -162,7 +162,7 @@ namespace SOLRANEX.Tests
         [Fact]
         public void Tahweel_deposits_advices_and_mobile_unregistrations_go_to_the_wallet_system_and_an_incomplete_one_is_refused()
         {
-            Users.LastText("0"); // starts the stand-ins, the wallet system's among them
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Users).TypeHandle);
             var user = Database.SignedInUser();
             var service = new MerchantService();
             var bankId = NewBank();
