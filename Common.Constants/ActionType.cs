@@ -4,5 +4,6 @@ namespace Common.Constants
     {
         Create,
         CreateAggregatorMerchant,
+        CaptureOrRefund,
     }
 }

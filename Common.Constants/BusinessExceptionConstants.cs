@@ -25,5 +25,7 @@ namespace Common.Constants
         public const string UpdateMerchantAtTahweelError = "UpdateMerchantAtTahweelError";
         public const string InvalidRequest = "InvalidRequest";
         public const string InvalidUserName = "InvalidUserName";
+        public const string InvalidFeesId = "InvalidFeesId";
+        public const string InvalidTransactionId = "InvalidTransactionId";
     }
 }

@@ -136,5 +136,8 @@ namespace Common.Constants
         public const string SendOrderNotificationToMerchant = "SendOrderNotificationToMerchant";
         public const string TokenizationEnabled = "TokenizationEnabled";
         public const string NotificationSecureHashEnabled = "NotificationSecureHashEnabled";
+        public const string MaxNoOfTimesToSendSameReceiptToSameEmail = "MaxNoOfTimesToSendSameReceiptToSameEmail";
+        public const string PathToSaveManualSettlementReports = "PathToSaveManualSettlementReports";
+        public const string TransferedFeesForManualSettlement = "TransferedFeesForManualSettlement";
     }
 }

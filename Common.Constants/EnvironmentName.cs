@@ -23,5 +23,6 @@ namespace Common.Constants
         Test,
         DEVELOPMENT,
         DevEnv,
+        PIAC,
     }
 }

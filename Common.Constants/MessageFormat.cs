@@ -100,5 +100,9 @@ namespace Common.Constants
         DIRECT_API_KCCHOST1,
         MeezaHost,
         PGQR,
+        DigitalWalletAccess,
+        Konnect,
+        NationalPaymentGateway,
+        NPS_V34,
     }
 }

@@ -216,5 +216,7 @@ namespace Common.Constants
         public const string InvalidTransactionCaptureAmount = "InvalidTransactionCaptureAmount";
         public const string RequestTokenNotFound = "RequestTokenNotFound";
         public const string TransactionAlreadyCaptured = "TransactionAlreadyCaptured";
+        public const string WalletSettlementError = "WalletSettlementError";
+        public const string WalletSettlementNoData = "WalletSettlementNoData";
     }
 }

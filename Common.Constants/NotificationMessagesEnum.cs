@@ -23,5 +23,7 @@ namespace Common.Constants
         Payment_send,
         Refund_from,
         Void_transaction,
+        CreditMerchant,
+        DebitMerchant,
     }
 }

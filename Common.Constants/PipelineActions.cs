@@ -29,5 +29,7 @@ namespace Common.Constants
         Status,
         UserResetPassword,
         New = NEW,
+        CreditMerchant,
+        DebitMerchant,
     }
 }

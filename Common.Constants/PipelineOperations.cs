@@ -12,5 +12,6 @@ namespace Common.Constants
         UserProfile,
         DEPLOYTERMINAL,
         TerminalEdit,
+        DebitCreditMerchant,
     }
 }

@@ -68,5 +68,7 @@ namespace Common.Constants
         AggregatorUser,
         MassPayAPIUser,
         MassPaySubUser,
+        Customer,
+        MerchantCasher,
     }
 }

@@ -3,5 +3,9 @@ namespace Common.Constants
     public enum TransactionCode
     {
         PayTransactionNotification,
+        Authorization,
+        Purchase,
+        Redemption,
+        Sale,
     }
 }

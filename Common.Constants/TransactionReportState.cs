@@ -3,5 +3,6 @@ namespace Common.Constants
     public enum TransactionReportState
     {
         ReportedFailed,
+        Halt,
     }
 }

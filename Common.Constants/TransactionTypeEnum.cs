@@ -3,5 +3,7 @@ namespace Common.Constants
     public enum TransactionTypeEnum
     {
         SALE,
+        NetAmount,
+        Withdrawal,
     }
 }

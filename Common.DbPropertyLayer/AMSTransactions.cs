@@ -15,11 +15,12 @@ namespace Common.DbPropertyLayer
         public bool IsSettled { get; set; }
         public bool IsWithdrawal { get; set; }
         public decimal MDRCalcValue { get; set; }
-        public int MerchantRefID { get; set; }
+        public int? MerchantRefID { get; set; }
         public decimal NetAmount { get; set; }
         public decimal Tips { get; set; }
         public int TransactionTypeId { get; set; }
         public long TxnId { get; set; }
         public DateTime UpdateDateTime { get; set; }
+        public bool IsSuspect { get; set; }
     }
 }

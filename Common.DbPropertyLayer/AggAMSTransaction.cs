@@ -5,6 +5,8 @@ namespace Common.DbPropertyLayer
 {
     public class AggAMSTransaction
     {
+        public int? WithdrawalAMSId { get; set; }
+        public short? CurrencyID { get; set; }
         public decimal AcqFees { get; set; }
         public decimal Amount { get; set; }
         public int AMSTransactionId { get; set; }

@@ -94,5 +94,8 @@ namespace Common.DbPropertyLayer
         public bool CanRefund { get; set; }
         public bool IsPayMobEnabled { get; set; }
         public string MerchantPayLinkUrl { get; set; }
+        public string CreditorAccountNumber { get; set; }
+        public string CreditorBank { get; set; }
+        public int SubMerchnatSettledTypeId { get; set; }
     }
 }

@@ -15,5 +15,6 @@ namespace Common.DbPropertyLayer
         public decimal RunningDR { get; set; }
         public int RunningCRCount { get; set; }
         public int RunningDRCount { get; set; }
+        public decimal? CurrentBalance { get; set; }
     }
 }

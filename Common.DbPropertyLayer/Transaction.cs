@@ -63,5 +63,6 @@ namespace Common.DbPropertyLayer
         public int TransactionMethodId { get; set; }
         public long? SettlementId { get; set; }
         public bool IsCaptured { get; set; }
+        public string TerminalTypeId { get; set; }
     }
 }

@@ -6,7 +6,7 @@ namespace Common.DbPropertyLayer
     public class TransactionReceipt
     {
         public string AggregatorId { get; set; }
-        public decimal? Amount { get; set; }
+        public decimal Amount { get; set; }
         public string AuthCode { get; set; }
         public long BankId { get; set; }
         public string BatchNo { get; set; }
@@ -41,5 +41,6 @@ namespace Common.DbPropertyLayer
         public int? TipAmount { get; set; }
         public string TransactionMethod { get; set; }
         public int TxnTypeId { get; set; }
+        public bool HasToken { get; set; }
     }
 }

@@ -8,5 +8,6 @@ namespace Common.DbPropertyLayer
         public int Id { get; set; }
         public string ActionCode { get; set; }
         public string Description { get; set; }
+        public int? Code { get; set; }
     }
 }

@@ -12,5 +12,6 @@ namespace Common.DbPropertyLayer
         public string MessageTypeID { get; set; }
         public string ProcessingCode { get; set; }
         public int TransactionChannel { get; set; }
+        public bool DisplayForReport { get; set; }
     }
 }

@@ -15,3 +15,16 @@ namespace Framework.Core.ServiceProviders.TahweelOne { }
 namespace Common.Message.CubeMessages.MVisa { }
 namespace Framework.Utilities { }
 namespace Common.Constants.CubeEnums { }
+namespace Common.Structure.Parser { }
+namespace Common.Helpers { }
+namespace Common.Definitions { }
+namespace Common.Factories { }
+namespace Common.MessageSerializer { }
+namespace Common.Message.NotificationMessages { }
+namespace Common.Message.MobileMessages { }
+namespace Common.Message.SystemMessages { }
+namespace Common.Message.UserManagementMessages { }
+namespace Common.Message.Mobile { }
+namespace Framework.Core.Security { }
+namespace SOLRANEX.TransactionManagement.BusinessRules.MerchantRules { }
+namespace SOLRANEX.HostsCommunicatorEngine.BusinessRules { }

@@ -1,3 +1,4 @@
+using Framework.Definitions;
 using System.Collections.Generic;
 using System.Linq;
 using Common.Constants;

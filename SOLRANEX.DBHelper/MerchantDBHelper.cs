@@ -20,6 +20,14 @@ namespace SOLRANEX.DBHelper
             return DataAccess.QueryFirst<Merchant>("SELECT * FROM \"Merchant\" WHERE \"MerchantRefId\" = @merchantRefId", new { merchantRefId });
         }
 
+        /// <summary>
+        /// The merchant of a reference that a message carries as text
+        /// </summary>
+        public static Merchant GetMerchant(string merchantRefId, bool isActiveOnly = false)
+        {
+            return GetMerchant(long.Parse(merchantRefId), isActiveOnly);
+        }
+
         public static Merchant GetMerchantByMerchantId(decimal merchantId, bool isActiveOnly = false)
         {
             return DataAccess.QueryFirst<Merchant>("SELECT * FROM \"Merchant\" WHERE \"MerchantId\" = @merchantId", new { merchantId });
@@ -193,6 +201,10 @@ namespace SOLRANEX.DBHelper
         public static List<Merchant> GetMerchantByMobile(string mobileNumber)
         {
             return DataAccess.Query<Merchant>("SELECT * FROM \"Merchant\" WHERE \"ContactPersonPhone\" = @mobileNumber AND NOT \"IsDeleted\" ORDER BY \"MerchantRefId\"", new { mobileNumber });
+        }
+        public static List<Merchant> GetAllMerchantsByBankID(long? bankId, bool isDeleted)
+        {
+            return DataAccess.Query<Merchant>("SELECT * FROM \"Merchant\" WHERE (@bankId IS NULL OR \"BankId\" = @bankId) AND \"IsDeleted\" = @isDeleted ORDER BY \"MerchantRefId\"", new { bankId, isDeleted });
         }
 
     }

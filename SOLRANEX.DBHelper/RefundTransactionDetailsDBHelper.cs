@@ -1,3 +1,4 @@
+using System;
 using Common.DbPropertyLayer;
 
 namespace SOLRANEX.DBHelper
@@ -8,5 +9,10 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.Insert(refundTransactionDetails, "Id");
         }
+        public static RefundTransactionDetails GetRefundTransactionDetailsByTransactionId(long transactionId)
+        {
+            return DataAccess.QueryFirst<RefundTransactionDetails>("SELECT * FROM \"RefundTransactionDetails\" WHERE \"OriginalTxnId\" = @transactionId ORDER BY \"Id\" DESC LIMIT 1", new { transactionId });
+        }
+
     }
 }

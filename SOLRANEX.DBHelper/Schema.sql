@@ -34,12 +34,13 @@ CREATE TABLE IF NOT EXISTS "AMSTransactions" (
     "IsSettled" boolean NOT NULL DEFAULT false,
     "IsWithdrawal" boolean NOT NULL DEFAULT false,
     "MDRCalcValue" numeric NOT NULL DEFAULT 0,
-    "MerchantRefID" integer NOT NULL DEFAULT 0,
+    "MerchantRefID" integer,
     "NetAmount" numeric NOT NULL DEFAULT 0,
     "Tips" numeric NOT NULL DEFAULT 0,
     "TransactionTypeId" integer NOT NULL DEFAULT 0,
     "TxnId" bigint NOT NULL DEFAULT 0,
-    "UpdateDateTime" timestamp NOT NULL DEFAULT now()
+    "UpdateDateTime" timestamp NOT NULL DEFAULT now(),
+    "IsSuspect" boolean NOT NULL DEFAULT false
 );
 ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "AcqFees" numeric NOT NULL DEFAULT 0;
 ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "Amount" numeric NOT NULL DEFAULT 0;
@@ -50,12 +51,13 @@ ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "CreateDateTime" timestam
 ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "IsSettled" boolean NOT NULL DEFAULT false;
 ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "IsWithdrawal" boolean NOT NULL DEFAULT false;
 ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "MDRCalcValue" numeric NOT NULL DEFAULT 0;
-ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "MerchantRefID" integer NOT NULL DEFAULT 0;
+ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "MerchantRefID" integer;
 ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "NetAmount" numeric NOT NULL DEFAULT 0;
 ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "Tips" numeric NOT NULL DEFAULT 0;
 ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "TransactionTypeId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "TxnId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "UpdateDateTime" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "IsSuspect" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "AMSTransactionsAudit" (
     "Id" bigserial PRIMARY KEY,
@@ -70,6 +72,8 @@ ALTER TABLE "AMSTransactionsAudit" ADD COLUMN IF NOT EXISTS "CreateDateTime" tim
 ALTER TABLE "AMSTransactionsAudit" ADD COLUMN IF NOT EXISTS "TrxnId" bigint;
 
 CREATE TABLE IF NOT EXISTS "AggAMSTransaction" (
+    "WithdrawalAMSId" integer,
+    "CurrencyID" smallint,
     "AcqFees" numeric NOT NULL DEFAULT 0,
     "Amount" numeric NOT NULL DEFAULT 0,
     "AMSTransactionId" serial PRIMARY KEY,
@@ -87,6 +91,8 @@ CREATE TABLE IF NOT EXISTS "AggAMSTransaction" (
     "TxnId" bigint NOT NULL DEFAULT 0,
     "UpdateDateTime" timestamp NOT NULL DEFAULT now()
 );
+ALTER TABLE "AggAMSTransaction" ADD COLUMN IF NOT EXISTS "WithdrawalAMSId" integer;
+ALTER TABLE "AggAMSTransaction" ADD COLUMN IF NOT EXISTS "CurrencyID" smallint;
 ALTER TABLE "AggAMSTransaction" ADD COLUMN IF NOT EXISTS "AcqFees" numeric NOT NULL DEFAULT 0;
 ALTER TABLE "AggAMSTransaction" ADD COLUMN IF NOT EXISTS "Amount" numeric NOT NULL DEFAULT 0;
 ALTER TABLE "AggAMSTransaction" ADD COLUMN IF NOT EXISTS "ConsumerAmount" numeric;
@@ -160,6 +166,36 @@ CREATE TABLE IF NOT EXISTS "ApplicationVersion" (
 ALTER TABLE "ApplicationVersion" ADD COLUMN IF NOT EXISTS "BankId" bigint;
 ALTER TABLE "ApplicationVersion" ADD COLUMN IF NOT EXISTS "VersionNo" text;
 ALTER TABLE "ApplicationVersion" ADD COLUMN IF NOT EXISTS "TerminalType_Id" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "ApprovalBatch" (
+    "AMSId" integer,
+    "ID" bigserial PRIMARY KEY,
+    "IsSettle" boolean NOT NULL DEFAULT false,
+    "CheckerId" integer NOT NULL DEFAULT 0,
+    "MakerId" bigint NOT NULL DEFAULT 0,
+    "ParentId" bigint,
+    "RejectReason" text,
+    "Status" integer NOT NULL DEFAULT 0,
+    "UpdateDate" timestamp NOT NULL DEFAULT now()
+);
+ALTER TABLE "ApprovalBatch" ADD COLUMN IF NOT EXISTS "AMSId" integer;
+ALTER TABLE "ApprovalBatch" ADD COLUMN IF NOT EXISTS "IsSettle" boolean NOT NULL DEFAULT false;
+ALTER TABLE "ApprovalBatch" ADD COLUMN IF NOT EXISTS "CheckerId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "ApprovalBatch" ADD COLUMN IF NOT EXISTS "MakerId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "ApprovalBatch" ADD COLUMN IF NOT EXISTS "ParentId" bigint;
+ALTER TABLE "ApprovalBatch" ADD COLUMN IF NOT EXISTS "RejectReason" text;
+ALTER TABLE "ApprovalBatch" ADD COLUMN IF NOT EXISTS "Status" integer NOT NULL DEFAULT 0;
+ALTER TABLE "ApprovalBatch" ADD COLUMN IF NOT EXISTS "UpdateDate" timestamp NOT NULL DEFAULT now();
+
+CREATE TABLE IF NOT EXISTS "ApprovalBatchDetail" (
+    "ID" bigserial PRIMARY KEY,
+    "BatchId" bigint NOT NULL DEFAULT 0,
+    "AMSTransactionId" integer NOT NULL DEFAULT 0,
+    "StatusId" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "ApprovalBatchDetail" ADD COLUMN IF NOT EXISTS "BatchId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "ApprovalBatchDetail" ADD COLUMN IF NOT EXISTS "AMSTransactionId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "ApprovalBatchDetail" ADD COLUMN IF NOT EXISTS "StatusId" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "ApprovalModuleAccess" (
     "PipelineOperation" integer NOT NULL DEFAULT 0,
@@ -455,6 +491,58 @@ ALTER TABLE "BulkActions" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp NOT 
 ALTER TABLE "BulkActions" ADD COLUMN IF NOT EXISTS "OnSpot" boolean NOT NULL DEFAULT false;
 ALTER TABLE "BulkActions" ADD COLUMN IF NOT EXISTS "StatusId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "BulkActions" ADD COLUMN IF NOT EXISTS "UpdatedDate" timestamp;
+
+CREATE TABLE IF NOT EXISTS "BulkDisputeDetails" (
+    "Id" bigserial PRIMARY KEY,
+    "Amount" text,
+    "ApprovalId" bigint NOT NULL DEFAULT 0,
+    "BulkDisputeMasterId" bigint NOT NULL DEFAULT 0,
+    "CreateDate" timestamp NOT NULL DEFAULT now(),
+    "InsertionMessage" text,
+    "IsCredit" boolean NOT NULL DEFAULT false,
+    "LastUpdateDate" timestamp NOT NULL DEFAULT now(),
+    "MerchantId" text,
+    "MerchantRefId" integer NOT NULL DEFAULT 0,
+    "Reason" text,
+    "RowNum" integer NOT NULL DEFAULT 0,
+    "Status" integer NOT NULL DEFAULT 0,
+    "Type" text,
+    "ValidationMessage" text
+);
+ALTER TABLE "BulkDisputeDetails" ADD COLUMN IF NOT EXISTS "Amount" text;
+ALTER TABLE "BulkDisputeDetails" ADD COLUMN IF NOT EXISTS "ApprovalId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "BulkDisputeDetails" ADD COLUMN IF NOT EXISTS "BulkDisputeMasterId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "BulkDisputeDetails" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "BulkDisputeDetails" ADD COLUMN IF NOT EXISTS "InsertionMessage" text;
+ALTER TABLE "BulkDisputeDetails" ADD COLUMN IF NOT EXISTS "IsCredit" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BulkDisputeDetails" ADD COLUMN IF NOT EXISTS "LastUpdateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "BulkDisputeDetails" ADD COLUMN IF NOT EXISTS "MerchantId" text;
+ALTER TABLE "BulkDisputeDetails" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkDisputeDetails" ADD COLUMN IF NOT EXISTS "Reason" text;
+ALTER TABLE "BulkDisputeDetails" ADD COLUMN IF NOT EXISTS "RowNum" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkDisputeDetails" ADD COLUMN IF NOT EXISTS "Status" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkDisputeDetails" ADD COLUMN IF NOT EXISTS "Type" text;
+ALTER TABLE "BulkDisputeDetails" ADD COLUMN IF NOT EXISTS "ValidationMessage" text;
+
+CREATE TABLE IF NOT EXISTS "BulkDisputeMaster" (
+    "BankId" bigint NOT NULL DEFAULT 0,
+    "CreateDate" timestamp NOT NULL DEFAULT now(),
+    "FileName" text,
+    "FilePath" text,
+    "Id" bigserial PRIMARY KEY,
+    "LastUpdateDate" timestamp NOT NULL DEFAULT now(),
+    "RecordsCount" integer NOT NULL DEFAULT 0,
+    "Status" integer NOT NULL DEFAULT 0,
+    "UserId" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "BulkDisputeMaster" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "BulkDisputeMaster" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "BulkDisputeMaster" ADD COLUMN IF NOT EXISTS "FileName" text;
+ALTER TABLE "BulkDisputeMaster" ADD COLUMN IF NOT EXISTS "FilePath" text;
+ALTER TABLE "BulkDisputeMaster" ADD COLUMN IF NOT EXISTS "LastUpdateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "BulkDisputeMaster" ADD COLUMN IF NOT EXISTS "RecordsCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkDisputeMaster" ADD COLUMN IF NOT EXISTS "Status" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkDisputeMaster" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "BulkMerchantDetails" (
     "Id" bigserial PRIMARY KEY,
@@ -1525,7 +1613,10 @@ CREATE TABLE IF NOT EXISTS "Merchant" (
     "BulkMerchantMasterId" bigint,
     "CanRefund" boolean NOT NULL DEFAULT false,
     "IsPayMobEnabled" boolean NOT NULL DEFAULT false,
-    "MerchantPayLinkUrl" text
+    "MerchantPayLinkUrl" text,
+    "CreditorAccountNumber" text,
+    "CreditorBank" text,
+    "SubMerchnatSettledTypeId" integer NOT NULL DEFAULT 0
 );
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "LastUpdateDate" timestamp;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp;
@@ -1614,6 +1705,9 @@ ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "BulkMerchantMasterId" bigint;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "CanRefund" boolean NOT NULL DEFAULT false;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "IsPayMobEnabled" boolean NOT NULL DEFAULT false;
 ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "MerchantPayLinkUrl" text;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "CreditorAccountNumber" text;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "CreditorBank" text;
+ALTER TABLE "Merchant" ADD COLUMN IF NOT EXISTS "SubMerchnatSettledTypeId" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "MerchantActivationAudit" (
     "Id" bigserial PRIMARY KEY,
@@ -2005,6 +2099,32 @@ ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "MomoPaySubMerchan
 ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "RequestStr" text;
 ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "TerminalNodeId" bigint NOT NULL DEFAULT 0;
 
+CREATE TABLE IF NOT EXISTS "MomoPayRefundTxnDetails" (
+    "Id" bigserial PRIMARY KEY,
+    "DateTime" timestamp,
+    "TransactionId" bigint NOT NULL DEFAULT 0,
+    "MasterTransactionId" bigint,
+    "MerchantRefId" integer NOT NULL DEFAULT 0,
+    "TerminalNodeId" integer,
+    "Reason" text,
+    "Stage" integer,
+    "Status" integer,
+    "TransactionAmount" numeric,
+    "TransactionDeliveryAmount" numeric,
+    "TransactionLogisticFees" numeric
+);
+ALTER TABLE "MomoPayRefundTxnDetails" ADD COLUMN IF NOT EXISTS "DateTime" timestamp;
+ALTER TABLE "MomoPayRefundTxnDetails" ADD COLUMN IF NOT EXISTS "TransactionId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayRefundTxnDetails" ADD COLUMN IF NOT EXISTS "MasterTransactionId" bigint;
+ALTER TABLE "MomoPayRefundTxnDetails" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayRefundTxnDetails" ADD COLUMN IF NOT EXISTS "TerminalNodeId" integer;
+ALTER TABLE "MomoPayRefundTxnDetails" ADD COLUMN IF NOT EXISTS "Reason" text;
+ALTER TABLE "MomoPayRefundTxnDetails" ADD COLUMN IF NOT EXISTS "Stage" integer;
+ALTER TABLE "MomoPayRefundTxnDetails" ADD COLUMN IF NOT EXISTS "Status" integer;
+ALTER TABLE "MomoPayRefundTxnDetails" ADD COLUMN IF NOT EXISTS "TransactionAmount" numeric;
+ALTER TABLE "MomoPayRefundTxnDetails" ADD COLUMN IF NOT EXISTS "TransactionDeliveryAmount" numeric;
+ALTER TABLE "MomoPayRefundTxnDetails" ADD COLUMN IF NOT EXISTS "TransactionLogisticFees" numeric;
+
 CREATE TABLE IF NOT EXISTS "MomoPaySubMerchantData" (
     "MerchantId" text,
     "TerminalId" text,
@@ -2302,6 +2422,16 @@ ALTER TABLE "SearchSystemLog" ADD COLUMN IF NOT EXISTS "ID" bigint NOT NULL DEFA
 ALTER TABLE "SearchSystemLog" ADD COLUMN IF NOT EXISTS "ParentEventLogId" bigint;
 ALTER TABLE "SearchSystemLog" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
 
+CREATE TABLE IF NOT EXISTS "SendEmailLogs" (
+    "Id" bigserial PRIMARY KEY,
+    "Email" text,
+    "RequestDateTime" timestamp NOT NULL DEFAULT now(),
+    "TxnId" bigint NOT NULL DEFAULT 0
+);
+ALTER TABLE "SendEmailLogs" ADD COLUMN IF NOT EXISTS "Email" text;
+ALTER TABLE "SendEmailLogs" ADD COLUMN IF NOT EXISTS "RequestDateTime" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "SendEmailLogs" ADD COLUMN IF NOT EXISTS "TxnId" bigint NOT NULL DEFAULT 0;
+
 CREATE TABLE IF NOT EXISTS "Settlement" (
     "Id" bigserial PRIMARY KEY,
     "BatchId" integer NOT NULL DEFAULT 0,
@@ -2344,7 +2474,8 @@ CREATE TABLE IF NOT EXISTS "ShadowBalance" (
     "RunningCR" numeric NOT NULL DEFAULT 0,
     "RunningDR" numeric NOT NULL DEFAULT 0,
     "RunningCRCount" integer NOT NULL DEFAULT 0,
-    "RunningDRCount" integer NOT NULL DEFAULT 0
+    "RunningDRCount" integer NOT NULL DEFAULT 0,
+    "CurrentBalance" numeric
 );
 ALTER TABLE "ShadowBalance" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "ShadowBalance" ADD COLUMN IF NOT EXISTS "BankId" bigint;
@@ -2352,6 +2483,7 @@ ALTER TABLE "ShadowBalance" ADD COLUMN IF NOT EXISTS "RunningCR" numeric NOT NUL
 ALTER TABLE "ShadowBalance" ADD COLUMN IF NOT EXISTS "RunningDR" numeric NOT NULL DEFAULT 0;
 ALTER TABLE "ShadowBalance" ADD COLUMN IF NOT EXISTS "RunningCRCount" integer NOT NULL DEFAULT 0;
 ALTER TABLE "ShadowBalance" ADD COLUMN IF NOT EXISTS "RunningDRCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "ShadowBalance" ADD COLUMN IF NOT EXISTS "CurrentBalance" numeric;
 
 CREATE TABLE IF NOT EXISTS "ShadowBalanceAudit" (
     "Id" bigserial PRIMARY KEY,
@@ -2752,7 +2884,8 @@ CREATE TABLE IF NOT EXISTS "Transaction" (
     "TotalAmountRefunded" numeric NOT NULL DEFAULT 0,
     "TransactionMethodId" integer NOT NULL DEFAULT 0,
     "SettlementId" bigint,
-    "IsCaptured" boolean NOT NULL DEFAULT false
+    "IsCaptured" boolean NOT NULL DEFAULT false,
+    "TerminalTypeId" text
 );
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "AggregatorId" bigint;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "Amount" numeric;
@@ -2806,6 +2939,7 @@ ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TotalAmountRefunded" numeric
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TransactionMethodId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "SettlementId" bigint;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "IsCaptured" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TerminalTypeId" text;
 
 CREATE TABLE IF NOT EXISTS "TransactionDetails" (
     "Id" bigserial PRIMARY KEY,
@@ -2926,9 +3060,15 @@ ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MDRFlat" numer
 ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MinMDRLimits" numeric;
 ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "TahweelScheme" integer;
 
+CREATE TABLE IF NOT EXISTS "TransactionMethod" (
+    "Id" bigserial PRIMARY KEY,
+    "Describtion" text
+);
+ALTER TABLE "TransactionMethod" ADD COLUMN IF NOT EXISTS "Describtion" text;
+
 CREATE TABLE IF NOT EXISTS "TransactionReceipt" (
     "AggregatorId" text,
-    "Amount" numeric,
+    "Amount" numeric NOT NULL DEFAULT 0,
     "AuthCode" text,
     "BankId" bigint NOT NULL DEFAULT 0,
     "BatchNo" text,
@@ -2962,10 +3102,11 @@ CREATE TABLE IF NOT EXISTS "TransactionReceipt" (
     "TerminalNodeId" text,
     "TipAmount" integer,
     "TransactionMethod" text,
-    "TxnTypeId" integer NOT NULL DEFAULT 0
+    "TxnTypeId" integer NOT NULL DEFAULT 0,
+    "HasToken" boolean NOT NULL DEFAULT false
 );
 ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "AggregatorId" text;
-ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "Amount" numeric;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "Amount" numeric NOT NULL DEFAULT 0;
 ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "AuthCode" text;
 ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "BatchNo" text;
@@ -2999,14 +3140,17 @@ ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "TerminalNodeId" text;
 ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "TipAmount" integer;
 ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "TransactionMethod" text;
 ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "TxnTypeId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "TransactionReceipt" ADD COLUMN IF NOT EXISTS "HasToken" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "TransactionResponse" (
     "Id" serial PRIMARY KEY,
     "ActionCode" text,
-    "Description" text
+    "Description" text,
+    "Code" integer
 );
 ALTER TABLE "TransactionResponse" ADD COLUMN IF NOT EXISTS "ActionCode" text;
 ALTER TABLE "TransactionResponse" ADD COLUMN IF NOT EXISTS "Description" text;
+ALTER TABLE "TransactionResponse" ADD COLUMN IF NOT EXISTS "Code" integer;
 
 CREATE TABLE IF NOT EXISTS "TransactionRoute" (
     "Id" bigserial PRIMARY KEY,
@@ -3027,7 +3171,8 @@ CREATE TABLE IF NOT EXISTS "TransactionTypes" (
     "DTFTxnActionCode" integer,
     "MessageTypeID" text,
     "ProcessingCode" text,
-    "TransactionChannel" integer NOT NULL DEFAULT 0
+    "TransactionChannel" integer NOT NULL DEFAULT 0,
+    "DisplayForReport" boolean NOT NULL DEFAULT false
 );
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "IsRefund" boolean NOT NULL DEFAULT false;
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "TransactionTypeId" integer NOT NULL DEFAULT 0;
@@ -3036,6 +3181,7 @@ ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "DTFTxnActionCode" integ
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "MessageTypeID" text;
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "ProcessingCode" text;
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "TransactionChannel" integer NOT NULL DEFAULT 0;
+ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "DisplayForReport" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "TransactionWithToken" (
     "Amount" numeric,
@@ -3285,6 +3431,26 @@ ALTER TABLE "WebPagesMembership" ADD COLUMN IF NOT EXISTS "Password" text;
 ALTER TABLE "WebPagesMembership" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "WebPagesMembership" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp;
 
+CREATE TABLE IF NOT EXISTS "WithdrawalHistory" (
+    "Id" bigserial PRIMARY KEY,
+    "AggregatorID" integer NOT NULL DEFAULT 0,
+    "Date" timestamp NOT NULL DEFAULT now(),
+    "TotalAmount" numeric
+);
+ALTER TABLE "WithdrawalHistory" ADD COLUMN IF NOT EXISTS "AggregatorID" integer NOT NULL DEFAULT 0;
+ALTER TABLE "WithdrawalHistory" ADD COLUMN IF NOT EXISTS "Date" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "WithdrawalHistory" ADD COLUMN IF NOT EXISTS "TotalAmount" numeric;
+
+CREATE TABLE IF NOT EXISTS "WithdrawalHistoryDetails" (
+    "Id" bigserial PRIMARY KEY,
+    "Amount" numeric,
+    "MerchantRefId" integer NOT NULL DEFAULT 0,
+    "WithdrawalHistoryId" bigint NOT NULL DEFAULT 0
+);
+ALTER TABLE "WithdrawalHistoryDetails" ADD COLUMN IF NOT EXISTS "Amount" numeric;
+ALTER TABLE "WithdrawalHistoryDetails" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "WithdrawalHistoryDetails" ADD COLUMN IF NOT EXISTS "WithdrawalHistoryId" bigint NOT NULL DEFAULT 0;
+
 CREATE TABLE IF NOT EXISTS "mVisaAccount" (
     "Id" bigserial PRIMARY KEY,
     "AccountId" text,
@@ -3416,6 +3582,26 @@ ALTER TABLE "BankCommunicator" ADD COLUMN IF NOT EXISTS "IsActive" boolean NOT N
 ALTER TABLE "BankCommunicator" ADD COLUMN IF NOT EXISTS "HostsOrderEcommerce" text;
 ALTER TABLE "BankCommunicator" ADD COLUMN IF NOT EXISTS "HostsOrderPOS" text;
 ALTER TABLE "BankCommunicator" ADD COLUMN IF NOT EXISTS "Name" text;
+
+CREATE TABLE IF NOT EXISTS "Fees" (
+    "Id" serial PRIMARY KEY,
+    "BankId" bigint,
+    "TypeId" integer,
+    "IsSystem" boolean NOT NULL DEFAULT false,
+    "Name" text,
+    "FlatFee" numeric,
+    "Percentage" numeric,
+    "PercentMin" numeric,
+    "PercentMax" numeric
+);
+ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "TypeId" integer;
+ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "IsSystem" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "Name" text;
+ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "FlatFee" numeric;
+ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "Percentage" numeric;
+ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "PercentMin" numeric;
+ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "PercentMax" numeric;
 
 -- Seed rows that the jobs need to start: the configuration parameters the framework reads, and lookups.
 INSERT INTO "ConfParameter" ("ParamName", "ParamValue")

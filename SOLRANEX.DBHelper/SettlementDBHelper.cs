@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System;
+using Common.Message.TransactionMessages;
 using Common.DbPropertyLayer;
 
 namespace SOLRANEX.DBHelper
@@ -21,5 +24,11 @@ namespace SOLRANEX.DBHelper
             DataAccess.Execute("UPDATE \"Transaction\" SET \"SettlementId\" = @settlementId, \"HostRefId\" = @hostRefId WHERE \"TerminalNodeId\" = @terminalNodeId " +
                 "AND \"MerchantRefId\" = @merchantRefId AND \"BatchNo\" = @batchId AND \"SettlementId\" IS NULL", new { terminalNodeId, merchantRefId, batchId, hostRefId, settlementId });
         }
+        public static List<SearchSettlementResult> SearchSettlement(SearchSettlementReq requestParameter)
+        {
+            return DataAccess.Query<SearchSettlementResult>("SELECT *, COUNT(*) OVER () AS \"TotalCount\" FROM \"Settlement\" WHERE (@MerchantRefId IS NULL OR \"MerchantRefId\" = @MerchantRefId) " +
+                "AND (@TerminalId IS NULL OR \"TerminalNodeId\" = @TerminalId) ORDER BY \"Date\" DESC", new { requestParameter.MerchantRefId, requestParameter.TerminalId });
+        }
+
     }
 }

@@ -155,6 +155,11 @@ namespace SOLRANEX.DBHelper
                 DataAccess.Insert(new AMSBalance { MerchantRefID = merchantRefId, MaxBalanceLimit = maximumBalance, LastUpdateDate = DateTime.Now }, "AMSBalanceId");
             }
         }
+        public static List<ShadowBalance> UpdateShadowBalanceListByBatchId(long batchId)
+        {
+            return DataAccess.Query<ShadowBalance>("UPDATE \"ShadowBalance\" s SET \"CurrentBalance\" = (SELECT COALESCE(SUM(a.\"NetAmount\"), 0) FROM \"AMSTransactions\" a WHERE a.\"MerchantRefID\" = s.\"MerchantRefId\" AND NOT a.\"IsSettled\" AND NOT a.\"IsSuspect\") " +
+                "WHERE s.\"MerchantRefId\" IN (SELECT a.\"MerchantRefID\" FROM \"ApprovalBatchDetail\" d JOIN \"AMSTransactions\" a ON a.\"AMSTransactionId\" = d.\"AMSTransactionId\" WHERE d.\"BatchId\" = @batchId) RETURNING s.*", new { batchId });
+        }
 
     }
 }

@@ -1,3 +1,4 @@
+using Common.Message.TransactionMessages;
 using System;
 using System.Collections.Generic;
 using Common.Constants;
@@ -185,9 +186,70 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.QueryFirst<Transaction>("SELECT * FROM \"Transaction\" WHERE \"ExtraInformation\" = @extraInfo ORDER BY \"ID\" DESC LIMIT 1", new { extraInfo });
         }
+        public static List<Transaction> GeoSearchTransaction(GeoSearchTransactionReq requestParameter)
+        {
+            return DataAccess.Query<Transaction>("SELECT t.* FROM \"Transaction\" t JOIN \"Merchant\" m ON m.\"MerchantRefId\" = t.\"MerchantRefId\" " +
+                "WHERE (@BankId IS NULL OR m.\"BankId\" = @BankId) AND t.\"Lat\" <> 0 AND t.\"Lng\" <> 0 ORDER BY t.\"ID\" DESC", new { requestParameter.BankId });
+        }
+
+        public static List<TransactionsDataGrouped> GetAllTransactionsData()
+        {
+            return GetTransactionDataByBankIdNew(null, DateTime.MinValue);
+        }
+
+        /// <summary>
+        /// How many captures were approved against the pre-authorization
+        /// </summary>
         public static int GetCountCapturedOfTransaction(long iD)
         {
-            throw new NotImplementedException(); // GAP
+            return DataAccess.QueryFirst<int>("SELECT COUNT(*)::int FROM \"Transaction\" WHERE \"OriginalTxnId\" = @iD AND \"ResponseCode\" = 0", new { iD });
+        }
+
+        public static Transaction GetFetchTransaction(long transactionId)
+        {
+            return GetTransaction(transactionId);
+        }
+
+        public static List<TransactionsDataGrouped> GetTransactionDataByBankId(long? bankId, DateTime fromDate)
+        {
+            return GetTransactionDataByBankIdNew(bankId, fromDate);
+        }
+
+        public static List<TransactionsDataGrouped> GetTransactionDataByBankIdNew(long? bankId, DateTime? fromDate)
+        {
+            return DataAccess.Query<TransactionsDataGrouped>("SELECT m.\"MerchantName\", t.\"CurrencyId\" AS \"CurrencyID\", SUM(t.\"Amount\") AS \"Amount\" " +
+                "FROM \"Transaction\" t JOIN \"Merchant\" m ON m.\"MerchantRefId\" = t.\"MerchantRefId\" WHERE t.\"ResponseCode\" = 0 AND (@bankId::bigint IS NULL OR m.\"BankId\" = @bankId::bigint) " +
+                "AND (@fromDate::timestamp IS NULL OR t.\"Date\" >= @fromDate::timestamp) GROUP BY m.\"MerchantRefId\", m.\"MerchantName\", t.\"CurrencyId\" ORDER BY \"Amount\" DESC", new { bankId, fromDate });
+        }
+
+        public static List<SearchTerminalsLastTransactionResult> SearchTerminalsLastTransactionsByMerchantBranchId(SearchTerminalsLastTransactionReq requestParameter)
+        {
+            return DataAccess.Query<SearchTerminalsLastTransactionResult>("SELECT t.*, COUNT(*) OVER () AS \"TotalCount\", tm.\"TerminalName\" FROM \"Terminal\" tm JOIN LATERAL (SELECT * FROM \"Transaction\" x WHERE x.\"TerminalNodeId\" = tm.\"TerminalNodeId\" ORDER BY x.\"ID\" DESC LIMIT 1) t ON TRUE WHERE t.\"MerchantBranchId\" = @MerchantBranchId ORDER BY t.\"ID\" DESC", new { requestParameter.MerchantBranchId });
+        }
+
+        public static List<SearchTerminalsLastTransactionResult> SearchTerminalsLastTransactionsByMerchantRefId(SearchTerminalsLastTransactionReq requestParameter)
+        {
+            return DataAccess.Query<SearchTerminalsLastTransactionResult>("SELECT t.*, COUNT(*) OVER () AS \"TotalCount\", tm.\"TerminalName\" FROM \"Terminal\" tm JOIN LATERAL (SELECT * FROM \"Transaction\" x WHERE x.\"TerminalNodeId\" = tm.\"TerminalNodeId\" ORDER BY x.\"ID\" DESC LIMIT 1) t ON TRUE WHERE t.\"MerchantRefId\" = @MerchantRefId ORDER BY t.\"ID\" DESC", new { requestParameter.MerchantRefId });
+        }
+
+        public static List<SearchTransactionResult> SearchTransactions(SearchTransactionReq requestParameter)
+        {
+            return DataAccess.Query<SearchTransactionResult>("SELECT t.*, COUNT(*) OVER () AS \"TotalCount\", COALESCE(SUM(t.\"Amount\") OVER (), 0) AS \"TotalAmount\", b.\"Name\" AS \"BranchName\", " +
+                "tt.\"Name\" AS \"TransactionTypeName\", tm.\"TerminalName\", t.\"HostRefId\" AS \"HostRefID\", r.\"Description\" AS \"TransactionResponseCode\" " +
+                "FROM \"Transaction\" t LEFT JOIN \"Merchant\" m ON m.\"MerchantRefId\" = t.\"MerchantRefId\" LEFT JOIN \"MerchantBranch\" b ON b.\"Id\" = t.\"MerchantBranchId\" " +
+                "LEFT JOIN \"TransactionTypes\" tt ON tt.\"TransactionTypeId\" = t.\"TxnTypeId\" LEFT JOIN \"Terminal\" tm ON tm.\"TerminalNodeId\" = t.\"TerminalNodeId\" " +
+                "LEFT JOIN \"TransactionResponse\" r ON r.\"Code\" = t.\"ResponseCode\" " +
+                "WHERE (@BankId IS NULL OR m.\"BankId\" = @BankId) AND (@MerchantRefID = 0 OR t.\"MerchantRefId\" = @MerchantRefID) AND (@MerchantBranchId = 0 OR t.\"MerchantBranchId\" = @MerchantBranchId) " +
+                "AND (@TerminalID = 0 OR t.\"TerminalNodeId\" = @TerminalID) AND (@TransactionTypeId = 0 OR t.\"TxnTypeId\" = @TransactionTypeId) AND (@HostRefID = 0 OR t.\"HostRefId\" = @HostRefID) " +
+                "AND (@BatchNumber = 0 OR t.\"BatchNo\" = @BatchNumber) AND (@startDate IS NULL OR t.\"Date\" >= @startDate) AND (@endDate IS NULL OR t.\"Date\" <= @endDate) " +
+                "AND (@minAmount IS NULL OR t.\"Amount\" >= @minAmount) AND (@maxAmount IS NULL OR t.\"Amount\" <= @maxAmount) AND (COALESCE(@STAN, '') = '' OR t.\"STAN\" = @STAN) " +
+                "AND (COALESCE(@URN, '') = '' OR t.\"URN\" = @URN) AND (COALESCE(@CardNumber, '') = '' OR t.\"CardNo\" LIKE '%' || @CardNumber || '%') " +
+                "AND (@ResponseCode IS NULL OR t.\"ResponseCode\" = @ResponseCode) ORDER BY t.\"ID\" DESC", requestParameter);
+        }
+
+        public static List<SearchTransactionResult> SearchTransactionsGrid(SearchTransactionReq requestParameter)
+        {
+            return SearchTransactions(requestParameter);
         }
 
     }

@@ -1,3 +1,4 @@
+using System;
 using Common.DbPropertyLayer;
 
 namespace SOLRANEX.DBHelper
@@ -11,5 +12,10 @@ namespace SOLRANEX.DBHelper
         {
             transactionDetails.Id = DataAccess.Save(transactionDetails, "Id");
         }
+        public static TransactionDetails GetTransactionDetails(long transactionId)
+        {
+            return DataAccess.QueryFirst<TransactionDetails>("SELECT * FROM \"TransactionDetails\" WHERE \"TransactionId\" = @transactionId ORDER BY \"Id\" DESC LIMIT 1", new { transactionId });
+        }
+
     }
 }

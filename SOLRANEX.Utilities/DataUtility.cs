@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Text;
 
 namespace SOLRANEX.Utilities
@@ -33,6 +34,14 @@ namespace SOLRANEX.Utilities
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Writes a ZIP archive at the path holding each named text file (UTF-8); the archive is not password protected
+        /// </summary>
+        public static void SaveFile(string fullPath, Dictionary<string, string> files, string password)
+        {
+            SaveFile(fullPath, null, files.ToDictionary(f => f.Key, f => Encoding.UTF8.GetBytes(f.Value)));
         }
 
         /// <summary>

@@ -34,7 +34,11 @@ namespace SOLRANEX.Utilities
     public enum TransactionAction
     {
         DR = 0,
-        CR = 1
+        CR = 1,
+        Debit = DR,
+        Credit = CR,
+        Reject = DR,
+        Approved = CR
     }
 
     /// <summary>
@@ -105,7 +109,9 @@ namespace SOLRANEX.Utilities
         Void_Sale = VoidSale,
         Sales_Void = VoidSale,
         Payment_Link = 1013,
-        Payment_Link_Refund = 1014
+        Payment_Link_Refund = 1014,
+        DebitDirect = DisputeDebit,
+        CreditDirect = DisputeCredit
     } //end enum transaction type lookup
 
     /// <summary>

@@ -39,5 +39,6 @@ namespace Common.Constants.Resources
         public static string PoweredBy => ResourceManager.GetString("PoweredBy", Culture);
         public static string WebSite => ResourceManager.GetString("WebSite", Culture);
         public static string CustomerReceiptPoweredBy => ResourceManager.GetString("CustomerReceiptPoweredBy", Culture);
+        public static string TransactionManagementSystem => ResourceManager.GetString("TransactionManagementSystem", Culture);
     }
 }

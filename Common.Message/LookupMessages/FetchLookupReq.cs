@@ -1,3 +1,4 @@
+using Framework.Definitions;
 using Common.Constants;
 using Framework.Definitions.Transform;
 using System;

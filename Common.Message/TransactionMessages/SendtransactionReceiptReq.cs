@@ -10,6 +10,7 @@ namespace Common.Message.TransactionMessages
         public string ExternalReceiptNo { get; set; }
         public string MerchantId { get; set; }
         public string MerchantRefId { get; set; }
+        public string TransactionChannel { get; set; }
         public string TransactionId { get; set; }
     }
 }

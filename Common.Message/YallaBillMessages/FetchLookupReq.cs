@@ -1,3 +1,4 @@
+using Framework.Definitions;
 using Common.DbPropertyLayer;
 using Common.Constants;
 using Framework.Definitions.YallaBill;

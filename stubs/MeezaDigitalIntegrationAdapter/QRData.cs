@@ -43,6 +43,8 @@ namespace MeezaDigitalIntegrationAdapter.QRParser
         public string PurposeOfTransaction { get; set; }
         public string ReferenceLabel { get; set; }
         public string TerminalLabel { get; set; }
+        public string LoyaltyNumber { get; set; }
+        public string MobileNumber { get; set; }
     }
 
     public class AdditionalData
@@ -53,7 +55,9 @@ namespace MeezaDigitalIntegrationAdapter.QRParser
     public class ILVItem
     {
         public string Tag { get; set; }
+        public string ID { get => Tag; set => Tag = value; }
         public string Value { get; set; }
+        public System.Collections.Generic.List<ILVItem> SubItems { get; set; }
 
         public override string ToString()
         {

@@ -18,6 +18,7 @@ using Common.Factories;
 using Common.Definitions;
 using Hangfire;
 using System.Runtime.Serialization.Json;
+using Definitions = Framework.Definitions;
 
 namespace SOLRANEX.TransactionManagement
 {

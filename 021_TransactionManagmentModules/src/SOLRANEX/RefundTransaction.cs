@@ -14,6 +14,7 @@ using SOLRANEX.Security;
 using Newtonsoft.Json;
 using Message = Common.Message.CubeMessages;
 using Common.Constants;
+using TransactionType = Common.Constants.TransactionType;
 using Common.Message.BalanceManagement;
 using System.Web.Security;
 using WebMatrix.WebData;

@@ -17,7 +17,7 @@ namespace Framework.Core
     public static class SendNotificationToMerchant
     {
         public static int Notifiy(NotifyPaymentReq notifyPaymentReq, string serviceURI, string secretKey, int merchantRefId,
-            int? terminalNodeId, bool ignoreUpdateStatus = false)
+            int? terminalNodeId = null, bool ignoreUpdateStatus = false)
         {
             BackgroundJob.Enqueue(() => SendNotifiy(notifyPaymentReq, serviceURI, secretKey, merchantRefId, terminalNodeId, null, ignoreUpdateStatus));
             return 0;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Common.DbPropertyLayer;
+using Common.Constants;
 using Common.Message;
 using Common.Message.TransactionMessages;
 using SOLRANEX.DBHelper;

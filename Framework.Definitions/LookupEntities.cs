@@ -1,4 +1,4 @@
-namespace Common.Constants
+namespace Framework.Definitions
 {
     public enum LookupEntities
     {
@@ -11,5 +11,6 @@ namespace Common.Constants
         GetTerminalProblems,
         SystemUserType,
         UserRole,
+        Aggregator,
     }
 }

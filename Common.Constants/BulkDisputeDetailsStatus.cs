@@ -1,0 +1,11 @@
+namespace Common.Constants
+{
+    public enum BulkDisputeDetailsStatus
+    {
+        Failed,
+        Initial,
+        Invalid,
+        Sent,
+        Successful,
+    }
+}

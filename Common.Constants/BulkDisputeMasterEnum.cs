@@ -1,0 +1,11 @@
+namespace Common.Constants
+{
+    public enum BulkDisputeMasterEnum
+    {
+        Faild,
+        IgnorePartialy,
+        New,
+        Reject,
+        Success,
+    }
+}

@@ -1,0 +1,13 @@
+namespace Common.Constants
+{
+    public enum BulkDisputeMasterStatus
+    {
+        Completed,
+        Error,
+        Failed,
+        Finished,
+        Sent,
+        Validated,
+        Verified,
+    }
+}

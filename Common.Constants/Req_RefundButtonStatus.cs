@@ -1,0 +1,11 @@
+namespace Common.Constants
+{
+    public enum Req_RefundButtonStatus
+    {
+        HostRefund,
+        OnlyVoidRefund,
+        RefundByTokenOnly,
+        VendorRefund,
+        VoidPurchase,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Common.Constants
+{
+    public enum TransactionTypeConstants
+    {
+        CAPTURE,
+        CAPTURE_ADVICE,
+        ONLINE_REFUND,
+        SALE,
+        VOID,
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+using Framework.Definitions.Transform;
+
+namespace Common.Message.TransactionMessages
+{
+    public class FetchAllTransactionRes : TransformResponseBase
+    {
+        public List<TransactionsDataGrouped> Transactions { get; set; }
+    }
+}

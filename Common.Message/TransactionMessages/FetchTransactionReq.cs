@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+using Framework.Definitions.Transform;
+
+namespace Common.Message.TransactionMessages
+{
+    public class FetchTransactionReq : TransformRequestBase
+    {
+        public long TransactionId { get; set; }
+    }
+}

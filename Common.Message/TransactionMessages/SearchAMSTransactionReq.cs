@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+using Framework.Definitions.Transform;
+
+namespace Common.Message.TransactionMessages
+{
+    public class SearchAMSTransactionReq : TransformRequestBase
+    {
+        public long? BankId { get; set; }
+        public int DisplayLength { get; set; }
+        public int DisplayStart { get; set; }
+        public bool IsSettled { get; set; }
+        public bool IsWithdrawal { get; set; }
+        public bool MerchantIsSVA { get; set; }
+    }
+}

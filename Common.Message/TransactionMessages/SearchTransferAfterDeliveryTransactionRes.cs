@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+using Framework.Definitions.Transform;
+
+namespace Common.Message.TransactionMessages
+{
+    public class SearchTransferAfterDeliveryTransactionRes : TransformResponseBase
+    {
+    }
+}

@@ -1,0 +1,33 @@
+namespace Framework.Core
+{
+    public enum TransactionType
+    {
+        ApplyMasterpassPayment,
+        Benefit,
+        BulkMerchantWithdrawal,
+        CashOut,
+        CashOutAtMerchant,
+        CashOutInclusiveFee,
+        CashOutWithCrossBank,
+        Completion,
+        CompletionRequest,
+        cybersourceauth,
+        DomesticFundTransferToWallet,
+        MerchantWithdrawal,
+        PointsRedeemCash,
+        PreAuth,
+        Purchase,
+        R2P,
+        Refund,
+        RefundOffline,
+        RefundRequest,
+        RefundTransactionApproved,
+        Sale,
+        SaleMoto,
+        UPG_Kiosk,
+        UPG_PG,
+        WithdrawalAtATM,
+        AddValue,
+        Inquiry,
+    }
+}
