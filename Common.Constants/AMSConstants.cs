@@ -8,5 +8,6 @@ namespace Common.Constants
         public const string AMSBalanceAuditMessage = "AMSBalanceAuditMessage";
         public const string AMSBalanceLimitAuditMessage = "AMSBalanceLimitAuditMessage";
         public const string AMSTransactionAuditMessage = "AMSTransactionAuditMessage";
+        public const string AMSBalanceAuditBalanceErrorMessage = "AMSBalanceAuditBalanceErrorMessage";
     }
 }

@@ -139,5 +139,9 @@ namespace Common.Constants
         public const string MaxNoOfTimesToSendSameReceiptToSameEmail = "MaxNoOfTimesToSendSameReceiptToSameEmail";
         public const string PathToSaveManualSettlementReports = "PathToSaveManualSettlementReports";
         public const string TransferedFeesForManualSettlement = "TransferedFeesForManualSettlement";
+        public const string BillingManualFixedFinance = "BillingManualFixedFinance";
+        public const string NCSBankCode = "NCSBankCode";
+        public const string NPSField33 = "NPSField33";
+        public const string VATPercentageValue = "VATPercentageValue";
     }
 }

@@ -104,5 +104,6 @@ namespace Common.Constants
         Konnect,
         NationalPaymentGateway,
         NPS_V34,
+        MeezaBackend,
     }
 }

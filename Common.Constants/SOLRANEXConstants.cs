@@ -6,5 +6,6 @@ namespace Common.Constants
     public class SOLRANEXConstants
     {
         public const string EGPCurrencyCode = "818";
+        public const string LYDCurrencyCode = "LYDCurrencyCode";
     }
 }

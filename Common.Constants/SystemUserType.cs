@@ -70,5 +70,6 @@ namespace Common.Constants
         MassPaySubUser,
         Customer,
         MerchantCasher,
+        IndependentAgent,
     }
 }

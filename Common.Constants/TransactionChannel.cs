@@ -21,5 +21,7 @@ namespace Common.Constants
         Wallet,
         Web,
         UPG,
+        CardPayment,
+        Tahweel,
     }
 }

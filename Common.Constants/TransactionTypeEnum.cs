@@ -5,5 +5,7 @@ namespace Common.Constants
         SALE,
         NetAmount,
         Withdrawal,
+        PartialPayment,
+        UPCashback,
     }
 }

@@ -12,5 +12,7 @@ namespace Common.DbPropertyLayer
         public byte[] Logo { get; set; }
         public DateTime InsertionDate { get; set; }
         public bool IsUnThemedQREnabled { get; set; }
+        public DateTime? LastSettCycleDate { get; set; }
+        public int LastSettCycleNum { get; set; }
     }
 }

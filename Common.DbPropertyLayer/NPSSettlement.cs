@@ -8,5 +8,6 @@ namespace Common.DbPropertyLayer
         public long Id { get; set; }
         public long BankId { get; set; }
         public long LastTransactionId { get; set; }
+        public DateTime SettlementDate { get; set; }
     }
 }

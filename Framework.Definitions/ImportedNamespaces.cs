@@ -28,3 +28,7 @@ namespace Common.Message.Mobile { }
 namespace Framework.Core.Security { }
 namespace SOLRANEX.TransactionManagement.BusinessRules.MerchantRules { }
 namespace SOLRANEX.HostsCommunicatorEngine.BusinessRules { }
+namespace Framework.Definitions.DataMessages { }
+namespace Framework.Definitions.DataTransferObjects { }
+namespace Framework.Core.Fundamental.Security.Authentication { }
+namespace SOLRANEX.Security.BAL.Users { }

@@ -12,5 +12,6 @@ namespace Framework.Definitions
         SystemUserType,
         UserRole,
         Aggregator,
+        MerchantSVA,
     }
 }

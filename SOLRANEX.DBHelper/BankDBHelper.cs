@@ -18,6 +18,10 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.QueryFirst<Bank>("SELECT * FROM \"Bank\" WHERE \"Name\" = @bankName", new { bankName });
         }
+        public static void SaveBank(Bank requestBank)
+        {
+            throw new NotImplementedException(); // GAP
+        }
 
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Common.DbPropertyLayer;
 
 namespace SOLRANEX.DBHelper
@@ -8,5 +9,10 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.QueryFirst<MerchantCategoryCode>("SELECT * FROM \"MerchantCategoryCode\" WHERE \"Id\" = @id", new { id });
         }
+        public static List<MerchantCategoryCode> GetAllMerchantCategoryCodes()
+        {
+            return DataAccess.Query<MerchantCategoryCode>("SELECT * FROM \"MerchantCategoryCode\" ORDER BY \"Id\"");
+        }
+
     }
 }

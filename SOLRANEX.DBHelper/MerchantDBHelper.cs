@@ -1,3 +1,4 @@
+using System.Data;
 using Common.Message.MerchantMessages;
 using System.Collections.Generic;
 using System;
@@ -205,6 +206,20 @@ namespace SOLRANEX.DBHelper
         public static List<Merchant> GetAllMerchantsByBankID(long? bankId, bool isDeleted)
         {
             return DataAccess.Query<Merchant>("SELECT * FROM \"Merchant\" WHERE (@bankId IS NULL OR \"BankId\" = @bankId) AND \"IsDeleted\" = @isDeleted ORDER BY \"MerchantRefId\"", new { bankId, isDeleted });
+        }
+        public static List<MerchantDataDTF> GetMerchantByIDs(DataTable merchantTable, bool p1)
+        {
+            throw new NotImplementedException(); // GAP
+        }
+
+        public static MerchantDataDTF GetMerchantDataDTF(object originalMerchantRefId, bool p1)
+        {
+            throw new NotImplementedException(); // GAP
+        }
+
+        public static List<MerchantWithActiveTerminal> GetMerchantWithActiveTerminal(object bankId)
+        {
+            throw new NotImplementedException(); // GAP
         }
 
     }

@@ -1,3 +1,4 @@
+using System;
 using Common.DbPropertyLayer;
 
 namespace SOLRANEX.DBHelper
@@ -11,5 +12,10 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.QueryFirst<NPSSettlement>("SELECT * FROM \"NPSSettlement\" WHERE \"BankId\" = @bankId ORDER BY \"Id\" DESC LIMIT 1", new { bankId });
         }
+        public static void SaveNPSSettlement(NPSSettlement p0)
+        {
+            throw new NotImplementedException(); // GAP
+        }
+
     }
 }

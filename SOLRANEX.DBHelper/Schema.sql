@@ -346,7 +346,9 @@ CREATE TABLE IF NOT EXISTS "Bank" (
     "IsActive" boolean NOT NULL DEFAULT false,
     "Logo" bytea,
     "InsertionDate" timestamp NOT NULL DEFAULT now(),
-    "IsUnThemedQREnabled" boolean NOT NULL DEFAULT false
+    "IsUnThemedQREnabled" boolean NOT NULL DEFAULT false,
+    "LastSettCycleDate" timestamp,
+    "LastSettCycleNum" integer NOT NULL DEFAULT 0
 );
 ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "Code" text;
 ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "Name" text;
@@ -354,6 +356,8 @@ ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "IsActive" boolean NOT NULL DEFAULT 
 ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "Logo" bytea;
 ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "InsertionDate" timestamp NOT NULL DEFAULT now();
 ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "IsUnThemedQREnabled" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "LastSettCycleDate" timestamp;
+ALTER TABLE "Bank" ADD COLUMN IF NOT EXISTS "LastSettCycleNum" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "BankBinOnus" (
     "Id" bigserial PRIMARY KEY,
@@ -1769,6 +1773,29 @@ ALTER TABLE "MerchantData" ADD COLUMN IF NOT EXISTS "MerchantID" numeric NOT NUL
 ALTER TABLE "MerchantData" ADD COLUMN IF NOT EXISTS "ParentMerchantId" numeric;
 ALTER TABLE "MerchantData" ADD COLUMN IF NOT EXISTS "UpdatedDate" timestamp NOT NULL DEFAULT now();
 
+CREATE TABLE IF NOT EXISTS "MerchantDataDTF" (
+    "AcquirerId" text,
+    "AggregatorId" integer,
+    "BankId" bigint,
+    "CategoryCodeId" bigint,
+    "IsSVAAccount" boolean NOT NULL DEFAULT false,
+    "MerchantId" numeric NOT NULL DEFAULT 0,
+    "MerchantName" text,
+    "MerchantRefId" integer NOT NULL DEFAULT 0,
+    "SettlementId" integer,
+    "WalletAccountId" bigint
+);
+ALTER TABLE "MerchantDataDTF" ADD COLUMN IF NOT EXISTS "AcquirerId" text;
+ALTER TABLE "MerchantDataDTF" ADD COLUMN IF NOT EXISTS "AggregatorId" integer;
+ALTER TABLE "MerchantDataDTF" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "MerchantDataDTF" ADD COLUMN IF NOT EXISTS "CategoryCodeId" bigint;
+ALTER TABLE "MerchantDataDTF" ADD COLUMN IF NOT EXISTS "IsSVAAccount" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantDataDTF" ADD COLUMN IF NOT EXISTS "MerchantId" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantDataDTF" ADD COLUMN IF NOT EXISTS "MerchantName" text;
+ALTER TABLE "MerchantDataDTF" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantDataDTF" ADD COLUMN IF NOT EXISTS "SettlementId" integer;
+ALTER TABLE "MerchantDataDTF" ADD COLUMN IF NOT EXISTS "WalletAccountId" bigint;
+
 CREATE TABLE IF NOT EXISTS "MerchantDocument" (
     "FileName" text,
     "FilePath" text,
@@ -2031,6 +2058,153 @@ ALTER TABLE "MerchantSettlement" ADD COLUMN IF NOT EXISTS "SettCurrency" text;
 ALTER TABLE "MerchantSettlement" ADD COLUMN IF NOT EXISTS "SettCountry" text;
 ALTER TABLE "MerchantSettlement" ADD COLUMN IF NOT EXISTS "SettDuration" integer NOT NULL DEFAULT 0;
 
+CREATE TABLE IF NOT EXISTS "MerchantSettlementTransaction" (
+    "AcqFees" numeric,
+    "AggregatorId" integer,
+    "Amount" numeric,
+    "CardHolderName" text,
+    "CardNo" text,
+    "CategoryCodeID" integer,
+    "CityName" text,
+    "CountryName" text,
+    "Date" timestamp,
+    "DTFTxnActionCode" integer NOT NULL DEFAULT 0,
+    "ExternalReceiptNo" text,
+    "FeeAmount" integer,
+    "HostRefId" integer NOT NULL DEFAULT 0,
+    "ID" bigint NOT NULL DEFAULT 0,
+    "IsRefund" boolean NOT NULL DEFAULT false,
+    "IsSettledByAggregator" boolean NOT NULL DEFAULT false,
+    "IsSVAAccount" boolean NOT NULL DEFAULT false,
+    "MDRCalculatedRate" numeric,
+    "MDRCalculatedValue" numeric,
+    "MDRCalculationMethod" text,
+    "MerchantAcquirerId" text,
+    "MerchantAddress" text,
+    "MerchantBranchCode" text,
+    "MerchantBranchId" integer NOT NULL DEFAULT 0,
+    "MerchantFinancialAccount" text,
+    "MerchantId" numeric,
+    "MerchantRefId" text,
+    "Mobile" text,
+    "MVisaAccountNumber" text,
+    "OriginalMerchantRefId" text,
+    "OriginalTxnId" bigint,
+    "TahweelMerchantID" text,
+    "TerminalName" text,
+    "TipAmount" integer,
+    "TotalTransactionAmount" bigint NOT NULL DEFAULT 0,
+    "TransactionReference" text,
+    "TxnTypeId" integer NOT NULL DEFAULT 0,
+    "ResponseCode" integer
+);
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "AcqFees" numeric;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "AggregatorId" integer;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "Amount" numeric;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "CardHolderName" text;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "CardNo" text;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "CategoryCodeID" integer;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "CityName" text;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "CountryName" text;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "Date" timestamp;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "DTFTxnActionCode" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "ExternalReceiptNo" text;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "FeeAmount" integer;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "HostRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "ID" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "IsRefund" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "IsSettledByAggregator" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "IsSVAAccount" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "MDRCalculatedRate" numeric;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "MDRCalculatedValue" numeric;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "MDRCalculationMethod" text;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "MerchantAcquirerId" text;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "MerchantAddress" text;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "MerchantBranchCode" text;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "MerchantBranchId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "MerchantFinancialAccount" text;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "MerchantId" numeric;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "MerchantRefId" text;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "Mobile" text;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "MVisaAccountNumber" text;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "OriginalMerchantRefId" text;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "OriginalTxnId" bigint;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "TahweelMerchantID" text;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "TerminalName" text;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "TipAmount" integer;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "TotalTransactionAmount" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "TransactionReference" text;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "TxnTypeId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "ResponseCode" integer;
+
+CREATE TABLE IF NOT EXISTS "MerchantSettlementTransactionSVA" (
+    "AcqFees" integer,
+    "AggregatorId" integer,
+    "Amount" numeric,
+    "AMSTransactionId" text,
+    "Date" timestamp,
+    "HostRefId" integer NOT NULL DEFAULT 0,
+    "ID" bigint NOT NULL DEFAULT 0,
+    "IsSettled" boolean NOT NULL DEFAULT false,
+    "IsSettledByAggregator" boolean NOT NULL DEFAULT false,
+    "MDRCalculatedRate" numeric,
+    "MDRCalculatedValue" numeric,
+    "MDRCalculationMethod" text,
+    "MerchantRefId" integer,
+    "NetAmount" numeric,
+    "NetAmountAgg" numeric,
+    "OriginalMerchantRefId" text,
+    "OriginalTxnId" bigint,
+    "TotalTransactionAmount" numeric,
+    "TxnTypeId" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "AcqFees" integer;
+ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "AggregatorId" integer;
+ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "Amount" numeric;
+ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "AMSTransactionId" text;
+ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "Date" timestamp;
+ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "HostRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "ID" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "IsSettled" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "IsSettledByAggregator" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "MDRCalculatedRate" numeric;
+ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "MDRCalculatedValue" numeric;
+ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "MDRCalculationMethod" text;
+ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer;
+ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "NetAmount" numeric;
+ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "NetAmountAgg" numeric;
+ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "OriginalMerchantRefId" text;
+ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "OriginalTxnId" bigint;
+ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "TotalTransactionAmount" numeric;
+ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "TxnTypeId" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "MerchantWithActiveTerminal" (
+    "AcquirerId" text,
+    "ActiveDigQRTerminalCount" text,
+    "ActiveECommerceTerminalCount" text,
+    "ActiveMiniPOSORPOSTerminalCount" text,
+    "ActiveTerminalCount" text,
+    "Aggregator" integer NOT NULL DEFAULT 0,
+    "CategoryCodeID" text,
+    "MerchantApp" integer NOT NULL DEFAULT 0,
+    "MerchantFinancialAccount" text,
+    "MerchantId" text,
+    "MobileSDK" integer NOT NULL DEFAULT 0,
+    "Paylink" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "AcquirerId" text;
+ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "ActiveDigQRTerminalCount" text;
+ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "ActiveECommerceTerminalCount" text;
+ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "ActiveMiniPOSORPOSTerminalCount" text;
+ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "ActiveTerminalCount" text;
+ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "Aggregator" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "CategoryCodeID" text;
+ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "MerchantApp" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "MerchantFinancialAccount" text;
+ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "MerchantId" text;
+ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "MobileSDK" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "Paylink" integer NOT NULL DEFAULT 0;
+
 CREATE TABLE IF NOT EXISTS "MiGSAccount" (
     "Id" serial PRIMARY KEY,
     "MerchantRefId" integer NOT NULL DEFAULT 0,
@@ -2125,6 +2299,36 @@ ALTER TABLE "MomoPayRefundTxnDetails" ADD COLUMN IF NOT EXISTS "TransactionAmoun
 ALTER TABLE "MomoPayRefundTxnDetails" ADD COLUMN IF NOT EXISTS "TransactionDeliveryAmount" numeric;
 ALTER TABLE "MomoPayRefundTxnDetails" ADD COLUMN IF NOT EXISTS "TransactionLogisticFees" numeric;
 
+CREATE TABLE IF NOT EXISTS "MomoPaySettelmentAfterDelivery" (
+    "Id" bigserial PRIMARY KEY,
+    "MasterTransactionId" bigint,
+    "TransactionId" bigint,
+    "MerchantRefId" integer NOT NULL DEFAULT 0,
+    "TerminalNodeId" integer,
+    "Amount" numeric,
+    "DeliveryAmount" numeric,
+    "CommissionAmount" numeric,
+    "LogisticFeesAmount" numeric,
+    "DeliveryOriginalId" bigint,
+    "CommissionOriginalId" bigint,
+    "LogisticFeesOriginalId" bigint,
+    "Status" integer,
+    "CreateDate" timestamp NOT NULL DEFAULT now()
+);
+ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "MasterTransactionId" bigint;
+ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "TransactionId" bigint;
+ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "TerminalNodeId" integer;
+ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "Amount" numeric;
+ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "DeliveryAmount" numeric;
+ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "CommissionAmount" numeric;
+ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "LogisticFeesAmount" numeric;
+ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "DeliveryOriginalId" bigint;
+ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "CommissionOriginalId" bigint;
+ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "LogisticFeesOriginalId" bigint;
+ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "Status" integer;
+ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
+
 CREATE TABLE IF NOT EXISTS "MomoPaySubMerchantData" (
     "MerchantId" text,
     "TerminalId" text,
@@ -2134,13 +2338,44 @@ ALTER TABLE "MomoPaySubMerchantData" ADD COLUMN IF NOT EXISTS "MerchantId" text;
 ALTER TABLE "MomoPaySubMerchantData" ADD COLUMN IF NOT EXISTS "TerminalId" text;
 ALTER TABLE "MomoPaySubMerchantData" ADD COLUMN IF NOT EXISTS "DeliveryAmount" numeric NOT NULL DEFAULT 0;
 
+CREATE TABLE IF NOT EXISTS "NPSMerchantSettlementTransaction" (
+    "AcquiringInstitutionIdentificationCode" text,
+    "Amount" numeric,
+    "AuthCode" text,
+    "CaptureDate" text,
+    "CardNo" text,
+    "CategoryCodeID" text,
+    "Date" timestamp,
+    "EncryptedCardNo" text,
+    "ExternalReceiptNo" text,
+    "ExternalReceiptToken" text,
+    "Token3D" text,
+    "TransactionMethodId" text,
+    "TxnTypeId" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "AcquiringInstitutionIdentificationCode" text;
+ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "Amount" numeric;
+ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "AuthCode" text;
+ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "CaptureDate" text;
+ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "CardNo" text;
+ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "CategoryCodeID" text;
+ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "Date" timestamp;
+ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "EncryptedCardNo" text;
+ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "ExternalReceiptNo" text;
+ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "ExternalReceiptToken" text;
+ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "Token3D" text;
+ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "TransactionMethodId" text;
+ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "TxnTypeId" integer NOT NULL DEFAULT 0;
+
 CREATE TABLE IF NOT EXISTS "NPSSettlement" (
     "Id" bigserial PRIMARY KEY,
     "BankId" bigint NOT NULL DEFAULT 0,
-    "LastTransactionId" bigint NOT NULL DEFAULT 0
+    "LastTransactionId" bigint NOT NULL DEFAULT 0,
+    "SettlementDate" timestamp NOT NULL DEFAULT now()
 );
 ALTER TABLE "NPSSettlement" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "NPSSettlement" ADD COLUMN IF NOT EXISTS "LastTransactionId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "NPSSettlement" ADD COLUMN IF NOT EXISTS "SettlementDate" timestamp NOT NULL DEFAULT now();
 
 CREATE TABLE IF NOT EXISTS "NPSTransactionDetails" (
     "Id" bigserial PRIMARY KEY,
@@ -2541,6 +2776,53 @@ CREATE TABLE IF NOT EXISTS "State" (
 );
 ALTER TABLE "State" ADD COLUMN IF NOT EXISTS "Name" text;
 ALTER TABLE "State" ADD COLUMN IF NOT EXISTS "CountryId" bigint;
+
+CREATE TABLE IF NOT EXISTS "SubscriptionFees" (
+    "ActivationFees" integer NOT NULL DEFAULT 0,
+    "ActivationFeesCount" integer NOT NULL DEFAULT 0,
+    "AggregatorFees" integer NOT NULL DEFAULT 0,
+    "AggregatorFeesCount" integer NOT NULL DEFAULT 0,
+    "BankCode" text,
+    "BankName" text,
+    "DigQRFees" integer NOT NULL DEFAULT 0,
+    "DigQRFeesCount" integer NOT NULL DEFAULT 0,
+    "ECommerceFees" integer NOT NULL DEFAULT 0,
+    "ECommerceFeesCount" integer NOT NULL DEFAULT 0,
+    "MaintenanceFees" integer NOT NULL DEFAULT 0,
+    "MaintenanceFeesCount" integer NOT NULL DEFAULT 0,
+    "MerchantAppFees" integer NOT NULL DEFAULT 0,
+    "MerchantAppFeesCount" integer NOT NULL DEFAULT 0,
+    "MiniPOSFees" integer NOT NULL DEFAULT 0,
+    "MiniPOSFeesCount" integer NOT NULL DEFAULT 0,
+    "MobileSDKFees" integer NOT NULL DEFAULT 0,
+    "MobileSDKFeesCount" integer NOT NULL DEFAULT 0,
+    "PaylinkFees" integer NOT NULL DEFAULT 0,
+    "PaylinkFeesCount" integer NOT NULL DEFAULT 0,
+    "SMSFees" integer NOT NULL DEFAULT 0,
+    "SystemMaintenanceFee" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "SubscriptionFees" ADD COLUMN IF NOT EXISTS "ActivationFees" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SubscriptionFees" ADD COLUMN IF NOT EXISTS "ActivationFeesCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SubscriptionFees" ADD COLUMN IF NOT EXISTS "AggregatorFees" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SubscriptionFees" ADD COLUMN IF NOT EXISTS "AggregatorFeesCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SubscriptionFees" ADD COLUMN IF NOT EXISTS "BankCode" text;
+ALTER TABLE "SubscriptionFees" ADD COLUMN IF NOT EXISTS "BankName" text;
+ALTER TABLE "SubscriptionFees" ADD COLUMN IF NOT EXISTS "DigQRFees" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SubscriptionFees" ADD COLUMN IF NOT EXISTS "DigQRFeesCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SubscriptionFees" ADD COLUMN IF NOT EXISTS "ECommerceFees" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SubscriptionFees" ADD COLUMN IF NOT EXISTS "ECommerceFeesCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SubscriptionFees" ADD COLUMN IF NOT EXISTS "MaintenanceFees" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SubscriptionFees" ADD COLUMN IF NOT EXISTS "MaintenanceFeesCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SubscriptionFees" ADD COLUMN IF NOT EXISTS "MerchantAppFees" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SubscriptionFees" ADD COLUMN IF NOT EXISTS "MerchantAppFeesCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SubscriptionFees" ADD COLUMN IF NOT EXISTS "MiniPOSFees" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SubscriptionFees" ADD COLUMN IF NOT EXISTS "MiniPOSFeesCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SubscriptionFees" ADD COLUMN IF NOT EXISTS "MobileSDKFees" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SubscriptionFees" ADD COLUMN IF NOT EXISTS "MobileSDKFeesCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SubscriptionFees" ADD COLUMN IF NOT EXISTS "PaylinkFees" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SubscriptionFees" ADD COLUMN IF NOT EXISTS "PaylinkFeesCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SubscriptionFees" ADD COLUMN IF NOT EXISTS "SMSFees" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SubscriptionFees" ADD COLUMN IF NOT EXISTS "SystemMaintenanceFee" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "Survey" (
     "Id" bigserial PRIMARY KEY,
@@ -3172,7 +3454,8 @@ CREATE TABLE IF NOT EXISTS "TransactionTypes" (
     "MessageTypeID" text,
     "ProcessingCode" text,
     "TransactionChannel" integer NOT NULL DEFAULT 0,
-    "DisplayForReport" boolean NOT NULL DEFAULT false
+    "DisplayForReport" boolean NOT NULL DEFAULT false,
+    "IsOffline" boolean NOT NULL DEFAULT false
 );
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "IsRefund" boolean NOT NULL DEFAULT false;
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "TransactionTypeId" integer NOT NULL DEFAULT 0;
@@ -3182,6 +3465,7 @@ ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "MessageTypeID" text;
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "ProcessingCode" text;
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "TransactionChannel" integer NOT NULL DEFAULT 0;
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "DisplayForReport" boolean NOT NULL DEFAULT false;
+ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "IsOffline" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "TransactionWithToken" (
     "Amount" numeric,
@@ -3592,7 +3876,8 @@ CREATE TABLE IF NOT EXISTS "Fees" (
     "FlatFee" numeric,
     "Percentage" numeric,
     "PercentMin" numeric,
-    "PercentMax" numeric
+    "PercentMax" numeric,
+    "TypeValue" integer NOT NULL DEFAULT 0
 );
 ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "BankId" bigint;
 ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "TypeId" integer;
@@ -3602,6 +3887,7 @@ ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "FlatFee" numeric;
 ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "Percentage" numeric;
 ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "PercentMin" numeric;
 ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "PercentMax" numeric;
+ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "TypeValue" integer NOT NULL DEFAULT 0;
 
 -- Seed rows that the jobs need to start: the configuration parameters the framework reads, and lookups.
 INSERT INTO "ConfParameter" ("ParamName", "ParamValue")

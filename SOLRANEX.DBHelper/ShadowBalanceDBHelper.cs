@@ -160,6 +160,15 @@ namespace SOLRANEX.DBHelper
             return DataAccess.Query<ShadowBalance>("UPDATE \"ShadowBalance\" s SET \"CurrentBalance\" = (SELECT COALESCE(SUM(a.\"NetAmount\"), 0) FROM \"AMSTransactions\" a WHERE a.\"MerchantRefID\" = s.\"MerchantRefId\" AND NOT a.\"IsSettled\" AND NOT a.\"IsSuspect\") " +
                 "WHERE s.\"MerchantRefId\" IN (SELECT a.\"MerchantRefID\" FROM \"ApprovalBatchDetail\" d JOIN \"AMSTransactions\" a ON a.\"AMSTransactionId\" = d.\"AMSTransactionId\" WHERE d.\"BatchId\" = @batchId) RETURNING s.*", new { batchId });
         }
+        public static decimal? GetShadowBalance(object p0)
+        {
+            throw new NotImplementedException(); // GAP
+        }
+
+        public static void MigrateShadowBalance(object merchantRefId, object accType, object balanceLimit, object merchAmsBalance, object bookedBalance)
+        {
+            throw new NotImplementedException(); // GAP
+        }
 
     }
 }

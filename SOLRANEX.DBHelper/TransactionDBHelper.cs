@@ -224,20 +224,20 @@ namespace SOLRANEX.DBHelper
 
         public static List<SearchTerminalsLastTransactionResult> SearchTerminalsLastTransactionsByMerchantBranchId(SearchTerminalsLastTransactionReq requestParameter)
         {
-            return DataAccess.Query<SearchTerminalsLastTransactionResult>("SELECT t.*, COUNT(*) OVER () AS \"TotalCount\", tm.\"TerminalName\" FROM \"Terminal\" tm JOIN LATERAL (SELECT * FROM \"Transaction\" x WHERE x.\"TerminalNodeId\" = tm.\"TerminalNodeId\" ORDER BY x.\"ID\" DESC LIMIT 1) t ON TRUE WHERE t.\"MerchantBranchId\" = @MerchantBranchId ORDER BY t.\"ID\" DESC", new { requestParameter.MerchantBranchId });
+            return DataAccess.Query<SearchTerminalsLastTransactionResult>("SELECT t.*, COUNT(*) OVER () AS \"TotalCount\", tm.\"Name\" AS \"TerminalName\" FROM \"Terminal\" tm JOIN LATERAL (SELECT * FROM \"Transaction\" x WHERE x.\"TerminalNodeId\" = tm.\"NodeId\" ORDER BY x.\"ID\" DESC LIMIT 1) t ON TRUE WHERE t.\"MerchantBranchId\" = @MerchantBranchId ORDER BY t.\"ID\" DESC", new { requestParameter.MerchantBranchId });
         }
 
         public static List<SearchTerminalsLastTransactionResult> SearchTerminalsLastTransactionsByMerchantRefId(SearchTerminalsLastTransactionReq requestParameter)
         {
-            return DataAccess.Query<SearchTerminalsLastTransactionResult>("SELECT t.*, COUNT(*) OVER () AS \"TotalCount\", tm.\"TerminalName\" FROM \"Terminal\" tm JOIN LATERAL (SELECT * FROM \"Transaction\" x WHERE x.\"TerminalNodeId\" = tm.\"TerminalNodeId\" ORDER BY x.\"ID\" DESC LIMIT 1) t ON TRUE WHERE t.\"MerchantRefId\" = @MerchantRefId ORDER BY t.\"ID\" DESC", new { requestParameter.MerchantRefId });
+            return DataAccess.Query<SearchTerminalsLastTransactionResult>("SELECT t.*, COUNT(*) OVER () AS \"TotalCount\", tm.\"Name\" AS \"TerminalName\" FROM \"Terminal\" tm JOIN LATERAL (SELECT * FROM \"Transaction\" x WHERE x.\"TerminalNodeId\" = tm.\"NodeId\" ORDER BY x.\"ID\" DESC LIMIT 1) t ON TRUE WHERE t.\"MerchantRefId\" = @MerchantRefId ORDER BY t.\"ID\" DESC", new { requestParameter.MerchantRefId });
         }
 
         public static List<SearchTransactionResult> SearchTransactions(SearchTransactionReq requestParameter)
         {
             return DataAccess.Query<SearchTransactionResult>("SELECT t.*, COUNT(*) OVER () AS \"TotalCount\", COALESCE(SUM(t.\"Amount\") OVER (), 0) AS \"TotalAmount\", b.\"Name\" AS \"BranchName\", " +
-                "tt.\"Name\" AS \"TransactionTypeName\", tm.\"TerminalName\", t.\"HostRefId\" AS \"HostRefID\", r.\"Description\" AS \"TransactionResponseCode\" " +
+                "tt.\"DisplayName\" AS \"TransactionTypeName\", tm.\"Name\" AS \"TerminalName\", t.\"HostRefId\" AS \"HostRefID\", r.\"Description\" AS \"TransactionResponseCode\" " +
                 "FROM \"Transaction\" t LEFT JOIN \"Merchant\" m ON m.\"MerchantRefId\" = t.\"MerchantRefId\" LEFT JOIN \"MerchantBranch\" b ON b.\"Id\" = t.\"MerchantBranchId\" " +
-                "LEFT JOIN \"TransactionTypes\" tt ON tt.\"TransactionTypeId\" = t.\"TxnTypeId\" LEFT JOIN \"Terminal\" tm ON tm.\"TerminalNodeId\" = t.\"TerminalNodeId\" " +
+                "LEFT JOIN \"TransactionTypes\" tt ON tt.\"TransactionTypeId\" = t.\"TxnTypeId\" LEFT JOIN \"Terminal\" tm ON tm.\"NodeId\" = t.\"TerminalNodeId\" " +
                 "LEFT JOIN \"TransactionResponse\" r ON r.\"Code\" = t.\"ResponseCode\" " +
                 "WHERE (@BankId IS NULL OR m.\"BankId\" = @BankId) AND (@MerchantRefID = 0 OR t.\"MerchantRefId\" = @MerchantRefID) AND (@MerchantBranchId = 0 OR t.\"MerchantBranchId\" = @MerchantBranchId) " +
                 "AND (@TerminalID = 0 OR t.\"TerminalNodeId\" = @TerminalID) AND (@TransactionTypeId = 0 OR t.\"TxnTypeId\" = @TransactionTypeId) AND (@HostRefID = 0 OR t.\"HostRefId\" = @HostRefID) " +
@@ -250,6 +250,30 @@ namespace SOLRANEX.DBHelper
         public static List<SearchTransactionResult> SearchTransactionsGrid(SearchTransactionReq requestParameter)
         {
             return SearchTransactions(requestParameter);
+        }
+        public static List<MerchantSettlementTransaction> GetMerchantSettlementTransactions(object bankId, object merchantRefId, object byDate, DateTime p3)
+        {
+            throw new NotImplementedException(); // GAP
+        }
+
+        public static List<MerchantSettlementTransactionSVA> GetMerchantSettlementTransactionsSVA(object bankId, DateTime? settlementDate)
+        {
+            throw new NotImplementedException(); // GAP
+        }
+
+        public static string GetNPSMerchantSettlementTransactions(object bankId, object merchantRefId, object dateFrom, object dateTo)
+        {
+            throw new NotImplementedException(); // GAP
+        }
+
+        public static string GetTransactionMissingAtAMS(object bankId, object value, DateTime p2)
+        {
+            throw new NotImplementedException(); // GAP
+        }
+
+        public static void UpdateTransactionType(object iD, object topUpSettlementAdjusment, int p2)
+        {
+            throw new NotImplementedException(); // GAP
         }
 
     }

@@ -30,5 +30,20 @@ namespace SOLRANEX.Utilities
         {
             return amount.ToString("F" + precision, CultureInfo.InvariantCulture);
         }
+        /// <summary>
+        /// The amount rounded to two decimal places, as the reports show it
+        /// </summary>
+        public static decimal FormatToDecimalAmount(decimal amount)
+        {
+            return Math.Round(amount, 2, MidpointRounding.AwayFromZero);
+        }
+
+        /// <summary>
+        /// The decimal places of a currency's minor unit
+        /// </summary>
+        public enum Currency
+        {
+            Dinar = 3
+        }
     }
 }

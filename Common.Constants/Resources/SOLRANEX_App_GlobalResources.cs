@@ -40,5 +40,6 @@ namespace Common.Constants.Resources
         public static string WebSite => ResourceManager.GetString("WebSite", Culture);
         public static string CustomerReceiptPoweredBy => ResourceManager.GetString("CustomerReceiptPoweredBy", Culture);
         public static string TransactionManagementSystem => ResourceManager.GetString("TransactionManagementSystem", Culture);
+        public static string TransactionReportFooter => ResourceManager.GetString("TransactionReportFooter", Culture);
     }
 }

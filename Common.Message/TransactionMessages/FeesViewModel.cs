@@ -15,5 +15,6 @@ namespace Common.Message.TransactionMessages
         public decimal? Percentage { get; set; }
         public decimal? PercentMin { get; set; }
         public decimal? PercentMax { get; set; }
+        public int TypeValue { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using Framework.Definitions.Transform;
 using System;
 using System.Collections.Generic;
 using Framework.Definitions.Transform;
@@ -12,5 +13,12 @@ namespace Common.Message.TransactionMessages
         public bool IsSettled { get; set; }
         public bool IsWithdrawal { get; set; }
         public bool MerchantIsSVA { get; set; }
+        public bool AggregatorSubMerchant { get; set; }
+        public DateTime? endDate { get; set; }
+        public int? MerchantRefID { get; set; }
+        public DateTime? startDate { get; set; }
+        public int TransactionTypeId { get; set; }
+        public long? TrxnID { get; set; }
+        public int TypeId { get; set; }
     }
 }

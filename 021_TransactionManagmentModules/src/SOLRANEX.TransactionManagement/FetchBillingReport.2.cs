@@ -7,13 +7,13 @@ using Framework.Core;
 using Framework.Definitions;
 using Framework.Definitions.Transform;
 using Framework.Manager;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Tables;
-using MigraDoc.Rendering;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Tables;
+using MigraDocCore.Rendering;
 using Newtonsoft.Json;
 using SOLRANEX.DBHelper;
 using SOLRANEX.Utilities;
-using PdfSharp.Pdf;
+using PdfSharpCore.Pdf;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -776,10 +776,10 @@ namespace SOLRANEX.TransactionManagement
         }
         private void CreateTable()
         {
-            this.table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(6)).Format.Alignment = ParagraphAlignment.Left;
-            this.table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(3)).Format.Alignment = ParagraphAlignment.Right;
-            this.table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(4)).Format.Alignment = ParagraphAlignment.Right;
-            this.table.AddColumn(MigraDoc.DocumentObjectModel.Unit.FromCentimeter(3)).Format.Alignment = ParagraphAlignment.Right;
+            this.table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(6)).Format.Alignment = ParagraphAlignment.Left;
+            this.table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(3)).Format.Alignment = ParagraphAlignment.Right;
+            this.table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(4)).Format.Alignment = ParagraphAlignment.Right;
+            this.table.AddColumn(MigraDocCore.DocumentObjectModel.Unit.FromCentimeter(3)).Format.Alignment = ParagraphAlignment.Right;
 
             Row row = this.table.AddRow();
             row.HeadingFormat = true;

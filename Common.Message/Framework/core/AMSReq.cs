@@ -1,3 +1,4 @@
+using Common.Constants;
 using Common.DbPropertyLayer;
 using Framework.Definitions.Transform;
 using System;
@@ -25,5 +26,9 @@ namespace Common.Message.Framework.core
         public string TipAmount { get; set; }
         public int TransactionTypeId { get; set; }
         public decimal? AMSTransactionNetAmount { get; set; }
+        public int AMSTransactionId { get; set; }
+        public bool IsInsertMissingTxn { get; set; }
+        public MessageFormat MessageFormat { get; set; }
+        public DateTime? TxnOriginalDate { get; set; }
     }
 }

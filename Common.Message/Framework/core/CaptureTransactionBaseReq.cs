@@ -1,3 +1,4 @@
+using Common.Constants;
 using System;
 using System.Collections.Generic;
 using Framework.Definitions;
@@ -31,5 +32,6 @@ namespace Common.Message.Framework.core
         public int TransactionId { get; set; }
         public string VerToken { get; set; }
         public string VerType { get; set; }
+        public CUBELang RequestLanguage { get; set; }
     }
 }

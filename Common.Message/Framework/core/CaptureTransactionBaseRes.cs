@@ -6,6 +6,7 @@ namespace Common.Message.Framework.core
 {
     public class CaptureTransactionBaseRes : ResponseBase
     {
+        public string ExternalTxnId { get; set; }
         public string AuthCode { get; set; }
         public string MerchantReference { get; set; }
         public string Message { get; set; }

@@ -19,5 +19,6 @@ namespace Common.Message.Framework.core
         public decimal TrxnAmount { get; set; }
         public long TrxnId { get; set; }
         public decimal? TrxnNetAmount { get; set; }
+        public bool CheckBalanceWithWithdrawal { get; set; }
     }
 }

@@ -6,5 +6,6 @@ namespace Common.Message.Framework.core
 {
     public class VoidAuthTransactionBaseRes : ResponseBase
     {
+        public string ExternalTxnId { get; set; }
     }
 }

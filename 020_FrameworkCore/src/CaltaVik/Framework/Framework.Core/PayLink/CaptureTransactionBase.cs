@@ -1,7 +1,6 @@
 using Common.Constants;
 using Common.Exceptions;
 using Common.Message.Framework.core;
-using SOLRANEX.Common.Interfaces;
 using SOLRANEX.DBHelper;
 
 namespace Framework.Core

@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.DbPropertyLayer
+{
+    public class MerchantSettlementTransaction
+    {
+        public decimal? AcqFees { get; set; }
+        public int? AggregatorId { get; set; }
+        public decimal? Amount { get; set; }
+        public string CardHolderName { get; set; }
+        public string CardNo { get; set; }
+        public int? CategoryCodeID { get; set; }
+        public string CityName { get; set; }
+        public string CountryName { get; set; }
+        public Currency Currency { get; set; }
+        public DateTime? Date { get; set; }
+        public int DTFTxnActionCode { get; set; }
+        public string ExternalReceiptNo { get; set; }
+        public int? FeeAmount { get; set; }
+        public int HostRefId { get; set; }
+        public long ID { get; set; }
+        public bool IsRefund { get; set; }
+        public bool IsSettledByAggregator { get; set; }
+        public bool IsSVAAccount { get; set; }
+        public decimal? MDRCalculatedRate { get; set; }
+        public decimal? MDRCalculatedValue { get; set; }
+        public string MDRCalculationMethod { get; set; }
+        public string MerchantAcquirerId { get; set; }
+        public string MerchantAddress { get; set; }
+        public string MerchantBranchCode { get; set; }
+        public int MerchantBranchId { get; set; }
+        public string MerchantFinancialAccount { get; set; }
+        public decimal? MerchantId { get; set; }
+        public string MerchantRefId { get; set; }
+        public string Mobile { get; set; }
+        public string MVisaAccountNumber { get; set; }
+        public string OriginalMerchantRefId { get; set; }
+        public long? OriginalTxnId { get; set; }
+        public string TahweelMerchantID { get; set; }
+        public object TerminalId { get; set; }
+        public string TerminalName { get; set; }
+        public int? TipAmount { get; set; }
+        public long TotalTransactionAmount { get; set; }
+        public string TransactionReference { get; set; }
+        public int TxnTypeId { get; set; }
+        public int? ResponseCode { get; set; }
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+
+namespace Common.DbPropertyLayer
+{
+    /// <summary>
+    /// A MoMo Pay transfer after delivery: the merchant's amount and the delivery, commission and logistic fees parts of a master transaction
+    /// </summary>
+    public class MomoPaySettelmentAfterDelivery
+    {
+        public long Id { get; set; }
+        public long? MasterTransactionId { get; set; }
+        public long? TransactionId { get; set; }
+        public int MerchantRefId { get; set; }
+        public int? TerminalNodeId { get; set; }
+        public decimal? Amount { get; set; }
+        public decimal? DeliveryAmount { get; set; }
+        public decimal? CommissionAmount { get; set; }
+        public decimal? LogisticFeesAmount { get; set; }
+        public long? DeliveryOriginalId { get; set; }
+        public long? CommissionOriginalId { get; set; }
+        public long? LogisticFeesOriginalId { get; set; }
+        public int? Status { get; set; }
+        public DateTime CreateDate { get; set; } = DateTime.Now;
+    }
+}
