@@ -11,7 +11,7 @@ namespace Common.DbPropertyLayer
         public decimal? ConsumerAmount { get; set; }
         public decimal ConvFees { get; set; }
         public int CRDRType { get; set; }
-        public DateTime CreateDateTime { get; set; }
+        public DateTime? CreateDateTime { get; set; }
         public bool IsSettled { get; set; }
         public bool IsWithdrawal { get; set; }
         public decimal MDRCalcValue { get; set; }

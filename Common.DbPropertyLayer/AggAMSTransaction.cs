@@ -1,27 +1,10 @@
-using System;
-using System.Collections.Generic;
-
 namespace Common.DbPropertyLayer
 {
-    public class AggAMSTransaction
+    /// <summary>
+    /// An aggregator AMS transaction as the AMS services store it (table "AggAMSTransaction"); the settlement reads it as AggAMSTransactions
+    /// </summary>
+    [System.ComponentModel.DataAnnotations.Schema.Table("AggAMSTransaction")]
+    public class AggAMSTransaction : AggAMSTransactions
     {
-        public int? WithdrawalAMSId { get; set; }
-        public short? CurrencyID { get; set; }
-        public decimal AcqFees { get; set; }
-        public decimal Amount { get; set; }
-        public int AMSTransactionId { get; set; }
-        public decimal? ConsumerAmount { get; set; }
-        public decimal ConvFees { get; set; }
-        public int CRDRType { get; set; }
-        public DateTime CreateDateTime { get; set; }
-        public bool IsSettled { get; set; }
-        public bool IsWithdrawal { get; set; }
-        public decimal MDRCalcValue { get; set; }
-        public int MerchantRefID { get; set; }
-        public decimal NetAmount { get; set; }
-        public decimal Tips { get; set; }
-        public int TransactionTypeId { get; set; }
-        public long TxnId { get; set; }
-        public DateTime UpdateDateTime { get; set; }
     }
 }

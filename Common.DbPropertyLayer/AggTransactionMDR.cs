@@ -7,7 +7,7 @@ namespace Common.DbPropertyLayer
     {
         public long Id { get; set; }
         public decimal? CalculatedValue { get; set; }
-        public string MDRValue { get; set; }
+        public decimal? MDRValue { get; set; }
         public long TransactionId { get; set; }
         public decimal? AcqFees { get; set; }
         public decimal? AmountFrom { get; set; }
@@ -17,7 +17,7 @@ namespace Common.DbPropertyLayer
         public DateTime? DateFrom { get; set; }
         public DateTime? DateTo { get; set; }
         public decimal? MaxMDRLimits { get; set; }
-        public int? MDRCalculationMethod { get; set; }
+        public string MDRCalculationMethod { get; set; }
         public decimal? MDRFlat { get; set; }
         public decimal? MinMDRLimits { get; set; }
         public int? TahweelScheme { get; set; }

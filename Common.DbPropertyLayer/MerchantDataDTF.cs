@@ -5,6 +5,11 @@ namespace Common.DbPropertyLayer
 {
     public class MerchantDataDTF
     {
+        public int? ActiveECommerceTerminalCount { get; set; }
+        public int? ActiveMiniPOSORPOSTerminalCount { get; set; }
+        public int? ActiveDigQRTerminalCount { get; set; }
+        public int? ActiveTerminalCount { get; set; }
+        public int? CategoryCodeID { get; set; }
         public string AcquirerId { get; set; }
         public int? AggregatorId { get; set; }
         public long? BankId { get; set; }

@@ -5,7 +5,10 @@ namespace Common.DbPropertyLayer
 {
     public class MerchantSettlementTransaction
     {
-        public decimal? AcqFees { get; set; }
+        public string AcquiringInstitutionIdentificationCodePOS { get; set; }
+        public string ReceiptToken { get; set; }
+        public int AMSTransactionId { get; set; }
+        public int? AcqFees { get; set; }
         public int? AggregatorId { get; set; }
         public decimal? Amount { get; set; }
         public string CardHolderName { get; set; }
@@ -13,11 +16,11 @@ namespace Common.DbPropertyLayer
         public int? CategoryCodeID { get; set; }
         public string CityName { get; set; }
         public string CountryName { get; set; }
-        public Currency Currency { get; set; }
+        public string Currency { get; set; }
         public DateTime? Date { get; set; }
         public int DTFTxnActionCode { get; set; }
         public string ExternalReceiptNo { get; set; }
-        public int? FeeAmount { get; set; }
+        public decimal? FeeAmount { get; set; }
         public int HostRefId { get; set; }
         public long ID { get; set; }
         public bool IsRefund { get; set; }
@@ -32,16 +35,16 @@ namespace Common.DbPropertyLayer
         public int MerchantBranchId { get; set; }
         public string MerchantFinancialAccount { get; set; }
         public decimal? MerchantId { get; set; }
-        public string MerchantRefId { get; set; }
+        public int? MerchantRefId { get; set; }
         public string Mobile { get; set; }
         public string MVisaAccountNumber { get; set; }
-        public string OriginalMerchantRefId { get; set; }
+        public int? OriginalMerchantRefId { get; set; }
         public long? OriginalTxnId { get; set; }
         public string TahweelMerchantID { get; set; }
-        public object TerminalId { get; set; }
+        public decimal TerminalId { get; set; }
         public string TerminalName { get; set; }
-        public int? TipAmount { get; set; }
-        public long TotalTransactionAmount { get; set; }
+        public decimal? TipAmount { get; set; }
+        public long? TotalTransactionAmount { get; set; }
         public string TransactionReference { get; set; }
         public int TxnTypeId { get; set; }
         public int? ResponseCode { get; set; }

@@ -8,9 +8,9 @@ namespace Common.DbPropertyLayer
         public int? AcqFees { get; set; }
         public int? AggregatorId { get; set; }
         public decimal? Amount { get; set; }
-        public string AMSTransactionId { get; set; }
+        public int AMSTransactionId { get; set; }
         public DateTime? Date { get; set; }
-        public object FeeAmount { get; set; }
+        public decimal? FeeAmount { get; set; }
         public int HostRefId { get; set; }
         public long ID { get; set; }
         public bool IsSettled { get; set; }
@@ -22,10 +22,10 @@ namespace Common.DbPropertyLayer
         public int? MerchantRefId { get; set; }
         public decimal? NetAmount { get; set; }
         public decimal? NetAmountAgg { get; set; }
-        public string OriginalMerchantRefId { get; set; }
+        public int? OriginalMerchantRefId { get; set; }
         public long? OriginalTxnId { get; set; }
         public object TerminalId { get; set; }
-        public object TipAmount { get; set; }
+        public decimal? TipAmount { get; set; }
         public decimal? TotalTransactionAmount { get; set; }
         public object TransactionType { get; set; }
         public int TxnTypeId { get; set; }

@@ -5,9 +5,10 @@ namespace Common.DbPropertyLayer
 {
     public class NPSMerchantSettlementTransaction
     {
+        public int? MerchantRefId { get; set; }
         public object AcquirerId { get; set; }
         public string AcquiringInstitutionIdentificationCode { get; set; }
-        public object AcquiringInstitutionIdentificationCodePOS { get; set; }
+        public string AcquiringInstitutionIdentificationCodePOS { get; set; }
         public decimal? Amount { get; set; }
         public string AuthCode { get; set; }
         public string CaptureDate { get; set; }
@@ -23,11 +24,12 @@ namespace Common.DbPropertyLayer
         public object ForwardingInstID { get; set; }
         public object MerchantName { get; set; }
         public object PosConditionCode { get; set; }
-        public object ReceiptToken { get; set; }
+        public string ReceiptToken { get; set; }
         public object STAN { get; set; }
         public object TerminalId { get; set; }
         public string Token3D { get; set; }
         public string TransactionMethodId { get; set; }
         public int TxnTypeId { get; set; }
+        public long ID { get; set; }
     }
 }

@@ -6,7 +6,7 @@ namespace Common.DbPropertyLayer
     public class NPSSettlement
     {
         public long Id { get; set; }
-        public long BankId { get; set; }
+        public long? BankId { get; set; }
         public long LastTransactionId { get; set; }
         public DateTime SettlementDate { get; set; }
     }

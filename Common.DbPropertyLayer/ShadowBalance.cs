@@ -16,5 +16,8 @@ namespace Common.DbPropertyLayer
         public int RunningCRCount { get; set; }
         public int RunningDRCount { get; set; }
         public decimal? CurrentBalance { get; set; }
+        public int AccType { get; set; }
+        public decimal? BalanceLimit { get; set; }
+        public decimal? BookedBalance { get; set; }
     }
 }

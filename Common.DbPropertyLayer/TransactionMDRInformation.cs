@@ -9,7 +9,7 @@ namespace Common.DbPropertyLayer
         public int? AggregatorId { get; set; }
         public long TxnId { get; set; }
         public decimal? MDRCalculateValue { get; set; }
-        public string MDRValue { get; set; }
+        public decimal? MDRValue { get; set; }
         public long? MerchantMDRExpTemplateId { get; set; }
         public decimal? AcqFees { get; set; }
         public decimal? AmountFrom { get; set; }
@@ -19,7 +19,7 @@ namespace Common.DbPropertyLayer
         public DateTime? DateFrom { get; set; }
         public DateTime? DateTo { get; set; }
         public decimal? MaxMDRLimits { get; set; }
-        public int? MDRCalculationMethod { get; set; }
+        public string MDRCalculationMethod { get; set; }
         public decimal? MDRFlat { get; set; }
         public decimal? MinMDRLimits { get; set; }
         public int? TahweelScheme { get; set; }

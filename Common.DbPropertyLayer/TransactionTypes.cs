@@ -13,6 +13,6 @@ namespace Common.DbPropertyLayer
         public string ProcessingCode { get; set; }
         public int TransactionChannel { get; set; }
         public bool DisplayForReport { get; set; }
-        public bool IsOffline { get; set; }
+        public bool? IsOffline { get; set; }
     }
 }

@@ -34,9 +34,9 @@ namespace SOLRANEX.DBHelper
             return DataAccess.Query<AMSBalance>("UPDATE \"AMSBalance\" b SET \"Balance\" = (SELECT COALESCE(SUM(a.\"NetAmount\"), 0)::bigint FROM \"AMSTransactions\" a WHERE a.\"MerchantRefID\" = b.\"MerchantRefID\" AND NOT a.\"IsSettled\" AND NOT a.\"IsSuspect\"), \"LastUpdateDate\" = now() " +
                 "WHERE b.\"MerchantRefID\" IN (SELECT a.\"MerchantRefID\" FROM \"ApprovalBatchDetail\" d JOIN \"AMSTransactions\" a ON a.\"AMSTransactionId\" = d.\"AMSTransactionId\" WHERE d.\"BatchId\" = @batchId) RETURNING b.*", new { batchId });
         }
-        public static void UpdateBalance(object merchAccBalance)
+        public static void UpdateBalance(AMSBalance balance)
         {
-            throw new NotImplementedException(); // GAP
+            DataAccess.Save(balance, "AMSBalanceId");
         }
 
     }

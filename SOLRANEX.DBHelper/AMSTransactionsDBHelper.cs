@@ -66,14 +66,15 @@ namespace SOLRANEX.DBHelper
             return DataAccess.Query<AMSTransactionSearch>(AMSSearch + "AND a.\"IsSettled\" = @IsSettled AND a.\"IsWithdrawal\" = @IsWithdrawal ORDER BY a.\"AMSTransactionId\" DESC", requestParameter);
         }
 
-        public static List<AMSTransactions> GetAMSTransactionByDate(long id, object p1, object p2, DateTime p3)
+        public static List<AMSTransactions> GetAMSTransactionByDate(long bankId, int merchantRefId, DateTime dateFrom, DateTime dateTo)
         {
-            throw new NotImplementedException(); // GAP
+            return DataAccess.Query<AMSTransactions>("SELECT a.* FROM \"AMSTransactions\" a JOIN \"Merchant\" m ON m.\"MerchantRefId\" = a.\"MerchantRefID\" WHERE m.\"BankId\" = @bankId AND a.\"MerchantRefID\" = @merchantRefId " +
+                "AND a.\"CreateDateTime\" BETWEEN @dateFrom AND @dateTo ORDER BY a.\"AMSTransactionId\"", new { bankId, merchantRefId, dateFrom, dateTo });
         }
 
-        public static long GetAMSTransactionNetAmountByMerchant(object p0)
+        public static long GetAMSTransactionNetAmountByMerchant(long merchantRefId)
         {
-            throw new NotImplementedException(); // GAP
+            return DataAccess.QueryFirst<long>("SELECT COALESCE(SUM(\"NetAmount\"), 0)::bigint FROM \"AMSTransactions\" WHERE \"MerchantRefID\" = @merchantRefId AND NOT \"IsSettled\"", new { merchantRefId });
         }
 
     }

@@ -5,7 +5,7 @@ namespace SOLRANEX.DBHelper
 {
     public static class BankDBHelper
     {
-        public static Bank GetBank(long bankId)
+        public static Bank GetBank(long? bankId)
         {
             return DataAccess.QueryFirst<Bank>("SELECT * FROM \"Bank\" WHERE \"Id\" = @bankId", new { bankId });
         }
@@ -20,7 +20,7 @@ namespace SOLRANEX.DBHelper
         }
         public static void SaveBank(Bank requestBank)
         {
-            throw new NotImplementedException(); // GAP
+            DataAccess.Save(requestBank, "Id");
         }
 
     }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Data;
 using Common.Message.MerchantMessages;
 using System.Collections.Generic;
@@ -207,19 +208,27 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.Query<Merchant>("SELECT * FROM \"Merchant\" WHERE (@bankId IS NULL OR \"BankId\" = @bankId) AND \"IsDeleted\" = @isDeleted ORDER BY \"MerchantRefId\"", new { bankId, isDeleted });
         }
-        public static List<MerchantDataDTF> GetMerchantByIDs(DataTable merchantTable, bool p1)
+        public static List<MerchantDataDTF> GetMerchantByIDs(DataTable merchantTable, bool isActiveOnly)
         {
-            throw new NotImplementedException(); // GAP
+            var ids = merchantTable.AsEnumerable().Select(r => Convert.ToInt32(r[0])).ToList();
+            return DataAccess.Query<MerchantDataDTF>("SELECT m.*, m.\"CategoryCodeId\" AS \"CategoryCodeID\", " +
+                "(SELECT COUNT(*)::int FROM \"Terminal\" t WHERE t.\"MerchantRefId\" = m.\"MerchantRefId\" AND NOT t.\"IsDeleted\" AND t.\"Status\" = 1) AS \"ActiveTerminalCount\" FROM \"Merchant\" m WHERE m.\"MerchantRefId\" = ANY(@ids)", new { ids });
         }
 
-        public static MerchantDataDTF GetMerchantDataDTF(object originalMerchantRefId, bool p1)
+        public static MerchantDataDTF GetMerchantDataDTF(long? merchantRefId, bool isActiveOnly)
         {
-            throw new NotImplementedException(); // GAP
+            return DataAccess.QueryFirst<MerchantDataDTF>("SELECT m.*, m.\"CategoryCodeId\" AS \"CategoryCodeID\", " +
+                "(SELECT COUNT(*)::int FROM \"Terminal\" t WHERE t.\"MerchantRefId\" = m.\"MerchantRefId\" AND NOT t.\"IsDeleted\" AND t.\"Status\" = 1) AS \"ActiveTerminalCount\" FROM \"Merchant\" m WHERE m.\"MerchantRefId\" = @merchantRefId", new { merchantRefId });
         }
 
-        public static List<MerchantWithActiveTerminal> GetMerchantWithActiveTerminal(object bankId)
+        public static List<MerchantWithActiveTerminal> GetMerchantWithActiveTerminal(long? bankId)
         {
-            throw new NotImplementedException(); // GAP
+            // the bank's merchants with their active terminals counted by kind (the subscription fees are per terminal)
+            return DataAccess.Query<MerchantWithActiveTerminal>("SELECT m.\"MerchantId\", m.\"CategoryCodeId\" AS \"CategoryCodeID\", m.\"AcquirerId\"::text AS \"AcquirerId\", " +
+                "COUNT(t.*)::int AS \"ActiveTerminalCount\", COUNT(t.*) FILTER (WHERE t.\"DigQRNodeId\" IS NOT NULL)::int AS \"ActiveDigQRTerminalCount\", " +
+                "COUNT(t.*) FILTER (WHERE t.\"IsCard\")::int AS \"ActiveMiniPOSORPOSTerminalCount\", (CASE WHEN BOOL_OR(m.\"IsPayLink\") THEN 1 ELSE 0 END) AS \"Paylink\", " +
+                "(CASE WHEN m.\"AggregatorId\" IS NOT NULL THEN 1 ELSE 0 END) AS \"Aggregator\" FROM \"Merchant\" m LEFT JOIN \"Terminal\" t ON t.\"MerchantRefId\" = m.\"MerchantRefId\" AND NOT t.\"IsDeleted\" AND t.\"Status\" = 1 " +
+                "WHERE m.\"BankId\" = @bankId::bigint AND NOT m.\"IsDeleted\" GROUP BY m.\"MerchantRefId\" ORDER BY m.\"MerchantRefId\"", new { bankId });
         }
 
     }

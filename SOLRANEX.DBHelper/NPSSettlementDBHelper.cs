@@ -12,9 +12,9 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.QueryFirst<NPSSettlement>("SELECT * FROM \"NPSSettlement\" WHERE \"BankId\" = @bankId ORDER BY \"Id\" DESC LIMIT 1", new { bankId });
         }
-        public static void SaveNPSSettlement(NPSSettlement p0)
+        public static void SaveNPSSettlement(NPSSettlement settlement)
         {
-            throw new NotImplementedException(); // GAP
+            settlement.Id = DataAccess.Save(settlement, "Id");
         }
 
     }

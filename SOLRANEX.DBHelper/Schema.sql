@@ -30,7 +30,7 @@ CREATE TABLE IF NOT EXISTS "AMSTransactions" (
     "ConsumerAmount" numeric,
     "ConvFees" numeric NOT NULL DEFAULT 0,
     "CRDRType" integer NOT NULL DEFAULT 0,
-    "CreateDateTime" timestamp NOT NULL DEFAULT now(),
+    "CreateDateTime" timestamp,
     "IsSettled" boolean NOT NULL DEFAULT false,
     "IsWithdrawal" boolean NOT NULL DEFAULT false,
     "MDRCalcValue" numeric NOT NULL DEFAULT 0,
@@ -47,7 +47,7 @@ ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "Amount" numeric NOT NULL
 ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "ConsumerAmount" numeric;
 ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "ConvFees" numeric NOT NULL DEFAULT 0;
 ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "CRDRType" integer NOT NULL DEFAULT 0;
-ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "CreateDateTime" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "CreateDateTime" timestamp;
 ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "IsSettled" boolean NOT NULL DEFAULT false;
 ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "IsWithdrawal" boolean NOT NULL DEFAULT false;
 ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "MDRCalcValue" numeric NOT NULL DEFAULT 0;
@@ -112,7 +112,7 @@ ALTER TABLE "AggAMSTransaction" ADD COLUMN IF NOT EXISTS "UpdateDateTime" timest
 CREATE TABLE IF NOT EXISTS "AggTransactionMDR" (
     "Id" bigserial PRIMARY KEY,
     "CalculatedValue" numeric,
-    "MDRValue" text,
+    "MDRValue" numeric,
     "TransactionId" bigint NOT NULL DEFAULT 0,
     "AcqFees" numeric,
     "AmountFrom" numeric,
@@ -122,13 +122,13 @@ CREATE TABLE IF NOT EXISTS "AggTransactionMDR" (
     "DateFrom" timestamp,
     "DateTo" timestamp,
     "MaxMDRLimits" numeric,
-    "MDRCalculationMethod" integer,
+    "MDRCalculationMethod" text,
     "MDRFlat" numeric,
     "MinMDRLimits" numeric,
     "TahweelScheme" integer
 );
 ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "CalculatedValue" numeric;
-ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "MDRValue" text;
+ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "MDRValue" numeric;
 ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "TransactionId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "AcqFees" numeric;
 ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "AmountFrom" numeric;
@@ -138,7 +138,7 @@ ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "BinTo" text;
 ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "DateFrom" timestamp;
 ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "DateTo" timestamp;
 ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "MaxMDRLimits" numeric;
-ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "MDRCalculationMethod" integer;
+ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "MDRCalculationMethod" text;
 ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "MDRFlat" numeric;
 ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "MinMDRLimits" numeric;
 ALTER TABLE "AggTransactionMDR" ADD COLUMN IF NOT EXISTS "TahweelScheme" integer;
@@ -465,6 +465,34 @@ ALTER TABLE "BankMDRTemplate" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL 
 ALTER TABLE "BankMDRTemplate" ADD COLUMN IF NOT EXISTS "Name" text;
 ALTER TABLE "BankMDRTemplate" ADD COLUMN IF NOT EXISTS "TerminalTypeId" integer NOT NULL DEFAULT 0;
 
+CREATE TABLE IF NOT EXISTS "BankSVADetailsReport" (
+    "Id" bigserial PRIMARY KEY,
+    "BankId" bigint,
+    "SVADate" timestamp,
+    "TransactionType" text,
+    "Value" text,
+    "Volume" text
+);
+ALTER TABLE "BankSVADetailsReport" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "BankSVADetailsReport" ADD COLUMN IF NOT EXISTS "SVADate" timestamp;
+ALTER TABLE "BankSVADetailsReport" ADD COLUMN IF NOT EXISTS "TransactionType" text;
+ALTER TABLE "BankSVADetailsReport" ADD COLUMN IF NOT EXISTS "Value" text;
+ALTER TABLE "BankSVADetailsReport" ADD COLUMN IF NOT EXISTS "Volume" text;
+
+CREATE TABLE IF NOT EXISTS "BankSVANodeReport" (
+    "Id" bigserial PRIMARY KEY,
+    "BankId" bigint,
+    "ClosingBalance" text,
+    "FundMovement" text,
+    "OpeningBalance" text,
+    "SVADate" timestamp
+);
+ALTER TABLE "BankSVANodeReport" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "BankSVANodeReport" ADD COLUMN IF NOT EXISTS "ClosingBalance" text;
+ALTER TABLE "BankSVANodeReport" ADD COLUMN IF NOT EXISTS "FundMovement" text;
+ALTER TABLE "BankSVANodeReport" ADD COLUMN IF NOT EXISTS "OpeningBalance" text;
+ALTER TABLE "BankSVANodeReport" ADD COLUMN IF NOT EXISTS "SVADate" timestamp;
+
 CREATE TABLE IF NOT EXISTS "BenefitAccount" (
     "Id" serial PRIMARY KEY
 );
@@ -481,6 +509,24 @@ ALTER TABLE "BenefitError" ADD COLUMN IF NOT EXISTS "Error" text;
 ALTER TABLE "BenefitError" ADD COLUMN IF NOT EXISTS "Id" text;
 ALTER TABLE "BenefitError" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp NOT NULL DEFAULT now();
 ALTER TABLE "BenefitError" ADD COLUMN IF NOT EXISTS "PaymentId" text;
+
+CREATE TABLE IF NOT EXISTS "BillingHistoryFiles" (
+    "Id" bigserial PRIMARY KEY,
+    "BankId" bigint NOT NULL DEFAULT 0,
+    "CreateDate" timestamp NOT NULL DEFAULT now(),
+    "FileContent" text,
+    "FileDataSerialized" text,
+    "InvoiceNumber" integer,
+    "SettlementDate" timestamp NOT NULL DEFAULT now(),
+    "SettlementTypeId" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "BillingHistoryFiles" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "BillingHistoryFiles" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "BillingHistoryFiles" ADD COLUMN IF NOT EXISTS "FileContent" text;
+ALTER TABLE "BillingHistoryFiles" ADD COLUMN IF NOT EXISTS "FileDataSerialized" text;
+ALTER TABLE "BillingHistoryFiles" ADD COLUMN IF NOT EXISTS "InvoiceNumber" integer;
+ALTER TABLE "BillingHistoryFiles" ADD COLUMN IF NOT EXISTS "SettlementDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "BillingHistoryFiles" ADD COLUMN IF NOT EXISTS "SettlementTypeId" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "BulkActions" (
     "Id" bigserial PRIMARY KEY,
@@ -1227,6 +1273,28 @@ ALTER TABLE "ExportedFilesDownload" ADD COLUMN IF NOT EXISTS "UpdateDate" timest
 ALTER TABLE "ExportedFilesDownload" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "ExportedFilesDownload" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
 
+CREATE TABLE IF NOT EXISTS "Fees" (
+    "Id" serial PRIMARY KEY,
+    "BankId" bigint,
+    "TypeId" integer,
+    "TypeValue" integer NOT NULL DEFAULT 0,
+    "IsSystem" boolean NOT NULL DEFAULT false,
+    "Name" text,
+    "FlatFee" numeric NOT NULL DEFAULT 0,
+    "Percentage" numeric,
+    "PercentMin" numeric,
+    "PercentMax" numeric
+);
+ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "TypeId" integer;
+ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "TypeValue" integer NOT NULL DEFAULT 0;
+ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "IsSystem" boolean NOT NULL DEFAULT false;
+ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "Name" text;
+ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "FlatFee" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "Percentage" numeric;
+ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "PercentMin" numeric;
+ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "PercentMax" numeric;
+
 CREATE TABLE IF NOT EXISTS "FileCategory" (
     "Name" text,
     "Id" serial PRIMARY KEY
@@ -1774,6 +1842,11 @@ ALTER TABLE "MerchantData" ADD COLUMN IF NOT EXISTS "ParentMerchantId" numeric;
 ALTER TABLE "MerchantData" ADD COLUMN IF NOT EXISTS "UpdatedDate" timestamp NOT NULL DEFAULT now();
 
 CREATE TABLE IF NOT EXISTS "MerchantDataDTF" (
+    "ActiveECommerceTerminalCount" integer,
+    "ActiveMiniPOSORPOSTerminalCount" integer,
+    "ActiveDigQRTerminalCount" integer,
+    "ActiveTerminalCount" integer,
+    "CategoryCodeID" integer,
     "AcquirerId" text,
     "AggregatorId" integer,
     "BankId" bigint,
@@ -1785,6 +1858,11 @@ CREATE TABLE IF NOT EXISTS "MerchantDataDTF" (
     "SettlementId" integer,
     "WalletAccountId" bigint
 );
+ALTER TABLE "MerchantDataDTF" ADD COLUMN IF NOT EXISTS "ActiveECommerceTerminalCount" integer;
+ALTER TABLE "MerchantDataDTF" ADD COLUMN IF NOT EXISTS "ActiveMiniPOSORPOSTerminalCount" integer;
+ALTER TABLE "MerchantDataDTF" ADD COLUMN IF NOT EXISTS "ActiveDigQRTerminalCount" integer;
+ALTER TABLE "MerchantDataDTF" ADD COLUMN IF NOT EXISTS "ActiveTerminalCount" integer;
+ALTER TABLE "MerchantDataDTF" ADD COLUMN IF NOT EXISTS "CategoryCodeID" integer;
 ALTER TABLE "MerchantDataDTF" ADD COLUMN IF NOT EXISTS "AcquirerId" text;
 ALTER TABLE "MerchantDataDTF" ADD COLUMN IF NOT EXISTS "AggregatorId" integer;
 ALTER TABLE "MerchantDataDTF" ADD COLUMN IF NOT EXISTS "BankId" bigint;
@@ -2042,6 +2120,20 @@ ALTER TABLE "MerchantRequestMessage" ADD COLUMN IF NOT EXISTS "bankId" bigint;
 ALTER TABLE "MerchantRequestMessage" ADD COLUMN IF NOT EXISTS "MessageDetails" text;
 ALTER TABLE "MerchantRequestMessage" ADD COLUMN IF NOT EXISTS "MessageDateTime" timestamp NOT NULL DEFAULT now();
 
+CREATE TABLE IF NOT EXISTS "MerchantSVANodeReport" (
+    "Id" bigserial PRIMARY KEY,
+    "ClosingBalance" text,
+    "FundMovement" text,
+    "MerchantRefID" integer NOT NULL DEFAULT 0,
+    "OpeningBalance" text,
+    "SVADate" timestamp
+);
+ALTER TABLE "MerchantSVANodeReport" ADD COLUMN IF NOT EXISTS "ClosingBalance" text;
+ALTER TABLE "MerchantSVANodeReport" ADD COLUMN IF NOT EXISTS "FundMovement" text;
+ALTER TABLE "MerchantSVANodeReport" ADD COLUMN IF NOT EXISTS "MerchantRefID" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantSVANodeReport" ADD COLUMN IF NOT EXISTS "OpeningBalance" text;
+ALTER TABLE "MerchantSVANodeReport" ADD COLUMN IF NOT EXISTS "SVADate" timestamp;
+
 CREATE TABLE IF NOT EXISTS "MerchantSettlement" (
     "Id" bigserial PRIMARY KEY,
     "SettBankAccName" text,
@@ -2059,7 +2151,10 @@ ALTER TABLE "MerchantSettlement" ADD COLUMN IF NOT EXISTS "SettCountry" text;
 ALTER TABLE "MerchantSettlement" ADD COLUMN IF NOT EXISTS "SettDuration" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "MerchantSettlementTransaction" (
-    "AcqFees" numeric,
+    "AcquiringInstitutionIdentificationCodePOS" text,
+    "ReceiptToken" text,
+    "AMSTransactionId" integer NOT NULL DEFAULT 0,
+    "AcqFees" integer,
     "AggregatorId" integer,
     "Amount" numeric,
     "CardHolderName" text,
@@ -2067,10 +2162,11 @@ CREATE TABLE IF NOT EXISTS "MerchantSettlementTransaction" (
     "CategoryCodeID" integer,
     "CityName" text,
     "CountryName" text,
+    "Currency" text,
     "Date" timestamp,
     "DTFTxnActionCode" integer NOT NULL DEFAULT 0,
     "ExternalReceiptNo" text,
-    "FeeAmount" integer,
+    "FeeAmount" numeric,
     "HostRefId" integer NOT NULL DEFAULT 0,
     "ID" bigint NOT NULL DEFAULT 0,
     "IsRefund" boolean NOT NULL DEFAULT false,
@@ -2085,20 +2181,24 @@ CREATE TABLE IF NOT EXISTS "MerchantSettlementTransaction" (
     "MerchantBranchId" integer NOT NULL DEFAULT 0,
     "MerchantFinancialAccount" text,
     "MerchantId" numeric,
-    "MerchantRefId" text,
+    "MerchantRefId" integer,
     "Mobile" text,
     "MVisaAccountNumber" text,
-    "OriginalMerchantRefId" text,
+    "OriginalMerchantRefId" integer,
     "OriginalTxnId" bigint,
     "TahweelMerchantID" text,
+    "TerminalId" numeric NOT NULL DEFAULT 0,
     "TerminalName" text,
-    "TipAmount" integer,
-    "TotalTransactionAmount" bigint NOT NULL DEFAULT 0,
+    "TipAmount" numeric,
+    "TotalTransactionAmount" bigint,
     "TransactionReference" text,
     "TxnTypeId" integer NOT NULL DEFAULT 0,
     "ResponseCode" integer
 );
-ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "AcqFees" numeric;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "AcquiringInstitutionIdentificationCodePOS" text;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "ReceiptToken" text;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "AMSTransactionId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "AcqFees" integer;
 ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "AggregatorId" integer;
 ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "Amount" numeric;
 ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "CardHolderName" text;
@@ -2106,10 +2206,11 @@ ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "CardNo" te
 ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "CategoryCodeID" integer;
 ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "CityName" text;
 ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "CountryName" text;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "Currency" text;
 ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "Date" timestamp;
 ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "DTFTxnActionCode" integer NOT NULL DEFAULT 0;
 ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "ExternalReceiptNo" text;
-ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "FeeAmount" integer;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "FeeAmount" numeric;
 ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "HostRefId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "ID" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "IsRefund" boolean NOT NULL DEFAULT false;
@@ -2124,15 +2225,16 @@ ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "MerchantBr
 ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "MerchantBranchId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "MerchantFinancialAccount" text;
 ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "MerchantId" numeric;
-ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "MerchantRefId" text;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer;
 ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "Mobile" text;
 ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "MVisaAccountNumber" text;
-ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "OriginalMerchantRefId" text;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "OriginalMerchantRefId" integer;
 ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "OriginalTxnId" bigint;
 ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "TahweelMerchantID" text;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "TerminalId" numeric NOT NULL DEFAULT 0;
 ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "TerminalName" text;
-ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "TipAmount" integer;
-ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "TotalTransactionAmount" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "TipAmount" numeric;
+ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "TotalTransactionAmount" bigint;
 ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "TransactionReference" text;
 ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "TxnTypeId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "MerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "ResponseCode" integer;
@@ -2141,8 +2243,9 @@ CREATE TABLE IF NOT EXISTS "MerchantSettlementTransactionSVA" (
     "AcqFees" integer,
     "AggregatorId" integer,
     "Amount" numeric,
-    "AMSTransactionId" text,
+    "AMSTransactionId" integer NOT NULL DEFAULT 0,
     "Date" timestamp,
+    "FeeAmount" numeric,
     "HostRefId" integer NOT NULL DEFAULT 0,
     "ID" bigint NOT NULL DEFAULT 0,
     "IsSettled" boolean NOT NULL DEFAULT false,
@@ -2153,16 +2256,18 @@ CREATE TABLE IF NOT EXISTS "MerchantSettlementTransactionSVA" (
     "MerchantRefId" integer,
     "NetAmount" numeric,
     "NetAmountAgg" numeric,
-    "OriginalMerchantRefId" text,
+    "OriginalMerchantRefId" integer,
     "OriginalTxnId" bigint,
+    "TipAmount" numeric,
     "TotalTransactionAmount" numeric,
     "TxnTypeId" integer NOT NULL DEFAULT 0
 );
 ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "AcqFees" integer;
 ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "AggregatorId" integer;
 ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "Amount" numeric;
-ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "AMSTransactionId" text;
+ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "AMSTransactionId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "Date" timestamp;
+ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "FeeAmount" numeric;
 ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "HostRefId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "ID" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "IsSettled" boolean NOT NULL DEFAULT false;
@@ -2173,35 +2278,36 @@ ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "MDRCalc
 ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer;
 ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "NetAmount" numeric;
 ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "NetAmountAgg" numeric;
-ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "OriginalMerchantRefId" text;
+ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "OriginalMerchantRefId" integer;
 ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "OriginalTxnId" bigint;
+ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "TipAmount" numeric;
 ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "TotalTransactionAmount" numeric;
 ALTER TABLE "MerchantSettlementTransactionSVA" ADD COLUMN IF NOT EXISTS "TxnTypeId" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "MerchantWithActiveTerminal" (
     "AcquirerId" text,
-    "ActiveDigQRTerminalCount" text,
-    "ActiveECommerceTerminalCount" text,
-    "ActiveMiniPOSORPOSTerminalCount" text,
-    "ActiveTerminalCount" text,
+    "ActiveDigQRTerminalCount" integer,
+    "ActiveECommerceTerminalCount" integer,
+    "ActiveMiniPOSORPOSTerminalCount" integer,
+    "ActiveTerminalCount" integer,
     "Aggregator" integer NOT NULL DEFAULT 0,
-    "CategoryCodeID" text,
+    "CategoryCodeID" integer,
     "MerchantApp" integer NOT NULL DEFAULT 0,
     "MerchantFinancialAccount" text,
-    "MerchantId" text,
+    "MerchantId" numeric,
     "MobileSDK" integer NOT NULL DEFAULT 0,
     "Paylink" integer NOT NULL DEFAULT 0
 );
 ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "AcquirerId" text;
-ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "ActiveDigQRTerminalCount" text;
-ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "ActiveECommerceTerminalCount" text;
-ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "ActiveMiniPOSORPOSTerminalCount" text;
-ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "ActiveTerminalCount" text;
+ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "ActiveDigQRTerminalCount" integer;
+ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "ActiveECommerceTerminalCount" integer;
+ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "ActiveMiniPOSORPOSTerminalCount" integer;
+ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "ActiveTerminalCount" integer;
 ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "Aggregator" integer NOT NULL DEFAULT 0;
-ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "CategoryCodeID" text;
+ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "CategoryCodeID" integer;
 ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "MerchantApp" integer NOT NULL DEFAULT 0;
 ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "MerchantFinancialAccount" text;
-ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "MerchantId" text;
+ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "MerchantId" numeric;
 ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "MobileSDK" integer NOT NULL DEFAULT 0;
 ALTER TABLE "MerchantWithActiveTerminal" ADD COLUMN IF NOT EXISTS "Paylink" integer NOT NULL DEFAULT 0;
 
@@ -2339,7 +2445,9 @@ ALTER TABLE "MomoPaySubMerchantData" ADD COLUMN IF NOT EXISTS "TerminalId" text;
 ALTER TABLE "MomoPaySubMerchantData" ADD COLUMN IF NOT EXISTS "DeliveryAmount" numeric NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "NPSMerchantSettlementTransaction" (
+    "MerchantRefId" integer,
     "AcquiringInstitutionIdentificationCode" text,
+    "AcquiringInstitutionIdentificationCodePOS" text,
     "Amount" numeric,
     "AuthCode" text,
     "CaptureDate" text,
@@ -2349,11 +2457,15 @@ CREATE TABLE IF NOT EXISTS "NPSMerchantSettlementTransaction" (
     "EncryptedCardNo" text,
     "ExternalReceiptNo" text,
     "ExternalReceiptToken" text,
+    "ReceiptToken" text,
     "Token3D" text,
     "TransactionMethodId" text,
-    "TxnTypeId" integer NOT NULL DEFAULT 0
+    "TxnTypeId" integer NOT NULL DEFAULT 0,
+    "ID" bigint NOT NULL DEFAULT 0
 );
+ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer;
 ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "AcquiringInstitutionIdentificationCode" text;
+ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "AcquiringInstitutionIdentificationCodePOS" text;
 ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "Amount" numeric;
 ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "AuthCode" text;
 ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "CaptureDate" text;
@@ -2363,17 +2475,19 @@ ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "Date" t
 ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "EncryptedCardNo" text;
 ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "ExternalReceiptNo" text;
 ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "ExternalReceiptToken" text;
+ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "ReceiptToken" text;
 ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "Token3D" text;
 ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "TransactionMethodId" text;
 ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "TxnTypeId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "NPSMerchantSettlementTransaction" ADD COLUMN IF NOT EXISTS "ID" bigint NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "NPSSettlement" (
     "Id" bigserial PRIMARY KEY,
-    "BankId" bigint NOT NULL DEFAULT 0,
+    "BankId" bigint,
     "LastTransactionId" bigint NOT NULL DEFAULT 0,
     "SettlementDate" timestamp NOT NULL DEFAULT now()
 );
-ALTER TABLE "NPSSettlement" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "NPSSettlement" ADD COLUMN IF NOT EXISTS "BankId" bigint;
 ALTER TABLE "NPSSettlement" ADD COLUMN IF NOT EXISTS "LastTransactionId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "NPSSettlement" ADD COLUMN IF NOT EXISTS "SettlementDate" timestamp NOT NULL DEFAULT now();
 
@@ -2596,6 +2710,13 @@ ALTER TABLE "RefundTransactionDetails" ADD COLUMN IF NOT EXISTS "RefundReason" t
 ALTER TABLE "RefundTransactionDetails" ADD COLUMN IF NOT EXISTS "RefundSource" integer NOT NULL DEFAULT 0;
 ALTER TABLE "RefundTransactionDetails" ADD COLUMN IF NOT EXISTS "RefundUserCreatorId" integer;
 
+CREATE TABLE IF NOT EXISTS "SMSFees" (
+    "TotalCount" integer NOT NULL DEFAULT 0,
+    "TotalFee" numeric NOT NULL DEFAULT 0
+);
+ALTER TABLE "SMSFees" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "SMSFees" ADD COLUMN IF NOT EXISTS "TotalFee" numeric NOT NULL DEFAULT 0;
+
 CREATE TABLE IF NOT EXISTS "SearchCommunicationLog" (
     "BatchId" bigint,
     "ExternalRequest" text,
@@ -2691,6 +2812,20 @@ ALTER TABLE "Settlement" ADD COLUMN IF NOT EXISTS "SaleTotals" integer NOT NULL 
 ALTER TABLE "Settlement" ADD COLUMN IF NOT EXISTS "TerminalId" numeric NOT NULL DEFAULT 0;
 ALTER TABLE "Settlement" ADD COLUMN IF NOT EXISTS "TerminalNodeId" integer NOT NULL DEFAULT 0;
 
+CREATE TABLE IF NOT EXISTS "SettlementAudit" (
+    "Id" bigserial PRIMARY KEY,
+    "BankId" bigint,
+    "CreateDateTime" timestamp NOT NULL DEFAULT now(),
+    "MerchantRefId" bigint,
+    "SettlementDate" timestamp,
+    "SettlementFileType" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "SettlementAudit" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "SettlementAudit" ADD COLUMN IF NOT EXISTS "CreateDateTime" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "SettlementAudit" ADD COLUMN IF NOT EXISTS "MerchantRefId" bigint;
+ALTER TABLE "SettlementAudit" ADD COLUMN IF NOT EXISTS "SettlementDate" timestamp;
+ALTER TABLE "SettlementAudit" ADD COLUMN IF NOT EXISTS "SettlementFileType" integer NOT NULL DEFAULT 0;
+
 CREATE TABLE IF NOT EXISTS "SettlementTotals" (
     "RefundTotalAmount" bigint NOT NULL DEFAULT 0,
     "RefundTotalCount" integer NOT NULL DEFAULT 0,
@@ -2710,7 +2845,10 @@ CREATE TABLE IF NOT EXISTS "ShadowBalance" (
     "RunningDR" numeric NOT NULL DEFAULT 0,
     "RunningCRCount" integer NOT NULL DEFAULT 0,
     "RunningDRCount" integer NOT NULL DEFAULT 0,
-    "CurrentBalance" numeric
+    "CurrentBalance" numeric,
+    "AccType" integer NOT NULL DEFAULT 0,
+    "BalanceLimit" numeric,
+    "BookedBalance" numeric
 );
 ALTER TABLE "ShadowBalance" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "ShadowBalance" ADD COLUMN IF NOT EXISTS "BankId" bigint;
@@ -2719,6 +2857,9 @@ ALTER TABLE "ShadowBalance" ADD COLUMN IF NOT EXISTS "RunningDR" numeric NOT NUL
 ALTER TABLE "ShadowBalance" ADD COLUMN IF NOT EXISTS "RunningCRCount" integer NOT NULL DEFAULT 0;
 ALTER TABLE "ShadowBalance" ADD COLUMN IF NOT EXISTS "RunningDRCount" integer NOT NULL DEFAULT 0;
 ALTER TABLE "ShadowBalance" ADD COLUMN IF NOT EXISTS "CurrentBalance" numeric;
+ALTER TABLE "ShadowBalance" ADD COLUMN IF NOT EXISTS "AccType" integer NOT NULL DEFAULT 0;
+ALTER TABLE "ShadowBalance" ADD COLUMN IF NOT EXISTS "BalanceLimit" numeric;
+ALTER TABLE "ShadowBalance" ADD COLUMN IF NOT EXISTS "BookedBalance" numeric;
 
 CREATE TABLE IF NOT EXISTS "ShadowBalanceAudit" (
     "Id" bigserial PRIMARY KEY,
@@ -3304,12 +3445,46 @@ ALTER TABLE "TransactionLimit" ADD COLUMN IF NOT EXISTS "DailyLimitAmount" numer
 ALTER TABLE "TransactionLimit" ADD COLUMN IF NOT EXISTS "MaxTxnCountDay" integer;
 ALTER TABLE "TransactionLimit" ADD COLUMN IF NOT EXISTS "MonthlyLimitAmount" numeric;
 
+CREATE TABLE IF NOT EXISTS "TransactionMDR" (
+    "Id" bigserial PRIMARY KEY,
+    "AcqFees" numeric,
+    "AmountFrom" numeric,
+    "AmountTo" numeric,
+    "BinFrom" text,
+    "BinTo" text,
+    "CalculatedValue" numeric,
+    "DateFrom" timestamp,
+    "DateTo" timestamp,
+    "MaxMDRLimits" numeric,
+    "MDRCalculationMethod" text,
+    "MDRFlat" numeric,
+    "MDRValue" numeric,
+    "MinMDRLimits" numeric,
+    "TahweelScheme" integer,
+    "TransactionId" bigint NOT NULL DEFAULT 0
+);
+ALTER TABLE "TransactionMDR" ADD COLUMN IF NOT EXISTS "AcqFees" numeric;
+ALTER TABLE "TransactionMDR" ADD COLUMN IF NOT EXISTS "AmountFrom" numeric;
+ALTER TABLE "TransactionMDR" ADD COLUMN IF NOT EXISTS "AmountTo" numeric;
+ALTER TABLE "TransactionMDR" ADD COLUMN IF NOT EXISTS "BinFrom" text;
+ALTER TABLE "TransactionMDR" ADD COLUMN IF NOT EXISTS "BinTo" text;
+ALTER TABLE "TransactionMDR" ADD COLUMN IF NOT EXISTS "CalculatedValue" numeric;
+ALTER TABLE "TransactionMDR" ADD COLUMN IF NOT EXISTS "DateFrom" timestamp;
+ALTER TABLE "TransactionMDR" ADD COLUMN IF NOT EXISTS "DateTo" timestamp;
+ALTER TABLE "TransactionMDR" ADD COLUMN IF NOT EXISTS "MaxMDRLimits" numeric;
+ALTER TABLE "TransactionMDR" ADD COLUMN IF NOT EXISTS "MDRCalculationMethod" text;
+ALTER TABLE "TransactionMDR" ADD COLUMN IF NOT EXISTS "MDRFlat" numeric;
+ALTER TABLE "TransactionMDR" ADD COLUMN IF NOT EXISTS "MDRValue" numeric;
+ALTER TABLE "TransactionMDR" ADD COLUMN IF NOT EXISTS "MinMDRLimits" numeric;
+ALTER TABLE "TransactionMDR" ADD COLUMN IF NOT EXISTS "TahweelScheme" integer;
+ALTER TABLE "TransactionMDR" ADD COLUMN IF NOT EXISTS "TransactionId" bigint NOT NULL DEFAULT 0;
+
 CREATE TABLE IF NOT EXISTS "TransactionMDRInformation" (
     "Id" bigserial PRIMARY KEY,
     "AggregatorId" integer,
     "TxnId" bigint NOT NULL DEFAULT 0,
     "MDRCalculateValue" numeric,
-    "MDRValue" text,
+    "MDRValue" numeric,
     "MerchantMDRExpTemplateId" bigint,
     "AcqFees" numeric,
     "AmountFrom" numeric,
@@ -3319,7 +3494,7 @@ CREATE TABLE IF NOT EXISTS "TransactionMDRInformation" (
     "DateFrom" timestamp,
     "DateTo" timestamp,
     "MaxMDRLimits" numeric,
-    "MDRCalculationMethod" integer,
+    "MDRCalculationMethod" text,
     "MDRFlat" numeric,
     "MinMDRLimits" numeric,
     "TahweelScheme" integer
@@ -3327,7 +3502,7 @@ CREATE TABLE IF NOT EXISTS "TransactionMDRInformation" (
 ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "AggregatorId" integer;
 ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "TxnId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MDRCalculateValue" numeric;
-ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MDRValue" text;
+ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MDRValue" numeric;
 ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MerchantMDRExpTemplateId" bigint;
 ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "AcqFees" numeric;
 ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "AmountFrom" numeric;
@@ -3337,7 +3512,7 @@ ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "BinTo" text;
 ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "DateFrom" timestamp;
 ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "DateTo" timestamp;
 ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MaxMDRLimits" numeric;
-ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MDRCalculationMethod" integer;
+ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MDRCalculationMethod" text;
 ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MDRFlat" numeric;
 ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MinMDRLimits" numeric;
 ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "TahweelScheme" integer;
@@ -3347,6 +3522,27 @@ CREATE TABLE IF NOT EXISTS "TransactionMethod" (
     "Describtion" text
 );
 ALTER TABLE "TransactionMethod" ADD COLUMN IF NOT EXISTS "Describtion" text;
+
+CREATE TABLE IF NOT EXISTS "TransactionMissingAtAMS" (
+    "TransactionID" bigint NOT NULL DEFAULT 0,
+    "TransactionTypeId" integer NOT NULL DEFAULT 0,
+    "MerchantRefID" integer NOT NULL DEFAULT 0,
+    "AggregatorId" integer,
+    "BankId" bigint,
+    "TipAmount" numeric,
+    "FeeAmount" numeric,
+    "AmountTrxn" numeric NOT NULL DEFAULT 0,
+    "CreateDate" timestamp
+);
+ALTER TABLE "TransactionMissingAtAMS" ADD COLUMN IF NOT EXISTS "TransactionID" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "TransactionMissingAtAMS" ADD COLUMN IF NOT EXISTS "TransactionTypeId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "TransactionMissingAtAMS" ADD COLUMN IF NOT EXISTS "MerchantRefID" integer NOT NULL DEFAULT 0;
+ALTER TABLE "TransactionMissingAtAMS" ADD COLUMN IF NOT EXISTS "AggregatorId" integer;
+ALTER TABLE "TransactionMissingAtAMS" ADD COLUMN IF NOT EXISTS "BankId" bigint;
+ALTER TABLE "TransactionMissingAtAMS" ADD COLUMN IF NOT EXISTS "TipAmount" numeric;
+ALTER TABLE "TransactionMissingAtAMS" ADD COLUMN IF NOT EXISTS "FeeAmount" numeric;
+ALTER TABLE "TransactionMissingAtAMS" ADD COLUMN IF NOT EXISTS "AmountTrxn" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "TransactionMissingAtAMS" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp;
 
 CREATE TABLE IF NOT EXISTS "TransactionReceipt" (
     "AggregatorId" text,
@@ -3455,7 +3651,7 @@ CREATE TABLE IF NOT EXISTS "TransactionTypes" (
     "ProcessingCode" text,
     "TransactionChannel" integer NOT NULL DEFAULT 0,
     "DisplayForReport" boolean NOT NULL DEFAULT false,
-    "IsOffline" boolean NOT NULL DEFAULT false
+    "IsOffline" boolean
 );
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "IsRefund" boolean NOT NULL DEFAULT false;
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "TransactionTypeId" integer NOT NULL DEFAULT 0;
@@ -3465,7 +3661,7 @@ ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "MessageTypeID" text;
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "ProcessingCode" text;
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "TransactionChannel" integer NOT NULL DEFAULT 0;
 ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "DisplayForReport" boolean NOT NULL DEFAULT false;
-ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "IsOffline" boolean NOT NULL DEFAULT false;
+ALTER TABLE "TransactionTypes" ADD COLUMN IF NOT EXISTS "IsOffline" boolean;
 
 CREATE TABLE IF NOT EXISTS "TransactionWithToken" (
     "Amount" numeric,
@@ -3501,6 +3697,21 @@ CREATE TABLE IF NOT EXISTS "TransactionsToken" (
 ALTER TABLE "TransactionsToken" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
 ALTER TABLE "TransactionsToken" ADD COLUMN IF NOT EXISTS "OriginalTrxnId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "TransactionsToken" ADD COLUMN IF NOT EXISTS "Token" text;
+
+CREATE TABLE IF NOT EXISTS "TransctionTotalAmount" (
+    "CurrencyDescribtion" text,
+    "MessageTypeID" integer NOT NULL DEFAULT 0,
+    "TotalAmount" numeric,
+    "TotalFee" numeric NOT NULL DEFAULT 0,
+    "TransactionCount" integer NOT NULL DEFAULT 0,
+    "TransactionTypeID" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "TransctionTotalAmount" ADD COLUMN IF NOT EXISTS "CurrencyDescribtion" text;
+ALTER TABLE "TransctionTotalAmount" ADD COLUMN IF NOT EXISTS "MessageTypeID" integer NOT NULL DEFAULT 0;
+ALTER TABLE "TransctionTotalAmount" ADD COLUMN IF NOT EXISTS "TotalAmount" numeric;
+ALTER TABLE "TransctionTotalAmount" ADD COLUMN IF NOT EXISTS "TotalFee" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "TransctionTotalAmount" ADD COLUMN IF NOT EXISTS "TransactionCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "TransctionTotalAmount" ADD COLUMN IF NOT EXISTS "TransactionTypeID" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "UPGAccountData" (
     "Id" bigserial PRIMARY KEY,
@@ -3866,28 +4077,6 @@ ALTER TABLE "BankCommunicator" ADD COLUMN IF NOT EXISTS "IsActive" boolean NOT N
 ALTER TABLE "BankCommunicator" ADD COLUMN IF NOT EXISTS "HostsOrderEcommerce" text;
 ALTER TABLE "BankCommunicator" ADD COLUMN IF NOT EXISTS "HostsOrderPOS" text;
 ALTER TABLE "BankCommunicator" ADD COLUMN IF NOT EXISTS "Name" text;
-
-CREATE TABLE IF NOT EXISTS "Fees" (
-    "Id" serial PRIMARY KEY,
-    "BankId" bigint,
-    "TypeId" integer,
-    "IsSystem" boolean NOT NULL DEFAULT false,
-    "Name" text,
-    "FlatFee" numeric,
-    "Percentage" numeric,
-    "PercentMin" numeric,
-    "PercentMax" numeric,
-    "TypeValue" integer NOT NULL DEFAULT 0
-);
-ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "BankId" bigint;
-ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "TypeId" integer;
-ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "IsSystem" boolean NOT NULL DEFAULT false;
-ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "Name" text;
-ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "FlatFee" numeric;
-ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "Percentage" numeric;
-ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "PercentMin" numeric;
-ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "PercentMax" numeric;
-ALTER TABLE "Fees" ADD COLUMN IF NOT EXISTS "TypeValue" integer NOT NULL DEFAULT 0;
 
 -- Seed rows that the jobs need to start: the configuration parameters the framework reads, and lookups.
 INSERT INTO "ConfParameter" ("ParamName", "ParamValue")

@@ -160,14 +160,16 @@ namespace SOLRANEX.DBHelper
             return DataAccess.Query<ShadowBalance>("UPDATE \"ShadowBalance\" s SET \"CurrentBalance\" = (SELECT COALESCE(SUM(a.\"NetAmount\"), 0) FROM \"AMSTransactions\" a WHERE a.\"MerchantRefID\" = s.\"MerchantRefId\" AND NOT a.\"IsSettled\" AND NOT a.\"IsSuspect\") " +
                 "WHERE s.\"MerchantRefId\" IN (SELECT a.\"MerchantRefID\" FROM \"ApprovalBatchDetail\" d JOIN \"AMSTransactions\" a ON a.\"AMSTransactionId\" = d.\"AMSTransactionId\" WHERE d.\"BatchId\" = @batchId) RETURNING s.*", new { batchId });
         }
-        public static decimal? GetShadowBalance(object p0)
+        public static ShadowBalance GetShadowBalance(long merchantRefId)
         {
-            throw new NotImplementedException(); // GAP
+            return DataAccess.QueryFirst<ShadowBalance>("SELECT * FROM \"ShadowBalance\" WHERE \"MerchantRefId\" = @merchantRefId ORDER BY \"Id\" DESC LIMIT 1", new { merchantRefId });
         }
 
-        public static void MigrateShadowBalance(object merchantRefId, object accType, object balanceLimit, object merchAmsBalance, object bookedBalance)
+        public static void MigrateShadowBalance(int merchantRefId, int accType, decimal? balanceLimit, decimal? amsBalance, decimal? bookedBalance)
         {
-            throw new NotImplementedException(); // GAP
+            // the shadow balance set to the AMS balance that the audit found right
+            DataAccess.Execute("UPDATE \"ShadowBalance\" SET \"CurrentBalance\" = @amsBalance, \"AccType\" = @accType, \"BalanceLimit\" = @balanceLimit, \"BookedBalance\" = @bookedBalance " +
+                "WHERE \"MerchantRefId\" = @merchantRefId", new { merchantRefId, accType, balanceLimit, amsBalance, bookedBalance });
         }
 
     }

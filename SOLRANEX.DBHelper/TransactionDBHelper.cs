@@ -1,3 +1,4 @@
+using SOLRANEX.Utilities;
 using Common.Message.TransactionMessages;
 using System;
 using System.Collections.Generic;
@@ -21,7 +22,7 @@ namespace SOLRANEX.DBHelper
             return DataAccess.QueryFirst<decimal>("SELECT COALESCE(SUM(\"Amount\"), 0) FROM \"Transaction\" WHERE \"OriginalTxnId\" = @originalTxnId AND \"IsRefund\"", new { originalTxnId });
         }
 
-        public static TransactionMDRInformation GetTransactionMDRInformation(long txnId, int? aggregatorId)
+        public static TransactionMDRInformation GetTransactionMDRInformation(long txnId, long? aggregatorId = null)
         {
             return DataAccess.QueryFirst<TransactionMDRInformation>(
                 "SELECT * FROM \"TransactionMDRInformation\" WHERE \"TxnId\" = @txnId AND (\"AggregatorId\" = @aggregatorId OR (@aggregatorId IS NULL AND \"AggregatorId\" IS NULL))",
@@ -251,29 +252,48 @@ namespace SOLRANEX.DBHelper
         {
             return SearchTransactions(requestParameter);
         }
-        public static List<MerchantSettlementTransaction> GetMerchantSettlementTransactions(object bankId, object merchantRefId, object byDate, DateTime p3)
+        public static List<MerchantSettlementTransaction> GetMerchantSettlementTransactions(long? bankId, int? merchantRefId, DateTime? dateFrom, DateTime dateTo)
         {
-            throw new NotImplementedException(); // GAP
+            // the approved transactions of the bank's merchants (or the merchant asked) in the period
+            return DataAccess.Query<MerchantSettlementTransaction>("SELECT t.*, m.\"CategoryCodeId\" AS \"CategoryCodeID\", m.\"IsSVAAccount\", m.\"MerchantName\", t.\"MerchantRefId\" AS \"OriginalMerchantRefId\", t.\"AggregatorId\" IS NOT NULL AS \"IsSettledByAggregator\", " +
+                "COALESCE(tt.\"DTFTxnActionCode\", 0) AS \"DTFTxnActionCode\", tm.\"Name\" AS \"TerminalName\", c.\"Describtion\" AS \"Currency\", COALESCE(a.\"AMSTransactionId\", 0) AS \"AMSTransactionId\", " +
+                "i.\"MDRCalculateValue\" AS \"MDRCalculatedValue\", i.\"MDRValue\" AS \"MDRCalculatedRate\", COALESCE(t.\"MerchantBranchId\", 0)::int AS \"MerchantBranchId\" " +
+                "FROM \"Transaction\" t JOIN \"Merchant\" m ON m.\"MerchantRefId\" = t.\"MerchantRefId\" LEFT JOIN \"TransactionTypes\" tt ON tt.\"TransactionTypeId\" = t.\"TxnTypeId\" " +
+                "LEFT JOIN \"Terminal\" tm ON tm.\"NodeId\" = t.\"TerminalNodeId\" LEFT JOIN \"Currency\" c ON c.\"Id\" = t.\"CurrencyId\" LEFT JOIN \"AMSTransactions\" a ON a.\"TxnId\" = t.\"ID\" " +
+                "LEFT JOIN \"TransactionMDRInformation\" i ON i.\"TxnId\" = t.\"ID\" AND i.\"AggregatorId\" IS NULL " +
+                "WHERE t.\"ResponseCode\" = 0 AND m.\"BankId\" = @bankId::bigint AND (@merchantRefId::int IS NULL OR t.\"MerchantRefId\" = @merchantRefId::int) " +
+                "AND t.\"Date\" >= @dateFrom::timestamp AND t.\"Date\" <= @dateTo::timestamp ORDER BY t.\"ID\"", new { bankId, merchantRefId, dateFrom, dateTo });
         }
 
-        public static List<MerchantSettlementTransactionSVA> GetMerchantSettlementTransactionsSVA(object bankId, DateTime? settlementDate)
+        public static List<MerchantSettlementTransactionSVA> GetMerchantSettlementTransactionsSVA(long? bankId, DateTime? settlementDate)
         {
-            throw new NotImplementedException(); // GAP
+            // the SVA merchants' AMS transactions of the day with their transactions
+            return DataAccess.Query<MerchantSettlementTransactionSVA>("SELECT t.*, a.\"AMSTransactionId\", a.\"NetAmount\", a.\"IsSettled\", a.\"TransactionTypeId\" AS \"TxnTypeId\", a.\"MerchantRefID\" AS \"MerchantRefId\", " +
+                "t.\"MerchantRefId\" AS \"OriginalMerchantRefId\", a.\"CreateDateTime\" AS \"Date\", a.\"Amount\" AS \"TotalTransactionAmount\", COALESCE(t.\"ID\", 0) AS \"ID\" " +
+                "FROM \"AMSTransactions\" a JOIN \"Merchant\" m ON m.\"MerchantRefId\" = a.\"MerchantRefID\" LEFT JOIN \"Transaction\" t ON t.\"ID\" = a.\"TxnId\" " +
+                "WHERE m.\"BankId\" = @bankId::bigint AND m.\"IsSVAAccount\" AND a.\"CreateDateTime\"::date = @settlementDate::date ORDER BY a.\"AMSTransactionId\"", new { bankId, settlementDate });
         }
 
-        public static string GetNPSMerchantSettlementTransactions(object bankId, object merchantRefId, object dateFrom, object dateTo)
+        public static List<NPSMerchantSettlementTransaction> GetNPSMerchantSettlementTransactions(long? bankId, int? merchantRefId, DateTime? dateFrom, DateTime? dateTo)
         {
-            throw new NotImplementedException(); // GAP
+            // the approved card transactions of the period for the NPS clearing file
+            return DataAccess.Query<NPSMerchantSettlementTransaction>("SELECT t.*, m.\"CategoryCodeId\"::text AS \"CategoryCodeID\", m.\"MerchantName\", t.\"TransactionMethodId\"::text AS \"TransactionMethodId\" " +
+                "FROM \"Transaction\" t JOIN \"Merchant\" m ON m.\"MerchantRefId\" = t.\"MerchantRefId\" WHERE t.\"ResponseCode\" = 0 AND m.\"BankId\" = @bankId::bigint " +
+                "AND (@merchantRefId::int IS NULL OR t.\"MerchantRefId\" = @merchantRefId::int) AND (@dateFrom::timestamp IS NULL OR t.\"Date\" >= @dateFrom::timestamp) " +
+                "AND (@dateTo::timestamp IS NULL OR t.\"Date\" <= @dateTo::timestamp) AND COALESCE(t.\"CardNo\", '') <> '' ORDER BY t.\"ID\"", new { bankId, merchantRefId, dateFrom, dateTo });
         }
 
-        public static string GetTransactionMissingAtAMS(object bankId, object value, DateTime p2)
+        public static List<TransactionMissingAtAMS> GetTransactionMissingAtAMS(long? bankId, DateTime dateFrom, DateTime dateTo)
         {
-            throw new NotImplementedException(); // GAP
+            return DataAccess.Query<TransactionMissingAtAMS>("SELECT t.\"ID\" AS \"TransactionID\", t.\"TxnTypeId\" AS \"TransactionTypeId\", t.\"MerchantRefId\" AS \"MerchantRefID\", t.\"AggregatorId\", m.\"BankId\", " +
+                "t.\"TipAmount\", t.\"FeeAmount\", COALESCE(t.\"Amount\", 0) AS \"AmountTrxn\", t.\"Date\" AS \"CreateDate\" FROM \"Transaction\" t JOIN \"Merchant\" m ON m.\"MerchantRefId\" = t.\"MerchantRefId\" " +
+                "WHERE t.\"ResponseCode\" = 0 AND m.\"BankId\" = @bankId::bigint AND t.\"Date\" >= @dateFrom AND t.\"Date\" <= @dateTo " +
+                "AND NOT EXISTS (SELECT 1 FROM \"AMSTransactions\" a WHERE a.\"TxnId\" = t.\"ID\") ORDER BY t.\"ID\"", new { bankId, dateFrom, dateTo });
         }
 
-        public static void UpdateTransactionType(object iD, object topUpSettlementAdjusment, int p2)
+        public static void UpdateTransactionType(long id, TransactionTypeLookup transactionType, int responseCode)
         {
-            throw new NotImplementedException(); // GAP
+            DataAccess.Execute("UPDATE \"Transaction\" SET \"TxnTypeId\" = @type, \"ResponseCode\" = @responseCode WHERE \"ID\" = @id", new { id, type = (int)transactionType, responseCode });
         }
 
     }

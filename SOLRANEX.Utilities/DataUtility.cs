@@ -37,12 +37,18 @@ namespace SOLRANEX.Utilities
         }
 
         /// <summary>
-        /// Writes a ZIP archive at the path holding each named text file (UTF-8); the archive is not password protected
+        /// Writes a ZIP archive at the path holding each named text file (UTF-8) and each named PDF (none when null)
         /// </summary>
-        public static void SaveFile(string fullPath, Dictionary<string, string> files, string password)
+        public static void SaveFile(string fullPath, Dictionary<string, string> files, IDictionary<string, byte[]> binaryFiles)
         {
-            SaveFile(fullPath, null, files.ToDictionary(f => f.Key, f => Encoding.UTF8.GetBytes(f.Value)));
+            var entries = files.ToDictionary(f => f.Key, f => Encoding.UTF8.GetBytes(f.Value));
+            foreach (var file in binaryFiles ?? new Dictionary<string, byte[]>())
+            {
+                entries[file.Key] = file.Value;
+            }
+            SaveFile(fullPath, (string)null, entries);
         }
+
 
         /// <summary>
         /// The bytes compressed with gzip

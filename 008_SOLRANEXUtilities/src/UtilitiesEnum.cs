@@ -13,6 +13,7 @@ namespace SOLRANEX.Utilities
         SVAReport = 3,
         BillingTransaction = 4,
         BillingSubscription = 5,
+        DTFDomestic = 6,
         ALLTypes = 100,
     } //end enum settlement type
 
@@ -111,7 +112,15 @@ namespace SOLRANEX.Utilities
         Payment_Link = 1013,
         Payment_Link_Refund = 1014,
         DebitDirect = DisputeDebit,
-        CreditDirect = DisputeCredit
+        CreditDirect = DisputeCredit,
+        CashIn = ATMCashIn,
+        Desposit = DepositSend,
+        Withdrawal = ManualWithdrawal,
+        TopUpSettlement = 1015,
+        TopUpSettlementAdjusment = 1016,
+        MerchantGenerated_TopUpSettlement = 1017,
+        NonFinancial = 1018,
+        FinancialRequest = 1019
     } //end enum transaction type lookup
 
     /// <summary>

@@ -7,7 +7,7 @@ namespace Common.Message.TransactionMessages
     public class FetchBillingReportReq : TransformRequestBase
     {
         public long BankId { get; set; }
-        public string ByDate { get; set; }
+        public DateTime ByDate { get; set; }
         public int FeesType { get; set; }
         public bool IsSettlementReport { get; set; }
         public bool IsWindowsServices { get; set; }

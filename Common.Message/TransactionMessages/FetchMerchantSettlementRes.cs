@@ -12,8 +12,21 @@ namespace Common.Message.TransactionMessages
         public string DTFSummaryFileName { get; set; }
         public string FileName { get; set; }
         public string GenerateFilePath { get; set; }
-        public string SettlementDate { get; set; }
-        public object SVAReportData { get; set; }
+        public DateTime? SettlementDate { get; set; }
+        public FetchMerchantSettlementRes.SVAReport SVAReportData { get; set; }
         public string TransactionLogs { get; set; }
+
+        /// <summary>
+        /// The SVA reports of the day: the extract, the details and the node report with their file names
+        /// </summary>
+        public class SVAReport
+        {
+            public string SVATransactionLogs { get; set; }
+            public string SVATransactionFileName { get; set; }
+            public string SVADetailsTransactionLogs { get; set; }
+            public string SVADetailsFileName { get; set; }
+            public string SVANodeTransactionLogs { get; set; }
+            public string SVANodeFileName { get; set; }
+        }
     }
 }

@@ -654,8 +654,7 @@ namespace SOLRANEX.TransactionManagement
             this.FillFooter(transactionList);
 
             const bool unicode = true;
-            const PdfFontEmbedding embedding = PdfFontEmbedding.Always;
-            PdfDocumentRenderer pdfRenderer = new PdfDocumentRenderer(unicode, embedding);
+            PdfDocumentRenderer pdfRenderer = new PdfDocumentRenderer(unicode);
 
             pdfRenderer.Document = this.doc;
             pdfRenderer.RenderDocument();

@@ -8,12 +8,12 @@ namespace Common.Message.TransactionMessages.TransactionModels
         public string CurrencyDescribtion { get; set; }
         public decimal? FlatFee { get; set; }
         public int MessageTypeID { get; set; }
-        public string Percentage { get; set; }
-        public string PercentMax { get; set; }
-        public string PercentMin { get; set; }
+        public decimal? Percentage { get; set; }
+        public decimal? PercentMax { get; set; }
+        public decimal? PercentMin { get; set; }
         public decimal? TotalAmount { get; set; }
-        public int TotalFee { get; set; }
-        public string TransactionCount { get; set; }
+        public decimal TotalFee { get; set; }
+        public int TransactionCount { get; set; }
         public int TransactionTypeID { get; set; }
         public string TransactionTypeName { get; set; }
     }

@@ -1,0 +1,8 @@
+namespace Common.Constants
+{
+    public enum BankFeesTypes
+    {
+        PGFees,
+        SubscriptionFees,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Common.Constants
+{
+    public enum FileType
+    {
+        DTF,
+        NS,
+        SVA,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Common.Constants
+{
+    public enum SOLRANEXTranslationTypeChannel
+    {
+        Mobile,
+        POS,
+        Reader,
+    }
+}

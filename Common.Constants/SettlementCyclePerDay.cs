@@ -1,0 +1,7 @@
+namespace Common.Constants
+{
+    public enum SettlementCyclePerDay
+    {
+        One,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Common.Constants
+{
+    public enum SettlementDetailLevel
+    {
+        Transaction,
+    }
+}

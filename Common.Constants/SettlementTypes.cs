@@ -1,0 +1,8 @@
+namespace Common.Constants
+{
+    public enum SettlementTypes
+    {
+        SubscriptionFees,
+        TransactionFees,
+    }
+}
