@@ -19,7 +19,6 @@ namespace Common.DbPropertyLayer
         public string TransactionResponseCode { get; set; }
         public decimal? ConvFees { get; set; }
         public decimal? TrxnNetAmount { get; set; }
-        public string InvoiceReference1 { get; set; }
         public string BillerNumber { get; set; }
         public string MerchantReference { get; set; }
         public string AdditionalDataField { get; set; }

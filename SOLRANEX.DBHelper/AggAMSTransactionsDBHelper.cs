@@ -29,7 +29,7 @@ namespace SOLRANEX.DBHelper
                 "SUM(CASE WHEN a.\"IsWithdrawal\" THEN 0 ELSE a.\"NetAmount\" END) AS \"RemainingAmount\", SUM(CASE WHEN a.\"IsWithdrawal\" THEN 0 ELSE a.\"NetAmount\" END) AS \"WithdrawalAmount\", " +
                 "(COUNT(*) OVER ())::int AS \"TotalTransactionCount\", SUM(SUM(a.\"Amount\")) OVER () AS \"TotalTransactionAmount\", SUM(SUM(a.\"NetAmount\")) OVER () AS \"TotalTransactionNetAmount\" " +
                 "FROM \"AggAMSTransaction\" a JOIN \"Merchant\" m ON m.\"MerchantRefId\" = a.\"MerchantRefID\" " +
-                "WHERE (@BankId IS NULL OR m.\"BankId\" = @BankId) AND (@MerchantRefID = 0 OR m.\"MerchantParentId\" = @MerchantRefID OR a.\"MerchantRefID\" = @MerchantRefID) " +
+                "WHERE (@BankId::bigint IS NULL OR m.\"BankId\" = @BankId::bigint) AND (@MerchantRefID = 0 OR m.\"MerchantParentId\" = @MerchantRefID OR a.\"MerchantRefID\" = @MerchantRefID) " +
                 "GROUP BY a.\"MerchantRefID\" ORDER BY a.\"MerchantRefID\"", new { requestParameter.BankId, requestParameter.MerchantRefID });
         }
 

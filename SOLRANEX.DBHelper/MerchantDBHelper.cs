@@ -206,7 +206,7 @@ namespace SOLRANEX.DBHelper
         }
         public static List<Merchant> GetAllMerchantsByBankID(long? bankId, bool isDeleted)
         {
-            return DataAccess.Query<Merchant>("SELECT * FROM \"Merchant\" WHERE (@bankId IS NULL OR \"BankId\" = @bankId) AND \"IsDeleted\" = @isDeleted ORDER BY \"MerchantRefId\"", new { bankId, isDeleted });
+            return DataAccess.Query<Merchant>("SELECT * FROM \"Merchant\" WHERE (@bankId::bigint IS NULL OR \"BankId\" = @bankId::bigint) AND \"IsDeleted\" = @isDeleted ORDER BY \"MerchantRefId\"", new { bankId, isDeleted });
         }
         public static List<MerchantDataDTF> GetMerchantByIDs(DataTable merchantTable, bool isActiveOnly)
         {

@@ -8,8 +8,8 @@ namespace SOLRANEX.DBHelper
     {
         public static List<MomoPayRefundTxnDetails> GetAllMomoPayRefundTxnsDetails(GetAllMomoPayRefundTxnsDetailsModel model)
         {
-            return DataAccess.Query<MomoPayRefundTxnDetails>("SELECT * FROM \"MomoPayRefundTxnDetails\" WHERE (@MasterTransactionId IS NULL OR \"MasterTransactionId\" = @MasterTransactionId) " +
-                "AND (@TransactionId IS NULL OR \"TransactionId\" = @TransactionId) ORDER BY \"Id\" DESC OFFSET @DisplayStart LIMIT CASE WHEN @DisplayLength > 0 THEN @DisplayLength END", model);
+            return DataAccess.Query<MomoPayRefundTxnDetails>("SELECT * FROM \"MomoPayRefundTxnDetails\" WHERE (@MasterTransactionId::bigint IS NULL OR \"MasterTransactionId\" = @MasterTransactionId::bigint) " +
+                "AND (@TransactionId::bigint IS NULL OR \"TransactionId\" = @TransactionId::bigint) ORDER BY \"Id\" DESC OFFSET @DisplayStart LIMIT CASE WHEN @DisplayLength > 0 THEN @DisplayLength END", model);
         }
 
     }

@@ -26,8 +26,8 @@ namespace SOLRANEX.DBHelper
         }
         public static List<SearchSettlementResult> SearchSettlement(SearchSettlementReq requestParameter)
         {
-            return DataAccess.Query<SearchSettlementResult>("SELECT *, COUNT(*) OVER () AS \"TotalCount\" FROM \"Settlement\" WHERE (@MerchantRefId IS NULL OR \"MerchantRefId\" = @MerchantRefId) " +
-                "AND (@TerminalId IS NULL OR \"TerminalNodeId\" = @TerminalId) ORDER BY \"Date\" DESC", new { requestParameter.MerchantRefId, requestParameter.TerminalId });
+            return DataAccess.Query<SearchSettlementResult>("SELECT *, COUNT(*) OVER () AS \"TotalCount\" FROM \"Settlement\" WHERE (@MerchantRefId::int IS NULL OR \"MerchantRefId\" = @MerchantRefId::int) " +
+                "AND (@TerminalId::int IS NULL OR \"TerminalNodeId\" = @TerminalId::int) ORDER BY \"Date\" DESC", new { requestParameter.MerchantRefId, requestParameter.TerminalId });
         }
 
     }

@@ -25,7 +25,7 @@ namespace SOLRANEX.DBHelper
         public static TransactionMDRInformation GetTransactionMDRInformation(long txnId, long? aggregatorId = null)
         {
             return DataAccess.QueryFirst<TransactionMDRInformation>(
-                "SELECT * FROM \"TransactionMDRInformation\" WHERE \"TxnId\" = @txnId AND (\"AggregatorId\" = @aggregatorId OR (@aggregatorId IS NULL AND \"AggregatorId\" IS NULL))",
+                "SELECT * FROM \"TransactionMDRInformation\" WHERE \"TxnId\" = @txnId AND (\"AggregatorId\" = @aggregatorId::bigint OR (@aggregatorId::bigint IS NULL AND \"AggregatorId\" IS NULL))",
                 new { txnId, aggregatorId });
         }
 
@@ -190,7 +190,7 @@ namespace SOLRANEX.DBHelper
         public static List<Transaction> GeoSearchTransaction(GeoSearchTransactionReq requestParameter)
         {
             return DataAccess.Query<Transaction>("SELECT t.* FROM \"Transaction\" t JOIN \"Merchant\" m ON m.\"MerchantRefId\" = t.\"MerchantRefId\" " +
-                "WHERE (@BankId IS NULL OR m.\"BankId\" = @BankId) AND t.\"Lat\" <> 0 AND t.\"Lng\" <> 0 ORDER BY t.\"ID\" DESC", new { requestParameter.BankId });
+                "WHERE (@BankId::bigint IS NULL OR m.\"BankId\" = @BankId::bigint) AND t.\"Lat\" <> 0 AND t.\"Lng\" <> 0 ORDER BY t.\"ID\" DESC", new { requestParameter.BankId });
         }
 
         public static List<TransactionsDataGrouped> GetAllTransactionsData()
@@ -206,9 +206,12 @@ namespace SOLRANEX.DBHelper
             return DataAccess.QueryFirst<int>("SELECT COUNT(*)::int FROM \"Transaction\" WHERE \"OriginalTxnId\" = @iD AND \"ResponseCode\" = 0", new { iD });
         }
 
+        /// <summary>
+        /// The transaction as the transaction screen shows it (the stored row itself: a subclass would not serialize as the declared type)
+        /// </summary>
         public static Transaction GetFetchTransaction(long transactionId)
         {
-            return GetTransaction(transactionId);
+            return DataAccess.QueryFirst<Transaction>("SELECT * FROM \"Transaction\" WHERE \"ID\" = @transactionId", new { transactionId });
         }
 
         public static List<TransactionsDataGrouped> GetTransactionDataByBankId(long? bankId, DateTime fromDate)
@@ -240,12 +243,12 @@ namespace SOLRANEX.DBHelper
                 "FROM \"Transaction\" t LEFT JOIN \"Merchant\" m ON m.\"MerchantRefId\" = t.\"MerchantRefId\" LEFT JOIN \"MerchantBranch\" b ON b.\"Id\" = t.\"MerchantBranchId\" " +
                 "LEFT JOIN \"TransactionTypes\" tt ON tt.\"TransactionTypeId\" = t.\"TxnTypeId\" LEFT JOIN \"Terminal\" tm ON tm.\"NodeId\" = t.\"TerminalNodeId\" " +
                 "LEFT JOIN \"TransactionResponse\" r ON r.\"Code\" = t.\"ResponseCode\" " +
-                "WHERE (@BankId IS NULL OR m.\"BankId\" = @BankId) AND (@MerchantRefID = 0 OR t.\"MerchantRefId\" = @MerchantRefID) AND (@MerchantBranchId = 0 OR t.\"MerchantBranchId\" = @MerchantBranchId) " +
+                "WHERE (@BankId::bigint IS NULL OR m.\"BankId\" = @BankId::bigint) AND (@MerchantRefID = 0 OR t.\"MerchantRefId\" = @MerchantRefID) AND (@MerchantBranchId = 0 OR t.\"MerchantBranchId\" = @MerchantBranchId) " +
                 "AND (@TerminalID = 0 OR t.\"TerminalNodeId\" = @TerminalID) AND (@TransactionTypeId = 0 OR t.\"TxnTypeId\" = @TransactionTypeId) AND (@HostRefID = 0 OR t.\"HostRefId\" = @HostRefID) " +
-                "AND (@BatchNumber = 0 OR t.\"BatchNo\" = @BatchNumber) AND (@startDate IS NULL OR t.\"Date\" >= @startDate) AND (@endDate IS NULL OR t.\"Date\" <= @endDate) " +
-                "AND (@minAmount IS NULL OR t.\"Amount\" >= @minAmount) AND (@maxAmount IS NULL OR t.\"Amount\" <= @maxAmount) AND (COALESCE(@STAN, '') = '' OR t.\"STAN\" = @STAN) " +
-                "AND (COALESCE(@URN, '') = '' OR t.\"URN\" = @URN) AND (COALESCE(@CardNumber, '') = '' OR t.\"CardNo\" LIKE '%' || @CardNumber || '%') " +
-                "AND (@ResponseCode IS NULL OR t.\"ResponseCode\" = @ResponseCode) ORDER BY t.\"ID\" DESC", requestParameter);
+                "AND (@BatchNumber = 0 OR t.\"BatchNo\" = @BatchNumber) AND (@startDate::timestamp IS NULL OR t.\"Date\" >= @startDate::timestamp) AND (@endDate::timestamp IS NULL OR t.\"Date\" <= @endDate::timestamp) " +
+                "AND (@minAmount::numeric IS NULL OR t.\"Amount\" >= @minAmount::numeric) AND (@maxAmount::numeric IS NULL OR t.\"Amount\" <= @maxAmount::numeric) AND (COALESCE(@STAN::text, '') = '' OR t.\"STAN\" = @STAN::text) " +
+                "AND (COALESCE(@URN::text, '') = '' OR t.\"URN\" = @URN::text) AND (COALESCE(@CardNumber::text, '') = '' OR t.\"CardNo\" LIKE '%' || @CardNumber::text || '%') " +
+                "AND (@ResponseCode::int IS NULL OR t.\"ResponseCode\" = @ResponseCode::int) ORDER BY t.\"ID\" DESC", requestParameter);
         }
 
         public static List<SearchTransactionResult> SearchTransactionsGrid(SearchTransactionReq requestParameter)

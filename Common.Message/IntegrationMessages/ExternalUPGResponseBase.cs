@@ -25,6 +25,6 @@ namespace Common.Message.IntegrationMessages
         public bool IsLockForPipelineApproval { get; set; }
         public bool IsSubmittedForApproval { get; set; }
         public string NetworkReference { get; set; }
-        public string PipelineId { get; set; }
+        public long PipelineId { get; set; }
     }
 }

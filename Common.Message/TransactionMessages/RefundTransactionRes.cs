@@ -7,12 +7,8 @@ namespace Common.Message.TransactionMessages
     public class RefundTransactionRes : TransformResponseBase
     {
         public int DecimalFraction { get; set; }
-        public string ErrorTicket { get; set; }
-        public string ExportFileUrl { get; set; }
         public string ExternalTxnId { get; set; }
         public bool IsLockForPipelineApproval { get; set; }
-        public bool IsSubmittedForApproval { get; set; }
-        public string PipelineId { get; set; }
         public string ReceiverAccountName { get; set; }
         public string ReceiverAccountNumber { get; set; }
         public string ReceiverScheme { get; set; }

@@ -28,7 +28,7 @@ namespace SOLRANEX.TransactionManagement
 
         protected override void Execute(T requestParameter, R responseParameter)
         {
-            Task.Run(() =>
+            var task = Task.Run(() =>
             {
                 int totalCount = 0;
                 decimal totalAmount = 0;
@@ -56,6 +56,8 @@ namespace SOLRANEX.TransactionManagement
                     CallGetAndSaveExportFile(requestParameter, responseParameter);
                 }
             });
+            if (!requestParameter.IsForExport)
+                task.Wait();
 
             responseParameter.Success = Framework.Definitions.SuccessEnum.True;
         }
