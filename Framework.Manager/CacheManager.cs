@@ -168,6 +168,6 @@ namespace Framework.Manager
             var transactionType = TransactionTypesList.FirstOrDefault(t => t.TransactionTypeId == txnTypeId);
             return transactionType == null ? null : transactionType.DisplayName;
         }
-        public List<BulkDisputeMaster> BulkDisputeMasterList { get; set; }
+        public List<BulkDisputeMaster> BulkDisputeMasterList { get; set; } = new List<BulkDisputeMaster>();
     }
 }

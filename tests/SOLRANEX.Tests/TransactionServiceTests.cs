@@ -42,11 +42,14 @@ namespace SOLRANEX.Tests
             public long DeclinedId;
         }
 
-        private static Shop NewShop(bool isSVA = false)
+        private Shop NewShop(bool isSVA = false)
         {
             var shop = new Shop { BankId = DataAccess.Insert(new Bank { Name = "Transactions " + Guid.NewGuid().ToString("N"), IsActive = true }, "Id") };
             DataAccess.Insert(new BankConfiguration { BankId = shop.BankId }, "Id");
-            shop.Merchant = new Merchant { MerchantName = "Nile Books " + Guid.NewGuid().ToString("N").Substring(0, 6), BankId = shop.BankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true, IsSVAAccount = isSVA };
+            DataAccess.Execute("UPDATE \"UserProfile\" SET \"BankId\" = @bankId WHERE \"UserId\" = @userId", new { bankId = shop.BankId, userId = user.UserId });
+            var settlementId = (int)DataAccess.Insert(new MerchantSettlement { SettCurrency = "818" }, "Id");
+            shop.Merchant = new Merchant { MerchantName = "Nile Books " + Guid.NewGuid().ToString("N").Substring(0, 6), BankId = shop.BankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true,
+                IsSVAAccount = isSVA, SettlementId = settlementId };
             shop.Merchant.MerchantRefId = (int)DataAccess.Insert(shop.Merchant, "MerchantRefId");
             shop.NodeId = (int)DataAccess.Insert(new Terminal { TerminalId = Numbers.Next(10000000, 99999999), Name = "Books POS", MerchantRefId = shop.Merchant.MerchantRefId, BankId = shop.BankId, Status = 1 }, "NodeId");
             shop.SaleId = DataAccess.Insert(new Transaction { MerchantRefId = shop.Merchant.MerchantRefId, MerchantId = shop.Merchant.MerchantId, TerminalNodeId = shop.NodeId, TxnTypeId = (int)TransactionTypeLookup.Sale,
@@ -97,6 +100,150 @@ namespace SOLRANEX.Tests
             var map = service.GeoSearch(Signed(new GeoSearchTransactionReq { BankId = shop.BankId }));
             Assert.Equal(shop.SaleId, Assert.Single(map.TransactionlList).ID);
             Assert.Equal(shop.Merchant.MerchantRefId, Assert.Single(map.MerchantList).MerchantRefId);
+        }
+
+        [Fact]
+        public void A_fee_is_changed_and_fetched_by_its_id_and_by_the_bank_and_a_change_needs_its_id()
+        {
+            var shop = NewShop();
+            var fee = new FeesViewModel { BankId = shop.BankId, TypeId = 1, TypeValue = 1, IsSystem = true, Name = "Activation", FlatFee = 10 };
+            fee.Id = (int)DataAccess.Insert(fee, "Id");
+
+            fee.FlatFee = 12.5m;
+            var updated = service.UpdateFees(Signed(new UpdateFeesReq { Fees = fee }));
+            Succeeded(updated);
+            Assert.Equal(fee.Id, updated.FeesId);
+            Assert.Equal(12.5m, Assert.Single(service.FetchFees(Signed(new FetchFeesReq { Id = fee.Id, BankId = shop.BankId, IsSystem = true })).ListFees).FlatFee);
+            Assert.Equal(fee.Id, Assert.Single(service.FetchFees(Signed(new FetchFeesReq { BankId = shop.BankId, TypeId = 1, IsSystem = true })).ListFees).Id);
+            Assert.Empty(service.FetchFees(Signed(new FetchFeesReq { BankId = shop.BankId, IsSystem = false })).ListFees);
+            Assert.Equal("InvalidFeesId", service.UpdateFees(Signed(new UpdateFeesReq { Fees = new FeesViewModel() })).Errors.Single());
+        }
+
+        [Fact]
+        public void A_receipt_email_is_logged_until_the_transaction_s_limit_and_needs_the_transaction_and_address()
+        {
+            var shop = NewShop();
+            var log = Signed(new LogSendEmailReq { TxnId = shop.SaleId, Email = "reader@example.com" });
+            var check = Signed(new FetchLogSendEmailReq { TxnId = shop.SaleId, Email = "reader@example.com" });
+            for (int i = 0; i < 2; i++)
+            {
+                Succeeded(service.LogSendEmail(log));
+            }
+            Assert.True(service.FetchLogSendEmail(check).IsVaild);
+            Succeeded(service.LogSendEmail(log));
+            Assert.False(service.FetchLogSendEmail(check).IsVaild);
+            Assert.True(service.FetchLogSendEmail(Signed(new FetchLogSendEmailReq { TxnId = shop.SaleId, Email = "other@example.com" })).IsVaild);
+            Assert.Equal("InvalidTransactionId", service.LogSendEmail(Signed(new LogSendEmailReq { Email = "reader@example.com" })).Errors.Single());
+        }
+
+        [Fact]
+        public void A_terminal_s_batch_settlements_are_searched_by_merchant_and_terminal()
+        {
+            var shop = NewShop();
+            DataAccess.Insert(new Settlement { MerchantRefId = shop.Merchant.MerchantRefId, TerminalNodeId = shop.NodeId, BatchId = 7, Date = DateTime.Now, SalesCount = 1, SaleTotals = 5000 }, "Id");
+
+            var found = service.SearchSettlement(Signed(new SearchSettlementReq { MerchantRefId = shop.Merchant.MerchantRefId, TerminalId = -1 }));
+            Assert.Equal(7, Assert.Single(found.SettlementList).BatchId);
+            Assert.Equal(1, found.TotalCount);
+            Assert.Empty(service.SearchSettlement(Signed(new SearchSettlementReq { MerchantRefId = shop.Merchant.MerchantRefId, TerminalId = shop.NodeId + 1 })).SettlementList);
+        }
+
+        /// <summary>
+        /// The approved sale's AMS transaction (net 48.00 after the MDR) and the merchant's balance of it
+        /// </summary>
+        private static int NewAMSTransaction(Shop shop)
+        {
+            DataAccess.Insert(new AMSBalance { MerchantRefID = shop.Merchant.MerchantRefId, Balance = 4800 }, "AMSBalanceId");
+            return (int)DataAccess.Insert(new AMSTransactions { TxnId = shop.SaleId, MerchantRefID = shop.Merchant.MerchantRefId, TransactionTypeId = (int)TransactionTypeLookup.Sale, CRDRType = 1,
+                Amount = 5000, MDRCalcValue = 200, NetAmount = 4800, CreateDateTime = DateTime.Now, UpdateDateTime = DateTime.Now }, "AMSTransactionId");
+        }
+
+        [Fact]
+        public void A_merchant_s_AMS_transactions_and_balance_are_searched_for_its_bank_only()
+        {
+            var shop = NewShop();
+            NewAMSTransaction(shop);
+
+            var balance = service.FetchMerchantBalance(Signed(new FetchMerchantBalanceReq { BankId = shop.BankId, MerchantRefId = shop.Merchant.MerchantRefId }));
+            Succeeded(balance);
+            Assert.Equal(4800, balance.MerchantBalance);
+            Assert.Equal(Errors.InvalidRequest, service.FetchMerchantBalance(Signed(new FetchMerchantBalanceReq { BankId = shop.BankId + 1, MerchantRefId = shop.Merchant.MerchantRefId })).Errors.Single());
+
+            var ams = service.AMSTransactionSearch(Signed(new SearchAMSTransactionReq { BankId = shop.BankId, MerchantRefID = shop.Merchant.MerchantRefId }));
+            Succeeded(ams);
+            var row = Assert.Single(ams.TransactionlList);
+            Assert.Equal(shop.SaleId, row.TxnId);
+            Assert.Equal("Sale", row.TransactionType);
+            Assert.Equal(4800, ams.TotalNetAmount);
+            Assert.Equal(shop.SaleId, Assert.Single(ams.TransactionNonSettledList).TxnId);
+        }
+
+        [Fact]
+        public void An_approved_settlement_batch_settles_its_AMS_transactions_with_a_withdrawal_and_a_rejected_one_keeps_them()
+        {
+            var shop = NewShop();
+            var amsId = NewAMSTransaction(shop);
+            var maker = Database.SignedInUser();
+            DataAccess.Execute("UPDATE \"UserProfile\" SET \"MerchantRefId\" = @merchantRefId WHERE \"UserId\" = @userId", new { merchantRefId = shop.Merchant.MerchantRefId, userId = maker.UserId });
+            long NewBatch()
+            {
+                var batchId = DataAccess.Insert(new ApprovalBatch { Status = (int)BatchStatus.New, IsSettle = true, MakerId = maker.UserId, UpdateDate = DateTime.Now }, "ID");
+                DataAccess.Insert(new ApprovalBatchDetail { BatchId = batchId, AMSTransactionId = amsId }, "ID");
+                return batchId;
+            }
+
+            var rejected = NewBatch();
+            Succeeded(service.ManualSettlement(Signed(new ManualSettlementReq { BatchIdsList = rejected.ToString(), ApprovalStatus = (int)BatchStatus.Rejected, RejectReason = "Wrong day" })));
+            Assert.Equal((int)BatchStatus.Rejected, ApprovalBatchDBHelper.GetApprovalBatch(rejected).Status);
+            Assert.False(AMSTransactionsDBHelper.GetAMSTransaction(amsId).IsSettled);
+
+            var approved = NewBatch();
+            Succeeded(service.ManualSettlement(Signed(new ManualSettlementReq { BatchIdsList = approved.ToString(), ApprovalStatus = (int)BatchStatus.Approved })));
+            var batch = ApprovalBatchDBHelper.GetApprovalBatch(approved);
+            Assert.Equal((int)BatchStatus.Approved, batch.Status);
+            Assert.True(AMSTransactionsDBHelper.GetAMSTransaction(amsId).IsSettled);
+            var withdrawal = AMSTransactionsDBHelper.GetAMSTransaction(batch.AMSId.Value);
+            Assert.Equal(-4800, withdrawal.NetAmount);
+            Assert.True(withdrawal.IsWithdrawal);
+        }
+
+        [Fact]
+        public void A_bulk_dispute_file_is_validated_row_by_row_in_the_background_and_searched()
+        {
+            var shop = NewShop();
+            // a row as the portal posts it: its columns in the serializer's dictionary form
+            var dispute = "[[{\"Key\":\"MerchantId\",\"Value\":\"1\"},{\"Key\":\"Amount\",\"Value\":\"abc\"},{\"Key\":\"Type\",\"Value\":\"XX\"},{\"Key\":\"Reason\",\"Value\":\"Damaged\"}]]";
+            var validated = service.ValidateBulkDispute(Signed(new ValidateBulkDisputeReq { BankId = (int)shop.BankId, Count = 1, FileName = "disputes.csv", FilePath = "/uploads/disputes.csv", Dispute = dispute }));
+            Succeeded(validated);
+
+            Assert.Equal((int)BulkDisputeMasterEnum.New, BulkDisputeMasterDBHelper.GetBulkDisputeMaster(validated.TicketId).Status);
+            // the validation job that the operation enqueued, performed as the host's Hangfire server performs it
+            var job = Hangfire.JobStorage.Current.GetMonitoringApi().EnqueuedJobs("default", 0, int.MaxValue)
+                .Select(j => j.Value.Job).Last(j => j.Method.Name == "HandleValidateBulkDispute" && (long)j.Args[1] == validated.TicketId);
+            job.Method.Invoke(null, job.Args.ToArray());
+            Assert.Equal((int)BulkDisputeMasterEnum.Reject, BulkDisputeMasterDBHelper.GetBulkDisputeMaster(validated.TicketId).Status);
+            var details = service.SearchBulkDisputeDetails(Signed(new SearchBulkDisputeDetailsReq { BulkDisputeMasterId = validated.TicketId }));
+            var row = Assert.Single(details.BulkDisputeDetails);
+            Assert.Contains("Merchant not valid.", row.ValidationMessage);
+            Assert.Contains("Amount is Not Valid.", row.ValidationMessage);
+            Assert.Contains(service.SearchBulkDisputeMaster(Signed(new SearchBulkDisputeMasterReq { CurrentUserBankId = shop.BankId })).BulkDisputeMasters, m => m.Id == validated.TicketId);
+            Assert.Equal(Errors.InvalidRequest, service.ValidateBulkDispute(Signed(new ValidateBulkDisputeReq { BankId = (int)shop.BankId, FileName = "disputes.csv", FilePath = "/uploads/disputes.csv" })).Errors.Single());
+        }
+
+        [Fact]
+        public void An_aggregator_s_withdrawals_their_sub_merchants_amounts_MoMo_refunds_and_transfers_are_searched()
+        {
+            var shop = NewShop();
+            var historyId = DataAccess.Insert(new WithdrawalHistory { AggregatorID = shop.Merchant.MerchantRefId, Date = DateTime.Now, TotalAmount = 9000 }, "Id");
+            DataAccess.Insert(new WithdrawalHistoryDetails { WithdrawalHistoryId = historyId, MerchantRefId = shop.Merchant.MerchantRefId, Amount = 9000 }, "Id");
+            DataAccess.Insert(new MomoPayRefundTxnDetails { TransactionId = shop.SaleId, MasterTransactionId = shop.SaleId, MerchantRefId = shop.Merchant.MerchantRefId, TerminalNodeId = shop.NodeId, TransactionAmount = 50, DateTime = DateTime.Now }, "Id");
+            DataAccess.Insert(new MomoPaySettelmentAfterDelivery { MasterTransactionId = shop.SaleId, TransactionId = shop.SaleId, MerchantRefId = shop.Merchant.MerchantRefId, Amount = 5000 }, "Id");
+
+            Assert.Contains(service.WithdrawalHistorySearch(Signed(new SearchWithdrawalHistoryReq())).TransactionlList, h => h.Id == historyId && h.TotalAmount == 9000);
+            Assert.Equal(9000, Assert.Single(service.WithdrawalHistoryDetailsSearch(Signed(new SearchWithdrawalHistoryDetailsReq { WithdrawalHistoryId = historyId })).WithdrawalHistoryDetails).Amount);
+            var refund = Assert.Single(service.FetchMomoPayRefundTransactionsDetails(Signed(new FetchMomoPayRefundTransactionDetailsReq { TransactionId = shop.SaleId })).MomoPayRefundTxnDetails);
+            Assert.Equal(shop.Merchant.MerchantId, refund.MerchantId);
+            Assert.Equal(5000, Assert.Single(service.SearchTransferAfterDeliveryTransaction(Signed(new SearchTransferAfterDeliveryTransactionReq { MerchantRefId = shop.Merchant.MerchantRefId })).Transactions).Amount);
         }
 
         private static class Errors
