@@ -1,12 +1,12 @@
-using System;
-using System.Collections.Generic;
-
 namespace Common.Constants
 {
+    /// <summary>
+    /// The titles of a receipt's reference (keys of the notification messages)
+    /// </summary>
     public static class RRNTitle
     {
-        public static string RRN { get; set; }
-        public static string TahweelRef { get; set; }
-        public static string UPGTxnId { get; set; }
+        public const string RRN = "RRN";
+        public const string TahweelRef = "TahweelRef";
+        public const string UPGTxnId = "UPGTxnId";
     }
 }

@@ -150,9 +150,20 @@ namespace SOLRANEX.DBHelper
         /// <summary>
         /// The receipt of the transaction with the receipt token
         /// </summary>
+        /// <summary>
+        /// A receipt is a transaction with its merchant's, terminal's, currency's and card reading's names
+        /// </summary>
+        private const string ReceiptSql = "SELECT t.\"ID\" AS \"Id\", COALESCE(t.\"Amount\", 0) AS \"Amount\", t.\"AuthCode\", m.\"BankId\", t.\"BatchNo\"::text AS \"BatchNo\", t.\"CardHolderName\", t.\"CardNo\", " +
+            "c.\"Describtion\" AS \"Currency\", t.\"CurrencyId\", t.\"Date\", t.\"ExtraInformation\", t.\"FeeAmount\", t.\"HostRefId\" AS \"HostRefID\", t.\"InstallCampaign\", t.\"IsOfflinePinValid\", " +
+            "t.\"IsOnlinePinValid\", m.\"Address1\" AS \"MerchantAddress\", t.\"MerchantId\"::text AS \"MerchantId\", m.\"MerchantName\", t.\"MerchantRefId\"::text AS \"MerchantRefId\", t.\"OrderId\" AS \"MerchRefTxn\", " +
+            "t.\"ExternalReceiptNo\" AS \"ReceiptNo\", t.\"ReceiptToken\", COALESCE(t.\"ResponseCode\", -1) AS \"ResponseCode\", t.\"RRN\"::text AS \"RRN\", t.\"STAN\", t.\"TerminalId\", tm.\"Name\" AS \"TerminalName\", " +
+            "t.\"TerminalNodeId\"::text AS \"TerminalNodeId\", t.\"TipAmount\"::int AS \"TipAmount\", tx.\"Describtion\" AS \"TransactionMethod\", t.\"TxnTypeId\", t.\"AggregatorId\"::text AS \"AggregatorId\" " +
+            "FROM \"Transaction\" t JOIN \"Merchant\" m ON m.\"MerchantRefId\" = t.\"MerchantRefId\" LEFT JOIN \"Currency\" c ON c.\"Id\" = t.\"CurrencyId\" " +
+            "LEFT JOIN \"Terminal\" tm ON tm.\"NodeId\" = t.\"TerminalNodeId\" LEFT JOIN \"TransactionMethod\" tx ON tx.\"Id\" = t.\"TransactionMethodId\" ";
+
         public static TransactionReceipt GetTransactionReceipt(string receiptToken)
         {
-            return DataAccess.QueryFirst<TransactionReceipt>("SELECT * FROM \"TransactionReceipt\" WHERE \"ReceiptToken\" = @receiptToken ORDER BY \"Id\" DESC LIMIT 1", new { receiptToken });
+            return DataAccess.QueryFirst<TransactionReceipt>(ReceiptSql + "WHERE t.\"ReceiptToken\" = @receiptToken ORDER BY t.\"ID\" DESC LIMIT 1", new { receiptToken });
         }
 
         /// <summary>
@@ -160,7 +171,7 @@ namespace SOLRANEX.DBHelper
         /// </summary>
         public static TransactionReceipt GetTransactionReceipt(long transactionId)
         {
-            return DataAccess.QueryFirst<TransactionReceipt>("SELECT * FROM \"TransactionReceipt\" WHERE \"Id\" = @transactionId", new { transactionId });
+            return DataAccess.QueryFirst<TransactionReceipt>(ReceiptSql + "WHERE t.\"ID\" = @transactionId", new { transactionId });
         }
 
         /// <summary>
@@ -168,7 +179,7 @@ namespace SOLRANEX.DBHelper
         /// </summary>
         public static List<TransactionReceipt> GetTransactionReceiptByExternalReceiptNo(string externalReceiptNo)
         {
-            return DataAccess.Query<TransactionReceipt>("SELECT * FROM \"TransactionReceipt\" WHERE \"ReceiptNo\" = @externalReceiptNo ORDER BY \"Id\"", new { externalReceiptNo });
+            return DataAccess.Query<TransactionReceipt>(ReceiptSql + "WHERE t.\"ExternalReceiptNo\" = @externalReceiptNo ORDER BY t.\"ID\"", new { externalReceiptNo });
         }
 
         /// <summary>

@@ -7,6 +7,6 @@ namespace Common.Message.TransactionMessages
     public class FetchTransactionReceiptReq : TransformRequestBase
     {
         public bool ShowRemainingRefundAmount { get; set; }
-        public string TransId { get; set; }
+        public long TransId { get; set; }
     }
 }

@@ -25,6 +25,16 @@ namespace SOLRANEX.Tests
             return request;
         }
 
+        /// <summary>
+        /// The job that an operation enqueued, performed as the host's Hangfire server performs it (the tests run no server)
+        /// </summary>
+        private static void Perform(string method, Func<object[], bool> isIt)
+        {
+            var job = Hangfire.JobStorage.Current.GetMonitoringApi().EnqueuedJobs("default", 0, int.MaxValue)
+                .Select(j => j.Value.Job).Last(j => j.Method.Name == method && isIt(j.Args.ToArray()));
+            job.Method.Invoke(null, job.Args.ToArray());
+        }
+
         private static void Succeeded(Framework.Definitions.Transform.TransformResponseBase response)
         {
             Assert.True(response.Success == SuccessEnum.Success, response.Success + " " + string.Join(", ", response.Errors ?? new List<string>()));
@@ -217,10 +227,7 @@ namespace SOLRANEX.Tests
             Succeeded(validated);
 
             Assert.Equal((int)BulkDisputeMasterEnum.New, BulkDisputeMasterDBHelper.GetBulkDisputeMaster(validated.TicketId).Status);
-            // the validation job that the operation enqueued, performed as the host's Hangfire server performs it
-            var job = Hangfire.JobStorage.Current.GetMonitoringApi().EnqueuedJobs("default", 0, int.MaxValue)
-                .Select(j => j.Value.Job).Last(j => j.Method.Name == "HandleValidateBulkDispute" && (long)j.Args[1] == validated.TicketId);
-            job.Method.Invoke(null, job.Args.ToArray());
+            Perform("HandleValidateBulkDispute", args => (long)args[1] == validated.TicketId);
             Assert.Equal((int)BulkDisputeMasterEnum.Reject, BulkDisputeMasterDBHelper.GetBulkDisputeMaster(validated.TicketId).Status);
             var details = service.SearchBulkDisputeDetails(Signed(new SearchBulkDisputeDetailsReq { BulkDisputeMasterId = validated.TicketId }));
             var row = Assert.Single(details.BulkDisputeDetails);
@@ -244,6 +251,31 @@ namespace SOLRANEX.Tests
             var refund = Assert.Single(service.FetchMomoPayRefundTransactionsDetails(Signed(new FetchMomoPayRefundTransactionDetailsReq { TransactionId = shop.SaleId })).MomoPayRefundTxnDetails);
             Assert.Equal(shop.Merchant.MerchantId, refund.MerchantId);
             Assert.Equal(5000, Assert.Single(service.SearchTransferAfterDeliveryTransaction(Signed(new SearchTransferAfterDeliveryTransactionReq { MerchantRefId = shop.Merchant.MerchantRefId })).Transactions).Amount);
+        }
+
+        [Fact]
+        public void A_transaction_s_receipt_is_fetched_for_the_portal_and_the_customer_and_mailed_only_when_approved()
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Users).TypeHandle); // the mail stand-in
+            var shop = NewShop();
+
+            var receipt = service.FetchReceipt(Signed(new FetchTransactionReceiptReq { TransId = shop.SaleId }));
+            Succeeded(receipt);
+            Assert.Equal(5000, receipt.Receipt.Amount);
+            Assert.Equal("Books POS", receipt.Receipt.TerminalName);
+            Assert.Equal(2, receipt.DecimalFraction);
+
+            var customer = service.FetchCustomerReceipt(Signed(new FetchCustomerReceiptReq { TransactionId = shop.SaleId.ToString(), MerchantRefId = shop.Merchant.MerchantRefId.ToString() }));
+            Succeeded(customer);
+            Assert.Equal(0, customer.ResponseCode);
+            Assert.Equal("TransactionNotRelatedToThisMerchant", service.FetchCustomerReceipt(Signed(new FetchCustomerReceiptReq { TransactionId = shop.SaleId.ToString(), MerchantRefId = "1" })).Errors.Single());
+
+            var mailed = service.SendTransactionReceipt(Signed(new SendtransactionReceiptReq { TransactionId = shop.SaleId.ToString(), EmailTo = "reader@example.com" }));
+            Succeeded(mailed);
+            Perform("SendEmailWithAttachment", args => (string)args[0] == "reader@example.com");
+            Assert.NotEmpty(Users.MailsTo("reader@example.com"));
+            Assert.Contains("not approved", service.SendTransactionReceipt(Signed(new SendtransactionReceiptReq { TransactionId = shop.DeclinedId.ToString(), EmailTo = "reader@example.com" })).Errors.Single());
+            Assert.Equal("InvalidEmailTo", service.SendTransactionReceipt(Signed(new SendtransactionReceiptReq { TransactionId = shop.SaleId.ToString(), EmailTo = "reader" })).Errors.Single());
         }
 
         private static class Errors
