@@ -58,12 +58,16 @@ namespace SOLRANEX.Tests
             DataAccess.Insert(new BankConfiguration { BankId = shop.BankId }, "Id");
             DataAccess.Execute("UPDATE \"UserProfile\" SET \"BankId\" = @bankId WHERE \"UserId\" = @userId", new { bankId = shop.BankId, userId = user.UserId });
             var settlementId = (int)DataAccess.Insert(new MerchantSettlement { SettCurrency = "818" }, "Id");
+            DataAccess.Execute("INSERT INTO \"MerchantCategoryCode\" (\"Id\", \"CatName\") SELECT 5942, 'Book Stores' WHERE NOT EXISTS (SELECT 1 FROM \"MerchantCategoryCode\" WHERE \"Id\" = 5942)");
+            Framework.Manager.CacheManager.Instance.MerchantCategoryCodeList = MerchantCategoryCodeDBHelper.GetAllMerchantCategoryCodes(); // as the host loads them at start
             shop.Merchant = new Merchant { MerchantName = "Nile Books " + Guid.NewGuid().ToString("N").Substring(0, 6), BankId = shop.BankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true,
-                IsSVAAccount = isSVA, SettlementId = settlementId };
+                IsSVAAccount = isSVA, SettlementId = settlementId, CategoryCodeId = 5942 };
             shop.Merchant.MerchantRefId = (int)DataAccess.Insert(shop.Merchant, "MerchantRefId");
             shop.NodeId = (int)DataAccess.Insert(new Terminal { TerminalId = Numbers.Next(10000000, 99999999), Name = "Books POS", MerchantRefId = shop.Merchant.MerchantRefId, BankId = shop.BankId, Status = 1 }, "NodeId");
             shop.SaleId = DataAccess.Insert(new Transaction { MerchantRefId = shop.Merchant.MerchantRefId, MerchantId = shop.Merchant.MerchantId, TerminalNodeId = shop.NodeId, TxnTypeId = (int)TransactionTypeLookup.Sale,
                 Amount = 5000, ResponseCode = 0, CurrencyId = 818, Date = DateTime.Now, STAN = "000101", Lat = 30.04, Lng = 31.23 }, "ID");
+            // the MDR that the sale was charged when it was stored: 2% of it
+            DataAccess.Insert(new TransactionMDRInformation { TxnId = shop.SaleId, MDRCalculateValue = 100, MDRValue = 2, MDRCalculationMethod = "P" }, "Id");
             shop.DeclinedId = DataAccess.Insert(new Transaction { MerchantRefId = shop.Merchant.MerchantRefId, MerchantId = shop.Merchant.MerchantId, TerminalNodeId = shop.NodeId, TxnTypeId = (int)TransactionTypeLookup.Sale,
                 Amount = 7000, ResponseCode = 51, CurrencyId = 818, Date = DateTime.Now, STAN = "000102" }, "ID");
             return shop;
@@ -276,6 +280,45 @@ namespace SOLRANEX.Tests
             Assert.NotEmpty(Users.MailsTo("reader@example.com"));
             Assert.Contains("not approved", service.SendTransactionReceipt(Signed(new SendtransactionReceiptReq { TransactionId = shop.DeclinedId.ToString(), EmailTo = "reader@example.com" })).Errors.Single());
             Assert.Equal("InvalidEmailTo", service.SendTransactionReceipt(Signed(new SendtransactionReceiptReq { TransactionId = shop.SaleId.ToString(), EmailTo = "reader" })).Errors.Single());
+        }
+
+        /// <summary>
+        /// The zip that a settlement writes in the background, once its download is marked done
+        /// </summary>
+        private static string WrittenZip(string generateFilePath)
+        {
+            var zip = System.IO.Path.Combine("Settlements", generateFilePath);
+            Func<ExportedFilesDownload> download = () => DataAccess.QueryFirst<ExportedFilesDownload>("SELECT * FROM \"ExportedFilesDownload\" WHERE \"ExportFileFullPath\" = @zip", new { zip });
+            for (int i = 0; i < 100 && download()?.Status != (int)ExportedDownloadType.Done; i++)
+            {
+                System.Threading.Thread.Sleep(200);
+            }
+            Assert.Equal((int)ExportedDownloadType.Done, download().Status);
+            return zip;
+        }
+
+        private static string Entry(string zip, string nameHolds)
+        {
+            using (var archive = System.IO.Compression.ZipFile.OpenRead(zip))
+            {
+                return new System.IO.StreamReader(archive.Entries.Single(e => e.Name.Contains(nameHolds)).Open()).ReadToEnd();
+            }
+        }
+
+        [Fact]
+        public void The_day_s_settlement_files_of_a_bank_are_written_as_zips_with_its_merchants_approved_transactions()
+        {
+            var shop = NewShop();
+            Func<FetchMerchantSettlementReq> day = () => Signed(new FetchMerchantSettlementReq { BankId = shop.BankId, DateFrom = DateTime.Today, DateTo = DateTime.Today, SettlementType = (int)SettlementType.DTF });
+
+            var settlement = service.FetchMerchantSettlement(day());
+            Succeeded(settlement);
+            Assert.Contains(shop.Merchant.MerchantId.ToString("0"), Entry(WrittenZip(settlement.GenerateFilePath), "-DTF-"));
+
+            var libya = service.FetchMerchantSettlementLibya(day());
+            Succeeded(libya);
+            Assert.Contains(shop.Merchant.MerchantId.ToString("0"), Entry(WrittenZip(libya.GenerateFilePath), "-DTF-"));
+            Assert.Equal(Errors.InvalidRequest, service.FetchMerchantSettlement(Signed(new FetchMerchantSettlementReq { BankId = -1 })).Errors.Single());
         }
 
         private static class Errors
