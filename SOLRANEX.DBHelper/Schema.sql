@@ -4113,7 +4113,7 @@ WHERE NOT EXISTS (SELECT 1 FROM "TerminalType" t WHERE t."Id" = v.id);
 INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
 SELECT v.name, v.value FROM (VALUES ('ThreadCountBulkTerminalValidation', '1'), ('ThreadCountBulkTerminalSave', '1'), ('ThreadCountBulkMerchantValidation', '1'), ('ThreadCountBulkMerchantSave', '1'),
     ('ThreadCountBulkR2PValidation', '1'), ('ThreadCountBulkR2PSave', '1'), ('ThreadCountBulkRefundValidation', '1'), ('ThreadCountBulkRefundSave', '1'),
-    ('MaxNoOfTimesToSendSameReceiptToSameEmail', '3'), ('PathToSaveManualSettlementReports', 'Settlements'), ('VATPercentageValue', '14'), ('BillingManualFixedFinance', 'INV')) AS v(name, value)
+    ('MaxNoOfTimesToSendSameReceiptToSameEmail', '3'), ('PathToSaveManualSettlementReports', 'Settlements'), ('VATPercentageValue', '14'), ('BillingManualFixedFinance', 'INV'), ('TakeMDRWithRefund', 'false')) AS v(name, value)
 WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = v.name AND c."BankId" IS NULL);
 
 INSERT INTO "ParamtersUITab" ("Id", "TabName", "DisplayOrder")

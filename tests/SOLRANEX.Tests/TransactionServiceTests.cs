@@ -15,6 +15,11 @@ namespace SOLRANEX.Tests
     public class TransactionServiceTests
     {
         private static readonly Random Numbers = new Random();
+
+        static TransactionServiceTests()
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Users).TypeHandle); // the stand-ins: mail, wallet system
+        }
         private readonly TransactionService service = new TransactionService();
         private readonly UserProfile user = Database.SignedInUser();
 
@@ -260,7 +265,6 @@ namespace SOLRANEX.Tests
         [Fact]
         public void A_transaction_s_receipt_is_fetched_for_the_portal_and_the_customer_and_mailed_only_when_approved()
         {
-            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Users).TypeHandle); // the mail stand-in
             var shop = NewShop();
 
             var receipt = service.FetchReceipt(Signed(new FetchTransactionReceiptReq { TransId = shop.SaleId }));
@@ -319,6 +323,57 @@ namespace SOLRANEX.Tests
             Succeeded(libya);
             Assert.Contains(shop.Merchant.MerchantId.ToString("0"), Entry(WrittenZip(libya.GenerateFilePath), "-DTF-"));
             Assert.Equal(Errors.InvalidRequest, service.FetchMerchantSettlement(Signed(new FetchMerchantSettlementReq { BankId = -1 })).Errors.Single());
+        }
+
+        [Fact]
+        public void Last_month_s_transaction_billing_of_a_bank_is_written_as_text_and_PDF_and_only_a_past_month_s_first_day_is_billed()
+        {
+            var shop = NewShop();
+            var month = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(-1);
+            DataAccess.Insert(new Transaction { MerchantRefId = shop.Merchant.MerchantRefId, TerminalNodeId = shop.NodeId, TxnTypeId = (int)TransactionTypeLookup.Sale, Amount = 20000, FeeAmount = 150,
+                ResponseCode = 0, CurrencyId = 818, Date = month.AddDays(3) }, "ID");
+            DataAccess.Insert(new FeesViewModel { BankId = shop.BankId, TypeId = 1, TypeValue = (int)TransactionTypeLookup.Sale, IsSystem = true, Name = "Sale", FlatFee = 0.5m, Percentage = 1 }, "Id");
+
+            var billing = service.FetchBillingReport(Signed(new FetchBillingReportReq { BankId = shop.BankId, ByDate = month, FeesType = (int)BankFeesTypes.PGFees, IsSettlementReport = true }));
+            Succeeded(billing);
+            var zip = System.IO.Path.Combine("Settlements", billing.GenerateFilePath);
+            Assert.Contains("0000150.00", Entry(zip, ".txt")); // the month's fees of its sales
+            Assert.StartsWith("%PDF", Entry(zip, ".pdf"));
+            Assert.Contains("first of month", service.FetchBillingReport(Signed(new FetchBillingReportReq { BankId = shop.BankId, ByDate = month.AddDays(1) })).Errors.Single());
+            Assert.Contains("less than this month", service.FetchBillingReport(Signed(new FetchBillingReportReq { BankId = shop.BankId, ByDate = month.AddMonths(1) })).Errors.Single());
+        }
+
+        [Fact]
+        public void An_SVA_merchant_withdraws_within_its_balance_and_its_direct_credit_waits_for_approval()
+        {
+            var shop = NewShop(isSVA: true);
+            NewAMSTransaction(shop);
+
+            Func<List<AMSTransactions>> withdrawals = () => DataAccess.Query<AMSTransactions>("SELECT * FROM \"AMSTransactions\" WHERE \"MerchantRefID\" = @MerchantRefId AND \"IsWithdrawal\"", shop.Merchant);
+            Succeeded(service.MerchantSVAWithdrawal(Signed(new MerchantWithdrawalAMSReq { Merchant = shop.Merchant, AMSTransactionAmount = 100 })));
+            Assert.Empty(withdrawals()); // 100.00 is more than the balance of 48.00
+            Succeeded(service.MerchantSVAWithdrawal(Signed(new MerchantWithdrawalAMSReq { Merchant = shop.Merchant, AMSTransactionAmount = 20 })));
+            Assert.True(Assert.Single(withdrawals()).NetAmount < 0);
+            Assert.Equal(Errors.InvalidRequest, service.MerchantSVAWithdrawal(Signed(new MerchantWithdrawalAMSReq { Merchant = shop.Merchant, AMSTransactionAmount = 0 })).Errors.Single());
+
+            var credit = service.DebitCreditTransaction(Signed(new DebitCreditTransactionReq { BankId = shop.BankId, MerchantRefId = shop.Merchant.MerchantRefId, AmountTxn = 10, CurrencyCode = 818,
+                TransactionAction = TransactionAction.Credit, Reason = "Chargeback won" }));
+            Succeeded(credit);
+            // a direct credit waits for a checker's approval in the pipeline
+            Assert.True(credit.IsSubmittedForApproval);
+            Assert.True(credit.PipelineId > 0);
+        }
+
+        [Fact]
+        public void The_wallet_settlement_asks_the_wallet_system_for_the_day_s_logs_and_card_operations_on_the_portal_need_the_user_s_password()
+        {
+            var shop = NewShop();
+            Assert.Equal("WalletSettlementNoData", service.FetchWalletSettlement(Signed(new FetchWalletSettlementReq { BankId = shop.BankId, DateFrom = DateTime.Today, DateTo = DateTime.Today,
+                FileType = FetchSettlementFileType.Transaction })).Errors.Single());
+
+            Assert.Equal("Enter the user name and password.", service.CaptureTransaction(Signed(new CaptureTransactionReq { TransactionId = (int)shop.SaleId })).Errors.Single());
+            Assert.Equal("Enter the user name and password.", service.VoidAuthTransaction(Signed(new VoidAuthTransactionReq { TransactionId = (int)shop.SaleId })).Errors.Single());
+            Assert.Equal("Enter the user name and password.", service.RefundTransaction(Signed(new RefundTransactionReq { TransactionId = shop.SaleId })).Errors.Single());
         }
 
         private static class Errors
