@@ -376,6 +376,34 @@ namespace SOLRANEX.Tests
             Assert.Equal("Enter the user name and password.", service.RefundTransaction(Signed(new RefundTransactionReq { TransactionId = shop.SaleId })).Errors.Single());
         }
 
+        [Fact]
+        public void An_aggregator_s_sub_merchant_transactions_are_searched_and_withdrawn_into_a_settlement_file()
+        {
+            var aggregator = NewShop();
+            var sub = new Merchant { MerchantName = "Nile Books Branch", BankId = aggregator.BankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true,
+                MerchantParentId = aggregator.Merchant.MerchantRefId, AggregatorId = aggregator.Merchant.MerchantRefId, SettlementId = aggregator.Merchant.SettlementId, CategoryCodeId = 5942 };
+            sub.MerchantRefId = (int)DataAccess.Insert(sub, "MerchantRefId");
+            var saleId = DataAccess.Insert(new Transaction { MerchantRefId = sub.MerchantRefId, TxnTypeId = (int)TransactionTypeLookup.Sale, Amount = 5000, ResponseCode = 0, CurrencyId = 818,
+                Date = DateTime.Now, AggregatorId = aggregator.Merchant.MerchantRefId }, "ID");
+            DataAccess.Insert(new AggAMSTransaction { TxnId = saleId, MerchantRefID = sub.MerchantRefId, TransactionTypeId = (int)TransactionTypeLookup.Sale, CRDRType = 1, Amount = 5000,
+                MDRCalcValue = 200, NetAmount = 4800, CreateDateTime = DateTime.Now, UpdateDateTime = DateTime.Now }, "AMSTransactionId");
+            DataAccess.Insert(new AMSBalance { MerchantRefID = sub.MerchantRefId, Balance = 4800 }, "AMSBalanceId");
+
+            var found = service.AggAMSTransactionSearch(Signed(new SearchAggAMSTransactionReq { BankId = aggregator.BankId, MerchantRefID = aggregator.Merchant.MerchantRefId }));
+            Succeeded(found);
+            var row = Assert.Single(found.TransactionlList);
+            Assert.Equal(sub.MerchantRefId, row.MerchantRefID);
+            Assert.Equal(4800, found.TotalTransactionNetAmount);
+
+            var withdrawal = service.AggMerchantWithdrawal(Signed(new AggMerchantWithdrawalReq { AggregatorId = aggregator.Merchant.MerchantRefId, WithdrawalAmount = 48,
+                AggAMSMerchantBalance = new List<MerchantAMSBalance> { new MerchantAMSBalance { MerchantRefID = sub.MerchantRefId.ToString(), MerchantName = sub.MerchantName, IsWithdrawal = true, WithdrawalAmount = 4800 } } }));
+            Assert.True(withdrawal.Success == SuccessEnum.Success, string.Join(";", (withdrawal.AggMerchantResponse ?? new List<AggMerchantWithdrawalResponse>()).Select(r => r.Message)));
+            Assert.Equal(sub.MerchantRefId.ToString(), Assert.Single(withdrawal.AggMerchantResponse).MerchantRefId);
+            Assert.Contains(service.WithdrawalHistorySearch(Signed(new SearchWithdrawalHistoryReq())).TransactionlList, h => h.AggregatorID == aggregator.Merchant.MerchantRefId);
+            Assert.Equal(Errors.InvalidRequest, service.AggMerchantWithdrawal(Signed(new AggMerchantWithdrawalReq { AggregatorId = aggregator.Merchant.MerchantRefId, WithdrawalAmount = 48,
+                AggAMSMerchantBalance = new List<MerchantAMSBalance>() })).Errors.Single());
+        }
+
         private static class Errors
         {
             public const string InvalidRequest = "InvalidRequest";
