@@ -344,7 +344,7 @@ namespace SOLRANEX.Tests
         }
 
         [Fact]
-        public void An_SVA_merchant_withdraws_within_its_balance_and_its_direct_credit_waits_for_approval()
+        public void An_SVA_merchant_withdraws_within_its_balance_or_in_a_bank_s_bulk_withdrawal_and_its_direct_credit_waits_for_approval()
         {
             var shop = NewShop(isSVA: true);
             NewAMSTransaction(shop);
@@ -355,6 +355,17 @@ namespace SOLRANEX.Tests
             Succeeded(service.MerchantSVAWithdrawal(Signed(new MerchantWithdrawalAMSReq { Merchant = shop.Merchant, AMSTransactionAmount = 20 })));
             Assert.True(Assert.Single(withdrawals()).NetAmount < 0);
             Assert.Equal(Errors.InvalidRequest, service.MerchantSVAWithdrawal(Signed(new MerchantWithdrawalAMSReq { Merchant = shop.Merchant, AMSTransactionAmount = 0 })).Errors.Single());
+
+            // a settled sale is available for a bulk withdrawal of the bank's SVA merchants
+            var svaShop = NewShop(isSVA: true);
+            DataAccess.Execute("UPDATE \"AMSTransactions\" SET \"IsSettled\" = true WHERE \"AMSTransactionId\" = @amsId", new { amsId = NewAMSTransaction(svaShop) });
+            var available = Assert.Single(service.FetchMerchantAvailableWithdrawalBalance(Signed(new MerchantsAvailableWithdrawalBalanceReq { BankId = (int)svaShop.BankId })).Merchant);
+            Assert.Equal(4800, available.Amount);
+            available.IsWithdrawal = true;
+            var bulk = service.BulkMerchantSVAWithdrawal(Signed(new BulkMerchantWithdrawalAMSReq { WithdrawalAmount = 48, MerchantAMSBalance = new List<MerchantAMSBalance> { available } }));
+            Succeeded(bulk);
+            Assert.Equal(new[] { 4800m, -4800m }, DataAccess.Query<AMSTransactions>("SELECT * FROM \"AMSTransactions\" WHERE \"MerchantRefID\" = @MerchantRefId AND \"IsWithdrawal\" ORDER BY \"AMSTransactionId\"", svaShop.Merchant).Select(a => a.NetAmount));
+            Assert.Equal(Errors.InvalidRequest, service.BulkMerchantSVAWithdrawal(Signed(new BulkMerchantWithdrawalAMSReq { WithdrawalAmount = 48 })).Errors.Single());
 
             var credit = service.DebitCreditTransaction(Signed(new DebitCreditTransactionReq { BankId = shop.BankId, MerchantRefId = shop.Merchant.MerchantRefId, AmountTxn = 10, CurrencyCode = 818,
                 TransactionAction = TransactionAction.Credit, Reason = "Chargeback won" }));
@@ -402,6 +413,30 @@ namespace SOLRANEX.Tests
             Assert.Contains(service.WithdrawalHistorySearch(Signed(new SearchWithdrawalHistoryReq())).TransactionlList, h => h.AggregatorID == aggregator.Merchant.MerchantRefId);
             Assert.Equal(Errors.InvalidRequest, service.AggMerchantWithdrawal(Signed(new AggMerchantWithdrawalReq { AggregatorId = aggregator.Merchant.MerchantRefId, WithdrawalAmount = 48,
                 AggAMSMerchantBalance = new List<MerchantAMSBalance>() })).Errors.Single());
+        }
+
+        [Fact]
+        public void A_validated_bulk_dispute_file_is_saved_by_its_uploader_and_sends_each_valid_row_as_a_direct_debit_or_credit()
+        {
+            var shop = NewShop(isSVA: true);
+            // the merchant as its save keeps it in the host's cache, with its bank account settlement
+            Framework.Manager.CacheManager.Instance.AddNewMerchant(new CachedMerchant { MerchantRefId = shop.Merchant.MerchantRefId, MerchantId = shop.Merchant.MerchantId, BankId = shop.BankId,
+                SettlementAccountType = (int)SettlementAccountTypeEnum.BankAccount });
+            var dispute = "[[{\"Key\":\"MerchantId\",\"Value\":\"" + shop.Merchant.MerchantId.ToString("0") + "\"},{\"Key\":\"Amount\",\"Value\":\"12\"},{\"Key\":\"Type\",\"Value\":\"CR\"},{\"Key\":\"Reason\",\"Value\":\"Chargeback won\"}]]";
+            var validated = service.ValidateBulkDispute(Signed(new ValidateBulkDisputeReq { BankId = (int)shop.BankId, Count = 1, FileName = "disputes.csv", FilePath = "/uploads/disputes.csv", Dispute = dispute }));
+            Perform("HandleValidateBulkDispute", args => (long)args[1] == validated.TicketId);
+            Assert.True((int)BulkDisputeMasterEnum.Success == BulkDisputeMasterDBHelper.GetBulkDisputeMaster(validated.TicketId).Status, BulkDisputeDetailsDBHelper.GetBulkDisputeDetailsByBulkDisputeMasterId(validated.TicketId).Single().ValidationMessage);
+
+            Succeeded(service.SaveBulkDispute(Signed(new SaveBulkDisputeReq { BulkDisputeMasterId = (int)validated.TicketId })));
+            Assert.Equal((int)BulkDisputeMasterStatus.Sent, BulkDisputeMasterDBHelper.GetBulkDisputeMaster(validated.TicketId).Status);
+            Perform("HandleSaveBulkDispute", args => ((BulkDisputeMaster)args[1]).Id == validated.TicketId);
+            var row = Assert.Single(BulkDisputeDetailsDBHelper.GetBulkDisputeDetailsByBulkDisputeMasterId(validated.TicketId));
+            Assert.NotEqual((int)BulkDisputeDetailsStatus.Invalid, row.Status);
+            Assert.True(row.IsCredit);
+
+            var other = Database.SignedInUser();
+            DataAccess.Execute("UPDATE \"UserProfile\" SET \"BankId\" = @bankId WHERE \"UserId\" = @userId", new { bankId = shop.BankId, userId = other.UserId });
+            Assert.Equal("User unAuthorized to save this bulk Dispute file", service.SaveBulkDispute(new SaveBulkDisputeReq { BulkDisputeMasterId = (int)validated.TicketId, CurrentUserId = other.UserId, SessionId = other.CurrentSessionId }).Errors.Single());
         }
 
         private static class Errors
