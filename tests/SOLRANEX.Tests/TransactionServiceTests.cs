@@ -439,6 +439,23 @@ namespace SOLRANEX.Tests
             Assert.Equal("User unAuthorized to save this bulk Dispute file", service.SaveBulkDispute(new SaveBulkDisputeReq { BulkDisputeMasterId = (int)validated.TicketId, CurrentUserId = other.UserId, SessionId = other.CurrentSessionId }).Errors.Single());
         }
 
+        [Fact]
+        public void A_teller_s_credentials_let_the_host_capture_only_an_authorization_void_on_an_active_terminal_and_refund_no_more_than_the_sale()
+        {
+            var shop = NewShop();
+            var teller = Users.WithAccount("Teller-Pass-1");
+            // posted to the host, whose membership provider checks the teller's password
+            R Post<R>(string method, Framework.Definitions.Transform.TransformRequestBase request) => Users.Post<R>("TransactionService", method, Signed(request));
+
+            var capture = Post<CaptureTransactionRes>("CaptureTransaction", new CaptureTransactionReq { TransactionId = (int)shop.SaleId, Amount = 50, UserName = teller.UserName, UserPassword = "Teller-Pass-1" });
+            Assert.Equal("InvalidCapterRequestForOriginalTransaction", capture.Errors.Single());
+            Assert.Equal("InvalidUserName", Post<CaptureTransactionRes>("CaptureTransaction", new CaptureTransactionReq { TransactionId = (int)shop.SaleId, Amount = 50, UserName = teller.UserName, UserPassword = "wrong" }).Errors.Single());
+            var voided = Post<VoidAuthTransactionRes>("VoidAuthTransaction", new VoidAuthTransactionReq { TransactionId = (int)shop.SaleId, UserName = teller.UserName, UserPassword = "Teller-Pass-1" });
+            Assert.Equal("ERR_UNABLE_TO_REVERSE", voided.Errors.Single()); // the books terminal takes no voids
+            var refund = Post<RefundTransactionRes>("RefundTransaction", new RefundTransactionReq { TransactionId = shop.SaleId, Amount = 80, RefundReason = "Returned", UserName = teller.UserName, UserPassword = "Teller-Pass-1" });
+            Assert.Equal("InvalidTransactionRefundAmount", refund.Errors.Single()); // 80.00 of a sale of 50.00
+        }
+
         private static class Errors
         {
             public const string InvalidRequest = "InvalidRequest";
