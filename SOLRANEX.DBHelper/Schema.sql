@@ -4171,3 +4171,9 @@ WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = v.name A
 INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
 SELECT v.name, v.value FROM (VALUES ('MerchantIdsFrom', '100000000'), ('MerchantIdsTo', '999999999')) AS v(name, value)
 WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = v.name AND c."BankId" IS NULL);
+
+-- The hosts' response codes that transactions carry (ISO 8583 action codes), as the searches, receipts and answers name them
+INSERT INTO "TransactionResponse" ("Code", "ActionCode", "Description")
+SELECT v.code, v.action, v.description FROM (VALUES (0, '00', 'Approved'), (5, '05', 'Do not honour'), (14, '14', 'Invalid card number'),
+    (51, '51', 'Not sufficient funds'), (54, '54', 'Expired card'), (55, '55', 'Incorrect PIN'), (91, '91', 'Issuer unavailable')) AS v(code, action, description)
+WHERE NOT EXISTS (SELECT 1 FROM "TransactionResponse" r WHERE r."Code" = v.code);

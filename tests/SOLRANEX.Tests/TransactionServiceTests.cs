@@ -97,6 +97,8 @@ namespace SOLRANEX.Tests
             Assert.Equal(5000, fetched.Transaction.Amount);
             Assert.Equal(shop.Merchant.MerchantName, fetched.MerchantName);
             Assert.Equal(2, fetched.DecimalFraction);
+            Assert.Equal("Approved", fetched.TransactionResponseCode);
+            Assert.Equal(new[] { "Not sufficient funds", "Approved" }, grid.TransactionlList.Select(t => t.TransactionResponseCode));
 
             var last = service.SearchTerminalsLastTransaction(Signed(new SearchTerminalsLastTransactionReq { MerchantRefId = shop.Merchant.MerchantRefId }));
             Assert.Equal(shop.DeclinedId, Assert.Single(last.TerminalsLastTransactionList).ID);
