@@ -105,5 +105,6 @@ namespace Common.Constants
         NationalPaymentGateway,
         NPS_V34,
         MeezaBackend,
+        VisionPlusPayment,
     }
 }

@@ -218,5 +218,6 @@ namespace Common.Constants
         public const string TransactionAlreadyCaptured = "TransactionAlreadyCaptured";
         public const string WalletSettlementError = "WalletSettlementError";
         public const string WalletSettlementNoData = "WalletSettlementNoData";
+        public const string TransactionIsNotValidToRefund = "TransactionIsNotValidToRefund";
     }
 }

@@ -5,6 +5,7 @@ namespace Common.DbPropertyLayer
 {
     public class MomoPayAccount
     {
+        public string MomoPayMobileNumber { get; set; }
         public long Id { get; set; }
         public bool EnableMomoQRGenerator { get; set; }
         public bool IsCommission { get; set; }

@@ -9,7 +9,7 @@ namespace Common.DbPropertyLayer
     {
         public long Id { get; set; }
         public DateTime? DateTime { get; set; }
-        public long TransactionId { get; set; }
+        public long? TransactionId { get; set; }
         public long? MasterTransactionId { get; set; }
         public int MerchantRefId { get; set; }
         public int? TerminalNodeId { get; set; }

@@ -7,6 +7,8 @@ namespace Common.DbPropertyLayer
     /// </summary>
     public class MomoPaySettelmentAfterDelivery
     {
+        public long? OriginalId { get; set; }
+        public bool IsRefund { get; set; }
         public long Id { get; set; }
         public long? MasterTransactionId { get; set; }
         public long? TransactionId { get; set; }

@@ -32,3 +32,7 @@ namespace Framework.Definitions.DataMessages { }
 namespace Framework.Definitions.DataTransferObjects { }
 namespace Framework.Core.Fundamental.Security.Authentication { }
 namespace SOLRANEX.Security.BAL.Users { }
+namespace Common.ExternalLogContent.OMAN_NetS { }
+namespace Common.Message.IntegrationMessages.Integration.NetS { }
+namespace SOLRANEX.Utilities.Security { }
+namespace SOLRANEX.Utilities.Core { }

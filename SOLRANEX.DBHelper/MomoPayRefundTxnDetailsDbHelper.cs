@@ -12,5 +12,9 @@ namespace SOLRANEX.DBHelper
                 "AND (@TransactionId::bigint IS NULL OR \"TransactionId\" = @TransactionId::bigint) ORDER BY \"Id\" DESC OFFSET @DisplayStart LIMIT CASE WHEN @DisplayLength > 0 THEN @DisplayLength END", model);
         }
 
+        public static long SaveMomoPayRefundTxnDetails(MomoPayRefundTxnDetails details)
+        {
+            return details.Id = DataAccess.Save(details, "Id");
+        }
     }
 }

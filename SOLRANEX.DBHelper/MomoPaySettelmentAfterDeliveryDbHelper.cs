@@ -19,5 +19,21 @@ namespace SOLRANEX.DBHelper
             return DataAccess.Query<MomoPaySettelmentAfterDelivery>("SELECT * FROM \"MomoPaySettelmentAfterDelivery\" WHERE (@MerchantRefId::int IS NULL OR \"MerchantRefId\" = @MerchantRefId::int) " +
                 "AND (@MasterTransactionId::bigint IS NULL OR \"MasterTransactionId\" = @MasterTransactionId::bigint) ORDER BY \"Id\" DESC", new { request.MerchantRefId, request.MasterTransactionId });
         }
+
+        /// <summary>
+        /// The transfer after delivery that paid the transaction (not a refund of it)
+        /// </summary>
+        public static MomoPaySettelmentAfterDelivery GetByTxnIdAndMerchantRefId(long transactionId)
+        {
+            return DataAccess.QueryFirst<MomoPaySettelmentAfterDelivery>("SELECT * FROM \"MomoPaySettelmentAfterDelivery\" WHERE \"TransactionId\" = @transactionId AND NOT \"IsRefund\" ORDER BY \"Id\" DESC LIMIT 1", new { transactionId });
+        }
+
+        /// <summary>
+        /// The sub-merchants' transfers and refunds of a master transaction
+        /// </summary>
+        public static List<MomoPaySettelmentAfterDelivery> GetAllMasterTransactionSubMerchantsData(long masterTransactionId)
+        {
+            return DataAccess.Query<MomoPaySettelmentAfterDelivery>("SELECT * FROM \"MomoPaySettelmentAfterDelivery\" WHERE \"MasterTransactionId\" = @masterTransactionId ORDER BY \"Id\"", new { masterTransactionId });
+        }
     }
 }

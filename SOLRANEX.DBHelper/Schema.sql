@@ -2334,6 +2334,7 @@ ALTER TABLE "MiGSAccount" ADD COLUMN IF NOT EXISTS "AMAUser" text;
 ALTER TABLE "MiGSAccount" ADD COLUMN IF NOT EXISTS "IsDeleted" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "MomoPayAccount" (
+    "MomoPayMobileNumber" text,
     "Id" bigserial PRIMARY KEY,
     "EnableMomoQRGenerator" boolean NOT NULL DEFAULT false,
     "IsCommission" boolean NOT NULL DEFAULT false,
@@ -2343,6 +2344,7 @@ CREATE TABLE IF NOT EXISTS "MomoPayAccount" (
     "APIUserId" text,
     "APIUserPassword" text
 );
+ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "MomoPayMobileNumber" text;
 ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "EnableMomoQRGenerator" boolean NOT NULL DEFAULT false;
 ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "IsCommission" boolean NOT NULL DEFAULT false;
 ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "IsDelivery" boolean NOT NULL DEFAULT false;
@@ -2382,7 +2384,7 @@ ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "TerminalNodeId" b
 CREATE TABLE IF NOT EXISTS "MomoPayRefundTxnDetails" (
     "Id" bigserial PRIMARY KEY,
     "DateTime" timestamp,
-    "TransactionId" bigint NOT NULL DEFAULT 0,
+    "TransactionId" bigint,
     "MasterTransactionId" bigint,
     "MerchantRefId" integer NOT NULL DEFAULT 0,
     "TerminalNodeId" integer,
@@ -2394,7 +2396,7 @@ CREATE TABLE IF NOT EXISTS "MomoPayRefundTxnDetails" (
     "TransactionLogisticFees" numeric
 );
 ALTER TABLE "MomoPayRefundTxnDetails" ADD COLUMN IF NOT EXISTS "DateTime" timestamp;
-ALTER TABLE "MomoPayRefundTxnDetails" ADD COLUMN IF NOT EXISTS "TransactionId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayRefundTxnDetails" ADD COLUMN IF NOT EXISTS "TransactionId" bigint;
 ALTER TABLE "MomoPayRefundTxnDetails" ADD COLUMN IF NOT EXISTS "MasterTransactionId" bigint;
 ALTER TABLE "MomoPayRefundTxnDetails" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "MomoPayRefundTxnDetails" ADD COLUMN IF NOT EXISTS "TerminalNodeId" integer;
@@ -2406,6 +2408,8 @@ ALTER TABLE "MomoPayRefundTxnDetails" ADD COLUMN IF NOT EXISTS "TransactionDeliv
 ALTER TABLE "MomoPayRefundTxnDetails" ADD COLUMN IF NOT EXISTS "TransactionLogisticFees" numeric;
 
 CREATE TABLE IF NOT EXISTS "MomoPaySettelmentAfterDelivery" (
+    "OriginalId" bigint,
+    "IsRefund" boolean NOT NULL DEFAULT false,
     "Id" bigserial PRIMARY KEY,
     "MasterTransactionId" bigint,
     "TransactionId" bigint,
@@ -2421,6 +2425,8 @@ CREATE TABLE IF NOT EXISTS "MomoPaySettelmentAfterDelivery" (
     "Status" integer,
     "CreateDate" timestamp NOT NULL DEFAULT now()
 );
+ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "OriginalId" bigint;
+ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "IsRefund" boolean NOT NULL DEFAULT false;
 ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "MasterTransactionId" bigint;
 ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "TransactionId" bigint;
 ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;

@@ -17,7 +17,7 @@ namespace Common.Message.TransactionMessages
         public int? TerminalNodeId { get; set; }
         public decimal? TransactionAmount { get; set; }
         public decimal? TransactionDeliveryAmount { get; set; }
-        public long TransactionId { get; set; }
+        public long? TransactionId { get; set; }
         public decimal? TransactionLogisticFees { get; set; }
     }
 }

@@ -64,7 +64,11 @@ namespace SOLRANEX.Tests
             DataAccess.Execute("UPDATE \"UserProfile\" SET \"BankId\" = @bankId WHERE \"UserId\" = @userId", new { bankId = shop.BankId, userId = user.UserId });
             var settlementId = (int)DataAccess.Insert(new MerchantSettlement { SettCurrency = "818" }, "Id");
             DataAccess.Execute("INSERT INTO \"MerchantCategoryCode\" (\"Id\", \"CatName\") SELECT 5942, 'Book Stores' WHERE NOT EXISTS (SELECT 1 FROM \"MerchantCategoryCode\" WHERE \"Id\" = 5942)");
-            Framework.Manager.CacheManager.Instance.MerchantCategoryCodeList = MerchantCategoryCodeDBHelper.GetAllMerchantCategoryCodes(); // as the host loads them at start
+            var categories = Framework.Manager.CacheManager.Instance.MerchantCategoryCodeList; // loaded from the table when first asked
+            lock (typeof(TransactionServiceTests))
+            {
+                if (categories != null && !categories.Any(c => c.Id == 5942)) categories.Add(new MerchantCategoryCode { Id = 5942, CatName = "Book Stores" });
+            }
             shop.Merchant = new Merchant { MerchantName = "Nile Books " + Guid.NewGuid().ToString("N").Substring(0, 6), BankId = shop.BankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true,
                 IsSVAAccount = isSVA, SettlementId = settlementId, CategoryCodeId = 5942 };
             shop.Merchant.MerchantRefId = (int)DataAccess.Insert(shop.Merchant, "MerchantRefId");

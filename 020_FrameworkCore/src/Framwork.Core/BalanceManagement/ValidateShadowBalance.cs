@@ -90,7 +90,7 @@ namespace Framework.Core
         
 
 
-        public ValidateShadowBalanceRes ShadowBalanceCheckLimit(ValidateShadowBalanceReq requestParameter, bool excludeBalanceLimit = false,bool withoutBalanceUpdate=false)
+        public ValidateShadowBalanceRes ShadowBalanceCheckLimit(ValidateShadowBalanceReq requestParameter, bool excludeBalanceLimit = false,bool withoutBalanceUpdate=false, bool isFromOnUs = false)
         {
             R response = new R();
             if (!this.CheckTxnTypeForShadowBalance(requestParameter))
@@ -215,7 +215,7 @@ namespace Framework.Core
             return response;
         }
 
-        public ValidateShadowBalanceRes ShadowBalanceSuccess(T requestParameter, bool excludeBalanceLimit = false)
+        public ValidateShadowBalanceRes ShadowBalanceSuccess(T requestParameter, bool excludeBalanceLimit = false, bool fromBalanceRecon = false)
         {
             R response = new R();
             if (!this.CheckTxnTypeForShadowBalance(requestParameter))

@@ -212,7 +212,7 @@ namespace Framework.Core
                     });
                 }
                 response.ActionCode = cubeTransactionRes.ActionCode;
-                response.Success = cubeTransactionRes.Success;
+                response.Success = cubeTransactionRes.Success ? SuccessEnum.Success : SuccessEnum.Failure;
                 response.TransactionId = cubeTransactionRes.SystemReference.ToString();
 
                 InternalResponse = JsonConvert.SerializeObject(response);
