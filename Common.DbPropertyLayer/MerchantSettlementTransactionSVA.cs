@@ -18,16 +18,16 @@ namespace Common.DbPropertyLayer
         public decimal? MDRCalculatedRate { get; set; }
         public decimal? MDRCalculatedValue { get; set; }
         public string MDRCalculationMethod { get; set; }
-        public char MerchantId { get; set; }
+        public decimal? MerchantId { get; set; }
         public int? MerchantRefId { get; set; }
         public decimal? NetAmount { get; set; }
         public decimal? NetAmountAgg { get; set; }
         public int? OriginalMerchantRefId { get; set; }
         public long? OriginalTxnId { get; set; }
-        public object TerminalId { get; set; }
+        public decimal TerminalId { get; set; }
         public decimal? TipAmount { get; set; }
         public decimal? TotalTransactionAmount { get; set; }
-        public object TransactionType { get; set; }
+        public string TransactionType { get; set; }
         public int TxnTypeId { get; set; }
     }
 }

@@ -328,6 +328,23 @@ namespace SOLRANEX.Tests
             var libya = service.FetchMerchantSettlementLibya(day());
             Succeeded(libya);
             Assert.Contains(shop.Merchant.MerchantId.ToString("0"), Entry(WrittenZip(libya.GenerateFilePath), "-DTF-"));
+            // the clearing file (its bank's NCS code set) and the SVA reports
+            DataAccess.Insert(new ConfParameter { BankId = shop.BankId, ParamName = "NCSBankCode", ParamValue = "12" }, "Id");
+            var clearingRequest = day();
+            clearingRequest.SettlementType = (int)SettlementType.ClearingFile;
+            var clearing = service.FetchMerchantSettlement(clearingRequest);
+            Succeeded(clearing);
+            Assert.Contains("iCLR_12_", System.IO.Compression.ZipFile.OpenRead(WrittenZip(clearing.GenerateFilePath)).Entries.Single().FullName);
+            var svaRequest = day();
+            svaRequest.SettlementType = (int)SettlementType.SVAReport;
+            var sva = service.FetchMerchantSettlement(svaRequest);
+            Succeeded(sva);
+            Assert.Equal(3, System.IO.Compression.ZipFile.OpenRead(WrittenZip(sva.GenerateFilePath)).Entries.Count);
+            var subscriptionRequest = day();
+            subscriptionRequest.SettlementType = (int)SettlementType.SubscriptionDTF;
+            var subscription = service.FetchMerchantSettlement(subscriptionRequest);
+            Succeeded(subscription);
+            Assert.StartsWith("FH", Entry(WrittenZip(subscription.GenerateFilePath), "-DTF-Subscription-"));
             Assert.Equal(Errors.InvalidRequest, service.FetchMerchantSettlement(Signed(new FetchMerchantSettlementReq { BankId = -1 })).Errors.Single());
         }
 
