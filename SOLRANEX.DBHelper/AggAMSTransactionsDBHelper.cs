@@ -45,9 +45,14 @@ namespace SOLRANEX.DBHelper
                 "WHERE d.\"BatchId\" = @batchId AND g.\"TxnId\" = a.\"TxnId\"", new { batchId, isSettle });
         }
 
-        public static void UpdateAggAMSTransactionWithdrawalAMSId(long withdrawalAMSId)
+        /// <summary>
+        /// The batch's aggregator transactions point at the withdrawal of the batch it was split from (its parent's AMS id)
+        /// </summary>
+        public static void UpdateAggAMSTransactionWithdrawalAMSId(long batchId)
         {
-            DataAccess.Execute("UPDATE \"AggAMSTransaction\" SET \"WithdrawalAMSId\" = @withdrawalAMSId WHERE \"IsWithdrawal\" AND \"WithdrawalAMSId\" IS NULL", new { withdrawalAMSId });
+            DataAccess.Execute("UPDATE \"AggAMSTransaction\" g SET \"WithdrawalAMSId\" = p.\"AMSId\" FROM \"ApprovalBatchDetail\" d " +
+                "JOIN \"AMSTransactions\" a ON a.\"AMSTransactionId\" = d.\"AMSTransactionId\" JOIN \"ApprovalBatch\" b ON b.\"ID\" = d.\"BatchId\" " +
+                "JOIN \"ApprovalBatch\" p ON p.\"ID\" = b.\"ParentId\" WHERE d.\"BatchId\" = @batchId AND g.\"TxnId\" = a.\"TxnId\"", new { batchId });
         }
 
         public static void UpdateAggAMSTransactionWithdrawalAMSIdByMerchantRefId(DataTable txnIdsDT, int merchantRefId)

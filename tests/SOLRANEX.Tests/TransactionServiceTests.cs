@@ -61,7 +61,7 @@ namespace SOLRANEX.Tests
         {
             var shop = new Shop { BankId = DataAccess.Insert(new Bank { Name = "Transactions " + Guid.NewGuid().ToString("N"), IsActive = true }, "Id") };
             DataAccess.Insert(new BankConfiguration { BankId = shop.BankId }, "Id");
-            DataAccess.Execute("UPDATE \"UserProfile\" SET \"BankId\" = @bankId WHERE \"UserId\" = @userId", new { bankId = shop.BankId, userId = user.UserId });
+            InBank(user, shop.BankId);
             var settlementId = (int)DataAccess.Insert(new MerchantSettlement { SettCurrency = "818" }, "Id");
             DataAccess.Execute("INSERT INTO \"MerchantCategoryCode\" (\"Id\", \"CatName\") SELECT 5942, 'Book Stores' WHERE NOT EXISTS (SELECT 1 FROM \"MerchantCategoryCode\" WHERE \"Id\" = 5942)");
             var categories = Framework.Manager.CacheManager.Instance.MerchantCategoryCodeList; // loaded from the table when first asked
@@ -307,6 +307,19 @@ namespace SOLRANEX.Tests
             return zip;
         }
 
+        private static void InBank(UserProfile profile, long bankId)
+        {
+            DataAccess.Execute("UPDATE \"UserProfile\" SET \"BankId\" = @bankId WHERE \"UserId\" = @userId", new { bankId, userId = profile.UserId });
+        }
+
+        private static string[] EntryNames(string zip)
+        {
+            using (var archive = System.IO.Compression.ZipFile.OpenRead(zip))
+            {
+                return archive.Entries.Select(e => e.FullName).ToArray();
+            }
+        }
+
         private static string Entry(string zip, string nameHolds)
         {
             using (var archive = System.IO.Compression.ZipFile.OpenRead(zip))
@@ -334,12 +347,12 @@ namespace SOLRANEX.Tests
             clearingRequest.SettlementType = (int)SettlementType.ClearingFile;
             var clearing = service.FetchMerchantSettlement(clearingRequest);
             Succeeded(clearing);
-            Assert.Contains("iCLR_12_", System.IO.Compression.ZipFile.OpenRead(WrittenZip(clearing.GenerateFilePath)).Entries.Single().FullName);
+            Assert.Contains("iCLR_12_", EntryNames(WrittenZip(clearing.GenerateFilePath)).Single());
             var svaRequest = day();
             svaRequest.SettlementType = (int)SettlementType.SVAReport;
             var sva = service.FetchMerchantSettlement(svaRequest);
             Succeeded(sva);
-            Assert.Equal(3, System.IO.Compression.ZipFile.OpenRead(WrittenZip(sva.GenerateFilePath)).Entries.Count);
+            Assert.Equal(3, EntryNames(WrittenZip(sva.GenerateFilePath)).Length);
             var subscriptionRequest = day();
             subscriptionRequest.SettlementType = (int)SettlementType.SubscriptionDTF;
             var subscription = service.FetchMerchantSettlement(subscriptionRequest);
@@ -458,7 +471,7 @@ namespace SOLRANEX.Tests
             Assert.True(row.IsCredit);
 
             var other = Database.SignedInUser();
-            DataAccess.Execute("UPDATE \"UserProfile\" SET \"BankId\" = @bankId WHERE \"UserId\" = @userId", new { bankId = shop.BankId, userId = other.UserId });
+            InBank(other, shop.BankId);
             Assert.Equal("User unAuthorized to save this bulk Dispute file", service.SaveBulkDispute(new SaveBulkDisputeReq { BulkDisputeMasterId = (int)validated.TicketId, CurrentUserId = other.UserId, SessionId = other.CurrentSessionId }).Errors.Single());
         }
 
