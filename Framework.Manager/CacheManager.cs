@@ -156,7 +156,8 @@ namespace Framework.Manager
         /// </summary>
         public int WrapTransactionLookup(int messageTypeId, int processingCode, bool isOfflinePinValid, string messageFormat = null)
         {
-            var transactionType = TransactionTypesList.FirstOrDefault(t => t.MessageTypeID == messageTypeId.ToString("0000") && t.ProcessingCode == processingCode.ToString("000000"));
+            var transactionType = TransactionTypesList.FirstOrDefault(t => t.MessageTypeID != null && t.ProcessingCode != null
+                && int.Parse(t.MessageTypeID) == messageTypeId && int.Parse(t.ProcessingCode) == processingCode);
             return transactionType != null ? transactionType.TransactionTypeId : 0;
         }
 

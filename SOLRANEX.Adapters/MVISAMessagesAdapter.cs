@@ -1,6 +1,6 @@
 using Common.Message.CubeMessages;
 using SOLRANEX.ISOEngine;
-using System;
+using Common.Message.IntegrationMessages;
 
 namespace SOLRANEX.Adapters
 {
@@ -8,7 +8,7 @@ namespace SOLRANEX.Adapters
     {
         public void ConvertFromExternalResponse(IsoMessage isoMessage, ExecuteTransactionRes responseFromExternalResponse)
         {
-            throw new NotImplementedException(); // GAP
+            ConvertFromExternalResponse(new IsoMessageRes { ISO = isoMessage.ToString() }, responseFromExternalResponse);
         }
     }
 }

@@ -1,12 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Text;
 using Common.Constants;
 using Common.DbPropertyLayer;
 using Common.Message.BankNotificationManagement;
 using Common.Message.CubeMessages;
 using Common.Message.Framework.core;
 using Common.Message.IntegrationMessages;
+using Framework.Manager;
 using SOLRANEX.HostsCommunicatorEngine;
+using SOLRANEX.ISOEngine;
 
 namespace SOLRANEX.Adapters
 {
@@ -34,7 +38,38 @@ namespace SOLRANEX.Adapters
 
         public virtual ExternalRequestBase ConvertToExternalRequest(ExecuteTransactionReq request, MessageFormat messageFormat)
         {
-            return AdditionalData as ExternalRequestBase;
+            if (AdditionalData is ExternalRequestBase || (messageFormat != MessageFormat.NPS && messageFormat != MessageFormat.NPG))
+            {
+                return AdditionalData as ExternalRequestBase;
+            }
+            return ComposeIsoRequest(request);
+        }
+
+        /// <summary>
+        /// The request as the NPS and NPG hosts take it: an ISO 8583 message of the request's type, its retrieval
+        /// reference number (where the request has none) the year's last digit, the day of the year, the hour and the trace number
+        /// </summary>
+        private static IsoMessageReq ComposeIsoRequest(ExecuteTransactionReq request)
+        {
+            var now = DateTime.Now;
+            var stan = string.IsNullOrWhiteSpace(request.SystemTraceNr) ? new Random().Next(0, 1000000).ToString("D6") : request.SystemTraceNr.PadLeft(6, '0');
+            var fields = new Dictionary<ISOFields, string>
+            {
+                { ISOFields.PAN, request.PAN }, { ISOFields.ProcessingCode, request.ProcessingCode }, { ISOFields.Amount, request.AmountTrxn },
+                { ISOFields.TransmissionDateTime, now.ToUniversalTime().ToString("MMddHHmmss") }, { ISOFields.SystemsTraceAuditNumber, stan },
+                { ISOFields.LocalTime, now.ToString("HHmmss") }, { ISOFields.LocalDate, now.ToString("MMdd") }, { ISOFields.ExpirationDate, request.DateExpiration },
+                { ISOFields.POSEntryMode, request.POSEntryMode }, { ISOFields.AcquiringInstitutionId, request.AcquiringInstID }, { ISOFields.Track2Data, request.Track2Data },
+                { ISOFields.TraceNumber, request.RetrievalRefNr ?? string.Format("{0}{1:D3}{2:HH}{3}", now.Year % 10, now.DayOfYear, now, stan) },
+                { ISOFields.TerminalId, request.AcquirerTerminalId ?? request.CardAcceptorTerminalID }, { ISOFields.MerchantId, request.CardAcceptorIDcode },
+                { ISOFields.MerchantNameLocation, request.MerchantName }, { ISOFields.CurrencyCode, request.CurrencyCodeTrxn }, { ISOFields.PinBlock, request.PinBlock },
+                { ISOFields.ICCData, request.ICCardSystemRelatedData },
+            };
+            var iso = new IsoMessage { TypeStr = request.MessageTypeID };
+            foreach (var field in fields.Where(f => !string.IsNullOrWhiteSpace(f.Value)))
+            {
+                iso.SetValue(field.Key, field.Value);
+            }
+            return new IsoMessageReq { ISO = iso.ToString(), MessageBuffer = Encoding.ASCII.GetBytes(iso.ToString()) };
         }
 
         /// <summary>
@@ -49,9 +84,27 @@ namespace SOLRANEX.Adapters
             }
         }
 
+        /// <summary>
+        /// Reads a host's ISO 8583 response into the transaction's response: its response code is the action code
+        /// </summary>
         public void ConvertFromExternalResponse(ExternalResponseBase messageFormat, ExecuteTransactionRes txResponse)
         {
-            throw new NotImplementedException(); // GAP
+            var isoResponse = messageFormat as IsoMessageRes;
+            if (isoResponse == null)
+            {
+                throw new NotImplementedException(); // GAP: the answers of the HTTP hosts
+            }
+            var iso = MessageFactory.Instance.ParseMessage(Encoding.ASCII.GetBytes(isoResponse.ISO), MessageFormat.Solranex2FormatISO, false);
+            Func<ISOFields, string> field = f => (string)iso.GetObjectValue(f);
+            txResponse.MessageTypeID = iso.TypeStr;
+            txResponse.ActionCode = txResponse.TxnResponseCode = field(ISOFields.ResponseCode);
+            txResponse.ApprovalCode = field(ISOFields.AuthorizationCode);
+            txResponse.RetrievalRefNr = field(ISOFields.TraceNumber);
+            txResponse.SystemTraceNr = field(ISOFields.SystemsTraceAuditNumber);
+            txResponse.ProcessingCode = field(ISOFields.ProcessingCode);
+            txResponse.AmountTrxn = field(ISOFields.Amount);
+            txResponse.CurrencyCode = field(ISOFields.CurrencyCode);
+            txResponse.PAN = field(ISOFields.PAN);
         }
 
         public ExternalRequestBase ConvertToDCRequest(ExecuteTransactionReq transaction, ExternalRequestBase message)
@@ -59,9 +112,21 @@ namespace SOLRANEX.Adapters
             throw new NotImplementedException(); // GAP
         }
 
+        /// <summary>
+        /// The customer's SMS of a transaction: the bank's template (a void's own one), sent for an approved
+        /// transaction whose request names the customer's mobile
+        /// </summary>
         public SMSModel GenerateSMSTemplate(ExecuteTransactionReq transaction, ExecuteTransactionRes txResponse, ExternalRequestBase message, ExternalResponseBase messageFormat, long? bankId)
         {
-            throw new NotImplementedException(); // GAP
+            var template = SysConfigurationManager.GetConfParameterValue(transaction.ProcessingCode == ProcessingCodeConstants.PC020000
+                ? ConfParameterConstants.TransactionSMSTemplateVoid : ConfParameterConstants.TransactionSMSTemplate, bankId);
+            return new SMSModel
+            {
+                Amount = transaction.AmountTrxn, Curr = transaction.CurrencyCodeTrxn, MerchantID = transaction.CardAcceptorIDcode, MerchantName = TransactionMerchant?.MerchantName,
+                PAN = transaction.PAN, ReferenceNumber = txResponse.RetrievalRefNr, toMobileNumber = transaction.MobileNo, CommunicationLogId = CommunicationLogId,
+                TransactionSMSTemplate = template,
+                IsSendSMS = txResponse.ActionCode == MiGSConstants.SuccessActionCode && !string.IsNullOrWhiteSpace(transaction.MobileNo) && !string.IsNullOrWhiteSpace(template)
+            };
         }
 
         public CyberSourceConstants.TrasnactionType CyberSourceTxnTypeId { get; set; }

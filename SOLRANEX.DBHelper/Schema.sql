@@ -4067,6 +4067,10 @@ INSERT INTO "TransactionTypes" ("TransactionTypeId", "DisplayName", "IsRefund")
 SELECT v.id, v.name, v.refund FROM (VALUES (1, 'Sale', false), (2, 'Refund', true), (3, 'Void Sale', true), (4, 'Void Refund', false),
     (11, 'Reversal', true), (20, 'Cash', false), (1002, 'Sale SVA', false)) AS v(id, name, refund)
 WHERE NOT EXISTS (SELECT 1 FROM "TransactionTypes" t WHERE t."TransactionTypeId" = v.id);
+-- The card transactions' message type and processing code (ExecuteTransaction looks the type up by them)
+UPDATE "TransactionTypes" t SET "MessageTypeID" = v.mti, "ProcessingCode" = v.code
+FROM (VALUES (1, '200', '000000'), (2, '200', '200000'), (3, '200', '020000'), (11, '400', '000000')) AS v(id, mti, code)
+WHERE t."TransactionTypeId" = v.id AND t."MessageTypeID" IS NULL;
 
 -- Exported files (CSV, ZIP, PDF) go under this folder, relative to the host's working directory.
 INSERT INTO "ConfParameter" ("ParamName", "ParamValue")

@@ -7,9 +7,13 @@ namespace SOLRANEX.HostsCommunicatorEngine
 {
     public class BankCommunicatorFactory
     {
+        /// <summary>
+        /// The bank (its name and whether it is active) with its hosts' order
+        /// </summary>
         public BankCommunicator GetBank(long? bankId)
         {
-            return DataAccess.QueryFirst<BankCommunicator>("SELECT * FROM \"BankCommunicator\" WHERE \"BankId\" = @bankId", new { bankId });
+            return DataAccess.QueryFirst<BankCommunicator>("SELECT b.\"Id\" AS \"BankId\", b.\"Name\", b.\"IsActive\", c.\"HostsOrderEcommerce\", c.\"HostsOrderPOS\" " +
+                "FROM \"Bank\" b LEFT JOIN \"BankCommunicator\" c ON c.\"BankId\" = b.\"Id\" WHERE b.\"Id\" = @bankId", new { bankId });
         }
 
         /// <summary>

@@ -97,6 +97,9 @@ namespace SOLRANEX.HostsCommunicatorEngine
         public string SSLCertFile { get; set; }
         public string TPClientSecret { get; set; }
         public int WriteTimeout { get; set; }
-        public string Name { get; set; }
+        /// <summary>
+        /// The host's name, as HostName
+        /// </summary>
+        public string Name { get { return HostName; } set { HostName = value; } }
     }
 }

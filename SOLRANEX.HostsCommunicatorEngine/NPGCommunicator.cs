@@ -31,7 +31,15 @@ namespace SOLRANEX.HostsCommunicatorEngine
         /// </summary>
         public new IsoMessageRes SendMessage(ExternalRequestBase message)
         {
-            throw new NotImplementedException(); // GAP
+            return (IsoMessageRes)base.SendMessage(message);
+        }
+
+        /// <summary>
+        /// NPG hands a response over by its retrieval reference number and trace number
+        /// </summary>
+        protected override string TransactionKey(IsoMessage message)
+        {
+            return string.Format("{0}{1}", message.GetObjectValue(ISOFields.F37), message.GetObjectValue(ISOFields.SystemsTraceAuditNumber));
         }
     }
 }

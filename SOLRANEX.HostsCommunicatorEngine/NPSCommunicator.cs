@@ -7,6 +7,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Common.Constants;
+using Common.Message.IntegrationMessages;
 using SOLRANEX.ISOEngine;
 
 namespace SOLRANEX.HostsCommunicatorEngine
@@ -130,6 +131,37 @@ namespace SOLRANEX.HostsCommunicatorEngine
             lock (writing)
             {
                 client.GetStream().Write(framed, 0, framed.Length);
+            }
+        }
+
+        /// <summary>
+        /// The key under which the listener hands over a transaction's response: its trace number and retrieval reference number
+        /// </summary>
+        protected virtual string TransactionKey(IsoMessage message)
+        {
+            return string.Format("{0}{1}", message.GetObjectValue(ISOFields.SystemsTraceAuditNumber), message.GetObjectValue(ISOFields.TraceNumber));
+        }
+
+        /// <summary>
+        /// Sends a transaction request (IsoMessageReq) and waits for the response that the listener hands over;
+        /// null where none comes within the read timeout (30 seconds where the host sets none)
+        /// </summary>
+        public override ExternalResponseBase SendMessage(ExternalRequestBase message)
+        {
+            var request = (IsoMessageReq)message;
+            var key = TransactionKey(MessageFactory.Instance.ParseMessage(request.MessageBuffer, MessageFormat.Solranex2FormatISO, false));
+            using (var answered = new ManualResetEvent(false))
+            {
+                try
+                {
+                    SendMessage(request.MessageBuffer, key, answered, null);
+                    var response = answered.WaitOne(ReadTimeout > 0 ? ReadTimeout : 30000) ? GetIsoMessage(key) : null;
+                    return response == null ? null : new IsoMessageRes { ISO = response.ToString() };
+                }
+                finally
+                {
+                    RemoveFromManualResetEvents(key);
+                }
             }
         }
 

@@ -7,5 +7,10 @@ namespace Common.Message.IntegrationMessages
     {
         public string ISO { get; set; }
         public byte[] MessageBuffer { get; set; }
+
+        public override string ToString()
+        {
+            return ISO;
+        }
     }
 }

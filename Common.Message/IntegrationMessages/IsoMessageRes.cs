@@ -5,5 +5,11 @@ namespace Common.Message.IntegrationMessages
 {
     public class IsoMessageRes : ExternalResponseBase
     {
+        public string ISO { get; set; }
+
+        public override string ToString()
+        {
+            return ISO;
+        }
     }
 }

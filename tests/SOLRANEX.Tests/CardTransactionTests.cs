@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Common.Constants;
+using Common.DbPropertyLayer;
+using Common.Message.CubeMessages;
+using Common.Message.HostMessages;
+using Framework.Definitions;
+using Framework.Manager;
+using SOLRANEX.DBHelper;
+using SOLRANEX.HostsCommunicatorEngine;
+using SOLRANEX.NPSManagement;
+using SOLRANEX.Utilities;
+using Xunit;
+
+namespace SOLRANEX.Tests
+{
+    /// <summary>
+    /// Card sales on a POS terminal, sent by ExecuteTransaction (the operation the Cube service's Execute runs) to the NPS host's stand-in
+    /// </summary>
+    public class CardTransactionTests : IClassFixture<CardTransactionTests.NPSConnection>
+    {
+        /// <summary>
+        /// Ends this process's NPS listener when the tests are done (logged off and disconnected, its next logon fails and
+        /// it stops), as the test host cannot unload the tests while it runs
+        /// </summary>
+        public class NPSConnection : IDisposable
+        {
+            public void Dispose()
+            {
+                NPSCommunicator.Instance.IsLogoff = true;
+                NPSCommunicator.Instance.Disconnect();
+            }
+        }
+
+        private static readonly Random Numbers = new Random();
+
+        static CardTransactionTests()
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Users).TypeHandle); // the host and the NPS stand-in
+            var user = Database.SignedInUser();
+            var host = HostsDBHelper.GetHostByHostId(NPSConstants.NPSHostId) ?? new Host { HostId = NPSConstants.NPSHostId, HostName = "NPS" };
+            host.ServerIp1 = "127.0.0.1";
+            host.ServerPort1 = 8097;
+            host.CommunicationMessageFormatId = (int)MessageFormat.POS_NPS;
+            host.CommuncationMessageTypeId = null;
+            Users.Post<SaveHostRes>("HostService", "Save", new SaveHostReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, Host = host });
+            foreach (var parameter in new[] { ConfParameterConstants.NPSListnerEnabled, ConfParameterConstants.UseNPSLogin })
+            {
+                var row = SysConfigurationManager.GetConfParameter(parameter) ?? new ConfParameter { ParamName = parameter };
+                row.ParamValue = "true";
+                ConfParameterDBHelper.SaveConfParameter(row);
+            }
+            // this process's connection to the NPS host, as the host's NPSLogin starts it
+            Framework.Core.MWServer.Instance.InitMWServer(null);
+            NPSManager.SetNPSConfigure();
+            NPSManager.StartTCPListner();
+            for (var i = 0; i < 40 && !NPSCommunicator.Instance.IsLoggedIn; i++)
+            {
+                Thread.Sleep(250);
+            }
+        }
+
+        private class Shop
+        {
+            public Merchant Merchant;
+            public decimal TerminalId;
+        }
+
+        private static Shop NewShop()
+        {
+            var bankId = DataAccess.Insert(new Bank { Name = "Cards " + Guid.NewGuid().ToString("N"), IsActive = true }, "Id");
+            DataAccess.Insert(new BankConfiguration { BankId = bankId }, "Id");
+            var shop = new Shop { TerminalId = Numbers.Next(10000000, 99999999) };
+            shop.Merchant = new Merchant { MerchantName = "Cairo Shoes", BankId = bankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true, IsTerminalsActive = true, IsSingleMessageForMeeza = true, CategoryCodeId = 5661 };
+            shop.Merchant.MerchantRefId = (int)DataAccess.Insert(shop.Merchant, "MerchantRefId");
+            var nodeId = DataAccess.Insert(new Terminal { TerminalId = shop.TerminalId, Name = "Shoes POS", MerchantRefId = shop.Merchant.MerchantRefId, BankId = bankId, Status = (int)Status.ACTIVE, IsCard = true, TerminalTypeId = (int)TerminalTypes.MobilePOS }, "NodeId");
+            DataAccess.Insert(new TerminalMerchant { NodeId = nodeId, MerchantRefId = shop.Merchant.MerchantRefId, IsPrimary = true }, "Id");
+            return shop;
+        }
+
+        /// <summary>
+        /// A POS card sale of the amount (piasters) signed as the terminal signs it
+        /// </summary>
+        private static ExecuteTransactionRes Sale(Shop shop, string amount)
+        {
+            var request = new ExecuteTransactionReq
+            {
+                MessageTypeID = MessageTypeConstants.MT0200, ProcessingCode = "000000", AmountTrxn = amount, CurrencyCodeTrxn = "818",
+                CardAcceptorIDcode = shop.Merchant.MerchantId.ToString(), CardAcceptorTerminalID = shop.TerminalId.ToString(), HostID = NPSConstants.NPSHostId,
+                DateTimeLocalTrxn = DateTime.Now.ToString("yyMMddHHmmss") + Numbers.Next(100, 999), SystemTraceNr = Numbers.Next(1, 999999).ToString("D6"),
+                HostName = "NPS", POSEntryMode = "011", PAN = "5078031234567893", DateExpiration = "2812"
+            };
+            var signed = new SortedDictionary<string, string>
+            {
+                { MwServerConstants.AmountTrxn, request.AmountTrxn }, { MwServerConstants.CardAcceptorTerminalID, request.CardAcceptorTerminalID },
+                { MwServerConstants.CardAcceptorIDcode, request.CardAcceptorIDcode }, { MwServerConstants.DateTimeLocalTrxn, request.DateTimeLocalTrxn },
+                { MwServerConstants.MessageTypeID, request.MessageTypeID }, { MwServerConstants.POSEntryMode, request.POSEntryMode },
+                { MwServerConstants.ProcessingCode, request.ProcessingCode }, { MwServerConstants.SystemTraceNr, request.SystemTraceNr }
+            };
+            request.SecureHash = SOLRANEX.Security.SecureHash.GenerateSecureHash(string.Join("&", signed.Select(p => p.Key + "=" + p.Value)), MwServerConstants.TerminalSecretKey);
+            return new Framework.Core.ExecuteTransaction().ExecuteOperation(request);
+        }
+
+        [Fact]
+        public void A_sale_is_approved_by_the_NPS_host_and_stored_and_one_it_declines_is_stored_as_declined()
+        {
+            var shop = NewShop();
+
+            var approved = Sale(shop, "15000");
+            var declined = Sale(shop, "0"); // the stand-in declines an amount of zero: 13, invalid amount
+
+            Assert.True(approved.Success, Newtonsoft.Json.JsonConvert.SerializeObject(approved));
+            Assert.Equal("00", approved.ActionCode);
+            Assert.False(declined.Success);
+            Assert.Equal("13", declined.ActionCode);
+            var stored = DataAccess.Query<Transaction>("SELECT * FROM \"Transaction\" WHERE \"MerchantRefId\" = @id ORDER BY \"ID\"", new { id = shop.Merchant.MerchantRefId });
+            Assert.Equal(new decimal?[] { 15000, 0 }, stored.Select(t => t.Amount));
+            Assert.Equal(new int?[] { 0, 13 }, stored.Select(t => t.ResponseCode));
+            Assert.Equal(approved.ApprovalCode, stored[0].AuthCode);
+            Assert.All(stored, t => Assert.Equal((int)TransactionTypeLookup.Sale, t.TxnTypeId));
+        }
+    }
+}
