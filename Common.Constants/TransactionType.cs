@@ -2,7 +2,7 @@ namespace Common.Constants
 {
     public enum TransactionType
     {
-        ApplyMasterpassPayment,
+        ApplyMasterpassPayment = 2000,
         CashOut,
         CashOutAtMerchant,
         CashOutInclusiveFee,
@@ -27,16 +27,17 @@ namespace Common.Constants
         PreAuth,
         PreAuthorization,
         Purchase,
-        Refund,
-        RefundOffline,
         RefundRequest,
         RefundTransactionApproved,
-        Sale,
         SaleMoto,
         UPG_Kiosk,
         UPG_PG,
         Verification,
         AddValue,
         Inquiry,
+        // the ids of TransactionTypeLookup (008) that these name
+        Sale = 1,
+        Refund = 2,
+        RefundOffline = 19,
     }
 }

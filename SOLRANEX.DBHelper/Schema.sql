@@ -4065,12 +4065,14 @@ WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = 'PWMSSer
 -- Transaction types (TransactionTypeLookup), which settlement and reports read.
 INSERT INTO "TransactionTypes" ("TransactionTypeId", "DisplayName", "IsRefund")
 SELECT v.id, v.name, v.refund FROM (VALUES (1, 'Sale', false), (2, 'Refund', true), (3, 'Void Sale', true), (4, 'Void Refund', false),
-    (11, 'Reversal', true), (20, 'Cash', false), (1002, 'Sale SVA', false)) AS v(id, name, refund)
+    (11, 'Reversal', true), (19, 'Offline Refund Meeza', true), (20, 'Cash', false), (1002, 'Sale SVA', false)) AS v(id, name, refund)
 WHERE NOT EXISTS (SELECT 1 FROM "TransactionTypes" t WHERE t."TransactionTypeId" = v.id);
--- The card transactions' message type and processing code (ExecuteTransaction looks the type up by them)
-UPDATE "TransactionTypes" t SET "MessageTypeID" = v.mti, "ProcessingCode" = v.code
-FROM (VALUES (1, '200', '000000'), (2, '200', '200000'), (3, '200', '020000'), (11, '400', '000000')) AS v(id, mti, code)
-WHERE t."TransactionTypeId" = v.id AND t."MessageTypeID" IS NULL;
+-- The card transactions' message type and processing code (ExecuteTransaction looks the type up by them), channel Card
+UPDATE "TransactionTypes" t SET "MessageTypeID" = v.mti, "ProcessingCode" = v.code, "TransactionChannel" = 7
+FROM (VALUES (1, '200', '000000'), (2, '200', '200000'), (3, '200', '020000'), (11, '400', '000000'), (19, NULL, NULL)) AS v(id, mti, code)
+WHERE t."TransactionTypeId" = v.id AND t."TransactionChannel" = 0;
+INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
+SELECT 'IsEnableOfflineRefundNPS', 'false' WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = 'IsEnableOfflineRefundNPS' AND c."BankId" IS NULL);
 
 -- Exported files (CSV, ZIP, PDF) go under this folder, relative to the host's working directory.
 INSERT INTO "ConfParameter" ("ParamName", "ParamValue")

@@ -71,9 +71,9 @@ namespace SOLRANEX.Tests
         private static Shop NewShop()
         {
             var bankId = DataAccess.Insert(new Bank { Name = "Cards " + Guid.NewGuid().ToString("N"), IsActive = true }, "Id");
-            DataAccess.Insert(new BankConfiguration { BankId = bankId }, "Id");
+            DataAccess.Insert(new BankConfiguration { BankId = bankId, IsEcommerce = true, IsEcommerce_NPS = true }, "Id");
             var shop = new Shop { TerminalId = Numbers.Next(10000000, 99999999) };
-            shop.Merchant = new Merchant { MerchantName = "Cairo Shoes", BankId = bankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true, IsTerminalsActive = true, IsSingleMessageForMeeza = true, CategoryCodeId = 5661 };
+            shop.Merchant = new Merchant { MerchantName = "Cairo Shoes", BankId = bankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true, IsTerminalsActive = true, IsSingleMessageForMeeza = true, IsMeeza = true, CategoryCodeId = 5661 };
             shop.Merchant.MerchantRefId = (int)DataAccess.Insert(shop.Merchant, "MerchantRefId");
             var nodeId = DataAccess.Insert(new Terminal { TerminalId = shop.TerminalId, Name = "Shoes POS", MerchantRefId = shop.Merchant.MerchantRefId, BankId = bankId, Status = (int)Status.ACTIVE, IsCard = true, TerminalTypeId = (int)TerminalTypes.MobilePOS }, "NodeId");
             DataAccess.Insert(new TerminalMerchant { NodeId = nodeId, MerchantRefId = shop.Merchant.MerchantRefId, IsPrimary = true }, "Id");
@@ -90,7 +90,7 @@ namespace SOLRANEX.Tests
                 MessageTypeID = MessageTypeConstants.MT0200, ProcessingCode = "000000", AmountTrxn = amount, CurrencyCodeTrxn = "818",
                 CardAcceptorIDcode = shop.Merchant.MerchantId.ToString(), CardAcceptorTerminalID = shop.TerminalId.ToString(), HostID = NPSConstants.NPSHostId,
                 DateTimeLocalTrxn = DateTime.Now.ToString("yyMMddHHmmss") + Numbers.Next(100, 999), SystemTraceNr = Numbers.Next(1, 999999).ToString("D6"),
-                HostName = "NPS", POSEntryMode = "011", PAN = "5078031234567893", DateExpiration = "2812"
+                HostName = "NPS", POSEntryMode = "011", PAN = "5078031234567890", DateExpiration = "2812"
             };
             var signed = new SortedDictionary<string, string>
             {
