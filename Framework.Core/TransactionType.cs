@@ -2,7 +2,7 @@ namespace Framework.Core
 {
     public enum TransactionType
     {
-        ApplyMasterpassPayment,
+        ApplyMasterpassPayment = 2000,
         Benefit,
         BulkMerchantWithdrawal,
         CashOut,
@@ -18,16 +18,17 @@ namespace Framework.Core
         PreAuth,
         Purchase,
         R2P,
-        Refund,
-        RefundOffline,
         RefundRequest,
         RefundTransactionApproved,
-        Sale,
         SaleMoto,
         UPG_Kiosk,
         UPG_PG,
         WithdrawalAtATM,
         AddValue,
         Inquiry,
+        // the ids of TransactionTypeLookup (008) that these name, as in Common.Constants.TransactionType
+        Sale = 1,
+        Refund = 2,
+        RefundOffline = 19,
     }
 }

@@ -66,13 +66,14 @@ namespace SOLRANEX.Tests
         {
             public Merchant Merchant;
             public decimal TerminalId;
+            public long BankId;
         }
 
         private static Shop NewShop()
         {
             var bankId = DataAccess.Insert(new Bank { Name = "Cards " + Guid.NewGuid().ToString("N"), IsActive = true }, "Id");
             DataAccess.Insert(new BankConfiguration { BankId = bankId, IsEcommerce = true, IsEcommerce_NPS = true }, "Id");
-            var shop = new Shop { TerminalId = Numbers.Next(10000000, 99999999) };
+            var shop = new Shop { TerminalId = Numbers.Next(10000000, 99999999), BankId = bankId };
             shop.Merchant = new Merchant { MerchantName = "Cairo Shoes", BankId = bankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true, IsTerminalsActive = true, IsSingleMessageForMeeza = true, IsMeeza = true, CategoryCodeId = 5661 };
             shop.Merchant.MerchantRefId = (int)DataAccess.Insert(shop.Merchant, "MerchantRefId");
             var nodeId = DataAccess.Insert(new Terminal { TerminalId = shop.TerminalId, Name = "Shoes POS", MerchantRefId = shop.Merchant.MerchantRefId, BankId = bankId, Status = (int)Status.ACTIVE, IsCard = true, TerminalTypeId = (int)TerminalTypes.MobilePOS }, "NodeId");
@@ -120,6 +121,30 @@ namespace SOLRANEX.Tests
             Assert.Equal(new int?[] { 0, 13 }, stored.Select(t => t.ResponseCode));
             Assert.Equal(approved.ApprovalCode, stored[0].AuthCode);
             Assert.All(stored, t => Assert.Equal((int)TransactionTypeLookup.Sale, t.TxnTypeId));
+        }
+
+        [Fact]
+        public void A_stored_NPS_sale_is_refunded_from_the_host_offline_while_it_is_not_settled()
+        {
+            var shop = NewShop();
+            var sale = Sale(shop, "15000");
+            var user = Users.WithAccount("Refund-1234");
+            user.CurrentSessionId = Guid.NewGuid().ToString();
+            DataAccess.Execute("UPDATE \"UserProfile\" SET \"BankId\" = @bankId, \"CurrentSessionId\" = @session, \"LastActivityDate\" = now() WHERE \"UserId\" = @userId",
+                new { bankId = shop.BankId, session = user.CurrentSessionId, userId = user.UserId });
+
+            var refund = Users.Post<Common.Message.TransactionMessages.RefundTransactionRes>("TransactionService", "RefundTransaction", new Common.Message.TransactionMessages.RefundTransactionReq
+            {
+                CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, UserName = user.UserName, UserPassword = "Refund-1234",
+                TransactionId = sale.SystemReference, Amount = 40, PAN = "5078031234567890", ExpiryDate = "2812", RefundReason = "returned"
+            });
+
+            Assert.True(refund.Success == SuccessEnum.Success, Newtonsoft.Json.JsonConvert.SerializeObject(refund));
+            var stored = DataAccess.Query<Transaction>("SELECT * FROM \"Transaction\" WHERE \"MerchantRefId\" = @id ORDER BY \"ID\"", new { id = shop.Merchant.MerchantRefId });
+            Assert.Equal(2, stored.Count);
+            Assert.Equal(4000, stored[1].Amount); // 40.00, offline: no host is asked while the sale is not settled
+            Assert.Equal((int)TransactionTypeLookup.OfflineRefundMeeza, stored[1].TxnTypeId);
+            Assert.Equal(sale.SystemReference, stored[1].OriginalTxnId);
         }
     }
 }
