@@ -69,12 +69,13 @@ namespace SOLRANEX.Tests
             public long BankId;
         }
 
-        private static Shop NewShop()
+        private static Shop NewShop(int? transactionLimitId = null)
         {
             var bankId = DataAccess.Insert(new Bank { Name = "Cards " + Guid.NewGuid().ToString("N"), IsActive = true }, "Id");
             DataAccess.Insert(new BankConfiguration { BankId = bankId, IsEcommerce = true, IsEcommerce_NPS = true }, "Id");
             var shop = new Shop { TerminalId = Numbers.Next(10000000, 99999999), BankId = bankId };
-            shop.Merchant = new Merchant { MerchantName = "Cairo Shoes", BankId = bankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true, IsTerminalsActive = true, IsSingleMessageForMeeza = true, IsMeeza = true, CategoryCodeId = 5661 };
+            shop.Merchant = new Merchant { MerchantName = "Cairo Shoes", BankId = bankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true, IsTerminalsActive = true, IsSingleMessageForMeeza = true, IsMeeza = true, CategoryCodeId = 5661,
+                TransactionLimitId = transactionLimitId };
             shop.Merchant.MerchantRefId = (int)DataAccess.Insert(shop.Merchant, "MerchantRefId");
             var nodeId = DataAccess.Insert(new Terminal { TerminalId = shop.TerminalId, Name = "Shoes POS", MerchantRefId = shop.Merchant.MerchantRefId, BankId = bankId, Status = (int)Status.ACTIVE, IsCard = true, TerminalTypeId = (int)TerminalTypes.MobilePOS }, "NodeId");
             DataAccess.Insert(new TerminalMerchant { NodeId = nodeId, MerchantRefId = shop.Merchant.MerchantRefId, IsPrimary = true }, "Id");
@@ -121,6 +122,19 @@ namespace SOLRANEX.Tests
             Assert.Equal(new int?[] { 0, 13 }, stored.Select(t => t.ResponseCode));
             Assert.Equal(approved.ApprovalCode, stored[0].AuthCode);
             Assert.All(stored, t => Assert.Equal((int)TransactionTypeLookup.Sale, t.TxnTypeId));
+        }
+
+        [Fact]
+        public void A_sale_above_the_merchant_s_transaction_limit_is_refused_before_the_host_is_asked()
+        {
+            var shop = NewShop((int)DataAccess.Insert(new TransactionLimit { MaxTxnLimit = 100 }, "Id")); // pounds
+
+            var refused = Sale(shop, "15000");
+
+            Assert.False(refused.Success);
+            Assert.Null(refused.ActionCode);
+            Assert.EndsWith("LimitedExceeded", refused.MWMessage);
+            Assert.Empty(DataAccess.Query<Transaction>("SELECT * FROM \"Transaction\" WHERE \"MerchantRefId\" = @id AND \"ResponseCode\" = 0", new { id = shop.Merchant.MerchantRefId }));
         }
 
         [Fact]
