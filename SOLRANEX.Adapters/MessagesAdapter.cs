@@ -96,15 +96,10 @@ namespace SOLRANEX.Adapters
             }
             var iso = MessageFactory.Instance.ParseMessage(Encoding.ASCII.GetBytes(isoResponse.ISO), MessageFormat.Solranex2FormatISO, false);
             Func<ISOFields, string> field = f => (string)iso.GetObjectValue(f);
-            txResponse.MessageTypeID = iso.TypeStr;
             txResponse.ActionCode = txResponse.TxnResponseCode = field(ISOFields.ResponseCode);
             txResponse.ApprovalCode = field(ISOFields.AuthorizationCode);
             txResponse.RetrievalRefNr = field(ISOFields.TraceNumber);
             txResponse.SystemTraceNr = field(ISOFields.SystemsTraceAuditNumber);
-            txResponse.ProcessingCode = field(ISOFields.ProcessingCode);
-            txResponse.AmountTrxn = field(ISOFields.Amount);
-            txResponse.CurrencyCode = field(ISOFields.CurrencyCode);
-            txResponse.PAN = field(ISOFields.PAN);
         }
 
         public ExternalRequestBase ConvertToDCRequest(ExecuteTransactionReq transaction, ExternalRequestBase message)
