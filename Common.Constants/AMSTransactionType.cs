@@ -2,6 +2,9 @@ namespace Common.Constants
 {
     public enum AMSTransactionType
     {
-        ManualSettlement = 3
+        ManualSettlement = 3,
+        Withdrawal,
+        WithdrawCommission,
+        AccountFromAccount,
     }
 }

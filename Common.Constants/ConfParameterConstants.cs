@@ -103,6 +103,8 @@ namespace Common.Constants
         public const string TransactionSMSTemplateVoid = "TransactionSMSTemplateVoid";
         public const string YallaBillEmail = "YallaBillEmail";
         public const string IsUseSignalR = "IsUseSignalR";
+        public const string MomoPayTransferAfterDeliveryDays = "MomoPayTransferAfterDeliveryDays";
+        public const string EnableR2PFromOVA2Merchant = "EnableR2PFromOVA2Merchant";
         public const string PushNotificationServiceUrl = "PushNotificationServiceUrl";
         public const string BraroniaTokenizationServiceUrl = "BraroniaTokenizationServiceUrl";
         public const string TokenizationServiceUrl = "TokenizationServiceUrl";

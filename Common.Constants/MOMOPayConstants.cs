@@ -20,6 +20,157 @@ namespace Common.Constants
         RefundRequest,
         RequestToPayRequest,
         Refund,
+        GetR2PStatus = GetPayoutStatus,
+        ChkTransferFromMerchantReq = GetPayoutStatus,
+        TransferMoney = PayoutRequest,
+        Transfer = PayoutTransferRequest,
+        TransferAfterDelivery = PayoutTransferRequest,
+        TransferBalance = PayoutTransferRequest,
+        GetTransferStatus = GetPayoutTransferStatus,
+        GetWithdrawalStatus = GetPayoutTransferStatus,
+        MERCHANT_TRANSFER = GetPayoutTransferStatus,
+        CheckTransferLogisticStatus = GetPayoutTransferStatus,
+        MerchantRefund = RefundRequest,
+        MOMOPayCheckRefundStatus = GetRefundStatus,
+        GenerateAuthenticationForCallBackRequest = CreateBCAuth,
+        GetAccessToken = GenerateOAuth2Token,
+        GetToken = GenerateOAuth2Token,
+        GetUserInfo = oauth2V1Userinfo,
+        }
+
+        /// <summary>
+        /// What a MoMo Pay callback request (MomoPayCallBackRequest.CallBackType, PendingRequest.CallBackType) waits for
+        /// </summary>
+        public enum MOMOPayCallBackType
+        {
+            R2P,
+            TransferAfterDelivery,
+            CommissionAmount,
+            DeliveryTransaction,
+            TransferLogisticFees,
+            CheckTransferStatusAfterDelivery,
+            CheckTransferStatusAutoSettlement,
+            CheckTransferFromOVAOfferToMerchant,
+            CheckTransferToOVAFromMerchant,
+            OVAToMerchantTransfer,
+            RefundTransfer,
+            TransferCallBack,
+            Refund,
+            Transferamounttomerchant,
+            Gurantee,
+            SuspectGurantee,
+            GenerateAuthenticationForCallBackRequest,
+            MerchantToOVAPayment,
+            RequestToPay = R2P,
+            RequestRefund = Refund,
+            CheckTransferLogisticStatus = TransferLogisticFees,
+        }
+
+        /// <summary>
+        /// Where a MoMo Pay callback request stands (MomoPayCallBackRequest.CallBackStatus, PendingRequest.CallBackStatus)
+        /// </summary>
+        public enum MOMOPayCallBackStatus
+        {
+            Pending,
+            Received,
+            Success,
+            Failed,
+            Settling,
+            Completed,
+            ERROR,
+            NEW,
+            PROCESSED,
+            ToBeProcessed,
+            CallbackRequest,
+            CallbackReturned,
+            RemainingMerchantTransferAfterDelivery,
+            ResendStatusRequest,
+            RetriesReached,
+            Waiting,
+            TokenFetched,
+            Refund,
+            InProgress = Pending,
+            WaitForCallback = Pending,
+            Initial = Pending,
+            Init = Pending,
+            Successfull = Success,
+            Succesfull = Success,
+            SuccessStatus = Success,
+        }
+
+        public enum CallBackType
+        {
+            CHECKTRANSFERCOMMISSIONAMOUNTSTATUS = MOMOPayCallBackType.CommissionAmount,
+            CHECKTRANSFERDELIVERYAMOUNTSTATUS = MOMOPayCallBackType.DeliveryTransaction,
+        }
+
+        public enum WalletCallBackType
+        {
+            TransferCommissionAmount = MOMOPayCallBackType.CommissionAmount,
+            TransferLogisticFees = MOMOPayCallBackType.TransferLogisticFees,
+            TransferDeliveryAmount = MOMOPayCallBackType.DeliveryTransaction,
+        }
+
+        public enum CallBackEvents
+        {
+            Initial = MOMOPayCallBackStatus.Initial,
+        }
+
+        public enum CallBackStatusType
+        {
+            Init = MOMOPayCallBackStatus.Init,
+            TokenFetched = MOMOPayCallBackStatus.TokenFetched,
+        }
+
+        public enum MoMoCallBackType
+        {
+            Refund = MOMOPayCallBackType.Refund,
+        }
+
+        public const int RequestInitiated = (int)MOMOPayCallBackStatus.Init;
+        public const int GenerateAuthenticationForCallBackRequest = (int)MOMOPayCallBackType.GenerateAuthenticationForCallBackRequest;
+
+        public enum MoMoRefundStageType
+        {
+            TokenGen,
+            CallBackVerification,
+        }
+
+        public enum MoMoRefundStatusType
+        {
+            Success,
+            Declined,
+        }
+
+        public enum MOMOPayRefundTxnStatus
+        {
+            Pending,
+            Success,
+            Fail,
+            RemainingMerchantToOVA,
+        }
+
+        public enum MomoRefundStatus
+        {
+            PendingRefund,
+            Success,
+            Failed,
+        }
+
+        public enum MOMOPayStatus
+        {
+            Success,
+            Exception,
+        }
+
+        public enum MOMOPayRefundHoldReason
+        {
+            DeliveryReasonToRefund = MomoPayTransferHoldRason.Refund,
+        }
+
+        public enum MOMOPayProcessCheckConstants
+        {
+            MoMoPayRefundMerchantProcessMessage = 1,
         }
 
         public enum PartyIdTypeEnum

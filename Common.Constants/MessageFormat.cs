@@ -99,6 +99,8 @@ namespace Common.Constants
         NPS_V34,
         MeezaBackend,
         VisionPlusPayment,
+        UPSM,
+        WeChat,
         TXN_MOMOPayNotificationAPI = MOMOPayNotification,
         ApplePay = TXN_ApplePay_API,
         DomesticRoute = POS_NPS,
@@ -106,5 +108,8 @@ namespace Common.Constants
         NPS = POS_NPS,
         NPG = Ascii_High,
         DomesticIST = Ascii_High,
+        MOMOPay = TXN_MOMOPayAPI,
+        MOMODirect = TXN_MOMOPayAPI,
+        Undefined = 0,
     }
 }

@@ -201,6 +201,10 @@ namespace Common.Constants
         public const string TokenizationSecretKey = "TokenizationSecretKey";
         public const string TransactionAlreadyConfirmed = "TransactionAlreadyConfirmed";
         public const string TransactionAlreadyRefunded = "TransactionAlreadyRefunded";
+        public const string TransactionAlreadySetteled = "TransactionAlreadySetteled";
+        public const string ErrorResponseCode = "ErrorResponseCode";
+        public const string InvalidTransaction = "InvalidTransaction";
+        public const string MomoPayRefundError = "MomoPayRefundError";
         public const string TransactionAmountError = "TransactionAmountError";
         public const string TransactionNotFound = "TransactionNotFound";
         public const string TransactionNotRelatedToThisMerchant = "TransactionNotRelatedToThisMerchant";

@@ -4,5 +4,6 @@ namespace Common.Constants
     {
         CheckStatus,
         OrderStatus,
+        TxnStatusNotification,
     }
 }

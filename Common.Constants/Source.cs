@@ -1,10 +1,14 @@
 namespace Common.Constants
 {
     /// <summary>
-    /// Where a refund comes from (the values of RefundSource): a channel's refund is an online one
+    /// Where a refund (the values of RefundSource: a channel's refund is an online one) or a MoMo Pay payment comes from
     /// </summary>
     public enum Source
     {
-        Channel = RefundSource.OnlineRefund
+        Card,
+        QR,
+        Agent,
+        BankGateway,
+        Channel = RefundSource.OnlineRefund,
     }
 }

@@ -23,5 +23,10 @@ namespace Common.Constants
         UPG,
         CardPayment,
         Tahweel,
+        MOMO,
+        Mwallet,
+        PartnerIntegration,
+        BackOffice,
+        MIGS,
     }
 }

@@ -36,8 +36,13 @@ namespace Common.Constants
         AddValue,
         Inquiry,
         // the ids of TransactionTypeLookup (008) that these name
+        MoMoPayTransferToOVAMaster,
+        PurchaseWithContactlessPaymentDevice,
         Sale = 1,
+        PurchaseTxn = Sale,
         Refund = 2,
+        ReturnTransaction = Refund,
+        OUT = Refund,
         RefundOffline = 19,
     }
 }

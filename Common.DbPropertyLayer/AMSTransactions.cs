@@ -10,7 +10,7 @@ namespace Common.DbPropertyLayer
         public int AMSTransactionId { get; set; }
         public decimal? ConsumerAmount { get; set; }
         public decimal ConvFees { get; set; }
-        public int CRDRType { get; set; }
+        public decimal CRDRType { get; set; }
         public DateTime? CreateDateTime { get; set; }
         public bool IsSettled { get; set; }
         public bool IsWithdrawal { get; set; }
@@ -22,5 +22,6 @@ namespace Common.DbPropertyLayer
         public long TxnId { get; set; }
         public DateTime UpdateDateTime { get; set; }
         public bool IsSuspect { get; set; }
+        public string ExternalReferenceId { get; set; }
     }
 }

@@ -14,5 +14,6 @@ namespace Common.DbPropertyLayer
         public bool IsMaster { get; set; }
         public string APIUserId { get; set; }
         public string APIUserPassword { get; set; }
+        public bool AllowTransferCommissionAmount { get; set; }
     }
 }

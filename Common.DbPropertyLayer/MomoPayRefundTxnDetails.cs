@@ -11,8 +11,8 @@ namespace Common.DbPropertyLayer
         public DateTime? DateTime { get; set; }
         public long? TransactionId { get; set; }
         public long? MasterTransactionId { get; set; }
-        public int MerchantRefId { get; set; }
-        public int? TerminalNodeId { get; set; }
+        public long MerchantRefId { get; set; }
+        public long? TerminalNodeId { get; set; }
         public string Reason { get; set; }
         public int? Stage { get; set; }
         public int? Status { get; set; }

@@ -1,4 +1,5 @@
 using System;
+using Common.Constants;
 
 namespace Common.DbPropertyLayer
 {
@@ -10,18 +11,21 @@ namespace Common.DbPropertyLayer
         public long? OriginalId { get; set; }
         public bool IsRefund { get; set; }
         public long Id { get; set; }
-        public long? MasterTransactionId { get; set; }
+        public long MasterTransactionId { get; set; }
         public long? TransactionId { get; set; }
         public int MerchantRefId { get; set; }
         public int? TerminalNodeId { get; set; }
-        public decimal? Amount { get; set; }
-        public decimal? DeliveryAmount { get; set; }
-        public decimal? CommissionAmount { get; set; }
-        public decimal? LogisticFeesAmount { get; set; }
+        public long? Amount { get; set; }
+        public long DeliveryAmount { get; set; }
+        public long? CommissionAmount { get; set; }
+        public long? LogisticFeesAmount { get; set; }
         public long? DeliveryOriginalId { get; set; }
         public long? CommissionOriginalId { get; set; }
         public long? LogisticFeesOriginalId { get; set; }
         public int? Status { get; set; }
         public DateTime CreateDate { get; set; } = DateTime.Now;
+        public bool IsSettled { get; set; }
+        public string ServiceName { get; set; }
+        public Source? source { get; set; }
     }
 }

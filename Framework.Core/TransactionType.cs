@@ -29,6 +29,7 @@ namespace Framework.Core
         // the ids of TransactionTypeLookup (008) that these name, as in Common.Constants.TransactionType
         Sale = 1,
         Refund = 2,
+        ReturnTransaction = Refund,
         RefundOffline = 19,
     }
 }

@@ -14,6 +14,14 @@ namespace Framework.Manager
     /// </summary>
     public static class PushNotificationManager
     {
+        /// <summary>
+        /// A push without a message, that tells the app on the device to fetch what changed
+        /// </summary>
+        public static void Notify(string fBToken)
+        {
+            NotifyAsync(fBToken, 0, null, 0, CUBELang.English, null);
+        }
+
         public static void NotifyAsync(string fBToken, int channel, string message, long userNotificationId, CUBELang language, string referenceId,
             string title = null, string category = null)
         {

@@ -30,6 +30,14 @@ namespace SOLRANEX.DBHelper
             return GetMerchant(long.Parse(merchantRefId), isActiveOnly);
         }
 
+        /// <summary>
+        /// The (not deleted) merchant of the MoMo Pay account
+        /// </summary>
+        public static Merchant GetMerchantByMoMoPayAccountId(long momoPayAccountId)
+        {
+            return DataAccess.QueryFirst<Merchant>("SELECT * FROM \"Merchant\" WHERE \"MomoPayAccountId\" = @momoPayAccountId AND NOT \"IsDeleted\" ORDER BY \"MerchantRefId\" LIMIT 1", new { momoPayAccountId });
+        }
+
         public static Merchant GetMerchantByMerchantId(decimal merchantId, bool isActiveOnly = false)
         {
             return DataAccess.QueryFirst<Merchant>("SELECT * FROM \"Merchant\" WHERE \"MerchantId\" = @merchantId", new { merchantId });

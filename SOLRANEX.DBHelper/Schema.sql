@@ -40,7 +40,8 @@ CREATE TABLE IF NOT EXISTS "AMSTransactions" (
     "TransactionTypeId" integer NOT NULL DEFAULT 0,
     "TxnId" bigint NOT NULL DEFAULT 0,
     "UpdateDateTime" timestamp NOT NULL DEFAULT now(),
-    "IsSuspect" boolean NOT NULL DEFAULT false
+    "IsSuspect" boolean NOT NULL DEFAULT false,
+    "ExternalReferenceId" text
 );
 ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "AcqFees" numeric NOT NULL DEFAULT 0;
 ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "Amount" numeric NOT NULL DEFAULT 0;
@@ -58,6 +59,7 @@ ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "TransactionTypeId" integ
 ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "TxnId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "UpdateDateTime" timestamp NOT NULL DEFAULT now();
 ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "IsSuspect" boolean NOT NULL DEFAULT false;
+ALTER TABLE "AMSTransactions" ADD COLUMN IF NOT EXISTS "ExternalReferenceId" text;
 
 CREATE TABLE IF NOT EXISTS "AMSTransactionsAudit" (
     "Id" bigserial PRIMARY KEY,
@@ -1329,6 +1331,16 @@ CREATE TABLE IF NOT EXISTS "Governorate" (
 );
 ALTER TABLE "Governorate" ADD COLUMN IF NOT EXISTS "Name" text;
 
+CREATE TABLE IF NOT EXISTS "GroupCategoryCode" (
+    "Id" bigserial PRIMARY KEY,
+    "BankId" bigint NOT NULL DEFAULT 0,
+    "CategoryCodeId" bigint NOT NULL DEFAULT 0,
+    "AutoSettlementDays" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "GroupCategoryCode" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "GroupCategoryCode" ADD COLUMN IF NOT EXISTS "CategoryCodeId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "GroupCategoryCode" ADD COLUMN IF NOT EXISTS "AutoSettlementDays" integer NOT NULL DEFAULT 0;
+
 CREATE TABLE IF NOT EXISTS "Host" (
     "HostRefId" serial PRIMARY KEY,
     "HostId" integer,
@@ -2342,7 +2354,8 @@ CREATE TABLE IF NOT EXISTS "MomoPayAccount" (
     "IsLogisticFees" boolean NOT NULL DEFAULT false,
     "IsMaster" boolean NOT NULL DEFAULT false,
     "APIUserId" text,
-    "APIUserPassword" text
+    "APIUserPassword" text,
+    "AllowTransferCommissionAmount" boolean NOT NULL DEFAULT false
 );
 ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "MomoPayMobileNumber" text;
 ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "EnableMomoQRGenerator" boolean NOT NULL DEFAULT false;
@@ -2352,6 +2365,23 @@ ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "IsLogisticFees" boolean N
 ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "IsMaster" boolean NOT NULL DEFAULT false;
 ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "APIUserId" text;
 ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "APIUserPassword" text;
+ALTER TABLE "MomoPayAccount" ADD COLUMN IF NOT EXISTS "AllowTransferCommissionAmount" boolean NOT NULL DEFAULT false;
+
+CREATE TABLE IF NOT EXISTS "MomoPayAutoSettelmentTransactions" (
+    "Id" bigserial PRIMARY KEY,
+    "TransactionId" bigint NOT NULL DEFAULT 0,
+    "CreationDate" timestamp NOT NULL DEFAULT now(),
+    "SettelmentDate" timestamp NOT NULL DEFAULT now(),
+    "Source" integer NOT NULL DEFAULT 0,
+    "IsRefund" boolean NOT NULL DEFAULT false,
+    "IsSettled" boolean NOT NULL DEFAULT false
+);
+ALTER TABLE "MomoPayAutoSettelmentTransactions" ADD COLUMN IF NOT EXISTS "TransactionId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayAutoSettelmentTransactions" ADD COLUMN IF NOT EXISTS "CreationDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "MomoPayAutoSettelmentTransactions" ADD COLUMN IF NOT EXISTS "SettelmentDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "MomoPayAutoSettelmentTransactions" ADD COLUMN IF NOT EXISTS "Source" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayAutoSettelmentTransactions" ADD COLUMN IF NOT EXISTS "IsRefund" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MomoPayAutoSettelmentTransactions" ADD COLUMN IF NOT EXISTS "IsSettled" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "MomoPayCallBackRequest" (
     "Id" bigserial PRIMARY KEY,
@@ -2360,26 +2390,62 @@ CREATE TABLE IF NOT EXISTS "MomoPayCallBackRequest" (
     "HostRefId" integer NOT NULL DEFAULT 0,
     "IdGuid" uuid,
     "MerchantReference" text,
-    "MerchantRefId" integer NOT NULL DEFAULT 0,
+    "MerchantRefId" integer,
     "MobileNumber" text,
     "MomoPayApiPassword" text,
     "MomoPayApiUser" text,
     "MomoPaySubMerchantsData" text,
     "RequestStr" text,
-    "TerminalNodeId" bigint NOT NULL DEFAULT 0
+    "TerminalNodeId" bigint,
+    "TransactionId" bigint,
+    "MasterTransactionId" bigint,
+    "TransactionAmount" bigint NOT NULL DEFAULT 0,
+    "TransactionDeliveryAmount" bigint,
+    "TransactionLogisticFees" bigint,
+    "MerchantBalance" bigint,
+    "MerchantDebt" bigint,
+    "IsProcessing" boolean NOT NULL DEFAULT false,
+    "ResponseStr" text,
+    "AuthReqId" text,
+    "BaseURL" text,
+    "CallBackURL" text
 );
 ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "CallBackStatus" integer NOT NULL DEFAULT 0;
 ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "CallBackType" integer NOT NULL DEFAULT 0;
 ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "HostRefId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "IdGuid" uuid;
 ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "MerchantReference" text;
-ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer;
+ALTER TABLE "MomoPayCallBackRequest" ALTER COLUMN "MerchantRefId" DROP NOT NULL;
 ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "MobileNumber" text;
 ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "MomoPayApiPassword" text;
 ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "MomoPayApiUser" text;
 ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "MomoPaySubMerchantsData" text;
 ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "RequestStr" text;
-ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "TerminalNodeId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "TerminalNodeId" bigint;
+ALTER TABLE "MomoPayCallBackRequest" ALTER COLUMN "TerminalNodeId" DROP NOT NULL;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "TransactionId" bigint;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "MasterTransactionId" bigint;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "TransactionAmount" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "TransactionDeliveryAmount" bigint;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "TransactionLogisticFees" bigint;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "MerchantBalance" bigint;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "MerchantDebt" bigint;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "IsProcessing" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "ResponseStr" text;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "AuthReqId" text;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "BaseURL" text;
+ALTER TABLE "MomoPayCallBackRequest" ADD COLUMN IF NOT EXISTS "CallBackURL" text;
+
+CREATE TABLE IF NOT EXISTS "MomoPayHoldRefundRequest" (
+    "Id" bigserial PRIMARY KEY,
+    "MerchantRefId" integer NOT NULL DEFAULT 0,
+    "RefundTransactionAmount" bigint NOT NULL DEFAULT 0,
+    "Status" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "MomoPayHoldRefundRequest" ADD COLUMN IF NOT EXISTS "MerchantRefId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayHoldRefundRequest" ADD COLUMN IF NOT EXISTS "RefundTransactionAmount" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayHoldRefundRequest" ADD COLUMN IF NOT EXISTS "Status" integer NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "MomoPayRefundTxnDetails" (
     "Id" bigserial PRIMARY KEY,
@@ -2423,7 +2489,10 @@ CREATE TABLE IF NOT EXISTS "MomoPaySettelmentAfterDelivery" (
     "CommissionOriginalId" bigint,
     "LogisticFeesOriginalId" bigint,
     "Status" integer,
-    "CreateDate" timestamp NOT NULL DEFAULT now()
+    "CreateDate" timestamp NOT NULL DEFAULT now(),
+    "IsSettled" boolean NOT NULL DEFAULT false,
+    "ServiceName" text,
+    "source" integer
 );
 ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "OriginalId" bigint;
 ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "IsRefund" boolean NOT NULL DEFAULT false;
@@ -2440,15 +2509,69 @@ ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "Commissio
 ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "LogisticFeesOriginalId" bigint;
 ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "Status" integer;
 ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "IsSettled" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "ServiceName" text;
+ALTER TABLE "MomoPaySettelmentAfterDelivery" ADD COLUMN IF NOT EXISTS "source" integer;
+ALTER TABLE "MomoPaySettelmentAfterDelivery" ALTER COLUMN "Amount" TYPE bigint, ALTER COLUMN "DeliveryAmount" TYPE bigint, ALTER COLUMN "CommissionAmount" TYPE bigint, ALTER COLUMN "LogisticFeesAmount" TYPE bigint;
 
 CREATE TABLE IF NOT EXISTS "MomoPaySubMerchantData" (
     "MerchantId" text,
     "TerminalId" text,
-    "DeliveryAmount" numeric NOT NULL DEFAULT 0
+    "DeliveryAmount" numeric NOT NULL DEFAULT 0,
+    "Amount" numeric NOT NULL DEFAULT 0,
+    "CommissionAmount" numeric NOT NULL DEFAULT 0,
+    "LogisticFees" numeric NOT NULL DEFAULT 0
 );
 ALTER TABLE "MomoPaySubMerchantData" ADD COLUMN IF NOT EXISTS "MerchantId" text;
 ALTER TABLE "MomoPaySubMerchantData" ADD COLUMN IF NOT EXISTS "TerminalId" text;
 ALTER TABLE "MomoPaySubMerchantData" ADD COLUMN IF NOT EXISTS "DeliveryAmount" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPaySubMerchantData" ADD COLUMN IF NOT EXISTS "Amount" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPaySubMerchantData" ADD COLUMN IF NOT EXISTS "CommissionAmount" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPaySubMerchantData" ADD COLUMN IF NOT EXISTS "LogisticFees" numeric NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "MomoPayTransactionCommission" (
+    "Id" bigserial PRIMARY KEY,
+    "TransactionId" bigint NOT NULL DEFAULT 0,
+    "CommissionAmount" numeric
+);
+ALTER TABLE "MomoPayTransactionCommission" ADD COLUMN IF NOT EXISTS "TransactionId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayTransactionCommission" ADD COLUMN IF NOT EXISTS "CommissionAmount" numeric;
+
+CREATE TABLE IF NOT EXISTS "MomoPayTransferAfterDeliveryStatus" (
+    "Id" bigserial PRIMARY KEY,
+    "TransactionId" bigint NOT NULL DEFAULT 0,
+    "MerchantRefId" bigint NOT NULL DEFAULT 0,
+    "BankId" bigint NOT NULL DEFAULT 0,
+    "CurrencyId" integer NOT NULL DEFAULT 0,
+    "NetAmount" bigint NOT NULL DEFAULT 0,
+    "RefundAmount" bigint NOT NULL DEFAULT 0,
+    "RefundDeliveryAmount" bigint NOT NULL DEFAULT 0,
+    "RefundedLogisticFees" bigint NOT NULL DEFAULT 0,
+    "Status" integer NOT NULL DEFAULT 0,
+    "IsSettled" boolean NOT NULL DEFAULT false,
+    "HoldReason" integer,
+    "HoldRequestRefId" uuid,
+    "SettelmentDateTime" timestamp,
+    "TransferDateTime" timestamp,
+    "SettlementTransactionId" bigint,
+    "CallBackRequestURL" text
+);
+ALTER TABLE "MomoPayTransferAfterDeliveryStatus" ADD COLUMN IF NOT EXISTS "TransactionId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayTransferAfterDeliveryStatus" ADD COLUMN IF NOT EXISTS "MerchantRefId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayTransferAfterDeliveryStatus" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayTransferAfterDeliveryStatus" ADD COLUMN IF NOT EXISTS "CurrencyId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayTransferAfterDeliveryStatus" ADD COLUMN IF NOT EXISTS "NetAmount" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayTransferAfterDeliveryStatus" ADD COLUMN IF NOT EXISTS "RefundAmount" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayTransferAfterDeliveryStatus" ADD COLUMN IF NOT EXISTS "RefundDeliveryAmount" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayTransferAfterDeliveryStatus" ADD COLUMN IF NOT EXISTS "RefundedLogisticFees" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayTransferAfterDeliveryStatus" ADD COLUMN IF NOT EXISTS "Status" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MomoPayTransferAfterDeliveryStatus" ADD COLUMN IF NOT EXISTS "IsSettled" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MomoPayTransferAfterDeliveryStatus" ADD COLUMN IF NOT EXISTS "HoldReason" integer;
+ALTER TABLE "MomoPayTransferAfterDeliveryStatus" ADD COLUMN IF NOT EXISTS "HoldRequestRefId" uuid;
+ALTER TABLE "MomoPayTransferAfterDeliveryStatus" ADD COLUMN IF NOT EXISTS "SettelmentDateTime" timestamp;
+ALTER TABLE "MomoPayTransferAfterDeliveryStatus" ADD COLUMN IF NOT EXISTS "TransferDateTime" timestamp;
+ALTER TABLE "MomoPayTransferAfterDeliveryStatus" ADD COLUMN IF NOT EXISTS "SettlementTransactionId" bigint;
+ALTER TABLE "MomoPayTransferAfterDeliveryStatus" ADD COLUMN IF NOT EXISTS "CallBackRequestURL" text;
 
 CREATE TABLE IF NOT EXISTS "NPSMerchantSettlementTransaction" (
     "MerchantRefId" integer,

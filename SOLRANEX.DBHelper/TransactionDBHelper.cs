@@ -112,9 +112,9 @@ namespace SOLRANEX.DBHelper
         /// <summary>
         /// The transactions that name the transaction as their original (its refunds, voids and cash-outs)
         /// </summary>
-        public static List<Transaction> GetTransactionByOriginalTxnId(long originalTxnId)
+        public static List<TransactionData> GetTransactionByOriginalTxnId(long originalTxnId)
         {
-            return DataAccess.Query<Transaction>("SELECT * FROM \"Transaction\" WHERE \"OriginalTxnId\" = @originalTxnId ORDER BY \"ID\"", new { originalTxnId });
+            return DataAccess.Query<TransactionData>("SELECT * FROM \"Transaction\" WHERE \"OriginalTxnId\" = @originalTxnId ORDER BY \"ID\"", new { originalTxnId });
         }
 
         /// <summary>

@@ -11,7 +11,8 @@ namespace SOLRANEX.HostsCommunicatorEngine
     {
         public static PayInterfaceCommunicator Instance { get; } = new PayInterfaceCommunicator();
 
-        public T SendRequest<T>(object request, PayInterfaceCommunicatorServices service, CUBELang language, bool logCommunication = true)
+        public T SendRequest<T>(object request, PayInterfaceCommunicatorServices service, CUBELang language, bool logCommunication = true,
+            bool forceCryptographyOn = false, bool isDynamicQrModel = false)
         {
             return JsonServiceRequest.Send<T>(SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.PayInterfaceServiceUrl).TrimEnd('/') + "/" + service, request, language, "PayInterface." + service, logCommunication);
         }

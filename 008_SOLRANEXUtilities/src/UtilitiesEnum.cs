@@ -107,6 +107,7 @@ namespace SOLRANEX.Utilities
         ConsumerPresented = 1011,
         CASH_OUT = 1012,
         Cashout = CASH_OUT,
+        Purchase = Sale,
         Void_Sale = VoidSale,
         Sales_Void = VoidSale,
         Payment_Link = 1013,

@@ -1,3 +1,4 @@
+using Common.Constants;
 using SOLRANEX.Utilities;
 using System;
 using System.Collections.Generic;
@@ -14,6 +15,8 @@ namespace Common.Message.IntegrationMessages
         public string DateTimeLocalTrxn { get; set; }
         public string MerchantId { get; set; }
         public string MerchantReference { get; set; }
+        public MOMOPayConstants.MomoRefundStatus? MomoRefundStatus { get; set; }
+        public string ReferenceId { get; set; }
         public string Message { get; set; }
         public string NetworkReference { get; set; }
         public string OriginalTxnId { get; set; }
@@ -22,6 +25,8 @@ namespace Common.Message.IntegrationMessages
         public string PayerName { get; set; }
         public string SecureHash { get; set; }
         public string SID { get; set; }
+        public string SubMerchantId { get; set; }
+        public string SubTerminalId { get; set; }
         public string Status { get; set; }
         public string SystemReference { get; set; }
         public string TerminalId { get; set; }

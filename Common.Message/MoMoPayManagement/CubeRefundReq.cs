@@ -7,9 +7,9 @@ namespace Common.Message.MoMoPayManagement
         public bool IsMaster { get; set; }
         public long? MasterTransactionId { get; set; }
         public decimal MerchantId { get; set; }
-        public decimal TransactionAmount { get; set; }
-        public decimal? TransactionDeliveryAmount { get; set; }
+        public long TransactionAmount { get; set; }
+        public long? TransactionDeliveryAmount { get; set; }
         public long? TransactionId { get; set; }
-        public decimal? TransactionLogisticFees { get; set; }
+        public long? TransactionLogisticFees { get; set; }
     }
 }

@@ -12,7 +12,6 @@ using Framework.Manager.FrameworkLimitsDepManagement;
 using Framework.Manager.MerchantManagement;
 using Newtonsoft.Json;
 using SOLRANEX.DBHelper;
-using static Common.Constants.OtherConstants;
 
 namespace Framework.Core
 {

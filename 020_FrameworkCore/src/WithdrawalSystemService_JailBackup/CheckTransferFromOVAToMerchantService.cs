@@ -107,7 +107,7 @@ namespace Framework.Core
                             else
                             {
                                 MoMoPayCallBackManager.ToReRunAgain(requestParameter.ReferenceId,
-                                    enSettlementAfterDeliveryStage.VerifyOVAToMerchantFeesAndTransfer);
+                                    (int)enSettlementAfterDeliveryStage.VerifyOVAToMerchantFeesAndTransfer);
                                 
                                 callBackRequest.CallBackStatus = (int) enMomoPayCallBackStatus.Received;
                                 MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(callBackRequest);

@@ -9,6 +9,6 @@ namespace Common.Message.Framework.core
     {
         public Merchant Merchant { get; set; }
         public decimal MerchantId { get; set; }
-        public long MerchantRefId { get; set; }
+        public long? MerchantRefId { get; set; }
     }
 }

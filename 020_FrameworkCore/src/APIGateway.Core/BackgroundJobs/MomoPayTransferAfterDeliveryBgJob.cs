@@ -15,6 +15,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Web;
+using Terminal = Common.DbPropertyLayer.Terminal;
+using Merchant = Common.DbPropertyLayer.Merchant;
 
 namespace Framework.Core.BackgroundJobs
 {

@@ -26,6 +26,8 @@ using System.Net;
 using System.Linq;
 using System.Collections.Generic;
 using Framework.Definitions.Transform;
+using Merchant = Common.DbPropertyLayer.Merchant;
+using Terminal = Common.DbPropertyLayer.Terminal;
 
 namespace Framework.Core
 {
@@ -138,7 +140,7 @@ namespace Framework.Core
                             });
                             MomoPayTransferAfterDeliveryStatus transferStatus = new MomoPayTransferAfterDeliveryStatus
                             {
-                                CurrencyId = currency.Id,
+                                CurrencyId = (int)currency.Id,
                                 IsSettled = true,
                                 MerchantRefId = requestParameter.MerchantRefId,
                                 TransactionId = requestParameter.TransactionId,
@@ -183,7 +185,7 @@ namespace Framework.Core
                                             MerchantReference = masterTransaction.URN,
                                             Amount = masterTransaction.Amount.GetValueOrDefault().ToString(),
                                             Tip = masterTransaction.TipAmount.GetValueOrDefault().ToString(),
-                                            Currency = masterTransaction.Currency.ToString(),
+                                            Currency = masterTransaction.CurrencyId.ToString(),
                                             PayerAccount = masterTransaction.Mobile,
                                             Status = MomoPayCallBackStatus.CallbackReturned.ToString(),
                                             TxnType = TransactionTypeLookup.Purchase,

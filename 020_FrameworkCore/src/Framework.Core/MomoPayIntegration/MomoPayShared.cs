@@ -5,7 +5,6 @@ using Common.Message.Framework.core;
 using Common.Message.IntegrationMessages;
 using Common.Message.IntegrationMessages.MOMOPay;
 using Common.Message.MoMoPayManagement;
-using Common.Message.Transaction;
 using Common.Message.TransactionManagement;
 using Framework.Manager;
 using Newtonsoft.Json;
@@ -752,7 +751,7 @@ namespace Framework.Core
                 transaction.TerminalNodeId = terminal.NodeId;
                 transaction.CurrencyId = (short)currencyCode;
                 transaction.ResponseCode = Convert.ToInt32(MiGSConstants.SuccessActionCode);
-                transaction.TxnTypeId = Convert.ToInt64(Common.Constants.TransactionType.PurchaseTxn);
+                transaction.TxnTypeId = Convert.ToInt32(Common.Constants.TransactionType.PurchaseTxn);
                 transaction.MerchantName = merchant.MerchantName;
                 transaction.AggregatorId = merchant.AggregatorId;
                  

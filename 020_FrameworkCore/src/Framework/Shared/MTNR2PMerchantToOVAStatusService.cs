@@ -154,7 +154,7 @@ namespace Framework.Core
                                 AMSTransactions reverseAMSTransactions = new AMSTransactions
                                 {
                                     TxnId = amsTransact.TxnId,
-                                    TransactionTypeId = (long)999,
+                                    TransactionTypeId = 999,
                                     Amount = amsTransact.Amount * (-1),
                                     CRDRType = 0M,
                                     MDRCalcValue = 0,

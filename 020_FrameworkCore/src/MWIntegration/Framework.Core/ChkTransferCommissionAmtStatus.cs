@@ -2,6 +2,7 @@ using Common.Constants;
 using Common.Message.IntegrationMessages;
 using Common.Message.IntegrationMessages.MOMOPay;
 using Common.Message.MoMoPayManagement;
+using Common.DbPropertyLayer;
 using Common.Message.MoMoPayManagement.MoMoPayMWMessages;
 using Framework.Definitions;
 using Framework.Manager;
@@ -122,7 +123,7 @@ namespace Framework.Core
                             AMSTransactionsDBHelper.SaveAMSTransaction(new AMSTransactions()
                             {
                                 TxnId = amsMomoPayPayment.TxnId,
-                                TransactionTypeId = (int)Constants.TransactionTypes.WITHDRAW,
+                                TransactionTypeId = (int)AMSTransactionType.Withdrawal,
                                 Amount = amsMomoPayPayment.Amount * -1,
                                 CRDRType = 0,
                                 MDRCalcValue = 0,
@@ -157,7 +158,7 @@ namespace Framework.Core
                                     new AMSTransactions()
                                     {
                                         TxnId = momoPaySettelmentAfterDelivery.MasterTransactionId,
-                                        TransactionTypeId = (int)Constants.TransactionTypes.WITHDRAW,
+                                        TransactionTypeId = (int)AMSTransactionType.Withdrawal,
                                         Amount = amsMomoPayPaymentMasterData.Amount * -1,
                                         CRDRType = 0,
                                         MDRCalcValue = 0,

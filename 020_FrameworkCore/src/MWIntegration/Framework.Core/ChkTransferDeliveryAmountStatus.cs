@@ -2,6 +2,7 @@ using Common.Constants;
 using Common.Message.IntegrationMessages;
 using Common.Message.IntegrationMessages.MOMOPay;
 using Common.Message.MoMoPayManagement;
+using Common.DbPropertyLayer;
 using Framework.Definitions;
 using Framework.Manager;
 using Hangfire;
@@ -118,7 +119,7 @@ namespace Framework.Core
                             AMSTransactionsDBHelper.SaveAMSTransaction(new AMSTransactions()
                             {
                                 TxnId = amsMomoPayPayment.TxnId,
-                                TransactionTypeId = (int)Constants.TransactionTypes.WITHDRAW,
+                                TransactionTypeId = (int)AMSTransactionType.Withdrawal,
                                 Amount = decimal.Parse((requestParameter.TransactionDeliveryAmount ?? 0).ToString()) * -1,
                                 CRDRType = 0,
                                 MDRCalcValue = 0,
@@ -169,7 +170,7 @@ namespace Framework.Core
                                 new AMSTransactions()
                                 {
                                     TxnId = deliveryRecord.MasterTransactionId,
-                                    TransactionTypeId = (int)Constants.TransactionTypes.WITHDRAW,
+                                    TransactionTypeId = (int)AMSTransactionType.Withdrawal,
                                     Amount = amsMomoPayPaymentMasterData.Amount * -1,
                                     CRDRType = 0,
                                     MDRCalcValue = 0,

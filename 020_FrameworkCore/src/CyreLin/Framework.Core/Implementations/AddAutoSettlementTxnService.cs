@@ -21,9 +21,9 @@ using Common.Message.ServerMessages;
 using Common.Message.Framework.core;
 using Message = Common.Message.Framework.core;
 using Common.Constants.Enum;
-using CategoryCodeDBHelper = SOLRANEX.DBHelper.CategoryCodeDBHelper;
 using Common.Constants.Resources;
 using Framework.Manager;
+using Merchant = Common.DbPropertyLayer.Merchant;
 
 namespace Framework.Core
 {

@@ -15,7 +15,6 @@ using SOLRANEX.Utilities;
 using SOLRANEX.DBHelper;
 using Framework.Interfaces.Validations;
 using SOLRANEX.Security;
-using SOLRANEX.Common;
 using System.Transactions;
 using Framework.Manager;
 using Common.Message.MoMoPayManagement.CallBack;

@@ -137,7 +137,7 @@ namespace Framework.Core
                     BaseURL = requestParameter.BaseURL
                 });
 
-                SOLRANEX.HostsCommunicatorEngine.MoMoPayCallBackManager.PendingRequests.TryAdd(ID, new Common.Message.ServerMessages.PendingRequest()
+                MoMoPayCallBackManager.PendingRequests.TryAdd(ID, new PendingRequest()
                 {
                     RunTime = DateTime.Now.AddMinutes(5),
                     CallBackType = MoMoPayConstants.GenerateAuthenticationForCallBackRequest,

@@ -18,7 +18,6 @@ using SOLRANEX.Security;
 using Framework.Definitions;
 using Framework.Interfaces;
 using Framework.Manager;
-using Message = SOLRANEX.ISOEngine.Message;
 using SOLRANEX.Utilities;
 using System.Threading;
 
@@ -211,7 +210,7 @@ namespace Framework.Core.BackgroundJobs
                                                 MoMoPayCallBackManager.PendingRequests.TryAdd(requestGuidId, new PendingRequest()
                                                 {
                                                     RunTime = DateTime.Now.AddMinutes(5),
-                                                    CallBackType = ( int?) MomoPayCallBackType.TransferCallBack,
+                                                    CallBackType = (int)MomoPayCallBackType.TransferCallBack,
                                                     MobileNumber = momoPayAccount.MomoPayMobileNumber,
                                                     HostId = host.HostID,
                                                     TransactionId = transaction.ID,

@@ -23,6 +23,7 @@ using System.Linq;
 using System.Net;
 using System.Transactions;
 using Transaction = Common.DbPropertyLayer.Transaction;
+using TransactionManager = Framework.Manager.TransactionManager;
 
 namespace Framework.Core
 {

@@ -411,7 +411,7 @@ namespace Framework.Core
                 TrxnId = transaction.ID,
                 TxnTypeId = (int)Common.Constants.TransactionType.Refund
             };
-            shadowBalanceProcess.ShadowBalanceCheckLimit(validateShadowBalanceReq, isActivation: false, isPendingClearance: false);
+            shadowBalanceProcess.ShadowBalanceCheckLimit(validateShadowBalanceReq);
 
             var validateShadowBalanceReq2 = new ValidateShadowBalanceReq
             {
@@ -427,7 +427,7 @@ namespace Framework.Core
                 IsSetNetAmount = true
             };
 
-            shadowBalanceProcess.ShadowBalanceSuccess(validateShadowBalanceReq2, isActivation: false);
+            shadowBalanceProcess.ShadowBalanceSuccess(validateShadowBalanceReq2);
 
         }
     }

@@ -16,6 +16,7 @@ using SOLRANEX.HostsCommunicatorEngine;
 using SOLRANEX.Utilities;
 using System;
 using System.Linq;
+using Terminal = Common.DbPropertyLayer.Terminal;
 
 namespace Framework.Core
 {
@@ -731,7 +732,7 @@ namespace Framework.Core
         {
             var transaction = TransactionDBHelper.GetTransaction(request.TransactionId);
 
-            CachedMerchant merchant = CacheManager.Instance.MerchantList.FirstOrDefault(x =>
+            var merchant = CacheManager.Instance.MerchantList.FirstOrDefault(x =>
                                                                                              x.MerchantRefId ==
                                                                                              request.MerchantRefId);
             Terminal terminal = TerminalDBHelper.GetOneDefaultTerminalByMerchantRefId(merchant.MerchantRefId);

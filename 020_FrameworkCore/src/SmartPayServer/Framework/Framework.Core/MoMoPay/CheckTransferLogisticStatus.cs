@@ -17,7 +17,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using Common.Message.IntegrationMessages.Common;
 
 namespace Framework.Core
 {
@@ -52,7 +51,7 @@ namespace Framework.Core
 
 						ExternalRequest = JsonConvert.SerializeObject(momoPayConfigurations);
 
-						var momoPayHostResponse = (MOMOPayExternalRes)smartPayHost.SendMessage(externalReq: null, additionalConfig: momoPayConfigurations);
+						var momoPayHostResponse = (MOMOPayExternalRes)smartPayHost.SendMessage(null, momoPayConfigurations);
 
 						GetTransferStatusRes momoPayResponse = null;
 

@@ -11,7 +11,6 @@ using Common.Message;
 using Framework.Interfaces;
 using Framework.Manager;
 using Newtonsoft.Json;
-using Common.Message.IntegrationMessages.Common;
 
 namespace Framework.Core
 {

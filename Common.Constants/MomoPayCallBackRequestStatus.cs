@@ -1,7 +1,0 @@
-namespace Common.Constants
-{
-    public enum MomoPayCallBackRequestStatus
-    {
-        Pending,
-    }
-}

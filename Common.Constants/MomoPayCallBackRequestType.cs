@@ -1,7 +1,0 @@
-namespace Common.Constants
-{
-    public enum MomoPayCallBackRequestType
-    {
-        R2P,
-    }
-}

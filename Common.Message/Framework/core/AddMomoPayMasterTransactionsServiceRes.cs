@@ -1,0 +1,8 @@
+using Framework.Definitions;
+
+namespace Common.Message.Framework.core
+{
+    public class AddMomoPayMasterTransactionsServiceRes : ResponseBase
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Common.Message.IntegrationMessages.MOMOPay
+{
+    public class MomoPayRefundStatusRes
+    {
+        public string Status { get; set; }
+    }
+}

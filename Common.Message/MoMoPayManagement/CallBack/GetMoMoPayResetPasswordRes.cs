@@ -1,0 +1,8 @@
+using Framework.Definitions;
+
+namespace Common.Message.MoMoPayManagement.CallBack
+{
+    public class GetMoMoPayResetPasswordRes : ResponseBase
+    {
+    }
+}
