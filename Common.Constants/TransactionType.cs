@@ -9,7 +9,6 @@ namespace Common.Constants
         CashOutWithCrossBank,
         DomesticFundTransferToWallet,
         WithdrawalAtATM,
-        R2P,
         Auth,
         AuthCapture,
         Authorization,
@@ -44,5 +43,7 @@ namespace Common.Constants
         ReturnTransaction = Refund,
         OUT = Refund,
         RefundOffline = 19,
+        // the request to pay's type, as the TransactionTypes table holds it
+        R2P = 3000,
     }
 }

@@ -1,10 +1,17 @@
+using Common.Message.Framework.core;
+using Common.Message.MoMoPayManagement;
+using Common.Message.MoMoPayManagement.CallBack;
+using Framework.Manager;
 using System;
 using System.Collections.Concurrent;
+using System.Linq;
 
 namespace Framework.Core
 {
     /// <summary>
-    /// The MoMo Pay requests that wait for their callback, by their external reference
+    /// The MoMo Pay requests that wait for their callback, by their external reference. The host runs CheckPendingRequests
+    /// every minute: a request whose time has come is checked at MoMo Pay by the operation of its callback type, which
+    /// takes it out when it is done with it or sets its next run (ToReRunAgain)
     /// </summary>
     public static class MoMoPayCallBackManager
     {
@@ -13,11 +20,14 @@ namespace Framework.Core
             ChkTransferFromMerchantToMomoPay = MoMoPayCallBackType.MerchantToOVAPayment,
         }
 
+        /// <summary>
+        /// A request to pay from a merchant to the OVA is saved with the status 1 (MomoPayR2PMerchantToOVA)
+        /// </summary>
         public enum CallBackReqStatus
         {
+            ReRunAgainRequired = 1,
             OperationSuccess = MoMoPayCallBackStatus.Success,
             OperationFail = MoMoPayCallBackStatus.Failed,
-            ReRunAgainRequired = MoMoPayCallBackStatus.Pending,
         }
 
         public static ConcurrentDictionary<Guid, PendingRequest> PendingRequests { get; } = new ConcurrentDictionary<Guid, PendingRequest>();
@@ -31,6 +41,83 @@ namespace Framework.Core
             {
                 pendingRequest.RunTime = DateTime.Now.AddMinutes(minutes);
                 pendingRequest.IsProcessing = false;
+            }
+        }
+
+        public static void CheckPendingRequests()
+        {
+            foreach (var pending in PendingRequests.Where(p => !p.Value.IsProcessing && p.Value.RunTime <= DateTime.Now).ToList())
+            {
+                pending.Value.IsProcessing = true;
+                try
+                {
+                    Check(pending.Key, pending.Value);
+                }
+                catch (Exception ex)
+                {
+                    LogManager.LogException(ex);
+                }
+
+                if (pending.Value.IsProcessing)
+                {
+                    PendingRequests.TryRemove(pending.Key, out _);
+                }
+            }
+        }
+
+        private static void Check(Guid id, PendingRequest request)
+        {
+            int merchantRefId = request.MerchantRefId.GetValueOrDefault();
+            long transactionId = request.TransactionId.GetValueOrDefault();
+            switch ((MoMoPayCallBackType)request.CallBackType)
+            {
+                case MoMoPayCallBackType.R2P:
+                    new MoMoPayCheckRequestToPay().ExecuteOperation(new MoMoPayCheckRequestToPayReq { Id = id, HostId = request.HostId, MobileNumber = request.MobileNumber,
+                        MerchantReference = request.MerchantReference, MomoPaySubMerchantsDataStr = request.MomoPaySubMerchantsDataStr,
+                        MomoPayApiUser = request.MomoPayApiUser, MomoPayApiPassword = request.MomoPayApiPassword });
+                    break;
+                case MoMoPayCallBackType.TransferAfterDelivery:
+                    new ChkTransferStatusAfterDelivery().ExecuteOperation(new MoMoPayCheckTransferStatusAndSettleTransactionAfterDeliveryReq { ReferenceId = id,
+                        MerchantRefId = merchantRefId, TransactionId = transactionId, TransactionAmount = request.TransactionAmount, CallBackURL = request.CallBackURL });
+                    break;
+                case MoMoPayCallBackType.CommissionAmount:
+                    new ChkTransferCommissionAmtStatus<MomoPayCheckTransferCommissionAmountStatusReq, MomoPayCheckTransferCommissionAmountStatusRes>().ExecuteOperation(
+                        new MomoPayCheckTransferCommissionAmountStatusReq { ReferenceId = id, MerchantRefId = merchantRefId, TransactionId = transactionId });
+                    break;
+                case MoMoPayCallBackType.DeliveryTransaction:
+                    new ChkTransferDeliveryAmountStatus().ExecuteOperation(new MomoPayCheckTransferDeliveryAmountStatusReq { ReferenceId = id, MerchantRefId = merchantRefId,
+                        TransactionId = transactionId, TransactionDeliveryAmount = request.TransactionDeliveryAmount });
+                    break;
+                case MoMoPayCallBackType.TransferLogisticFees:
+                    new CheckTransferLogisticStatus().ExecuteOperation(new CheckTransferLogisticReq { ReferenceId = id, MerchantRefId = merchantRefId,
+                        TransactionId = transactionId, TransactionLogisticAmount = request.TransactionLogisticFees });
+                    break;
+                case MoMoPayCallBackType.CheckTransferStatusAutoSettlement:
+                    new Framework.core.CheckTransferAutoSettleCommission().ExecuteOperation(new CheckTransferAutoSettlementCommissionStatusReq { ReferenceId = id, TransactionId = transactionId });
+                    break;
+                case MoMoPayCallBackType.CheckTransferFromOVAOfferToMerchant:
+                    new CheckTransferFromOVAToMerchantService().ExecuteOperation(new ChkTransferFromOVAToMerchantReq { ReferenceId = id, MerchantRefId = merchantRefId,
+                        TerminalNodeId = (int)request.TerminalNodeId.GetValueOrDefault(), TransactionId = transactionId });
+                    break;
+                case MoMoPayCallBackType.OVAToMerchantTransfer:
+                    new CheckRefundUsingR2pService().ExecuteOperation(new CheckRefundUsingR2pReq { ReferenceId = id, HostId = request.HostId, MerchantRefId = merchantRefId,
+                        TerminalNodeId = request.TerminalNodeId.GetValueOrDefault(), TransactionId = transactionId, TransactionAmount = request.TransactionAmount,
+                        MasterTransactionId = request.MasterTransactionId.GetValueOrDefault() });
+                    break;
+                case MoMoPayCallBackType.MerchantToOVAPayment:
+                    new ChkTransferFromMerchantService().ExecuteOperation(new ChkTransferFromMerchantReq { ReferenceId = id, TransactionId = transactionId });
+                    break;
+                case MoMoPayCallBackType.Gurantee:
+                    new MTNR2PMerchantToOVAStatusService<MTNR2PMerchantToOVAStatusReq, MTNR2PMerchantToOVAStatusRes>().ExecuteOperation(new MTNR2PMerchantToOVAStatusReq { Id = id,
+                        HostId = request.HostId, MerchantRefId = merchantRefId, TerminalNodeId = (int)request.TerminalNodeId.GetValueOrDefault(), TransactionId = transactionId,
+                        MerchantDebt = request.MerchantDebt.GetValueOrDefault(), MomoPayApiUser = request.MomoPayApiUser, MomoPayApiPassword = request.MomoPayApiPassword });
+                    break;
+                case MoMoPayCallBackType.Refund:
+                    new MomoPayCheckRefundStatusService().ExecuteOperation(new MomoPayCheckRefundStatusReq { ReferenceId = id, BaseURL = request.BaseURL, IsMaster = request.IsMaster,
+                        MasterTransactionId = request.MasterTransactionId, MerchantRefId = merchantRefId, TerminalNodeId = (int)request.TerminalNodeId.GetValueOrDefault(),
+                        TransactionId = transactionId, TransactionAmount = request.TransactionAmount, TransactionDeliveryAmount = request.TransactionDeliveryAmount,
+                        TransactionLogisticFees = request.TransactionLogisticFees });
+                    break;
             }
         }
     }

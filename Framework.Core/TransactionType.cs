@@ -17,7 +17,6 @@ namespace Framework.Core
         PointsRedeemCash,
         PreAuth,
         Purchase,
-        R2P,
         RefundRequest,
         RefundTransactionApproved,
         SaleMoto,
@@ -31,5 +30,7 @@ namespace Framework.Core
         Refund = 2,
         ReturnTransaction = Refund,
         RefundOffline = 19,
+        // the request to pay's type, as the TransactionTypes table holds it
+        R2P = 3000,
     }
 }

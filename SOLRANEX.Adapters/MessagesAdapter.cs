@@ -8,9 +8,12 @@ using Common.Message.BankNotificationManagement;
 using Common.Message.CubeMessages;
 using Common.Message.Framework.core;
 using Common.Message.IntegrationMessages;
+using Common.Message.IntegrationMessages.MOMOPay;
 using Framework.Manager;
 using SOLRANEX.HostsCommunicatorEngine;
 using SOLRANEX.ISOEngine;
+using SOLRANEX.Utilities;
+using Newtonsoft.Json;
 
 namespace SOLRANEX.Adapters
 {
@@ -89,6 +92,18 @@ namespace SOLRANEX.Adapters
         /// </summary>
         public void ConvertFromExternalResponse(ExternalResponseBase messageFormat, ExecuteTransactionRes txResponse)
         {
+            var momoPayResponse = messageFormat as MOMOPayExternalRes;
+            if (momoPayResponse != null)
+            {
+                // a MoMo Pay payment's status: its amount in the currency's smallest unit, the currency's id, MoMo Pay's transaction id
+                var payment = JsonConvert.DeserializeObject<GetR2PStatusRes>(momoPayResponse.ResponseStr);
+                var currency = CacheManager.Instance.CurrencyList.FirstOrDefault(c => c.Describtion == payment.currency);
+                txResponse.ActionCode = txResponse.TxnResponseCode = payment.status == "SUCCESSFUL" ? MiGSConstants.SuccessActionCode : payment.status;
+                txResponse.AmountTrxn = AmountConverter.ConvertToPiaster(decimal.Parse(payment.amount), currency?.DecimalPlace ?? 2).ToString();
+                txResponse.CurrencyCode = currency?.Id.ToString();
+                txResponse.RetrievalRefNr = payment.financialTransactionId;
+                return;
+            }
             var isoResponse = messageFormat as IsoMessageRes;
             if (isoResponse == null)
             {

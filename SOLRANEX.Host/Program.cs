@@ -21,6 +21,12 @@ namespace SOLRANEX.Host
 
             GlobalConfiguration.Configuration.UseMemoryStorage();
             var jobServer = new BackgroundJobServer();
+            RecurringJob.AddOrUpdate("MoMoPayCallBacks", () => Framework.Core.MoMoPayCallBackManager.CheckPendingRequests(),
+                ConfigurationManager.AppSettings["MoMoPayCallBacksSchedule"]);
+            RecurringJob.AddOrUpdate("MomoPayTransferAfterDelivery", () => Framework.Core.BackgroundJobs.MomoPayTransferAfterDeliveryBgJob.SettleTransaction(),
+                ConfigurationManager.AppSettings["MomoPayTransferAfterDeliverySchedule"]);
+            RecurringJob.AddOrUpdate("MomoPayAutoSettelment", () => Framework.Core.BackgroundJobs.MomoPayAutoSettelmentTxnBgJob.SettleMomoPayTransactions(),
+                ConfigurationManager.AppSettings["MomoPayAutoSettelmentSchedule"]);
 
             var baseUrl = ConfigurationManager.AppSettings["BaseUrl"] ?? "http://127.0.0.1:8080/";
             if (!baseUrl.EndsWith("/")) baseUrl += "/";

@@ -62,6 +62,7 @@ namespace Framework.MerchantManagement
                 PayeeNote = requestParameter.PayeeNote,
                 PayerMessage = requestParameter.PayerMessage,
                 IsMoMoPay = this.currentMerchant.IsMoMoPay && this.currentMerchant.MomoPayAccountId.HasValue,
+                MomoPayAccountId = this.currentMerchant.MomoPayAccountId,
                 CurrentUserBankId = this.currentMerchant.BankId,
                 MerchantRefId = this.currentMerchant.MerchantRefId,
                 TerminalNodeId = this.currentTerminal.NodeId

@@ -1,0 +1,118 @@
+using System;
+using System.Linq;
+using Common.Constants;
+using Common.DbPropertyLayer;
+using Common.Message.CubeMessages;
+using Framework.Core;
+using Framework.Core.BackgroundJobs;
+using Framework.Definitions;
+using SOLRANEX.DBHelper;
+using Xunit;
+
+namespace SOLRANEX.Tests
+{
+    /// <summary>
+    /// MoMo Pay requests to pay and transfers after delivery, sent to the MoMo Pay stand-in (stubs/momo-pay.py) and checked
+    /// by the callback manager as the host's recurring job runs it
+    /// </summary>
+    public class MoMoPayTests
+    {
+        private static readonly Random Numbers = new Random();
+
+        static MoMoPayTests()
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Users).TypeHandle); // the MoMo Pay stand-in
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Database).TypeHandle); // where the jobs are enqueued
+        }
+
+        /// <summary>
+        /// A bank with its MoMo Pay host, and a MoMo Pay merchant of it with its terminal
+        /// </summary>
+        private class Shop
+        {
+            public Merchant Merchant;
+            public int NodeId;
+            public decimal TerminalId;
+            public MomoPayAccount Account;
+        }
+
+        private static Shop NewShop()
+        {
+            var bankId = DataAccess.Insert(new Bank { Name = "MoMo " + Guid.NewGuid().ToString("N"), IsActive = true }, "Id");
+            DataAccess.Insert(new Host { HostId = Numbers.Next(100000, 999999), HostName = "MoMo Pay", ServerIp1 = "http://127.0.0.1:8096", BankId = bankId,
+                CommunicationMessageFormatId = (int)MessageFormat.TXN_MOMOPayAPI, CommuncationMessageTypeId = 4 }, "HostRefId");
+            MWServer.Instance.InitMWServer(null);
+            var shop = new Shop { Account = new MomoPayAccount { MomoPayMobileNumber = "2567" + Numbers.Next(10000000, 99999999) } };
+            shop.Account.Id = DataAccess.Insert(shop.Account, "Id");
+            shop.Merchant = new Merchant { MerchantName = "Kampala Books", BankId = bankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true,
+                IsTerminalsActive = true, IsMoMoPay = true, MomoPayAccountId = shop.Account.Id, CategoryCodeId = 5661 };
+            shop.Merchant.MerchantRefId = (int)DataAccess.Insert(shop.Merchant, "MerchantRefId");
+            // the merchant as its save keeps it in the cache
+            Framework.Manager.CacheManager.Instance.AddNewMerchant(new CachedMerchant { MerchantRefId = shop.Merchant.MerchantRefId, MerchantId = shop.Merchant.MerchantId, BankId = bankId });
+            shop.TerminalId = Numbers.Next(10000000, 99999999);
+            shop.NodeId = (int)DataAccess.Insert(new Terminal { TerminalId = shop.TerminalId, Name = "Books till", MerchantRefId = shop.Merchant.MerchantRefId,
+                BankId = bankId, Status = (int)Status.ACTIVE }, "NodeId");
+            DataAccess.Insert(new TerminalMerchant { NodeId = shop.NodeId, MerchantRefId = shop.Merchant.MerchantRefId, IsPrimary = true }, "Id");
+            return shop;
+        }
+
+        /// <summary>
+        /// The callback manager's run once the request's time has come
+        /// </summary>
+        private static void CheckNow(Guid reference)
+        {
+            MoMoPayCallBackManager.PendingRequests[reference].RunTime = DateTime.Now;
+            MoMoPayCallBackManager.CheckPendingRequests();
+        }
+
+        [Fact]
+        public void A_request_to_pay_reaches_MoMo_Pay_and_once_paid_is_stored_as_the_merchant_s_sale()
+        {
+            var shop = NewShop();
+
+            var sent = new R2PService().ExecuteOperation(new R2PReq { AmountTrxn = 2500, MobileNumber = "256772123456", IsMoMoPay = true, MomoPayAccountId = shop.Account.Id,
+                CurrentUserBankId = shop.Merchant.BankId, MerchantRefId = shop.Merchant.MerchantRefId, TerminalNodeId = shop.NodeId,
+                MerchantId = shop.Merchant.MerchantId.ToString("0"), TerminalId = shop.TerminalId.ToString("0"), Currency = 818 });
+
+            Assert.True(sent.Success == SuccessEnum.Success, sent.Success + " " + sent.Message);
+            var reference = Guid.Parse(sent.MoMoPayR2PRef);
+            CheckNow(reference);
+            var request = MomoPayCallBackRequestDBHelper.GetMomoPayCallBackRequest(reference);
+            Assert.Equal((int)MOMOPayConstants.MOMOPayCallBackStatus.Received, request.CallBackStatus);
+            var sale = TransactionDBHelper.GetTransaction(request.TransactionId.Value);
+            Assert.Equal(shop.Merchant.MerchantRefId, sale.MerchantRefId);
+            Assert.Equal(2500, sale.Amount);
+            Assert.False(MoMoPayCallBackManager.PendingRequests.ContainsKey(reference));
+        }
+
+        [Fact]
+        public void The_transfer_after_delivery_job_transfers_a_due_amount_to_the_merchant_and_its_status_check_settles_it()
+        {
+            var shop = NewShop();
+            DataAccess.Insert(new Merchant { MerchantName = "Bank commission", BankId = shop.Merchant.BankId, MerchantId = Numbers.Next(100000000, 999999999), IsBankCommissionMerchant = true,
+                MomoPayAccountId = DataAccess.Insert(new MomoPayAccount(), "Id") }, "MerchantRefId");
+            var master = TransactionDBHelper.SaveTransaction(new Transaction { Date = DateTime.Now, Amount = 3000, MerchantRefId = shop.Merchant.MerchantRefId, CurrencyId = 818 });
+            var sale = TransactionDBHelper.SaveTransaction(new Transaction { Date = DateTime.Now, Amount = 2000, MerchantRefId = shop.Merchant.MerchantRefId, CurrencyId = 818 });
+            DataAccess.Insert(new AMSTransactions { TxnId = sale, Amount = 2000, NetAmount = 2000, MerchantRefID = shop.Merchant.MerchantRefId, CreateDateTime = DateTime.Now }, "AMSTransactionId");
+            MomoPaySettelmentAfterDeliveryDbHelper.SaveMomoPaySettelmentAfterDelivery(new MomoPaySettelmentAfterDelivery { MasterTransactionId = master, TransactionId = sale,
+                MerchantRefId = shop.Merchant.MerchantRefId, TerminalNodeId = shop.NodeId, Amount = 2000 });
+            var due = new MomoPayTransferAfterDeliveryStatus { TransactionId = sale, MerchantRefId = shop.Merchant.MerchantRefId, BankId = shop.Merchant.BankId.Value, CurrencyId = 818,
+                NetAmount = 2000, Status = MomoPayTransferAfterDeliveryStatusEum.Pending, SettelmentDateTime = DateTime.Now.AddDays(-2) };
+            MomoPayTransferAfterDeliveryStatusDbHelper.SaveMomoPayTransfetAfterDeliveryStatus(due);
+
+            MomoPayTransferAfterDeliveryBgJob.SettleTransaction();
+            var job = Hangfire.JobStorage.Current.GetMonitoringApi().EnqueuedJobs("default", 0, int.MaxValue).Select(j => j.Value.Job)
+                .Last(j => j.Method.Name == "Transfer" && ((MomoPayTransferAfterDeliveryStatus)j.Args[0]).Id == due.Id);
+            job.Method.Invoke(null, job.Args.ToArray());
+
+            var reference = MoMoPayCallBackManager.PendingRequests.Single(p => p.Value.TransactionId == sale).Key;
+            Assert.Equal(MomoPayTransferAfterDeliveryStatusEum.Requested, MomoPayTransferAfterDeliveryStatusDbHelper.GetByTxnId(sale).Status);
+            CheckNow(reference);
+            var settled = MomoPayTransferAfterDeliveryStatusDbHelper.GetByTxnId(sale);
+            Assert.Equal(MomoPayTransferAfterDeliveryStatusEum.Successful, settled.Status);
+            Assert.True(settled.IsSettled);
+            Assert.Equal((int)MOMOPayConstants.MOMOPayCallBackStatus.Success, MomoPayCallBackRequestDBHelper.GetMomoPayCallBackRequest(reference).CallBackStatus);
+            Assert.True(AMSTransactionsDBHelper.GetAMSTransactionByTxnId(sale).IsWithdrawal);
+        }
+    }
+}
