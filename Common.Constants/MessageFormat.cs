@@ -99,8 +99,6 @@ namespace Common.Constants
         NPS_V34,
         MeezaBackend,
         VisionPlusPayment,
-        UPSM,
-        WeChat,
         TXN_MOMOPayNotificationAPI = MOMOPayNotification,
         ApplePay = TXN_ApplePay_API,
         DomesticRoute = POS_NPS,
@@ -110,6 +108,8 @@ namespace Common.Constants
         DomesticIST = Ascii_High,
         MOMOPay = TXN_MOMOPayAPI,
         MOMODirect = TXN_MOMOPayAPI,
+        UPSM = TXN_MOMOPayAPI,
+        WeChat = TXN_MOMOPayAPI,
         Undefined = 0,
     }
 }

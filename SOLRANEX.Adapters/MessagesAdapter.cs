@@ -95,9 +95,11 @@ namespace SOLRANEX.Adapters
             var momoPayResponse = messageFormat as MOMOPayExternalRes;
             if (momoPayResponse != null)
             {
-                // a MoMo Pay payment's status: its amount in the currency's smallest unit, the currency's id, MoMo Pay's transaction id
+                // a MoMo Pay payment's status: its amount in the currency's smallest unit, the currency's id (the default currency's
+                // where the payment names none), MoMo Pay's transaction id
                 var payment = JsonConvert.DeserializeObject<GetR2PStatusRes>(momoPayResponse.ResponseStr);
-                var currency = CacheManager.Instance.CurrencyList.FirstOrDefault(c => c.Describtion == payment.currency);
+                var currency = CacheManager.Instance.CurrencyList.FirstOrDefault(c => payment.currency == null
+                    ? c.Id.ToString() == SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.DefaultCurrency) : c.Describtion == payment.currency);
                 txResponse.ActionCode = txResponse.TxnResponseCode = payment.status == "SUCCESSFUL" ? MiGSConstants.SuccessActionCode : payment.status;
                 txResponse.AmountTrxn = AmountConverter.ConvertToPiaster(decimal.Parse(payment.amount), currency?.DecimalPlace ?? 2).ToString();
                 txResponse.CurrencyCode = currency?.Id.ToString();

@@ -114,5 +114,25 @@ namespace SOLRANEX.Tests
             Assert.Equal((int)MOMOPayConstants.MOMOPayCallBackStatus.Success, MomoPayCallBackRequestDBHelper.GetMomoPayCallBackRequest(reference).CallBackStatus);
             Assert.True(AMSTransactionsDBHelper.GetAMSTransactionByTxnId(sale).IsWithdrawal);
         }
+
+        [Fact]
+        public void The_auto_settlement_job_transfers_a_due_sale_to_the_merchant_and_its_status_check_settles_it()
+        {
+            var shop = NewShop();
+            var sale = TransactionDBHelper.SaveTransaction(new Transaction { Date = DateTime.Now, Amount = 1500, MerchantRefId = shop.Merchant.MerchantRefId, CurrencyId = 818,
+                ResponseCode = 0, TerminalNodeId = shop.NodeId });
+            DataAccess.Insert(new AMSTransactions { TxnId = sale, Amount = 1500, NetAmount = 1500, MerchantRefID = shop.Merchant.MerchantRefId, CreateDateTime = DateTime.Now }, "AMSTransactionId");
+            MomoPayAutoSettelmentTransactionsDbHelper.SaveAutoSettelmentTransactions(new MomoPayAutoSettelmentTransactions { TransactionId = sale, SettelmentDate = DateTime.Today });
+
+            MomoPayAutoSettelmentTxnBgJob.SettleMomoPayTransactions();
+
+            var reference = MoMoPayCallBackManager.PendingRequests.Single(p => p.Value.TransactionId == sale).Key;
+            CheckNow(reference);
+            Assert.Equal((int)MOMOPayConstants.MOMOPayCallBackStatus.Completed, MomoPayCallBackRequestDBHelper.GetMomoPayCallBackRequest(reference).CallBackStatus);
+            Assert.Empty(MomoPayAutoSettelmentTransactionsDbHelper.GetDueDateTransactions(DateTime.Now, sale));
+            var withdrawal = AMSTransactionsDBHelper.GetAMSTransactionByTxnId(sale);
+            Assert.True(withdrawal.IsWithdrawal);
+            Assert.Equal(-1500, withdrawal.Amount);
+        }
     }
 }
