@@ -2,10 +2,11 @@ using System;
 using System.Linq;
 using Common.Constants;
 using Common.DbPropertyLayer;
-using Common.Message.CubeMessages;
+using Common.Message.MerchantMessages;
 using Framework.Core;
 using Framework.Core.BackgroundJobs;
 using Framework.Definitions;
+using Framework.MerchantManagement;
 using SOLRANEX.DBHelper;
 using Xunit;
 
@@ -70,11 +71,12 @@ namespace SOLRANEX.Tests
         {
             var shop = NewShop();
 
-            var sent = new R2PService().ExecuteOperation(new R2PReq { AmountTrxn = 2500, MobileNumber = "256772123456", IsMoMoPay = true, MomoPayAccountId = shop.Account.Id,
-                CurrentUserBankId = shop.Merchant.BankId, MerchantRefId = shop.Merchant.MerchantRefId, TerminalNodeId = shop.NodeId,
-                MerchantId = shop.Merchant.MerchantId.ToString("0"), TerminalId = shop.TerminalId.ToString("0"), Currency = 818 });
+            var user = Database.SignedInUser();
 
-            Assert.True(sent.Success == SuccessEnum.Success, sent.Success + " " + sent.Message);
+            var sent = new SendR2PService().ExecuteOperation(new SendR2PReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId,
+                MerchantRefId = shop.Merchant.MerchantRefId, TerminalNodeId = shop.NodeId, TxnAmount = 2500, ReceiverMobileNumber = "256772123456" });
+
+            Assert.True(sent.Success == SuccessEnum.Success, sent.Success + " " + string.Join(", ", sent.Errors ?? new System.Collections.Generic.List<string>()));
             var reference = Guid.Parse(sent.MoMoPayR2PRef);
             CheckNow(reference);
             var request = MomoPayCallBackRequestDBHelper.GetMomoPayCallBackRequest(reference);
