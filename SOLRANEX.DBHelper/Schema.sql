@@ -4295,6 +4295,8 @@ SELECT 'InvoiceCloudServiceUrl', 'http://127.0.0.1:8099' WHERE NOT EXISTS (SELEC
 INSERT INTO "TransactionTypes" ("TransactionTypeId", "DisplayName", "IsRefund", "ProcessingCode", "MessageTypeID")
 SELECT v.id, v.name, v.refund, v.code, '700' FROM (VALUES (6, 'Wallet Sale', false, '0'), (12, 'P2M Refund', true, '1')) AS v(id, name, refund, code)
 WHERE NOT EXISTS (SELECT 1 FROM "TransactionTypes" t WHERE t."TransactionTypeId" = v.id);
+-- a wallet sale is pulled from the payer's wallet: RefundTransaction refunds it through the wallet system
+UPDATE "TransactionTypes" SET "TransactionChannel" = 13 WHERE "TransactionTypeId" = 6 AND "TransactionChannel" = 0;
 
 INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
 SELECT v.name, v.value FROM (VALUES

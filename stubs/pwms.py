@@ -27,7 +27,7 @@ class Handler(BaseHTTPRequestHandler):
         if action in ("Deposit_EX", "ConfirmRefundTransfer"):
             # the wallet transaction that the deposit or refund makes
             Handler.transactions += 1
-            answer["TxnId"] = str(Handler.transactions)
+            answer["TxnId" if action == "Deposit_EX" else "ExternalTxnId"] = str(Handler.transactions)
         if action in ("GetCommunicationLogs", "GetExceptionLogs"):
             answer.update({"TotalCount": 0, "Logs": []})
         body = json.dumps(answer).encode()

@@ -157,5 +157,26 @@ namespace SOLRANEX.Tests
 
             Assert.False(MerchantDBHelper.GetMerchant(merchant.MerchantRefId).IsActive);
         }
+
+        [Fact]
+        public void A_wallet_payment_is_refunded_through_the_wallet_system_by_a_bank_user()
+        {
+            var merchant = WalletMerchant(out var terminalId);
+            var paid = Pay(merchant, terminalId, 5000, "W-" + Guid.NewGuid().ToString("N"));
+            DataAccess.Execute("UPDATE \"Merchant\" SET \"IsTerminalsActive\" = true WHERE \"MerchantRefId\" = @MerchantRefId", merchant); // refunds need active terminals
+            var user = Users.WithAccount("Refund-1234");
+            user.CurrentSessionId = Guid.NewGuid().ToString();
+            DataAccess.Execute("UPDATE \"UserProfile\" SET \"BankId\" = @bankId, \"CurrentSessionId\" = @session, \"LastActivityDate\" = now() WHERE \"UserId\" = @userId",
+                new { bankId = merchant.BankId, session = user.CurrentSessionId, userId = user.UserId });
+
+            var refund = Users.Post<Common.Message.TransactionMessages.RefundTransactionRes>("TransactionService", "RefundTransaction", new Common.Message.TransactionMessages.RefundTransactionReq
+            {
+                CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, UserName = user.UserName, UserPassword = "Refund-1234",
+                TransactionId = paid.ReferenceNumber, Amount = 20, RefundReason = "returned"
+            });
+
+            Assert.True(refund.Success == Framework.Definitions.SuccessEnum.Success, Newtonsoft.Json.JsonConvert.SerializeObject(refund));
+            Assert.False(string.IsNullOrEmpty(refund.ExternalTxnId)); // the wallet system's refund transfer
+        }
     }
 }
