@@ -21,6 +21,9 @@ namespace SOLRANEX.Host
 
             GlobalConfiguration.Configuration.UseMemoryStorage();
             var jobServer = new BackgroundJobServer();
+            // the mVisa host's connection, where one is configured: the Visa network's P2M payments come in on it
+            if (Framework.Core.MWServer.Instance.HostsFactory.HostsList.Any(h => h.HostName == Common.Constants.mVisaConstants.mVisa))
+                SOLRANEX.mVisaManagement.MVisaManager.StartTCPListner();
             RecurringJob.AddOrUpdate("MoMoPayCallBacks", () => Framework.Core.MoMoPayCallBackManager.CheckPendingRequests(),
                 ConfigurationManager.AppSettings["MoMoPayCallBacksSchedule"]);
             RecurringJob.AddOrUpdate("MomoPayTransferAfterDelivery", () => Framework.Core.BackgroundJobs.MomoPayTransferAfterDeliveryBgJob.SettleTransaction(),

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace SOLRANEX.mVisaManagement
 {
@@ -33,19 +34,40 @@ namespace SOLRANEX.mVisaManagement
             return tokens;
         }
 
+        /// <summary>
+        /// The sender of a person-to-person payment (token P2): the card number in its first 19 characters, the name after it; null without the token
+        /// </summary>
         public static P2PTokenData GetP2PTokenData(List<Token> base24Tokens)
         {
-            throw new NotImplementedException(); // GAP
+            return SenderData(base24Tokens, "P2");
         }
 
+        /// <summary>
+        /// The sender of a QR payment (token Q2), laid out as the P2 token; null without the token
+        /// </summary>
         public static P2PTokenData GetQ2TokenData(List<Token> base24Tokens)
         {
-            throw new NotImplementedException(); // GAP
+            return SenderData(base24Tokens, "Q2");
         }
 
+        /// <summary>
+        /// The VisaNet switch token (VN): its data is the account identification; null without the token
+        /// </summary>
         public static VisaNetSwitchTokenData GetVisaNetSwitchTokenData(List<Token> base24Tokens)
         {
-            throw new NotImplementedException(); // GAP
+            var token = base24Tokens?.FirstOrDefault(t => t.Id == "VN");
+            return token == null ? null : new VisaNetSwitchTokenData { ACCT_ID1 = token.Data.Trim() };
+        }
+
+        private static P2PTokenData SenderData(List<Token> base24Tokens, string id)
+        {
+            var token = base24Tokens?.FirstOrDefault(t => t.Id == id);
+            if (token == null)
+            {
+                return null;
+            }
+            var data = token.Data.PadRight(19);
+            return new P2PTokenData { CardNumber = data.Substring(0, 19).Trim(), Name = data.Substring(19).Trim() };
         }
     }
 }

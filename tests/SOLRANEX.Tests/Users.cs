@@ -40,6 +40,13 @@ namespace SOLRANEX.Tests
             StartUnlessListening(8099, "exec python3 stubs/invoice-cloud.py 8099", root);
             StartUnlessListening(8095, "exec python3 stubs/mpgs.py 8095", root);
             StartUnlessListening(8096, "exec python3 stubs/momo-pay.py 8096", root);
+            StartUnlessListening(8091, "exec python3 stubs/visa.py 8091 8090", root);
+            // the mVisa host, the Visa stand-in, which the host connects to when it starts
+            SchemaManager.EnsureSchema();
+            if (!DataAccess.Query<Host>("SELECT * FROM \"Host\" WHERE \"HostName\" = @mVisa", new { mVisaConstants.mVisa }).Any())
+            {
+                DataAccess.Insert(new Host { HostId = 8091, HostName = mVisaConstants.mVisa, ServerIp1 = "127.0.0.1", ServerPort1 = 8091 }, "HostRefId");
+            }
             StartUnlessListening(8080, "exec mono SOLRANEX.Host/bin/Debug/net48/SOLRANEX.Host.exe", root);
         }
 

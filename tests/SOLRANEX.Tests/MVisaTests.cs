@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using Common.Constants;
+using Common.DbPropertyLayer;
+using Newtonsoft.Json;
+using SOLRANEX.DBHelper;
+using SOLRANEX.Security;
+using SOLRANEX.Utilities;
+using Xunit;
+
+namespace SOLRANEX.Tests
+{
+    /// <summary>
+    /// mVisa P2M payments that the Visa network's stand-in (stubs/visa.py) sends on the host's mVisa connection
+    /// </summary>
+    public class MVisaTests
+    {
+        private static readonly Random Numbers = new Random();
+
+        static MVisaTests()
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Users).TypeHandle); // the host, connected to the Visa stand-in
+        }
+
+        /// <summary>
+        /// An mVisa merchant (under its aggregator, as mVisa merchants are) with its mVisa terminal, whose account is the card number
+        /// </summary>
+        private static Terminal NewTerminal(string accountNumber)
+        {
+            var bankId = DataAccess.Insert(new Bank { Name = "mVisa " + Guid.NewGuid().ToString("N"), IsActive = true }, "Id");
+            DataAccess.Insert(new BankConfiguration { BankId = bankId, IsDigQR = true, DigQR_IsmVisa = true, mVisaAcquirerCode = "412345" }, "Id");
+            var aggregator = (int)DataAccess.Insert(new Merchant { MerchantName = "mVisa aggregator", BankId = bankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true, IsmVisa = true,
+                IsTerminalsActive = true }, "MerchantRefId");
+            var merchant = (int)DataAccess.Insert(new Merchant { MerchantName = "Luxor Crafts", BankId = bankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true,
+                IsTerminalsActive = true, IsmVisa = true, AggregatorId = aggregator }, "MerchantRefId");
+            var account = DataAccess.Insert(new mVisaAccount { AccountId = RC4DataEncryption.EncryptData(accountNumber), BankId = bankId, MerchantRefId = merchant }, "Id");
+            var terminal = new Terminal { TerminalId = Numbers.Next(10000000, 99999999), Name = "Crafts QR", MerchantRefId = merchant, BankId = bankId, Status = (int)Status.ACTIVE,
+                IsMVisa = true, mVisaAccountId = account };
+            terminal.NodeId = (int)DataAccess.Insert(terminal, "NodeId");
+            DataAccess.Insert(new TerminalMerchant { NodeId = terminal.NodeId, MerchantRefId = merchant, IsPrimary = true }, "Id");
+            return terminal;
+        }
+
+        /// <summary>
+        /// The message sent by the Visa network's stand-in, and the response this process gave it
+        /// </summary>
+        private static Dictionary<string, string> FromVisa(string type, Dictionary<int, string> fields)
+        {
+            using (var client = new HttpClient())
+            {
+                HttpResponseMessage answer = null;
+                for (var i = 0; i < 40 && (answer == null || answer.StatusCode == System.Net.HttpStatusCode.ServiceUnavailable); i++, Thread.Sleep(answer.IsSuccessStatusCode ? 0 : 250))
+                {
+                    answer = client.PostAsync("http://127.0.0.1:8090/" + type, new StringContent(JsonConvert.SerializeObject(fields), Encoding.UTF8, "application/json")).Result;
+                }
+                var body = answer.Content.ReadAsStringAsync().Result;
+                Assert.True(answer.IsSuccessStatusCode, body);
+                return JsonConvert.DeserializeAnonymousType(body, new { type = "", fields = new Dictionary<string, string>() }).fields;
+            }
+        }
+
+        /// <summary>
+        /// Field 63 with the BASE24 token of the QR payment's sender (Q2): the card number in 19 characters, then the name
+        /// </summary>
+        private static string SenderToken(string cardNumber, string name)
+        {
+            var token = "! Q2" + (19 + name.Length).ToString("D5") + " " + cardNumber.PadRight(19) + name;
+            return "& 00001" + (12 + token.Length).ToString("D5") + token;
+        }
+
+        [Fact]
+        public void A_P2M_payment_to_an_mVisa_terminal_is_approved_and_stored_for_its_merchant()
+        {
+            var accountNumber = "4" + Numbers.Next(100000000, 999999999) + "123456";
+            var terminal = NewTerminal(accountNumber);
+            var now = DateTime.Now;
+            var rrn = now.ToString("yyMMdd") + Numbers.Next(100000, 999999);
+
+            var response = FromVisa("0200", new Dictionary<int, string>
+            {
+                { 2, accountNumber }, { 3, "260000" }, { 4, "000000005000" }, { 7, now.ToUniversalTime().ToString("MMddHHmmss") }, { 11, rrn.Substring(6) },
+                { 12, now.ToString("HHmmss") }, { 13, now.ToString("MMdd") }, { 18, "5999" }, { 25, "00" }, { 32, "412345" }, { 37, rrn }, { 41, "VISAQR01" },
+                { 43, "Luxor Crafts" }, { 49, "818" }, { 63, SenderToken("4987654321098765", "Nadia Samir") }
+            });
+
+            Assert.Equal("00", response["39"]);
+            var stored = TransactionDBHelper.GetTransaction(long.Parse(response["38"]));
+            Assert.Equal(terminal.MerchantRefId, stored.MerchantRefId);
+            Assert.Equal(5000, stored.Amount);
+            Assert.Equal((int)TransactionTypeLookup.ConsumerPresented, stored.TxnTypeId);
+            Assert.Equal("498765******8765", stored.CardNo);
+        }
+    }
+}
