@@ -72,20 +72,27 @@ namespace SOLRANEX.Tests
             return "& 00001" + (12 + token.Length).ToString("D5") + token;
         }
 
+        /// <summary>
+        /// A P2M message of the Visa network (0200 the payment, 0420 its reversal) to the mVisa account, as the stand-in sends it
+        /// </summary>
+        private static Dictionary<string, string> P2M(string type, string accountNumber, string rrn, long amount)
+        {
+            var now = DateTime.Now;
+            return FromVisa(type, new Dictionary<int, string>
+            {
+                { 2, accountNumber }, { 3, "260000" }, { 4, amount.ToString("D12") }, { 7, now.ToUniversalTime().ToString("MMddHHmmss") }, { 11, rrn.Substring(6) },
+                { 12, now.ToString("HHmmss") }, { 13, now.ToString("MMdd") }, { 18, "5999" }, { 25, "00" }, { 32, "412345" }, { 37, rrn }, { 41, "VISAQR01" },
+                { 43, "Luxor Crafts" }, { 49, "818" }, { 63, SenderToken("4987654321098765", "Nadia Samir") }
+            });
+        }
+
         [Fact]
         public void A_P2M_payment_to_an_mVisa_terminal_is_approved_and_stored_for_its_merchant()
         {
             var accountNumber = "4" + Numbers.Next(100000000, 999999999) + "123456";
             var terminal = NewTerminal(accountNumber);
-            var now = DateTime.Now;
-            var rrn = now.ToString("yyMMdd") + Numbers.Next(100000, 999999);
 
-            var response = FromVisa("0200", new Dictionary<int, string>
-            {
-                { 2, accountNumber }, { 3, "260000" }, { 4, "000000005000" }, { 7, now.ToUniversalTime().ToString("MMddHHmmss") }, { 11, rrn.Substring(6) },
-                { 12, now.ToString("HHmmss") }, { 13, now.ToString("MMdd") }, { 18, "5999" }, { 25, "00" }, { 32, "412345" }, { 37, rrn }, { 41, "VISAQR01" },
-                { 43, "Luxor Crafts" }, { 49, "818" }, { 63, SenderToken("4987654321098765", "Nadia Samir") }
-            });
+            var response = P2M("0200", accountNumber, DateTime.Now.ToString("yyMMdd") + Numbers.Next(100000, 999999), 5000);
 
             Assert.Equal("00", response["39"]);
             var stored = TransactionDBHelper.GetTransaction(long.Parse(response["38"]));
@@ -93,6 +100,29 @@ namespace SOLRANEX.Tests
             Assert.Equal(5000, stored.Amount);
             Assert.Equal((int)TransactionTypeLookup.ConsumerPresented, stored.TxnTypeId);
             Assert.Equal("498765******8765", stored.CardNo);
+        }
+
+        [Fact]
+        public void A_P2M_payment_is_reversed_by_the_Visa_network_for_its_whole_amount_only_and_each_reversal_is_acknowledged()
+        {
+            var accountNumber = "4" + Numbers.Next(100000000, 999999999) + "654321";
+            NewTerminal(accountNumber);
+            var rrn = DateTime.Now.ToString("yyMMdd") + Numbers.Next(100000, 999999);
+            var payment = long.Parse(P2M("0200", accountNumber, rrn, 7000)["38"]);
+            for (var i = 0; i < 40 && mVisaTransactionDBHelper.GetmVisaTransactionByReferenceNumber(rrn) == null; i++)
+            {
+                Thread.Sleep(250); // the payment's mVisa data is kept in the background
+            }
+
+            var partial = P2M("0420", accountNumber, rrn, 3000);
+            var whole = P2M("0420", accountNumber, rrn, 7000);
+
+            Assert.Equal("00", partial["39"]); // a reversal is acknowledged to the network, but one not of the whole amount is not stored
+            Assert.False(partial.ContainsKey("38"));
+            Assert.Equal("00", whole["39"]);
+            var reversal = TransactionDBHelper.GetTransaction(long.Parse(whole["38"]));
+            Assert.Equal(payment, reversal.OriginalTxnId);
+            Assert.Equal(7000, reversal.Amount);
         }
     }
 }
