@@ -4188,7 +4188,7 @@ WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = 'PWMSSer
 -- Transaction types (TransactionTypeLookup), which settlement and reports read.
 INSERT INTO "TransactionTypes" ("TransactionTypeId", "DisplayName", "IsRefund")
 SELECT v.id, v.name, v.refund FROM (VALUES (1, 'Sale', false), (2, 'Refund', true), (3, 'Void Sale', true), (4, 'Void Refund', false),
-    (11, 'Reversal', true), (19, 'Offline Refund Meeza', true), (20, 'Cash', false), (998, 'Aggregator Fee', false), (1002, 'Sale SVA', false), (1011, 'Consumer Presented', false), (3000, 'Request to Pay', false)) AS v(id, name, refund)
+    (11, 'Reversal', true), (19, 'Offline Refund Meeza', true), (20, 'Cash', false), (998, 'Aggregator Fee', false), (1002, 'Sale SVA', false), (1011, 'Consumer Presented', false), (1012, 'Cash Out', true), (3000, 'Request to Pay', false)) AS v(id, name, refund)
 WHERE NOT EXISTS (SELECT 1 FROM "TransactionTypes" t WHERE t."TransactionTypeId" = v.id);
 -- The card transactions' message type and processing code (ExecuteTransaction looks the type up by them), channel Card
 UPDATE "TransactionTypes" t SET "MessageTypeID" = v.mti, "ProcessingCode" = v.code, "TransactionChannel" = 7

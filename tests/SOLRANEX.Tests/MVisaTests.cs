@@ -31,13 +31,12 @@ namespace SOLRANEX.Tests
         /// </summary>
         private static Terminal NewTerminal(string accountNumber)
         {
-            var bankId = DataAccess.Insert(new Bank { Name = "mVisa " + Guid.NewGuid().ToString("N"), IsActive = true }, "Id");
-            DataAccess.Insert(new BankConfiguration { BankId = bankId, IsDigQR = true, DigQR_IsmVisa = true, mVisaAcquirerCode = "412345" }, "Id");
+            var bankId = Users.MVisaBankId;
             var aggregator = (int)DataAccess.Insert(new Merchant { MerchantName = "mVisa aggregator", BankId = bankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true, IsmVisa = true,
                 IsTerminalsActive = true }, "MerchantRefId");
+            var account = DataAccess.Insert(new mVisaAccount { AccountId = RC4DataEncryption.EncryptData(accountNumber), BankId = bankId, IsMerchant = true }, "Id");
             var merchant = (int)DataAccess.Insert(new Merchant { MerchantName = "Luxor Crafts", BankId = bankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true,
-                IsTerminalsActive = true, IsmVisa = true, AggregatorId = aggregator }, "MerchantRefId");
-            var account = DataAccess.Insert(new mVisaAccount { AccountId = RC4DataEncryption.EncryptData(accountNumber), BankId = bankId, MerchantRefId = merchant }, "Id");
+                IsTerminalsActive = true, IsmVisa = true, AggregatorId = aggregator, mVisaAccountId = account }, "MerchantRefId");
             var terminal = new Terminal { TerminalId = Numbers.Next(10000000, 99999999), Name = "Crafts QR", MerchantRefId = merchant, BankId = bankId, Status = (int)Status.ACTIVE,
                 IsMVisa = true, mVisaAccountId = account };
             terminal.NodeId = (int)DataAccess.Insert(terminal, "NodeId");
@@ -123,6 +122,30 @@ namespace SOLRANEX.Tests
             var reversal = TransactionDBHelper.GetTransaction(long.Parse(whole["38"]));
             Assert.Equal(payment, reversal.OriginalTxnId);
             Assert.Equal(7000, reversal.Amount);
+        }
+
+        [Fact]
+        public void A_P2M_payment_is_refunded_through_the_Visa_network_from_the_merchant_service_within_its_amount()
+        {
+            var accountNumber = "4" + Numbers.Next(100000000, 999999999) + "112233";
+            NewTerminal(accountNumber);
+            var rrn = DateTime.Now.ToString("yyMMdd") + Numbers.Next(100000, 999999);
+            var payment = TransactionDBHelper.GetTransaction(long.Parse(P2M("0200", accountNumber, rrn, 5000)["38"]));
+            for (var i = 0; i < 40 && mVisaTransactionDBHelper.GetmVisaTransactionByReferenceNumber(rrn) == null; i++)
+            {
+                Thread.Sleep(250); // the payment's mVisa data is kept in the background
+            }
+            var user = Database.SignedInUser();
+            Common.Message.EBCMessages.P2MRefundmVisaRes Refund(decimal amount) => Users.Post<Common.Message.EBCMessages.P2MRefundmVisaRes>("MerchantService", "P2MRefundmVisa",
+                new Common.Message.mVisaMessages.P2MRefundmVisaReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, Transaction = payment, Amount = amount });
+
+            var tooMuch = Refund(60);
+            var refund = Refund(20);
+
+            Assert.NotEqual(Framework.Definitions.SuccessEnum.Success, tooMuch.Success);
+            Assert.True(refund.Success == Framework.Definitions.SuccessEnum.Success, JsonConvert.SerializeObject(refund));
+            var refunds = DataAccess.Query<Transaction>("SELECT * FROM \"Transaction\" WHERE \"OriginalTxnId\" = @ID AND \"MerchantRefId\" = @MerchantRefId", payment);
+            Assert.Equal(2000, Assert.Single(refunds).Amount); // its aggregator's fee is its own transaction
         }
     }
 }

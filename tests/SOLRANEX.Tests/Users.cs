@@ -25,6 +25,8 @@ namespace SOLRANEX.Tests
         private const int MailServerPort = 2525;
         private const string BaseUrl = "http://127.0.0.1:8080/";
 
+        public static long MVisaBankId { get; }
+
         static Users()
         {
             var root = AppDomain.CurrentDomain.BaseDirectory;
@@ -41,11 +43,18 @@ namespace SOLRANEX.Tests
             StartUnlessListening(8095, "exec python3 stubs/mpgs.py 8095", root);
             StartUnlessListening(8096, "exec python3 stubs/momo-pay.py 8096", root);
             StartUnlessListening(8091, "exec python3 stubs/visa.py 8091 8090", root);
-            // the mVisa host, the Visa stand-in, which the host connects to when it starts
+            // the mVisa host, the Visa stand-in, which the host connects to when it starts, and a bank of mVisa merchants,
+            // whose configuration the host caches when it starts
             SchemaManager.EnsureSchema();
             if (!DataAccess.Query<Host>("SELECT * FROM \"Host\" WHERE \"HostName\" = @mVisa", new { mVisaConstants.mVisa }).Any())
             {
                 DataAccess.Insert(new Host { HostId = 8091, HostName = mVisaConstants.mVisa, ServerIp1 = "127.0.0.1", ServerPort1 = 8091 }, "HostRefId");
+            }
+            MVisaBankId = DataAccess.Query<Bank>("SELECT * FROM \"Bank\" WHERE \"Name\" = 'mVisa bank'").Select(b => b.Id).FirstOrDefault();
+            if (MVisaBankId == 0)
+            {
+                MVisaBankId = DataAccess.Insert(new Bank { Name = "mVisa bank", IsActive = true }, "Id");
+                DataAccess.Insert(new BankConfiguration { BankId = MVisaBankId, IsDigQR = true, DigQR_IsmVisa = true, mVisaAcquirerCode = "412345" }, "Id");
             }
             StartUnlessListening(8080, "exec mono SOLRANEX.Host/bin/Debug/net48/SOLRANEX.Host.exe", root);
         }
