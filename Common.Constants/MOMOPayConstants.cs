@@ -30,7 +30,7 @@ namespace Common.Constants
         GetWithdrawalStatus = GetPayoutTransferStatus,
         MERCHANT_TRANSFER = GetPayoutTransferStatus,
         CheckTransferLogisticStatus = GetPayoutTransferStatus,
-        MerchantRefund = RefundRequest,
+        MerchantRefund = PayoutTransferRequest,
         MOMOPayCheckRefundStatus = GetRefundStatus,
         GenerateAuthenticationForCallBackRequest = CreateBCAuth,
         GetAccessToken = GenerateOAuth2Token,

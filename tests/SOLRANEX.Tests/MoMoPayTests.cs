@@ -136,5 +136,33 @@ namespace SOLRANEX.Tests
             Assert.True(withdrawal.IsWithdrawal);
             Assert.Equal(-1500, withdrawal.Amount);
         }
+
+        [Fact]
+        public void A_merchant_s_held_refunds_are_settled_with_the_OVA_its_debt_requested_from_it_or_its_balance_transferred_to_it()
+        {
+            System.Collections.Generic.KeyValuePair<Guid, PendingRequest> Settle(long refunds, long transfers)
+            {
+                var shop = NewShop();
+                var sale = TransactionDBHelper.SaveTransaction(new Transaction { Date = DateTime.Now, Amount = transfers, MerchantRefId = shop.Merchant.MerchantRefId, CurrencyId = 818 });
+                MomoPayHoldRefundRequestDbHelper.SaveMomoPayHoldRefundRequest(new MomoPayHoldRefundRequest { MerchantRefId = shop.Merchant.MerchantRefId,
+                    RefundTransactionAmount = refunds, Status = RefundRequestStatus.InProgress });
+                MomoPayTransferAfterDeliveryStatusDbHelper.SaveMomoPayTransfetAfterDeliveryStatus(new MomoPayTransferAfterDeliveryStatus { TransactionId = sale,
+                    MerchantRefId = shop.Merchant.MerchantRefId, BankId = shop.Merchant.BankId.Value, CurrencyId = 818, NetAmount = transfers, Status = MomoPayTransferAfterDeliveryStatusEum.Pending });
+
+                MomoPayShared.CheckMerchantBalance(shop.Merchant.MerchantRefId, shop.NodeId, sale, shop.Merchant.BankId);
+
+                return MoMoPayCallBackManager.PendingRequests.Single(p => p.Value.TransactionId == sale);
+            }
+
+            var requested = Settle(3000, 1000);
+            var transferred = Settle(500, 2000);
+
+            Assert.Equal((int)MoMoPayCallBackManager.CallBackReqType.ChkTransferFromMerchantToMomoPay, requested.Value.CallBackType);
+            Assert.Equal(2000, requested.Value.TransactionAmount); // the debt above the merchant's balance, requested from it
+            Assert.Equal((int)MomoPayEnums.EnumMomopayCallbacktype.Transferamounttomerchant, transferred.Value.CallBackType);
+            Assert.Equal(1500, transferred.Value.TransactionAmount); // the balance above its debt, transferred to it
+            CheckNow(requested.Key);
+            Assert.Equal((int)MoMoPayCallBackManager.CallBackReqStatus.OperationSuccess, MomoPayCallBackRequestDBHelper.GetMomoPayCallBackRequest(requested.Key).CallBackStatus);
+        }
     }
 }
