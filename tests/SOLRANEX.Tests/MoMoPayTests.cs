@@ -164,5 +164,28 @@ namespace SOLRANEX.Tests
             CheckNow(requested.Key);
             Assert.Equal((int)MoMoPayCallBackManager.CallBackReqStatus.OperationSuccess, MomoPayCallBackRequestDBHelper.GetMomoPayCallBackRequest(requested.Key).CallBackStatus);
         }
+
+        [Fact]
+        public void The_delivery_amount_of_a_transfer_after_delivery_is_transferred_to_its_delivery_merchant_and_settled_by_its_check()
+        {
+            var courier = NewShop();
+            DataAccess.Execute("UPDATE \"MomoPayAccount\" SET \"IsDelivery\" = true WHERE \"Id\" = @Id", courier.Account);
+            var master = TransactionDBHelper.SaveTransaction(new Transaction { Date = DateTime.Now, Amount = 5700, MerchantRefId = courier.Merchant.MerchantRefId, CurrencyId = 818 });
+            var delivery = TransactionDBHelper.SaveTransaction(new Transaction { Date = DateTime.Now, Amount = 700, MerchantRefId = courier.Merchant.MerchantRefId, CurrencyId = 818,
+                TerminalNodeId = courier.NodeId });
+            DataAccess.Insert(new AMSTransactions { TxnId = delivery, Amount = 700, NetAmount = 700, MerchantRefID = courier.Merchant.MerchantRefId, CreateDateTime = DateTime.Now }, "AMSTransactionId");
+            DataAccess.Insert(new AMSTransactions { TxnId = master, Amount = 5700, NetAmount = 5700, MerchantRefID = courier.Merchant.MerchantRefId, CreateDateTime = DateTime.Now }, "AMSTransactionId");
+            var deliveryPart = new MomoPaySettelmentAfterDelivery { MasterTransactionId = master, TransactionId = delivery, MerchantRefId = courier.Merchant.MerchantRefId, Amount = 700 };
+            MomoPaySettelmentAfterDeliveryDbHelper.SaveMomoPaySettelmentAfterDelivery(deliveryPart);
+            var host = MWServer.Instance.HostsFactory.HostsList.Single(h => h.BankId == courier.Merchant.BankId);
+
+            new ChkTransferStatusAfterDelivery().TransferDeliveryAmount(new MomoPaySettelmentAfterDelivery { DeliveryOriginalId = deliveryPart.Id }, host.HostID, 5000);
+
+            CheckNow(MoMoPayCallBackManager.PendingRequests.Single(p => p.Value.TransactionId == delivery).Key);
+            Assert.True(MomoPaySettelmentAfterDeliveryDbHelper.GetById(deliveryPart.Id).IsSettled);
+            var withdrawal = AMSTransactionsDBHelper.GetAMSTransactionByTxnId(delivery);
+            Assert.True(withdrawal.IsWithdrawal);
+            Assert.Equal(-700, withdrawal.Amount);
+        }
     }
 }
