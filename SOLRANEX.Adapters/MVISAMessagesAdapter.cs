@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
 using Common.Constants;
 using Common.Message.CubeMessages;
 using SOLRANEX.ISOEngine;
@@ -61,12 +60,7 @@ namespace SOLRANEX.Adapters
                 { ISOFields.CurrencyCode, request.CurrencyCodeTrxn }, { ISOFields.PrivateData60, request.B60 }, { ISOFields.PrivateData62, request.B62 },
                 { ISOFields.PrivateData63, request.field63 },
             };
-            var iso = new IsoMessage { TypeStr = request.MessageTypeID };
-            foreach (var item in fields.Where(f => !string.IsNullOrWhiteSpace(f.Value)))
-            {
-                iso.SetValue(item.Key, item.Value);
-            }
-            return new IsoMessageReq { ISO = iso.ToString(), MessageBuffer = System.Text.Encoding.ASCII.GetBytes(iso.ToString()) };
+            return ToIsoRequest(request.MessageTypeID, fields);
         }
     }
 }

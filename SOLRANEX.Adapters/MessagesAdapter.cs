@@ -67,7 +67,15 @@ namespace SOLRANEX.Adapters
                 { ISOFields.MerchantNameLocation, request.MerchantName }, { ISOFields.CurrencyCode, request.CurrencyCodeTrxn }, { ISOFields.PinBlock, request.PinBlock },
                 { ISOFields.ICCData, request.ICCardSystemRelatedData },
             };
-            var iso = new IsoMessage { TypeStr = request.MessageTypeID };
+            return ToIsoRequest(request.MessageTypeID, fields);
+        }
+
+        /// <summary>
+        /// The ISO 8583 message of the type with the fields that have a value
+        /// </summary>
+        protected static IsoMessageReq ToIsoRequest(string messageTypeId, Dictionary<ISOFields, string> fields)
+        {
+            var iso = new IsoMessage { TypeStr = messageTypeId };
             foreach (var field in fields.Where(f => !string.IsNullOrWhiteSpace(f.Value)))
             {
                 iso.SetValue(field.Key, field.Value);

@@ -15,7 +15,7 @@ import sys
 import threading
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 
-from nps import build, parse
+from nps import Handler, build, parse
 
 CONNECTION = {}
 WAITING = {}
@@ -26,7 +26,7 @@ def send(sock, mti, fields):
     sock.sendall(b"%04d" % len(message) + message)
 
 
-class Connection(socketserver.BaseRequestHandler):
+class Connection(Handler):
     def handle(self):
         CONNECTION["socket"] = self.request
         while True:
@@ -42,15 +42,6 @@ class Connection(socketserver.BaseRequestHandler):
                 send(self.request, "0210", {**fields, 39: "00" if int(fields.get(4, "0") or "0") > 0 else "13"})
             elif fields.get(37) in WAITING:
                 WAITING[fields[37]].append((mti, fields))
-
-    def read(self, length):
-        data = b""
-        while len(data) < length:
-            chunk = self.request.recv(length - len(data))
-            if not chunk:
-                return None
-            data += chunk
-        return data
 
 
 class Control(BaseHTTPRequestHandler):
