@@ -1,26 +1,32 @@
 namespace Common.Constants
 {
     /// <summary>
-    /// The terminal types by the ids the terminals store; the names the parts use for one type share its id
+    /// The terminal types by the ids the terminals store; the names the parts use for one type share its id.
+    /// The order of the names that share an id is the one in which the runtime's name of the id (ToString) is the type's
+    /// own (MobilePOS, DesktopPOS, PayLink, DigQR, Web, VPos): keep it.
     /// </summary>
     public enum TerminalTypes
     {
-        MobilePOS = 101,
-        Agent = 101,
         FullPinPad = 101,
+        MobilePOS = 101,
         EcommerceMonthly = 101,
+        Agent = 101,
         DesktopPOS = 102,
-        Attend = 102,
         STOREOne = 102,
+        POS = 102,
         EcommerceStaticQR = 102,
+        Attend = 102,
         PayLink = 103,
         EcommerceDynamicQR = 103,
-        DigQR = 104,
+        EcommercePOS = 104,
+        DigitalQR = 104,
+        Digital_Qr = 104,
         POSM_POS = 104,
         TahweelPay = 104,
-        EcommercePOS = 104,
+        DigQR = 104,
         Web = 105,
         Cashier = 105,
+        VPOS = 106,
         VPos = 106,
         POSM_POS_VPOS = 106,
         VPOSALite = 106,
@@ -37,11 +43,7 @@ namespace Common.Constants
         MOTO = 117,
         NON_MADA_POS = 118,
         OTHER_POS = 119,
-        DigitalQR = DigQR,
-        Digital_Qr = DigQR,
-        POS = DesktopPOS,
-        VPOS = VPos,
-        POSTerminal,
+        POSTerminal = 107,
         R2P,
         SecondGeneration,
         SoftPOS,

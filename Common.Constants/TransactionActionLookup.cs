@@ -2,7 +2,7 @@ namespace Common.Constants
 {
     public enum TransactionActionLookup
     {
-        Credit,
-        Debit,
+        Debit = 0,
+        Credit = 1,
     }
 }

@@ -2,10 +2,10 @@ namespace Common.Constants
 {
     public enum TransactionTypeEnum
     {
-        SALE,
-        NetAmount,
-        Withdrawal,
-        PartialPayment,
-        UPCashback,
+        SALE = 1,
+        NetAmount = 1020,
+        Withdrawal = 1000,
+        PartialPayment = 1004,
+        UPCashback = 1021,
     }
 }

@@ -10,5 +10,13 @@ namespace Common.DbPropertyLayer
         public string Name { get; set; }
         public int DecimalPlace { get; set; }
         public string DescriptionAr { get; set; }
+
+        /// <summary>
+        /// A currency written in a text (a receipt's amounts) reads as its name
+        /// </summary>
+        public override string ToString()
+        {
+            return Name;
+        }
     }
 }

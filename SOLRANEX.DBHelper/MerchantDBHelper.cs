@@ -186,7 +186,7 @@ namespace SOLRANEX.DBHelper
 
         private static List<MerchantExceptional> MerchantRates(bool withMDR)
         {
-            var sql = "SELECT m.\"MerchantId\", 'Exceptional' AS \"MDRType\", 2 AS \"TypeId\", e.\"TerminalTypeId\"::text AS \"TerminalType\", e.\"ChanelId\"::text AS \"Channel\", " +
+            var sql = "SELECT m.\"MerchantId\", 'Exceptional' AS \"MDRType\", 2 AS \"TypeId\", e.\"TerminalTypeId\"::text AS \"TerminalType\", t.\"ChanelId\"::text AS \"Channel\", " +
                 "t.\"RuleOrder\" AS \"Rule\", e.\"AmountFrom\" AS \"From\", e.\"AmountTo\" AS \"To\", NULLIF(e.\"MDRFlat\", '')::numeric AS \"Flat\", NULLIF(e.\"MDRValue\", '')::numeric AS \"Percentage\", " +
                 "NULLIF(e.\"MinMDRLimits\", '')::numeric AS \"MinLimits\", NULLIF(e.\"MaxMDRLimits\", '')::numeric AS \"MaxLimits\" " +
                 "FROM \"MerchantMDRExceptional\" e JOIN \"MerchantMDRExpTemplate\" t ON t.\"Id\" = e.\"MerchantMDRExpTemplateId\" " +

@@ -4314,3 +4314,15 @@ INSERT INTO "TransactionResponse" ("Code", "ActionCode", "Description")
 SELECT v.code, v.action, v.description FROM (VALUES (0, '00', 'Approved'), (5, '05', 'Do not honour'), (14, '14', 'Invalid card number'),
     (51, '51', 'Not sufficient funds'), (54, '54', 'Expired card'), (55, '55', 'Incorrect PIN'), (91, '91', 'Issuer unavailable')) AS v(code, action, description)
 WHERE NOT EXISTS (SELECT 1 FROM "TransactionResponse" r WHERE r."Code" = v.code);
+
+-- Direct debit and credit of a merchant (DebitCreditTransaction), the withdrawals and AMS rows named by TransactionTypeEnum
+INSERT INTO "TransactionTypes" ("TransactionTypeId", "DisplayName", "IsRefund")
+SELECT v.id, v.name, v.refund FROM (VALUES (31, 'Direct Debit', true), (32, 'Direct Credit', false),
+    (1000, 'Manual Withdrawal', true), (1004, 'Partial Payment', false), (1020, 'Net Amount', false), (1021, 'UP Cashback', false),
+    (2002, 'Bulk Merchant Withdrawal', true), (2011, 'Merchant Withdrawal', true)) AS v(id, name, refund)
+WHERE NOT EXISTS (SELECT 1 FROM "TransactionTypes" t WHERE t."TransactionTypeId" = v.id);
+-- The currency's description is the name that receipts, orders and notifications write
+UPDATE "Currency" SET "Describtion" = 'EGP', "DescriptionAr" = 'ج.م' WHERE "Id" = 818 AND "Describtion" IS NULL;
+-- The pay-link page that an order's URL opens (set it to the page's address)
+INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
+SELECT 'LightboxURL', 'http://127.0.0.1:8080/PayLink' WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = 'LightboxURL' AND c."BankId" IS NULL);

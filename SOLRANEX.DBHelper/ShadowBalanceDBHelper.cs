@@ -32,6 +32,10 @@ namespace SOLRANEX.DBHelper
                 TrxnStatus = true
             };
             var method = (MethodIdForUpdateShadowBalance)requestParameter.MethodId;
+            if (method == MethodIdForUpdateShadowBalance.UpdateShadowBalance && requestParameter.TransactionType == (int)TransactionType.R2P)
+            {
+                method = MethodIdForUpdateShadowBalance.CheckBalanceLimit; // a request to pay is checked: its payment is held and completed when it is paid
+            }
             if (method == MethodIdForUpdateShadowBalance.UpdateShadowBalance || method == MethodIdForUpdateShadowBalance.CheckBalanceLimit)
             {
                 var merchant = MerchantDBHelper.GetMerchant(requestParameter.MerchantRefId);
@@ -125,7 +129,7 @@ namespace SOLRANEX.DBHelper
         /// </summary>
         public static List<MerchantBalance> GetMerchantBalance(int merchantRefId)
         {
-            return DataAccess.Query<MerchantBalance>("SELECT m.\"MerchantId\"::text AS \"MerchantId\", m.\"MerchantName\", m.\"BankId\"::text AS \"AcquirerId\", COALESCE(s.\"RunningDR\" - s.\"RunningCR\", 0) AS \"shadowBalance\", " +
+            return DataAccess.Query<MerchantBalance>("SELECT m.\"MerchantId\"::text AS \"MerchantId\", m.\"MerchantName\", m.\"AcquirerId\", COALESCE(s.\"RunningDR\" - s.\"RunningCR\", 0) AS \"shadowBalance\", " +
                 "COALESCE(a.\"Balance\", 0) AS \"amsBalance\", COUNT(*) OVER ()::int AS \"TotalCount\" FROM \"Merchant\" m LEFT JOIN \"ShadowBalance\" s ON s.\"MerchantRefId\" = m.\"MerchantRefId\" " +
                 "LEFT JOIN \"AMSBalance\" a ON a.\"MerchantRefID\" = m.\"MerchantRefId\" WHERE m.\"MerchantRefId\" = @merchantRefId", new { merchantRefId });
         }
@@ -135,7 +139,7 @@ namespace SOLRANEX.DBHelper
         /// </summary>
         public static List<MerchantBalance> GetMerchantNegativeBalance(SearchMerchantNegativeBalanceReq requestParameter)
         {
-            return DataAccess.Query<MerchantBalance>("SELECT m.\"MerchantId\"::text AS \"MerchantId\", m.\"MerchantName\", m.\"BankId\"::text AS \"AcquirerId\", COALESCE(s.\"RunningDR\" - s.\"RunningCR\", 0) AS \"shadowBalance\", " +
+            return DataAccess.Query<MerchantBalance>("SELECT m.\"MerchantId\"::text AS \"MerchantId\", m.\"MerchantName\", m.\"AcquirerId\", COALESCE(s.\"RunningDR\" - s.\"RunningCR\", 0) AS \"shadowBalance\", " +
                 "COALESCE(a.\"Balance\", 0) AS \"amsBalance\", COUNT(*) OVER ()::int AS \"TotalCount\" FROM \"Merchant\" m LEFT JOIN \"ShadowBalance\" s ON s.\"MerchantRefId\" = m.\"MerchantRefId\" " +
                 "LEFT JOIN \"AMSBalance\" a ON a.\"MerchantRefID\" = m.\"MerchantRefId\" WHERE COALESCE(a.\"Balance\", 0) + COALESCE(s.\"RunningDR\" - s.\"RunningCR\", 0) < 0 ORDER BY m.\"MerchantName\"");
         }
@@ -150,10 +154,8 @@ namespace SOLRANEX.DBHelper
             {
                 DataAccess.Insert(new ShadowBalance { MerchantRefId = merchantRefId, BankId = merchant?.BankId }, "Id");
             }
-            if (DataAccess.Execute("UPDATE \"AMSBalance\" SET \"MaxBalanceLimit\" = @maximumBalance WHERE \"MerchantRefID\" = @merchantRefId", new { merchantRefId, maximumBalance }) == 0)
-            {
-                DataAccess.Insert(new AMSBalance { MerchantRefID = merchantRefId, MaxBalanceLimit = maximumBalance, LastUpdateDate = DateTime.Now }, "AMSBalanceId");
-            }
+            // the AMS balance row is made by the AMS service's own job (UpdateMaxBalanceLimit), which runs beside this one
+            DataAccess.Execute("UPDATE \"AMSBalance\" SET \"MaxBalanceLimit\" = @maximumBalance WHERE \"MerchantRefID\" = @merchantRefId", new { merchantRefId, maximumBalance });
         }
         public static List<ShadowBalance> UpdateShadowBalanceListByBatchId(long batchId)
         {

@@ -141,11 +141,11 @@ namespace SOLRANEX.Tests
             var bankHostId = (int)DataAccess.Insert(new BankHost { BankId = bankId, HostRefId = 2 }, "Id");
             DataAccess.Insert(new TahweelScheme { CubeBankId = bankId, TahweelBankId = "11", TahweelSchemeId = "3" }, "Id");
             var request = SaveRequest(user, new Merchant { MerchantName = "Siwa Dates", BankId = bankId, MerchantId = service.GetNewMerchantId(Signed(new GetNewMerchantIdReq { BankId = bankId }, user)).MerchantId,
-                CategoryCodeId = 5411, IsActive = true, IsTahweel = true, IsTerminalsActive = true }, new MerchantSettlement { SettCurrency = "818" }, new TransactionLimit());
+                CategoryCodeId = 5411, IsActive = true, IsTahweel = true, IsTerminalsActive = true, AcquirerId = "ACQ-7" }, new MerchantSettlement { SettCurrency = "818" }, new TransactionLimit());
             request.MerchantMPGSAccount.Add(new MPGSAccountVM { BankId = bankId, BankHostId = bankHostId, MerchantName = RC4DataEncryption.EncryptData("SIWA"), UserName = RC4DataEncryption.EncryptData("siwa"), Password = RC4DataEncryption.EncryptData("p4ss") });
             request.MerchantMiGSAccount.Add(new MiGSAccountVM { BankId = bankId, BankHostId = bankHostId, AMAMerchantId = RC4DataEncryption.EncryptData("SIWA1"), AMAAccessCode = RC4DataEncryption.EncryptData("AC") });
             request.MerchantMDRExpTemplate.Add(new MerchantMDRExpTemplate { ChanelId = 1, TerminalTypeId = 101, RuleOrder = "1", IsAmountRule = true });
-            request.MerchantMDRExceptional.Add(new MerchantMDRExceptionalVM { ChanelId = 1, TerminalTypeId = 101, RuleOrder = "1", IsAmountRule = true, AmountFrom = "10", AmountTo = "100", MDRValue = "1.5", MDRFlat = "0", MinMDRLimits = "0", MaxMDRLimits = "5" });
+            request.MerchantMDRExceptional.Add(new MerchantMDRExceptionalVM { TerminalTypeId = 101, RuleOrder = "1", IsAmountRule = true, AmountFrom = "10", AmountTo = "100", MDRValue = "1.5", MDRFlat = "0", MinMDRLimits = "0", MaxMDRLimits = "5" });
             request.MerchantWalletAccount = new WalletAccount { MobileNumber = "201011114444", IsParent = true, IdentificationType = 1, IdentificationNumber = "29001011234567", NationalId = "29001011234567" };
             var saved = service.Save(request);
             Saved(saved);
@@ -153,7 +153,22 @@ namespace SOLRANEX.Tests
             var fetched = service.Fetch(Signed(new FetchMerchantReq { MerchantRefId = saved.MerchantRefId }, user));
             Assert.Equal("SIWA", RC4DataEncryption.DecryptData(fetched.MerchantMPGSAccount.Single().MerchantName));
             Assert.Equal("SIWA1", RC4DataEncryption.DecryptData(fetched.MerchantMiGSAccount.Single().AMAMerchantId));
-            Assert.Equal("1.5", service.FetchMerchantMDRTemplate(Signed(new FetchMerchantMDRTemplateReq { MerchantSettlementId = (int)MerchantDBHelper.GetMerchant(saved.MerchantRefId).SettlementId, TerminalTypeId = 101 }, user)).MerchantMDRExceptional.Single().MDRValue);
+            var template = service.FetchMerchantMDRTemplate(Signed(new FetchMerchantMDRTemplateReq { MerchantSettlementId = (int)MerchantDBHelper.GetMerchant(saved.MerchantRefId).SettlementId, TerminalTypeId = 101 }, user));
+            Assert.Equal("1.5", template.MerchantMDRExceptional.Single().MDRValue);
+            Assert.Equal(101, template.MerchantMDRExpTemplate.Single().TerminalTypeId);
+            // the exceptional rate's channel is its template's
+            Assert.Equal("1", service.GetMerchantExceptional(Signed(new GetMerchantExceptionalReq(), user)).MerchantExceptionals.Single(e => e.MerchantId == saved.MerchantId).Channel);
+            // of the save's two balance jobs (the host's workers run them side by side) only the AMS one makes the AMS balance
+            Func<string, Hangfire.Common.Job> balanceJob = name => Hangfire.JobStorage.Current.GetMonitoringApi().EnqueuedJobs("default", 0, int.MaxValue).Select(j => j.Value.Job)
+                .Last(j => j.Method.Name == name && ((SaveMerchantReq)j.Args[0]).Merchant.MerchantId == saved.MerchantId);
+            Func<List<AMSBalance>> balances = () => DataAccess.Query<AMSBalance>("SELECT * FROM \"AMSBalance\" WHERE \"MerchantRefID\" = @MerchantRefId", saved);
+            foreach (var job in new[] { balanceJob("HandlingMerchantShadowBalance"), balanceJob("HandlingMerchantBalanceLimit") })
+            {
+                Assert.Empty(balances());
+                job.Method.Invoke(null, job.Args.ToArray());
+            }
+            Assert.Single(balances());
+            Assert.Equal("ACQ-7", service.SearchMerchantBalance(Signed(new SearchMerchantBalanceReq { MerchantRefId = saved.MerchantRefId }, user)).MerchantBalances.Single().AcquirerId);
             var wallet = WalletAccountDBHelper.GetWalletAccountById(MerchantDBHelper.GetMerchant(saved.MerchantRefId).WalletAccountId.Value);
             Assert.Equal("TW11" + saved.MerchantId, wallet.MerchantIdTahweel);
             Assert.NotNull(TerminalDBHelper.GetMerchantDigitalQRTerminal(saved.MerchantRefId));

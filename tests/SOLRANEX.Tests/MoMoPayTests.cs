@@ -85,6 +85,9 @@ namespace SOLRANEX.Tests
             Assert.Equal(shop.Merchant.MerchantRefId, sale.MerchantRefId);
             Assert.Equal(2500, sale.Amount);
             Assert.False(MoMoPayCallBackManager.PendingRequests.ContainsKey(reference));
+            // the paid amount, held once when it was paid, is completed (in the background): nothing keeps running
+            for (var i = 0; i < 50 && ShadowBalanceDBHelper.GetShadowBalance(shop.Merchant.MerchantRefId).RunningDR != 0; i++) System.Threading.Thread.Sleep(100);
+            Assert.Equal(0, ShadowBalanceDBHelper.GetShadowBalance(shop.Merchant.MerchantRefId).RunningDR);
         }
 
         [Fact]

@@ -78,7 +78,7 @@ namespace SOLRANEX.Tests
             var id = SaveInventoryTerminal(user, bankId, serial);
             var service = new TerminalService();
 
-            var edited = service.SaveInventoryTerminal(Signed(new SaveInventoryTerminalReq { UserId = user.UserId, InventoryTerminal = new InventoryTerminal { Id = id, SerialNumber = serial + "B", TerminalTypeId = (int)TerminalTypes.MobilePOS, BankId = bankId, StatusId = 1 } }, user));
+            var edited = service.SaveInventoryTerminal(Signed(new SaveInventoryTerminalReq { UserId = user.UserId, InventoryTerminal = new InventoryTerminal { Id = id, SerialNumber = serial + "B", TerminalTypeId = (int)TerminalTypes.DesktopPOS, BankId = bankId, StatusId = 1 } }, user));
             var again = service.SaveInventoryTerminal(Signed(new SaveInventoryTerminalReq { UserId = user.UserId, InventoryTerminal = new InventoryTerminal { SerialNumber = serial + "B", TerminalTypeId = (int)TerminalTypes.MobilePOS, BankId = bankId, StatusId = 1 } }, user));
 
             Assert.Equal(SuccessEnum.Success, edited.Success);
@@ -89,6 +89,13 @@ namespace SOLRANEX.Tests
             Assert.Equal(new[] { id }, found.InventoryTerminals.Select(t => t.Id));
             var history = service.SearchInventoryTerminalHistory(Signed(new SearchInventoryTerminalHistoryReq { InventoryId = id, DisplayLength = 10 }, user)).InventoryTerminalHistory;
             Assert.Contains(history, h => h.Notes.Contains(serial) && h.Notes.Contains(serial + "B"));
+            Assert.Contains(history, h => h.Notes.Contains("MobilePOS") && h.Notes.Contains("DesktopPOS")); // the types' own names
+
+            var export = service.SearchInventoryTerminal(Signed(new SearchInventoryTerminalReq { BankId = bankId, DisplayLength = 10, IsForExport = true }, user));
+            Func<ExportedFilesDownload> file = () => DataAccess.QueryFirst<ExportedFilesDownload>("SELECT * FROM \"ExportedFilesDownload\" WHERE \"UserId\" = @UserId AND \"ExportFileName\" = 'InventoryTerminalReport'", user);
+            for (var i = 0; i < 100 && file()?.Status != (int)WhitelistedIPStatus.Inactive; i++) System.Threading.Thread.Sleep(100);
+            Assert.EndsWith(".csv", export.ExportFileUrl);
+            Assert.Contains(serial + "B", System.IO.File.ReadAllText(file().ExportFileFullPath));
         }
 
         [Fact]

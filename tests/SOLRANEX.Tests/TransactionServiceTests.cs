@@ -282,6 +282,7 @@ namespace SOLRANEX.Tests
             var customer = service.FetchCustomerReceipt(Signed(new FetchCustomerReceiptReq { TransactionId = shop.SaleId.ToString(), MerchantRefId = shop.Merchant.MerchantRefId.ToString() }));
             Succeeded(customer);
             Assert.Equal(0, customer.ResponseCode);
+            Assert.Equal("EGP 50.00", customer.NotificationObject.TotalAmountFormatted); // its amounts read with the currency's name
             Assert.Equal("TransactionNotRelatedToThisMerchant", service.FetchCustomerReceipt(Signed(new FetchCustomerReceiptReq { TransactionId = shop.SaleId.ToString(), MerchantRefId = "1" })).Errors.Single());
 
             var mailed = service.SendTransactionReceipt(Signed(new SendtransactionReceiptReq { TransactionId = shop.SaleId.ToString(), EmailTo = "reader@example.com" }));
@@ -340,7 +341,10 @@ namespace SOLRANEX.Tests
 
             var libya = service.FetchMerchantSettlementLibya(day());
             Succeeded(libya);
-            Assert.Contains(shop.Merchant.MerchantId.ToString("0"), Entry(WrittenZip(libya.GenerateFilePath), "-DTF-"));
+            var libyaFile = Entry(WrittenZip(libya.GenerateFilePath), "-DTF-");
+            Assert.Contains(shop.Merchant.MerchantId.ToString("0"), libyaFile);
+            Assert.Contains("Credit", libyaFile); // the approved sale is a credit of the merchant, not a reject
+            Assert.DoesNotContain("Reject", libyaFile);
             // the clearing file (its bank's NCS code set) and the SVA reports
             DataAccess.Insert(new ConfParameter { BankId = shop.BankId, ParamName = "NCSBankCode", ParamValue = "12" }, "Id");
             var clearingRequest = day();
@@ -389,7 +393,7 @@ namespace SOLRANEX.Tests
             Succeeded(service.MerchantSVAWithdrawal(Signed(new MerchantWithdrawalAMSReq { Merchant = shop.Merchant, AMSTransactionAmount = 100 })));
             Assert.Empty(withdrawals()); // 100.00 is more than the balance of 48.00
             Succeeded(service.MerchantSVAWithdrawal(Signed(new MerchantWithdrawalAMSReq { Merchant = shop.Merchant, AMSTransactionAmount = 20 })));
-            Assert.True(Assert.Single(withdrawals()).NetAmount < 0);
+            Assert.Equal(-2000, Assert.Single(withdrawals()).NetAmount); // 20.00 in piasters, as its check reads it
             Assert.Equal(Errors.InvalidRequest, service.MerchantSVAWithdrawal(Signed(new MerchantWithdrawalAMSReq { Merchant = shop.Merchant, AMSTransactionAmount = 0 })).Errors.Single());
 
             // a settled sale is available for a bulk withdrawal of the bank's SVA merchants
@@ -400,6 +404,7 @@ namespace SOLRANEX.Tests
             available.IsWithdrawal = true;
             var bulk = service.BulkMerchantSVAWithdrawal(Signed(new BulkMerchantWithdrawalAMSReq { WithdrawalAmount = 48, MerchantAMSBalance = new List<MerchantAMSBalance> { available } }));
             Succeeded(bulk);
+            Assert.Equal(SuccessEnum.Success.ToString(), Assert.Single(bulk.BulkMerchantResponse).Message); // the whole balance of 48.00
             Assert.Equal(new[] { 4800m, -4800m }, DataAccess.Query<AMSTransactions>("SELECT * FROM \"AMSTransactions\" WHERE \"MerchantRefID\" = @MerchantRefId AND \"IsWithdrawal\" ORDER BY \"AMSTransactionId\"", svaShop.Merchant).Select(a => a.NetAmount));
             Assert.Equal(Errors.InvalidRequest, service.BulkMerchantSVAWithdrawal(Signed(new BulkMerchantWithdrawalAMSReq { WithdrawalAmount = 48 })).Errors.Single());
 
@@ -409,6 +414,14 @@ namespace SOLRANEX.Tests
             // a direct credit waits for a checker's approval in the pipeline
             Assert.True(credit.IsSubmittedForApproval);
             Assert.True(credit.PipelineId > 0);
+
+            // a maker with the approval of direct debits and credits runs them: the credit is stored as its type
+            DataAccess.Execute("UPDATE \"UserProfile\" SET \"UserType\" = @type WHERE \"UserId\" = @UserId", new { type = SystemUserType.Maker.ToString(), user.UserId });
+            DataAccess.Insert(new ApprovalModuleAccess { UserId = user.UserId, PipelineOperation = (int)PipelineOperations.DebitCreditMerchant }, "Id");
+            var run = service.DebitCreditTransaction(Signed(new DebitCreditTransactionReq { BankId = shop.BankId, MerchantRefId = shop.Merchant.MerchantRefId, AmountTxn = 10, CurrencyCode = 818,
+                TransactionAction = TransactionAction.Credit, Reason = "Chargeback won" }));
+            Succeeded(run);
+            Assert.Equal((int)TransactionTypeLookup.CreditDirect, TransactionDBHelper.GetTransaction(run.TransactionId).TxnTypeId);
         }
 
         [Fact]
@@ -432,6 +445,7 @@ namespace SOLRANEX.Tests
             sub.MerchantRefId = (int)DataAccess.Insert(sub, "MerchantRefId");
             var saleId = DataAccess.Insert(new Transaction { MerchantRefId = sub.MerchantRefId, TxnTypeId = (int)TransactionTypeLookup.Sale, Amount = 5000, ResponseCode = 0, CurrencyId = 818,
                 Date = DateTime.Now, AggregatorId = aggregator.Merchant.MerchantRefId }, "ID");
+            DataAccess.Insert(new TransactionMDRInformation { TxnId = saleId, MDRCalculateValue = 200, MDRValue = 4, MDRCalculationMethod = "P" }, "Id");
             DataAccess.Insert(new AggAMSTransaction { TxnId = saleId, MerchantRefID = sub.MerchantRefId, TransactionTypeId = (int)TransactionTypeLookup.Sale, CRDRType = 1, Amount = 5000,
                 MDRCalcValue = 200, NetAmount = 4800, CreateDateTime = DateTime.Now, UpdateDateTime = DateTime.Now }, "AMSTransactionId");
             DataAccess.Insert(new AMSBalance { MerchantRefID = sub.MerchantRefId, Balance = 4800 }, "AMSBalanceId");
@@ -446,6 +460,9 @@ namespace SOLRANEX.Tests
                 AggAMSMerchantBalance = new List<MerchantAMSBalance> { new MerchantAMSBalance { MerchantRefID = sub.MerchantRefId.ToString(), MerchantName = sub.MerchantName, IsWithdrawal = true, WithdrawalAmount = 4800 } } }));
             Assert.True(withdrawal.Success == SuccessEnum.Success, string.Join(";", (withdrawal.AggMerchantResponse ?? new List<AggMerchantWithdrawalResponse>()).Select(r => r.Message)));
             Assert.Equal(sub.MerchantRefId.ToString(), Assert.Single(withdrawal.AggMerchantResponse).MerchantRefId);
+            // the sub-merchant's balance pays its manual withdrawal
+            Assert.Equal(0, AMSBalanceDBHelper.GetMerchantAMSBalance(sub.MerchantRefId).Balance);
+            Assert.Equal((int)TransactionTypeLookup.ManualWithdrawal, DataAccess.QueryFirst<AMSTransactions>("SELECT * FROM \"AMSTransactions\" WHERE \"MerchantRefID\" = @MerchantRefId AND \"IsWithdrawal\"", sub).TransactionTypeId);
             Assert.Contains(service.WithdrawalHistorySearch(Signed(new SearchWithdrawalHistoryReq())).TransactionlList, h => h.AggregatorID == aggregator.Merchant.MerchantRefId);
             Assert.Equal(Errors.InvalidRequest, service.AggMerchantWithdrawal(Signed(new AggMerchantWithdrawalReq { AggregatorId = aggregator.Merchant.MerchantRefId, WithdrawalAmount = 48,
                 AggAMSMerchantBalance = new List<MerchantAMSBalance>() })).Errors.Single());

@@ -85,6 +85,8 @@ namespace SOLRANEX.Tests
             var details = service.FetchOrderDetails(Signed(new FetchOrderDetailsRequest { Id = saved.OrderId, MerchantId = ours.Item1.MerchantId, TerminalId = terminalId }, user));
             Assert.Equal(150.5m, details.Amount);
             Assert.Equal("invoice.pdf", details.DocumentFileName);
+            Assert.Equal("EGP", details.CurrencyName);
+            Assert.StartsWith("http://127.0.0.1:8080/PayLink/?POID=" + saved.OrderId, details.OrderUrl); // the pay-link page (LightboxURL)
             Assert.Equal("Mona", service.GetOrderDetails(Signed(new GetOrderDetailsRequest { Id = saved.OrderId.ToString(), MerchantId = ours.Item1.MerchantId, TerminalId = terminalId }, user)).PayerName);
             Assert.Empty(service.OrderPaymentTransaction(Signed(new SearchPayLinkOrderPaymentReq { Id = saved.OrderId, MerchantId = ours.Item1.MerchantId }, user)).PaymentOrderTransactionSearchList);
             Assert.Equal(1, service.FetchMerchantDashboard(Signed(new FetchMerchantDashboardReq { MerchantId = ours.Item1.MerchantId, TerminalId = terminalId }, user)).TotalCountNotPaid);
@@ -129,11 +131,21 @@ namespace SOLRANEX.Tests
 
             var registered = Users.Post<RegisterAnswer>("YallaBill.MerchantRegisterService", "RegisterMerchant", registration(5812));
             var unknown = Users.Post<RegisterAnswer>("YallaBill.MerchantRegisterService", "RegisterMerchant", registration(900000 + Numbers.Next(1000)));
+            // a sub-merchant registers under the aggregator of the host's setting MerchantId
+            if (MerchantDBHelper.GetMerchantByMerchantId(1000000000) == null)
+            {
+                DataAccess.Insert(new Merchant { MerchantName = "YallaBill", BankId = aggregator.BankId, MerchantId = 1000000000, IsActive = true, IsAggregator = true }, "MerchantRefId");
+            }
+            var subMerchant = registration(5812);
+            subMerchant.IsSubMerchant = true;
+            var sub = Users.Post<RegisterAnswer>("YallaBill.MerchantRegisterService", "RegisterMerchant", subMerchant);
             var saved = new MerchantService().SaveMerchant(Signed(new SaveMerchantReq { MerchantId = aggregator.MerchantId, MerchantName = "Mona Sweets 2", FullName = "Mona", CategoryCodeId = 5812, StateId = (int)aggregator.StateId.Value, Address1 = "2 Nile St", ContactPersonPhone = "201000000444", BankAccName = "Mona", UserName = "mona" + Numbers.Next(), Email = "mona2@example.com" }, user));
 
             Assert.Equal(SuccessEnum.Success, registered.Success);
             Assert.NotNull(DataAccess.QueryFirst<ApprovalPipeline>("SELECT * FROM \"ApprovalPipeline\" WHERE \"Id\" = @id", new { id = registered.PipelineId }));
             Assert.NotEqual(SuccessEnum.Success, unknown.Success);
+            Assert.Contains("\"AggregatorId\":" + MerchantDBHelper.GetMerchantByMerchantId(1000000000).MerchantRefId + ",",
+                DataAccess.QueryFirst<ApprovalPipeline>("SELECT * FROM \"ApprovalPipeline\" WHERE \"Id\" = @id", new { id = sub.PipelineId }).SerializedRequest);
             Assert.Equal(SuccessEnum.Success, saved.Success);
         }
 

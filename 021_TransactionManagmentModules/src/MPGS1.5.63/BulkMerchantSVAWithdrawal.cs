@@ -94,7 +94,7 @@ namespace SOLRANEX.TransactionManagement
                                     CurrencyID = lMerchantBalance.Transactions.FirstOrDefault().CurrencyID
                                 });
 
-                                if (lBalance > requestParameter.WithdrawalAmount)
+                                if (lBalance > SOLRANEX.Utilities.AmountConverter.ConvertToPiaster(requestParameter.WithdrawalAmount, CurrencyManagement.GetDecimalFraction(lMerchantBalance.Transactions.FirstOrDefault().CurrencyID)))
                                 {
                                     responseParameter.BulkMerchantResponse.Add(new BulkMerchantWithdrawlRes
                                     {

@@ -59,7 +59,7 @@ namespace SOLRANEX.TransactionManagement
                                 {
                                     IsWithdrawalTransaction = true,
                                     Merchant = MerchantDBHelper.GetMerchant(requestParameter.Merchant.MerchantRefId, false),
-                                    AMSTransactionNetAmount = requestParameter.AMSTransactionAmount * -1,
+                                    AMSTransactionNetAmount = AmountConverter.ConvertToPiaster(requestParameter.AMSTransactionAmount, __TransactionDecimalFraction) * -1,
                                     SettlementDate = DateTime.Today,
                                     TransactionTypeId = (int)Framework.Core.TransactionType.MerchantWithdrawal
                                 });

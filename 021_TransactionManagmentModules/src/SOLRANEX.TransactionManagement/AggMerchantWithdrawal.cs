@@ -141,6 +141,7 @@ namespace SOLRANEX.TransactionManagement
                                             OriginalTrxnId = transaction.TxnId,
                                             Merchant = aggregator,
                                             OriginalMerchantRefId = int.Parse(merchant.MerchantRefID),
+                                            AMSTransactionNetAmount = transaction.NetAmount,
                                             TransactionTypeId = (int) TransactionTypeEnum.NetAmount,
                                             CurrencyID = allRecordsNotPaid.FirstOrDefault().CurrencyID
                                         });

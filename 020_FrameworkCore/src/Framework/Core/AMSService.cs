@@ -329,7 +329,7 @@ namespace Framework.Core
         {
             decimal? MDRValue = decimal.Zero;
             var transaction = TransactionDBHelper.GetTransaction(txnId);
-            if (transaction.IsRefund)
+            if (transaction?.IsRefund == true)
             {
                 if (transaction.OriginalTxnId != null)
                 {
