@@ -23,8 +23,8 @@ namespace Common.Constants
         Saved,
         Saving,
         Stopped,
-        Validated,
-        Deleting,
+        Validated = 2, // a validated file: the bulk R2P validation writes it as BulkR2PMasterStatusEnum.Valid
+        Deleting = 19,
         Error,
         FinishedError,
         FinishedSuccessfully,

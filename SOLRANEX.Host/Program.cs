@@ -51,6 +51,7 @@ namespace SOLRANEX.Host
                 try
                 {
                     var host = new WebServiceHost(s.Type, new Uri(baseUrl + name + ".svc"));
+                    host.Description.Behaviors.Add(new WebFaultBehavior());
                     var binding = new WebHttpBinding { MaxReceivedMessageSize = 64 * 1024 * 1024 };
                     foreach (var contract in s.Contracts)
                         host.AddServiceEndpoint(contract, binding, "");

@@ -6,14 +6,51 @@ to that action: a merchant that it registers gets a wallet merchant id made of t
 a deposit or refund the next number of its wallet transactions;
 the stand-in keeps no wallets and no logs of its own, so it answers each action as taken, with
 the request's own fields echoed back, and with empty lists for the log searches (GetCommunicationLogs, GetExceptionLogs).
+A merchant transfer that it starts (StartMerchantTransfer) is a wallet transaction whose QR code it composes from the
+request (EMVCo merchant-presented: the merchant's ids, category, amount, name and city, the reference); the requests to
+pay that it sends (SendRequestToPay) it keeps: GET /requests?to=<mobile> lists those sent to a mobile.
 """
 import json
 import sys
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
+from urllib.parse import parse_qs, urlparse
+
+
+def tlv(tag, value):
+    value = str(value)
+    return "%s%02d%s" % (tag, len(value), value)
+
+
+def crc16(data):
+    crc = 0xFFFF
+    for byte in data.encode():
+        crc ^= byte << 8
+        for _ in range(8):
+            crc = ((crc << 1) ^ 0x1021) if crc & 0x8000 else crc << 1
+            crc &= 0xFFFF
+    return "%04X" % crc
+
+
+def merchant_qr(request):
+    """The EMVCo merchant-presented QR payload of a merchant transfer"""
+    payload = tlv("00", "01") + tlv("01", "12") + tlv("26", tlv("00", "EG.TAHWEEL") + tlv("01", request.get("MID") or "") + tlv("02", request.get("TID") or ""))
+    payload += tlv("52", request.get("MerchantCategoryCode") or "0000") + tlv("53", "818")
+    if request.get("Amount"):
+        payload += tlv("54", "%.2f" % float(request["Amount"]))
+    payload += tlv("58", request.get("CountryCode") or "EG") + tlv("59", (request.get("MerchantName") or "")[:25]) + tlv("60", (request.get("MerchantCity") or "Cairo")[:15])
+    payload += tlv("62", tlv("05", request.get("ReferenceNumber") or "") + tlv("03", request.get("StoreLabel") or ""))
+    payload += "6304"
+    return payload + crc16(payload)
 
 
 class Handler(BaseHTTPRequestHandler):
     transactions = 0
+    requests_to_pay = []
+
+    def do_GET(self):
+        url = urlparse(self.path)
+        to = parse_qs(url.query).get("to", [None])[0]
+        self.answer([r for r in Handler.requests_to_pay if to is None or r.get("To") == to])
 
     def do_POST(self):
         action = self.path.rstrip("/").split("/")[-1]
@@ -24,12 +61,19 @@ class Handler(BaseHTTPRequestHandler):
         if action == "RegisterMerchant":
             # the wallet system's own id of the merchant that it registers
             answer["MerchantIdTahweel"] = "TW" + str(request.get("TahweelBankId") or 0) + str(request.get("MID") or "")
-        if action in ("Deposit_EX", "ConfirmRefundTransfer"):
-            # the wallet transaction that the deposit or refund makes
+        if action in ("Deposit_EX", "ConfirmRefundTransfer", "StartMerchantTransfer"):
+            # the wallet transaction that the deposit, refund or merchant transfer makes
             Handler.transactions += 1
             answer["TxnId" if action == "Deposit_EX" else "ExternalTxnId"] = str(Handler.transactions)
+        if action == "StartMerchantTransfer":
+            answer.update({"TxnId": Handler.transactions, "ISOQR": merchant_qr(request)})
+        if action == "SendRequestToPay":
+            Handler.requests_to_pay.append(request)
         if action in ("GetCommunicationLogs", "GetExceptionLogs"):
             answer.update({"TotalCount": 0, "Logs": []})
+        self.answer(answer)
+
+    def answer(self, answer):
         body = json.dumps(answer).encode()
         self.send_response(200)
         self.send_header("Content-Type", "application/json")
