@@ -16,13 +16,13 @@ namespace Common.Constants
         public const string MerchantNotAllowedFor3DS = "MerchantNotAllowedFor3DS";
         public const string MID = "MID";
         public const string MN = "MN";
-        public const string MTID = "MTID";
-        public const string refundPC = "refundPC";
+        public const string MTID = "0200";
+        public const string refundPC = "200000";
         public const string RL = "RL";
         public const string RN = "RN";
-        public const string saleCapture = "saleCapture";
-        public const string voidPC = "voidPC";
-        public const string VoidsaleAuth = "VoidsaleAuth";
+        public const string saleCapture = "200200";
+        public const string voidPC = "020000";
+        public const string VoidsaleAuth = "020000";
         public const string MeezaCapture = "MeezaCapture";
         public const string MeezaTID = "MeezaTID";
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using Common.Constants;
@@ -14,6 +15,7 @@ using SOLRANEX.HostsCommunicatorEngine;
 using SOLRANEX.ISOEngine;
 using SOLRANEX.Utilities;
 using Newtonsoft.Json;
+using MPGS = Common.Message.IntegrationMessages.MPGS;
 
 namespace SOLRANEX.Adapters
 {
@@ -41,11 +43,30 @@ namespace SOLRANEX.Adapters
 
         public virtual ExternalRequestBase ConvertToExternalRequest(ExecuteTransactionReq request, MessageFormat messageFormat)
         {
+            var mpgsConfiguration = AdditionalData as MPGSConfigurations;
+            if (mpgsConfiguration != null && messageFormat == MessageFormat.MPGS)
+            {
+                return ComposeMPGSRequest(request, mpgsConfiguration);
+            }
             if (AdditionalData is ExternalRequestBase || (messageFormat != MessageFormat.NPS && messageFormat != MessageFormat.NPG))
             {
                 return AdditionalData as ExternalRequestBase;
             }
             return ComposeIsoRequest(request);
+        }
+
+        /// <summary>
+        /// The request as the MPGS gateway takes it: the operation of the request's processing code on its amount in the currency's major unit
+        /// </summary>
+        private static MPGS.MPGSCaptureReq ComposeMPGSRequest(ExecuteTransactionReq request, MPGSConfigurations configuration)
+        {
+            var currency = CacheManager.Instance.CurrencyList.FirstOrDefault(c => c.Id.ToString() == request.CurrencyCodeTrxn);
+            var operation = request.ProcessingCode == ProcessingCodeConstants.PC200000 ? "REFUND"
+                : request.ProcessingCode == ProcessingCodeConstants.PC020000 ? "VOID"
+                : configuration.TrxnType == MPGSConstants.TransactionType.Auth ? "AUTHORIZE"
+                : configuration.TrxnType == MPGSConstants.TransactionType.AuthCapture ? "CAPTURE" : "PAY";
+            var amount = AmountConverter.ConvertFromPiaster(decimal.Parse(request.AmountTrxn ?? "0", CultureInfo.InvariantCulture), currency?.DecimalPlace ?? 2);
+            return new MPGS.MPGSCaptureReq { apiOperation = operation, transaction = new MPGS.transaction { amount = AmountConverter.ToString(amount), currency = currency?.Describtion } };
         }
 
         /// <summary>
@@ -112,6 +133,23 @@ namespace SOLRANEX.Adapters
                 txResponse.AmountTrxn = AmountConverter.ConvertToPiaster(decimal.Parse(payment.amount), currency?.DecimalPlace ?? 2).ToString();
                 txResponse.CurrencyCode = currency?.Id.ToString();
                 txResponse.RetrievalRefNr = payment.financialTransactionId;
+                return;
+            }
+            var mpgsResponse = messageFormat as MPGS.MPGSRes;
+            if (mpgsResponse != null)
+            {
+                // approved where the gateway's result is SUCCESS and the acquirer's code (where it names one) approves; else that code,
+                // 05 where it names none, 91 where the gateway did not answer
+                var approved = string.Equals(mpgsResponse.result, "SUCCESS", StringComparison.OrdinalIgnoreCase);
+                var code = mpgsResponse.authorizationResponse?.responseCode;
+                txResponse.ActionCode = txResponse.TxnResponseCode = approved && (string.IsNullOrWhiteSpace(code) || code == MiGSConstants.SuccessActionCode)
+                    ? MiGSConstants.SuccessActionCode : !string.IsNullOrWhiteSpace(code) && code != MiGSConstants.SuccessActionCode ? code : mpgsResponse.result == null ? "91" : "05";
+                txResponse.ApprovalCode = approved ? mpgsResponse.transaction?.authorizationCode : null;
+                txResponse.MPGSOrderId = mpgsResponse.OrderId ?? mpgsResponse.order?.id;
+                txResponse.MPGSTransactionId = mpgsResponse.TransactionId ?? mpgsResponse.transaction?.id;
+                txResponse.RetrievalRefNr = txResponse.MPGSTransactionId;
+                txResponse.orderStatus = mpgsResponse.order?.status;
+                txResponse.orderResult = mpgsResponse.result;
                 return;
             }
             var isoResponse = messageFormat as IsoMessageRes;

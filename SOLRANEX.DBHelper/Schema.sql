@@ -4326,3 +4326,8 @@ UPDATE "Currency" SET "Describtion" = 'EGP', "DescriptionAr" = 'ج.م' WHERE "Id
 -- The pay-link page that an order's URL opens (set it to the page's address)
 INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
 SELECT 'LightboxURL', 'http://127.0.0.1:8080/PayLink' WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = 'LightboxURL' AND c."BankId" IS NULL);
+
+-- The card sale and refund through the MPGS gateway (ExecuteTransaction gives them these types), channel Card
+INSERT INTO "TransactionTypes" ("TransactionTypeId", "DisplayName", "IsRefund", "TransactionChannel")
+SELECT v.id, v.name, v.refund, 7 FROM (VALUES (37, 'Sale MPGS', false), (38, 'Refund MPGS', true)) AS v(id, name, refund)
+WHERE NOT EXISTS (SELECT 1 FROM "TransactionTypes" t WHERE t."TransactionTypeId" = v.id);

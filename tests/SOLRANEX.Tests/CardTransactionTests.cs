@@ -35,6 +35,7 @@ namespace SOLRANEX.Tests
         }
 
         private static readonly Random Numbers = new Random();
+        private const int MPGSHostId = 8095;
 
         static CardTransactionTests()
         {
@@ -46,6 +47,10 @@ namespace SOLRANEX.Tests
             host.CommunicationMessageFormatId = (int)MessageFormat.POS_NPS;
             host.CommuncationMessageTypeId = null;
             Users.Post<SaveHostRes>("HostService", "Save", new SaveHostReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, Host = host });
+            // the MPGS gateway's stand-in, a host of the format MPGS
+            var mpgs = HostsDBHelper.GetHostByHostId(MPGSHostId) ?? new Host { HostId = MPGSHostId, HostName = "MPGS", ServerIp1 = "127.0.0.1", ServerPort1 = 8095,
+                CommunicationMessageFormatId = (int)MessageFormat.MPGS };
+            Users.Post<SaveHostRes>("HostService", "Save", new SaveHostReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, Host = mpgs });
             foreach (var parameter in new[] { ConfParameterConstants.NPSListnerEnabled, ConfParameterConstants.UseNPSLogin })
             {
                 var row = SysConfigurationManager.GetConfParameter(parameter) ?? new ConfParameter { ParamName = parameter };
@@ -69,14 +74,21 @@ namespace SOLRANEX.Tests
             public long BankId;
         }
 
-        private static Shop NewShop(int? transactionLimitId = null)
+        private static Shop NewShop(int? transactionLimitId = null, bool mpgs = false)
         {
             var bankId = DataAccess.Insert(new Bank { Name = "Cards " + Guid.NewGuid().ToString("N"), IsActive = true }, "Id");
             DataAccess.Insert(new BankConfiguration { BankId = bankId, IsEcommerce = true, IsEcommerce_NPS = true }, "Id");
             var shop = new Shop { TerminalId = Numbers.Next(10000000, 99999999), BankId = bankId };
             shop.Merchant = new Merchant { MerchantName = "Cairo Shoes", BankId = bankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true, IsTerminalsActive = true, IsSingleMessageForMeeza = true, IsMeeza = true, CategoryCodeId = 5661,
-                TransactionLimitId = transactionLimitId };
+                TransactionLimitId = transactionLimitId, IsMPGS = mpgs };
             shop.Merchant.MerchantRefId = (int)DataAccess.Insert(shop.Merchant, "MerchantRefId");
+            if (mpgs)
+            {
+                // the merchant's MPGS account at the bank's MPGS host (credentials RC4-encrypted as the portal saves them)
+                var bankHostId = (int)DataAccess.Insert(new BankHost { BankId = bankId, HostRefId = HostsDBHelper.GetHostByHostId(MPGSHostId).HostRefId }, "Id");
+                DataAccess.Insert(new MPGSAccount { MerchantRefId = shop.Merchant.MerchantRefId, BankId = bankId, BankHostId = bankHostId, MerchantName = SOLRANEX.Security.RC4DataEncryption.EncryptData("TESTSHOES"),
+                    UserName = SOLRANEX.Security.RC4DataEncryption.EncryptData("merchant.TESTSHOES"), Password = SOLRANEX.Security.RC4DataEncryption.EncryptData("secret"), URL = SOLRANEX.Security.RC4DataEncryption.EncryptData("127.0.0.1:8095") }, "Id");
+            }
             var nodeId = DataAccess.Insert(new Terminal { TerminalId = shop.TerminalId, Name = "Shoes POS", MerchantRefId = shop.Merchant.MerchantRefId, BankId = bankId, Status = (int)Status.ACTIVE, IsCard = true, TerminalTypeId = (int)TerminalTypes.MobilePOS }, "NodeId");
             DataAccess.Insert(new TerminalMerchant { NodeId = nodeId, MerchantRefId = shop.Merchant.MerchantRefId, IsPrimary = true }, "Id");
             return shop;
@@ -85,14 +97,14 @@ namespace SOLRANEX.Tests
         /// <summary>
         /// A POS card sale of the amount (piasters) signed as the terminal signs it
         /// </summary>
-        private static ExecuteTransactionRes Sale(Shop shop, string amount)
+        private static ExecuteTransactionRes Sale(Shop shop, string amount, int hostId = NPSConstants.NPSHostId, string hostName = "NPS")
         {
             var request = new ExecuteTransactionReq
             {
                 MessageTypeID = MessageTypeConstants.MT0200, ProcessingCode = "000000", AmountTrxn = amount, CurrencyCodeTrxn = "818",
-                CardAcceptorIDcode = shop.Merchant.MerchantId.ToString(), CardAcceptorTerminalID = shop.TerminalId.ToString(), HostID = NPSConstants.NPSHostId,
+                CardAcceptorIDcode = shop.Merchant.MerchantId.ToString(), CardAcceptorTerminalID = shop.TerminalId.ToString(), HostID = hostId,
                 DateTimeLocalTrxn = DateTime.Now.ToString("yyMMddHHmmss") + Numbers.Next(100, 999), SystemTraceNr = Numbers.Next(1, 999999).ToString("D6"),
-                HostName = "NPS", POSEntryMode = "011", PAN = "5078031234567890", DateExpiration = "2812"
+                HostName = hostName, POSEntryMode = "011", PAN = "5078031234567890", DateExpiration = "2812"
             };
             var signed = new SortedDictionary<string, string>
             {
@@ -122,6 +134,39 @@ namespace SOLRANEX.Tests
             Assert.Equal(new int?[] { 0, 13 }, stored.Select(t => t.ResponseCode));
             Assert.Equal(approved.ApprovalCode, stored[0].AuthCode);
             Assert.All(stored, t => Assert.Equal((int)TransactionTypeLookup.Sale, t.TxnTypeId));
+        }
+
+        [Fact]
+        public void A_sale_through_the_MPGS_gateway_is_stored_approved_or_declined_and_refunded_and_voided_from_the_host()
+        {
+            var shop = NewShop(mpgs: true);
+            var user = Users.WithAccount("Refund-1234");
+            user.CurrentSessionId = Guid.NewGuid().ToString();
+            DataAccess.Execute("UPDATE \"UserProfile\" SET \"BankId\" = @bankId, \"CurrentSessionId\" = @session, \"LastActivityDate\" = now() WHERE \"UserId\" = @userId",
+                new { bankId = shop.BankId, session = user.CurrentSessionId, userId = user.UserId });
+
+            var approved = Sale(shop, "15000", MPGSHostId, "MPGS");
+            var declined = Sale(shop, "0", MPGSHostId, "MPGS"); // the stand-in declines an amount of zero: 05
+            var toVoid = Sale(shop, "6000", MPGSHostId, "MPGS");
+            var refund = Users.Post<Common.Message.TransactionMessages.RefundTransactionRes>("TransactionService", "RefundTransaction", new Common.Message.TransactionMessages.RefundTransactionReq
+            {
+                CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, UserName = user.UserName, UserPassword = "Refund-1234",
+                TransactionId = approved.SystemReference, Amount = 40, PAN = "5078031234567890", ExpiryDate = "2812", RefundReason = "returned"
+            });
+            var voided = Users.Post<Common.Message.TransactionMessages.VoidAuthTransactionRes>("TransactionService", "VoidAuthTransaction", new Common.Message.TransactionMessages.VoidAuthTransactionReq
+            {
+                CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, UserName = user.UserName, UserPassword = "Refund-1234", TransactionId = (int)toVoid.SystemReference
+            });
+
+            Assert.True(approved.Success, Newtonsoft.Json.JsonConvert.SerializeObject(approved));
+            Assert.Equal("00", approved.ActionCode);
+            Assert.Equal("05", declined.ActionCode);
+            Assert.True(refund.Success == SuccessEnum.Success, Newtonsoft.Json.JsonConvert.SerializeObject(refund));
+            Assert.True(voided.Success == SuccessEnum.Success, Newtonsoft.Json.JsonConvert.SerializeObject(voided));
+            var stored = DataAccess.Query<Transaction>("SELECT * FROM \"Transaction\" WHERE \"MerchantRefId\" = @id ORDER BY \"ID\"", new { id = shop.Merchant.MerchantRefId });
+            Assert.Equal(new decimal?[] { 15000, 0, 6000, 4000, 6000 }, stored.Select(t => t.Amount));
+            Assert.Equal(new int?[] { 0, 5, 0, 0, 0 }, stored.Select(t => t.ResponseCode));
+            Assert.Equal(new long?[] { null, null, null, approved.SystemReference, toVoid.SystemReference }, stored.Select(t => t.OriginalTxnId));
         }
 
         [Fact]

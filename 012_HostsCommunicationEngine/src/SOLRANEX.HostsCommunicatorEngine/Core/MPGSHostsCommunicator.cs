@@ -176,7 +176,9 @@ namespace SOLRANEX.HostsCommunicatorEngine
                     }
                     return MPGS_Response;
                 }
-                else if (mPgsConfigurations.TrxnType == MPGSConstants.TransactionType.PAY || mPgsConfigurations.TrxnType == MPGSConstants.TransactionType.AUTHORIZE)
+                else if (mPgsConfigurations.TrxnType == MPGSConstants.TransactionType.PAY || mPgsConfigurations.TrxnType == MPGSConstants.TransactionType.AUTHORIZE
+                    || mPgsConfigurations.TrxnType == MPGSConstants.TransactionType.Verify || mPgsConfigurations.TrxnType == MPGSConstants.TransactionType.Auth
+                    || mPgsConfigurations.TrxnType == MPGSConstants.TransactionType.NormalRefund || mPgsConfigurations.TrxnType == MPGSConstants.TransactionType.PartialRefund)
                 {
                     MPGS_Response = SendRequest(Message, mPgsConfigurations);
                     if (MPGS_Response != null)

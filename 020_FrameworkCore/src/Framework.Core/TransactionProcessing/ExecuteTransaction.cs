@@ -72,7 +72,7 @@ namespace Framework.Core
 				if (TxnTypeId == 2 || TxnTypeId == 3 || TxnTypeId == 25)
 				{
 					mPGSConfigurations.TrxnType = ((TxnTypeId == 2) ? MPGSConstants.TransactionType.PartialRefund : MPGSConstants.TransactionType.NormalRefund);
-					MPGSTransaction mPGSTransactionByOriginalTrxn = MPGSTransactionDBHelper.GetMPGSTransactionByOriginalTrxn(originalTrxn.ID);
+					MPGSTransaction mPGSTransactionByOriginalTrxn = MPGSTransactionDBHelper.GetMPGSTransactionByOriginalTrxn(originalTrxn?.ID ?? transaction.OriginalTransactionId);
 					if (mPGSTransactionByOriginalTrxn != null)
 					{
 						mPGSConfigurations.OrderId = mPGSTransactionByOriginalTrxn.OrderId;

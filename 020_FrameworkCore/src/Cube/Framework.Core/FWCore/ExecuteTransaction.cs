@@ -42,6 +42,7 @@ namespace Framework.Core
             var host = MWServer.Instance.HostsFactory.GetHost(transaction.HostID);
             if (host == null)
                 throw new SOLRANEXBusinessException(MwServerConstants.HostNotExist);
+            transaction.HostName = transaction.HostName ?? host.Name;
             var bankConfig = CacheManager.Instance.GetBankConfiguration(bankId ?? 0);
 
             FillTxnTypeId(transaction, host);
