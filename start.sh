@@ -17,6 +17,8 @@ python3 stubs/invoice-cloud.py 8099 &
 python3 stubs/mpgs.py 8095 &
 python3 stubs/momo-pay.py 8096 &
 python3 stubs/visa.py 8091 8090 &
+python3 stubs/cybersource.py 8100 &
+python3 stubs/epg.py 8101 &
 python3 stubs/upg.py 8093 &
 
 export PGPASSWORD=solranex

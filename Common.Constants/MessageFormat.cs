@@ -40,8 +40,7 @@ namespace Common.Constants
         AmexVposGateway,
         Ascii8583,
         ContactLess,
-        CYBERSOURCE,
-        DCS,
+        DCS = ContactLess + 2, // 40, as before CYBERSOURCE became an alias
         EasyDebitCube,
         EasyDebitNPG,
         EasyDebitNPS,
@@ -101,6 +100,7 @@ namespace Common.Constants
         VisionPlusPayment,
         TXN_MOMOPayNotificationAPI = MOMOPayNotification,
         ApplePay = TXN_ApplePay_API,
+        CYBERSOURCE = CyberSource, // ExecuteTransaction's name of the CyberSource host (the seeded format 3)
         DomesticRoute = POS_NPS,
         ISO8583Meeza_NPS = POS_NPS,
         NPS = POS_NPS,

@@ -2,8 +2,8 @@ namespace Common.Constants
 {
     public enum TransactionTypeId
     {
-        PreAuthorization,
-        Refund,
-        Sale,
+        Sale = 1,
+        Refund = 2,
+        PreAuthorization = 23, // TransactionTypeLookup.Authorize
     }
 }

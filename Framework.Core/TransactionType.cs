@@ -16,8 +16,7 @@ namespace Framework.Core
         MerchantWithdrawal,
         PointsRedeemCash,
         PreAuth,
-        Purchase,
-        RefundRequest,
+        RefundRequest = PreAuth + 2, // 2015, as before Purchase became the sale's id
         RefundTransactionApproved,
         SaleMoto,
         UPG_Kiosk,
@@ -27,6 +26,7 @@ namespace Framework.Core
         Inquiry,
         // the ids of TransactionTypeLookup (008) that these name, as in Common.Constants.TransactionType
         Sale = 1,
+        Purchase = Sale, // TransactionTypeLookup.Purchase: the sale (ExecuteTransaction's CyberSource Auth)
         Refund = 2,
         ReturnTransaction = Refund,
         RefundOffline = 19,

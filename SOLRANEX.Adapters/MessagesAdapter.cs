@@ -38,7 +38,19 @@ namespace SOLRANEX.Adapters
 
         public static MessagesAdapter CreateAdapter(int messageType, MessageFormat messageFormat)
         {
-            return new MessagesAdapter { MessageType = messageType, MessageFormat = messageFormat };
+            var adapter = IsIsoHost(messageFormat) ? new ISOMessagesAdapter() : new MessagesAdapter();
+            adapter.MessageType = messageType;
+            adapter.MessageFormat = messageFormat;
+            return adapter;
+        }
+
+        /// <summary>
+        /// The ISO 8583 hosts whose terminals upload their batches (0320) through SendBatch (ExecuteTransaction's MT0320 formats)
+        /// </summary>
+        public static bool IsIsoHost(MessageFormat messageFormat)
+        {
+            return messageFormat == MessageFormat.ISO_87 || messageFormat == MessageFormat.FEP
+                || messageFormat == MessageFormat.FDMS_BASE24_VISA || messageFormat == MessageFormat.SwiftV4Custom;
         }
 
         public virtual ExternalRequestBase ConvertToExternalRequest(ExecuteTransactionReq request, MessageFormat messageFormat)
@@ -48,7 +60,15 @@ namespace SOLRANEX.Adapters
             {
                 return ComposeMPGSRequest(request, mpgsConfiguration);
             }
-            if (AdditionalData is ExternalRequestBase || (messageFormat != MessageFormat.NPS && messageFormat != MessageFormat.NPG))
+            if (!(AdditionalData is ExternalRequestBase) && messageFormat == MessageFormat.CYBERSOURCE)
+            {
+                return CyberSourceMessages.ComposeRequest(this, request);
+            }
+            if (!(AdditionalData is ExternalRequestBase) && messageFormat == MessageFormat.EPG)
+            {
+                return EPGMessages.ComposeRequest(this, request);
+            }
+            if (AdditionalData is ExternalRequestBase || (messageFormat != MessageFormat.NPS && messageFormat != MessageFormat.NPG && !IsIsoHost(messageFormat)))
             {
                 return AdditionalData as ExternalRequestBase;
             }
@@ -152,6 +172,18 @@ namespace SOLRANEX.Adapters
                 txResponse.orderResult = mpgsResponse.result;
                 return;
             }
+            var cyberSourceResponse = messageFormat as Common.Message.IntegrationMessages.CyberSource.CyberSourceRes;
+            if (cyberSourceResponse != null)
+            {
+                CyberSourceMessages.ReadResponse(cyberSourceResponse, txResponse);
+                return;
+            }
+            var epgResponse = messageFormat as Common.Message.IntegrationMessages.EPG.EPGRes;
+            if (epgResponse != null)
+            {
+                EPGMessages.ReadResponse(epgResponse, txResponse);
+                return;
+            }
             var isoResponse = messageFormat as IsoMessageRes;
             if (isoResponse == null)
             {
@@ -165,9 +197,12 @@ namespace SOLRANEX.Adapters
             txResponse.SystemTraceNr = field(ISOFields.SystemsTraceAuditNumber);
         }
 
+        /// <summary>
+        /// CyberSource Decision Manager's request for the payment about to be sent (POST /risk/v1/decisions)
+        /// </summary>
         public ExternalRequestBase ConvertToDCRequest(ExecuteTransactionReq transaction, ExternalRequestBase message)
         {
-            throw new NotImplementedException(); // GAP
+            return CyberSourceMessages.ComposeDecisionRequest(this, transaction, message);
         }
 
         /// <summary>

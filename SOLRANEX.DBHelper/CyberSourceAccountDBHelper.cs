@@ -10,7 +10,8 @@ namespace SOLRANEX.DBHelper
         /// </summary>
         public static List<CyberSourceAccountVM> GetCyberSourceAccountByMerchantRefId(int merchantRefId, long bankId)
         {
-            return DataAccess.Query<CyberSourceAccountVM>("SELECT * FROM \"CyberSourceAccount\" WHERE \"MerchantRefId\" = @merchantRefId AND \"BankId\" = @bankId", new { merchantRefId, bankId });
+            return DataAccess.Query<CyberSourceAccountVM>("SELECT a.*, COALESCE(b.\"HostRefId\", 0) AS \"HostRefId\" FROM \"CyberSourceAccount\" a LEFT JOIN \"BankHost\" b ON b.\"Id\" = a.\"BankHostId\" " +
+                "WHERE a.\"MerchantRefId\" = @merchantRefId AND a.\"BankId\" = @bankId ORDER BY a.\"Id\"", new { merchantRefId, bankId });
         }
 
         /// <summary>

@@ -4285,6 +4285,9 @@ SELECT setval(pg_get_serial_sequence('"TerminalType"', 'Id'), (SELECT max("Id") 
 -- NPG: the format of the NPG host (ISO 8583:1993, MessageFormat.Ascii_High) is of the NPG message type (9).
 INSERT INTO "CommunicationMessageFormat" ("Id", "Name", "MessageTypeId")
 SELECT 30, 'Ascii_High', 9 WHERE NOT EXISTS (SELECT 1 FROM "CommunicationMessageFormat" WHERE "Id" = 30);
+-- An ISO 8583 host (MessageFormat.ISO_87) is of the ISO message type (1): ISOHostsCommunicator, its terminals' batch uploads (0320) through SendBatch.
+INSERT INTO "CommunicationMessageFormat" ("Id", "Name", "MessageTypeId")
+SELECT 49, 'ISO_87', 1 WHERE NOT EXISTS (SELECT 1 FROM "CommunicationMessageFormat" WHERE "Id" = 49);
 
 -- YallaBill's pay-link orders: the invoice cloud (stand-in stubs/invoice-cloud.py on 127.0.0.1:8099).
 INSERT INTO "ConfParameter" ("ParamName", "ParamValue")

@@ -7,7 +7,8 @@ then the type, the bitmap in hex (a secondary one where field 1 is set) and the 
 It answers each request from what it carries: a network request (0800, or NPG's 1804) with 0810 (1814) and
 response code 00, echoing its fields; a financial request (0100, 0200, 0400, 0420, or NPG's 1100, 1200, 1420) with
 the response type, its fields, an authorization code and response code 00 where the amount (field 4) is above zero,
-else 13 (invalid amount). It prints the type of each message it takes.
+else 13 (invalid amount); a batch upload (0320) with 0330 and 00 where it names its card (2), amount (4) and trace
+number (11), else 30. It prints the type of each message it takes.
 """
 import socketserver
 import sys
@@ -54,6 +55,9 @@ class Handler(socketserver.BaseRequestHandler):
             answer = dict(fields)
             if mti in ("0800", "1804"):
                 answer[39] = "00"
+            elif mti == "0320":
+                # a batch upload's transaction: taken (00) where it names its card, amount and trace number, else 30 (format error)
+                answer[39] = "00" if all(fields.get(f) for f in (2, 4, 11)) else "30"
             elif mti in ("0100", "0200", "0400", "0420", "1100", "1200", "1420"):
                 approved = int(fields.get(4, "0") or "0") > 0
                 answer[39] = "00" if approved else "13"

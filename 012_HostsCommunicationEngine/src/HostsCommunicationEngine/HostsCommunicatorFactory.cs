@@ -27,7 +27,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
                         communicator = new HTTPHostsCommunicator();
                         break;
                     case 4:
-                        if (host.MessageFormat == MessageFormat.TXN_CyberSource_API)
+                        if (host.MessageFormat == MessageFormat.TXN_CyberSource_API || host.MessageFormat == MessageFormat.CyberSource)
                         {
                             communicator = new CyberSourceCommunicator();
                         }
@@ -35,7 +35,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
                         {
                             communicator = new UPGHostsCommunicator();
                         }
-                        else if (host.MessageFormat == MessageFormat.TXN_EPG_API)
+                        else if (host.MessageFormat == MessageFormat.TXN_EPG_API || host.MessageFormat == MessageFormat.EPG)
                         {
                             communicator = new EPGCommunicator();
                         }
@@ -184,7 +184,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
                         communicator = new HTTPHostsCommunicator();
                         break;
                     case 4:
-                        if (host.MessageFormat == MessageFormat.TXN_CyberSource_API)
+                        if (host.MessageFormat == MessageFormat.TXN_CyberSource_API || host.MessageFormat == MessageFormat.CyberSource)
                         {
                             communicator = new CyberSourceCommunicator();
                         }
@@ -192,7 +192,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
                         {
                             communicator = new UPGHostsCommunicator();
                         }
-                        else if (host.MessageFormat == MessageFormat.TXN_EPG_API)
+                        else if (host.MessageFormat == MessageFormat.TXN_EPG_API || host.MessageFormat == MessageFormat.EPG)
                         {
                             communicator = new EPGCommunicator();
                         }

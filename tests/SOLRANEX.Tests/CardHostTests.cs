@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Common.Constants;
+using Common.DbPropertyLayer;
+using Common.Message.CubeMessages;
+using Common.Message.HostMessages;
+using SOLRANEX.DBHelper;
+using SOLRANEX.Security;
+using SOLRANEX.Utilities;
+using Xunit;
+
+namespace SOLRANEX.Tests
+{
+    /// <summary>
+    /// Card sales through the CyberSource (stubs/cybersource.py) and EPG (stubs/epg.py) hosts, and a terminal's batch
+    /// upload to an ISO 8583 host (stubs/nps.py), sent by ExecuteTransaction
+    /// </summary>
+    public class CardHostTests
+    {
+        private static readonly Random Numbers = new Random();
+
+        static CardHostTests()
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Users).TypeHandle); // the host and the stand-ins
+        }
+
+        /// <summary>
+        /// A host saved through the HostService (its message type that of its format), known to this process too
+        /// </summary>
+        private static Host SaveHost(string name, MessageFormat format, int port)
+        {
+            var user = Database.SignedInUser();
+            var host = new Host { HostId = Numbers.Next(100000, 999999), HostName = name, ServerIp1 = "127.0.0.1", ServerPort1 = port, CommunicationMessageFormatId = (int)format };
+            host.HostRefId = (int)Users.Post<SaveHostRes>("HostService", "Save", new SaveHostReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, Host = host }).HostId;
+            Framework.Core.MWServer.Instance.InitMWServer(null);
+            return host;
+        }
+
+        private static Merchant NewMerchant(out decimal terminalId, Action<Merchant> set = null)
+        {
+            var bankId = DataAccess.Insert(new Bank { Name = "Hosts " + Guid.NewGuid().ToString("N"), IsActive = true }, "Id");
+            DataAccess.Insert(new BankConfiguration { BankId = bankId, IsPos = true, IsPos_ICS = true }, "Id");
+            var merchant = new Merchant { MerchantName = "Cairo Books", BankId = bankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true, IsTerminalsActive = true, CategoryCodeId = 5942 };
+            set?.Invoke(merchant);
+            merchant.MerchantRefId = (int)DataAccess.Insert(merchant, "MerchantRefId");
+            terminalId = Numbers.Next(10000000, 99999999);
+            var nodeId = DataAccess.Insert(new Terminal { TerminalId = terminalId, Name = "Books POS", MerchantRefId = merchant.MerchantRefId, BankId = bankId, Status = (int)Status.ACTIVE, IsCard = true, TerminalTypeId = (int)TerminalTypes.MobilePOS }, "NodeId");
+            DataAccess.Insert(new TerminalMerchant { NodeId = nodeId, MerchantRefId = merchant.MerchantRefId, IsPrimary = true }, "Id");
+            return merchant;
+        }
+
+        /// <summary>
+        /// A POS request of the type to the host, signed as the terminal signs it
+        /// </summary>
+        private static ExecuteTransactionRes Send(Merchant merchant, decimal terminalId, Host host, string amount, string messageType = MessageTypeConstants.MT0200, Action<ExecuteTransactionReq> set = null)
+        {
+            var request = new ExecuteTransactionReq
+            {
+                MessageTypeID = messageType, ProcessingCode = "000000", AmountTrxn = amount, CurrencyCodeTrxn = "818", CardAcceptorIDcode = merchant.MerchantId.ToString(),
+                CardAcceptorTerminalID = terminalId.ToString(), HostID = host.HostId.Value, DateTimeLocalTrxn = DateTime.Now.ToString("yyMMddHHmmss") + Numbers.Next(100, 999),
+                SystemTraceNr = Numbers.Next(1, 999999).ToString("D6"), POSEntryMode = "011", PAN = "4111111111111111", DateExpiration = "2812", cvv2 = "123"
+            };
+            set?.Invoke(request);
+            var signed = new SortedDictionary<string, string>
+            {
+                { MwServerConstants.AmountTrxn, request.AmountTrxn }, { MwServerConstants.CardAcceptorTerminalID, request.CardAcceptorTerminalID },
+                { MwServerConstants.CardAcceptorIDcode, request.CardAcceptorIDcode }, { MwServerConstants.DateTimeLocalTrxn, request.DateTimeLocalTrxn },
+                { MwServerConstants.MessageTypeID, request.MessageTypeID }, { MwServerConstants.POSEntryMode, request.POSEntryMode },
+                { MwServerConstants.ProcessingCode, request.ProcessingCode }, { MwServerConstants.SystemTraceNr, request.SystemTraceNr }
+            };
+            request.SecureHash = SecureHash.GenerateSecureHash(string.Join("&", signed.Select(p => p.Key + "=" + p.Value)), MwServerConstants.TerminalSecretKey);
+            return new Framework.Core.ExecuteTransaction().ExecuteOperation(request);
+        }
+
+        private static List<Transaction> Stored(Merchant merchant)
+        {
+            return DataAccess.Query<Transaction>("SELECT * FROM \"Transaction\" WHERE \"MerchantRefId\" = @id ORDER BY \"ID\"", new { id = merchant.MerchantRefId });
+        }
+
+        [Fact]
+        public void A_CyberSource_sale_passes_Decision_Manager_and_is_approved_and_one_of_zero_is_declined()
+        {
+            var host = SaveHost("CyberSource " + Guid.NewGuid().ToString("N"), MessageFormat.CyberSource, 8100);
+            decimal terminalId;
+            var merchant = NewMerchant(out terminalId, m => m.IsCyberSource = true);
+            var bankHostId = DataAccess.Insert(new BankHost { BankId = merchant.BankId.Value, HostRefId = host.HostRefId }, "Id");
+            DataAccess.Insert(new CyberSourceAccount { MerchantRefId = merchant.MerchantRefId, BankId = merchant.BankId.Value, BankHostId = (int)bankHostId,
+                MerchantId = RC4DataEncryption.EncryptData("solranex_test"), KeyId = RC4DataEncryption.EncryptData("key-1"),
+                SecretKey = RC4DataEncryption.EncryptData(Convert.ToBase64String(Guid.NewGuid().ToByteArray())) }, "Id");
+
+            var approved = Send(merchant, terminalId, host, "15000");
+            var declined = Send(merchant, terminalId, host, "0");
+
+            Assert.True(approved.Success, Newtonsoft.Json.JsonConvert.SerializeObject(approved));
+            Assert.Equal("00", approved.ActionCode);
+            Assert.NotNull(approved.ApprovalCode);
+            Assert.Equal("13", declined.ActionCode);
+            var stored = Stored(merchant);
+            Assert.Equal(new int?[] { 0, 13 }, stored.Select(t => t.ResponseCode));
+            Assert.Equal(approved.RetrievalRefNr, stored[0].ExternalReceiptNo); // CyberSource's id of the payment, which its follow-ups name
+        }
+
+        [Fact]
+        public void An_EPG_sale_is_approved_with_the_merchant_s_EPG_account_and_one_of_zero_is_declined()
+        {
+            var host = SaveHost("EPG " + Guid.NewGuid().ToString("N"), MessageFormat.EPG, 8101);
+            var account = DataAccess.Insert(new EPGAccount { Customer = "Cairo Books", UserName = "cairo_books", Password = RC4DataEncryption.EncryptData("Secret-123") }, "Id");
+            decimal terminalId;
+            var merchant = NewMerchant(out terminalId, m => { m.IsEPG = true; m.EPGAccountId = account; });
+
+            var approved = Send(merchant, terminalId, host, "15000");
+            var declined = Send(merchant, terminalId, host, "0");
+
+            Assert.True(approved.Success, Newtonsoft.Json.JsonConvert.SerializeObject(approved));
+            Assert.Equal("00", approved.ActionCode);
+            Assert.Equal("13", declined.ActionCode);
+            Assert.Equal(new int?[] { 0, 13 }, Stored(merchant).Select(t => t.ResponseCode));
+        }
+
+        [Fact]
+        public void A_terminal_s_batch_upload_is_taken_by_the_ISO_host_and_not_stored_as_a_transaction()
+        {
+            var host = SaveHost("ISO " + Guid.NewGuid().ToString("N"), MessageFormat.ISO_87, 8097);
+            decimal terminalId;
+            var merchant = NewMerchant(out terminalId);
+
+            var uploaded = Send(merchant, terminalId, host, "15000", MessageTypeConstants.MT0320,
+                r => { r.ApprovalCode = "A1B2C3"; r.ActionCode = "00"; r.RetrievalRefNr = "412345000123"; r.BatchID = "1"; });
+
+            Assert.Equal("00", uploaded.ActionCode);
+            Assert.Equal("412345000123", uploaded.RetrievalRefNr);
+            Assert.Empty(Stored(merchant));
+        }
+    }
+}
