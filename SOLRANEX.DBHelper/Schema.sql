@@ -449,6 +449,16 @@ ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "NPSECommerceAcquirerCo
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "NPSPOSAcquirerCode" text;
 ALTER TABLE "BankConfiguration" ADD COLUMN IF NOT EXISTS "mVisaAcquirerCode" text;
 
+CREATE TABLE IF NOT EXISTS "BankGroup" (
+    "Id" bigserial PRIMARY KEY,
+    "BankId" bigint NOT NULL DEFAULT 0,
+    "Name" text,
+    "AutoSettlementDays" integer NOT NULL DEFAULT 0
+);
+ALTER TABLE "BankGroup" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "BankGroup" ADD COLUMN IF NOT EXISTS "Name" text;
+ALTER TABLE "BankGroup" ADD COLUMN IF NOT EXISTS "AutoSettlementDays" integer NOT NULL DEFAULT 0;
+
 CREATE TABLE IF NOT EXISTS "BankHost" (
     "Id" serial PRIMARY KEY,
     "BankId" bigint NOT NULL DEFAULT 0,
@@ -456,6 +466,62 @@ CREATE TABLE IF NOT EXISTS "BankHost" (
 );
 ALTER TABLE "BankHost" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "BankHost" ADD COLUMN IF NOT EXISTS "HostRefId" integer NOT NULL DEFAULT 0;
+
+CREATE TABLE IF NOT EXISTS "BankMDRExceptional" (
+    "Id" bigserial PRIMARY KEY,
+    "MDRTemplateId" bigint NOT NULL DEFAULT 0,
+    "ChanelId" integer NOT NULL DEFAULT 0,
+    "IsDeleted" boolean NOT NULL DEFAULT false,
+    "RuleOrder" text,
+    "TerminalTypeId" integer NOT NULL DEFAULT 0,
+    "AmountFrom" text,
+    "AmountTo" text,
+    "BinFrom" text,
+    "BinTo" text,
+    "DateFrom" text,
+    "DateTo" text,
+    "InstallmentMonths" text,
+    "MaxMDRLimits" text,
+    "MDRFlat" text,
+    "MDRGuid" uuid,
+    "MDRValue" text,
+    "MerchantCatCodeId" text,
+    "MerchantId" text,
+    "MerchantMDRExpTemplateId" bigint NOT NULL DEFAULT 0,
+    "MinMDRLimits" text,
+    "IsAmountRule" boolean NOT NULL DEFAULT false,
+    "IsBinRule" boolean NOT NULL DEFAULT false,
+    "IsInstallment" boolean NOT NULL DEFAULT false,
+    "IsMCCRule" boolean NOT NULL DEFAULT false,
+    "IsMIDRule" boolean NOT NULL DEFAULT false,
+    "IsSeasonalRule" boolean NOT NULL DEFAULT false
+);
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "MDRTemplateId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "ChanelId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "IsDeleted" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "RuleOrder" text;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "TerminalTypeId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "AmountFrom" text;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "AmountTo" text;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "BinFrom" text;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "BinTo" text;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "DateFrom" text;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "DateTo" text;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "InstallmentMonths" text;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "MaxMDRLimits" text;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "MDRFlat" text;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "MDRGuid" uuid;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "MDRValue" text;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "MerchantCatCodeId" text;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "MerchantId" text;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "MerchantMDRExpTemplateId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "MinMDRLimits" text;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "IsAmountRule" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "IsBinRule" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "IsInstallment" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "IsMCCRule" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "IsMIDRule" boolean NOT NULL DEFAULT false;
+ALTER TABLE "BankMDRExceptional" ADD COLUMN IF NOT EXISTS "IsSeasonalRule" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "BankMDRTemplate" (
     "Id" bigserial PRIMARY KEY,
@@ -1331,6 +1397,14 @@ CREATE TABLE IF NOT EXISTS "Governorate" (
 );
 ALTER TABLE "Governorate" ADD COLUMN IF NOT EXISTS "Name" text;
 
+CREATE TABLE IF NOT EXISTS "GroupAccount" (
+    "Id" bigserial PRIMARY KEY,
+    "GroupId" bigint NOT NULL DEFAULT 0,
+    "AccountNumber" text
+);
+ALTER TABLE "GroupAccount" ADD COLUMN IF NOT EXISTS "GroupId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "GroupAccount" ADD COLUMN IF NOT EXISTS "AccountNumber" text;
+
 CREATE TABLE IF NOT EXISTS "GroupCategoryCode" (
     "Id" bigserial PRIMARY KEY,
     "BankId" bigint NOT NULL DEFAULT 0,
@@ -1340,6 +1414,7 @@ CREATE TABLE IF NOT EXISTS "GroupCategoryCode" (
 ALTER TABLE "GroupCategoryCode" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "GroupCategoryCode" ADD COLUMN IF NOT EXISTS "CategoryCodeId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "GroupCategoryCode" ADD COLUMN IF NOT EXISTS "AutoSettlementDays" integer NOT NULL DEFAULT 0;
+ALTER TABLE "GroupCategoryCode" ADD COLUMN IF NOT EXISTS "GroupId" bigint NOT NULL DEFAULT 0;
 
 CREATE TABLE IF NOT EXISTS "Host" (
     "HostRefId" serial PRIMARY KEY,
@@ -1386,6 +1461,14 @@ CREATE TABLE IF NOT EXISTS "HostBINs" (
 ALTER TABLE "HostBINs" ADD COLUMN IF NOT EXISTS "HostRefID" integer NOT NULL DEFAULT 0;
 ALTER TABLE "HostBINs" ADD COLUMN IF NOT EXISTS "BIN" integer NOT NULL DEFAULT 0;
 ALTER TABLE "HostBINs" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
+
+CREATE TABLE IF NOT EXISTS "InstallmentBin" (
+    "Id" bigserial PRIMARY KEY,
+    "BankId" bigint NOT NULL DEFAULT 0,
+    "Bin" text
+);
+ALTER TABLE "InstallmentBin" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "InstallmentBin" ADD COLUMN IF NOT EXISTS "Bin" text;
 
 CREATE TABLE IF NOT EXISTS "InventoryItemsPaperRollHistory" (
     "TotalCount" integer NOT NULL DEFAULT 0,
@@ -1551,6 +1634,28 @@ ALTER TABLE "Lookup" ADD COLUMN IF NOT EXISTS "DisplayName" text;
 ALTER TABLE "Lookup" ADD COLUMN IF NOT EXISTS "DisplayNameAr" text;
 ALTER TABLE "Lookup" ADD COLUMN IF NOT EXISTS "BankId" bigint;
 ALTER TABLE "Lookup" ADD COLUMN IF NOT EXISTS "ParentId" bigint;
+
+CREATE TABLE IF NOT EXISTS "MDRTemplate" (
+    "Id" bigserial PRIMARY KEY,
+    "BankMDRTemplateId" bigint NOT NULL DEFAULT 0,
+    "ChanelId" integer NOT NULL DEFAULT 0,
+    "RuleOrder" text,
+    "IsAmountRule" boolean NOT NULL DEFAULT false,
+    "IsBinRule" boolean NOT NULL DEFAULT false,
+    "IsInstallment" boolean NOT NULL DEFAULT false,
+    "IsMCCRule" boolean NOT NULL DEFAULT false,
+    "IsMIDRule" boolean NOT NULL DEFAULT false,
+    "IsSeasonalRule" boolean NOT NULL DEFAULT false
+);
+ALTER TABLE "MDRTemplate" ADD COLUMN IF NOT EXISTS "BankMDRTemplateId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "MDRTemplate" ADD COLUMN IF NOT EXISTS "ChanelId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "MDRTemplate" ADD COLUMN IF NOT EXISTS "RuleOrder" text;
+ALTER TABLE "MDRTemplate" ADD COLUMN IF NOT EXISTS "IsAmountRule" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MDRTemplate" ADD COLUMN IF NOT EXISTS "IsBinRule" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MDRTemplate" ADD COLUMN IF NOT EXISTS "IsInstallment" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MDRTemplate" ADD COLUMN IF NOT EXISTS "IsMCCRule" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MDRTemplate" ADD COLUMN IF NOT EXISTS "IsMIDRule" boolean NOT NULL DEFAULT false;
+ALTER TABLE "MDRTemplate" ADD COLUMN IF NOT EXISTS "IsSeasonalRule" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "MPGSAccount" (
     "Id" serial PRIMARY KEY,

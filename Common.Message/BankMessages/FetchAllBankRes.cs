@@ -1,0 +1,11 @@
+using Common.DbPropertyLayer;
+using Framework.Definitions.Transform;
+using System.Collections.Generic;
+
+namespace Common.Message.BankMessages
+{
+    public class FetchAllBankRes : TransformResponseBase
+    {
+        public List<Bank> Banks { get; set; }
+    }
+}

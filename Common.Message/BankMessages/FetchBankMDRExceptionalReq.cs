@@ -1,0 +1,10 @@
+using Framework.Definitions.Transform;
+
+namespace Common.Message.BankMessages
+{
+    public class FetchBankMDRExceptionalReq : TransformRequestBase
+    {
+        public int BankMDRTemplateId { get; set; }
+        public long BankId { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using Framework.Definitions.Transform;
+
+namespace Common.Message.InstallmentBinMessages
+{
+    public class DeleteInstallmentBinReq : TransformRequestBase
+    {
+        public long Id { get; set; }
+    }
+}
