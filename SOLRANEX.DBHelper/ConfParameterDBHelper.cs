@@ -17,6 +17,11 @@ namespace SOLRANEX.DBHelper
                 new { key = request.ParamKey, bankId = request.BankId, start = request.DisplayStart, length = request.DisplayLength > 0 ? request.DisplayLength : (int?)null });
         }
 
+        public static ConfParameter GetConfParameter(int id)
+        {
+            return DataAccess.QueryFirst<ConfParameter>("SELECT * FROM \"ConfParameter\" WHERE \"Id\" = @id", new { id });
+        }
+
         /// <summary>
         /// Inserts the parameter, or updates it where it has an id; returns the id
         /// </summary>

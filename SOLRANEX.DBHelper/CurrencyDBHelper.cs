@@ -9,5 +9,10 @@ namespace SOLRANEX.DBHelper
         {
             return DataAccess.Query<Currency>("SELECT * FROM \"Currency\" ORDER BY \"Id\"");
         }
+
+        public static Currency GetCurrency(long id)
+        {
+            return DataAccess.QueryFirst<Currency>("SELECT * FROM \"Currency\" WHERE \"Id\" = @id", new { id });
+        }
     }
 }

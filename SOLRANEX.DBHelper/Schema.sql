@@ -1323,6 +1323,16 @@ ALTER TABLE "ExceptionLog" ADD COLUMN IF NOT EXISTS "InnerException" text;
 ALTER TABLE "ExceptionLog" ADD COLUMN IF NOT EXISTS "Source" text;
 ALTER TABLE "ExceptionLog" ADD COLUMN IF NOT EXISTS "TotalCount" integer NOT NULL DEFAULT 0;
 
+CREATE TABLE IF NOT EXISTS "ExchangeRate" (
+    "Id" bigserial PRIMARY KEY,
+    "FromCurrencyId" integer NOT NULL DEFAULT 0,
+    "ToCurrencyId" integer NOT NULL DEFAULT 0,
+    "Rate" numeric NOT NULL DEFAULT 0
+);
+ALTER TABLE "ExchangeRate" ADD COLUMN IF NOT EXISTS "FromCurrencyId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "ExchangeRate" ADD COLUMN IF NOT EXISTS "ToCurrencyId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "ExchangeRate" ADD COLUMN IF NOT EXISTS "Rate" numeric NOT NULL DEFAULT 0;
+
 CREATE TABLE IF NOT EXISTS "ExportedFilesDownload" (
     "Id" bigserial PRIMARY KEY,
     "CreateDate" timestamp NOT NULL DEFAULT now(),

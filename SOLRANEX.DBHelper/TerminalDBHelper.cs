@@ -1,6 +1,7 @@
 using Common.Message.TerminalMessages;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Common.Constants;
 using Common.DbPropertyLayer;
 
@@ -47,6 +48,14 @@ namespace SOLRANEX.DBHelper
         public static List<Terminal> GetAllTerminalsByAppVersion(int? appVersionId)
         {
             return DataAccess.Query<Terminal>("SELECT * FROM \"Terminal\" WHERE \"ApplicationVersionId\" = @appVersionId AND NOT \"IsDeleted\" ORDER BY \"NodeId\"", new { appVersionId });
+        }
+
+        /// <summary>
+        /// The terminals take the application version
+        /// </summary>
+        public static void UpdateTerminalsApplicationVersion(IEnumerable<int> nodeIds, int appVersionId)
+        {
+            DataAccess.Execute("UPDATE \"Terminal\" SET \"ApplicationVersionId\" = @appVersionId WHERE \"NodeId\" = ANY(@nodeIds)", new { appVersionId, nodeIds = nodeIds.ToArray() });
         }
 
         public static List<Terminal> GetAllTerminalsByBank(long? bankId)

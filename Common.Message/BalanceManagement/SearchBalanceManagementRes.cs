@@ -1,0 +1,11 @@
+using Common.Message.MerchantMessages;
+
+namespace Common.Message.BalanceManagement
+{
+    /// <summary>
+    /// SearchMerchantBalance's response (013) under the balance management service's name
+    /// </summary>
+    public class SearchBalanceManagementRes : SearchMerchantBalanceRes
+    {
+    }
+}

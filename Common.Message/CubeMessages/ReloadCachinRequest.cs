@@ -1,0 +1,8 @@
+using Framework.Definitions.Transform;
+
+namespace Common.Message.CubeMessages
+{
+    public class ReloadCachinRequest : TransformRequestBase
+    {
+    }
+}

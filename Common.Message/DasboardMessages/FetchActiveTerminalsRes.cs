@@ -1,0 +1,11 @@
+using Framework.Definitions.Transform;
+using System.Collections.Generic;
+
+namespace Common.Message.DasboardMessages
+{
+    public class FetchActiveTerminalsRes : TransformResponseBase
+    {
+        public List<DashboardTerminal> Terminals { get; set; }
+        public int TotalCount { get; set; }
+    }
+}

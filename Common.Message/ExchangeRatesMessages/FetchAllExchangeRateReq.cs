@@ -1,0 +1,8 @@
+using Framework.Definitions.Transform;
+
+namespace Common.Message.ExchangeRatesMessages
+{
+    public class FetchAllExchangeRateReq : TransformRequestBase
+    {
+    }
+}

@@ -1,0 +1,29 @@
+using System.Linq;
+using Common.Message.DasboardMessages;
+using Framework.Core;
+using Framework.Definitions;
+using SOLRANEX.DBHelper;
+
+namespace DashboardModule
+{
+    public class FetchActiveTerminal : FetchActiveTerminal<FetchActiveTerminalsReq, FetchActiveTerminalsRes>
+    {
+    }
+
+    /// <summary>
+    /// The terminals of the bank and merchant (each may be left out) that stored a transaction in the period, one page of them with the count of all found
+    /// </summary>
+    public class FetchActiveTerminal<T, R> : TransformOperationBase<T, R>
+        where T : FetchActiveTerminalsReq, new()
+        where R : FetchActiveTerminalsRes, new()
+    {
+        protected override void Execute(T requestParameter, R responseParameter)
+        {
+            DashboardFigures.CheckPeriod(requestParameter.FromDate, requestParameter.ToDate);
+            responseParameter.Terminals = DashboardDBHelper.GetTerminals(requestParameter.BankId, requestParameter.MerchantRefId, requestParameter.FromDate, requestParameter.ToDate,
+                true, requestParameter.DisplayStart, requestParameter.DisplayLength);
+            responseParameter.TotalCount = responseParameter.Terminals.Count > 0 ? responseParameter.Terminals.First().TotalCount : 0;
+            responseParameter.Success = SuccessEnum.Success;
+        }
+    }
+}
