@@ -25,9 +25,23 @@ namespace SOLRANEX.DBHelper
                 "WHERE d.\"BatchId\" = @id AND NOT EXISTS (SELECT 1 FROM \"ApprovalBatchDetail\" o WHERE o.\"BatchId\" = @id AND o.\"AMSTransactionId\" = ra.\"AMSTransactionId\")", new { id }) == 0;
         }
 
-        public static void SaveApprovalBatch(ApprovalBatch batch)
+        /// <summary>
+        /// Adds the batch, or changes it where its id is set; returns its id
+        /// </summary>
+        public static long SaveApprovalBatch(ApprovalBatch batch)
         {
-            DataAccess.Save(batch, "ID");
+            return batch.ID = DataAccess.Save(batch, "ID");
+        }
+
+        /// <summary>
+        /// The batches of the maker, the status and the kind (settle or suspect) asked, of makers of the bank asked (each may be left out), newest first
+        /// </summary>
+        public static List<ApprovalBatch> SearchApprovalBatches(long? bankId, long? makerId, int? status, bool? isSettle)
+        {
+            return DataAccess.Query<ApprovalBatch>("SELECT b.* FROM \"ApprovalBatch\" b WHERE (@makerId::bigint IS NULL OR b.\"MakerId\" = @makerId::bigint) " +
+                "AND (@status::int IS NULL OR b.\"Status\" = @status::int) AND (@isSettle::boolean IS NULL OR b.\"IsSettle\" = @isSettle::boolean) " +
+                "AND (@bankId::bigint IS NULL OR EXISTS (SELECT 1 FROM \"UserProfile\" u WHERE u.\"UserId\" = b.\"MakerId\" AND u.\"BankId\" = @bankId::bigint)) ORDER BY b.\"ID\" DESC",
+                new { bankId, makerId, status, isSettle });
         }
 
     }

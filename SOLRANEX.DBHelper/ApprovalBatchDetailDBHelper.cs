@@ -1,5 +1,6 @@
 using Common.Constants;
 using Common.DbPropertyLayer;
+using Common.Message.ApprovalPipelineMessages;
 using System;
 using System.Collections.Generic;
 
@@ -14,6 +15,22 @@ namespace SOLRANEX.DBHelper
                 "JOIN \"ApprovalBatch\" b ON b.\"ID\" = o.\"BatchId\" AND b.\"Status\" = @approved WHERE d.\"BatchId\" = @batchId", new { batchId, approved = (int)BatchStatus.Approved });
             DataAccess.Execute("UPDATE \"ApprovalBatchDetail\" SET \"StatusId\" = @status WHERE \"BatchId\" = @batchId", new { batchId, status = siblings.Count > 0 ? (int)BatchStatus.Duplicated : (int)BatchStatus.Approved });
             return siblings;
+        }
+
+        public static long SaveApprovalBatchDetail(ApprovalBatchDetail detail)
+        {
+            return detail.ID = DataAccess.Insert(detail, "ID");
+        }
+
+        /// <summary>
+        /// The AMS transactions that the batches hold, batch by batch
+        /// </summary>
+        public static List<ApprovalBatchTransaction> GetApprovalBatchTransactions(List<long> batchIds)
+        {
+            return DataAccess.Query<ApprovalBatchTransaction>("SELECT d.\"ID\", d.\"BatchId\", d.\"AMSTransactionId\", d.\"StatusId\", a.\"TxnId\", a.\"MerchantRefID\", a.\"TransactionTypeId\", " +
+                "a.\"Amount\", a.\"NetAmount\", a.\"IsSettled\", a.\"IsSuspect\", a.\"CreateDateTime\" FROM \"ApprovalBatchDetail\" d " +
+                "LEFT JOIN \"AMSTransactions\" a ON a.\"AMSTransactionId\" = d.\"AMSTransactionId\" WHERE d.\"BatchId\" = ANY(@batchIds) ORDER BY d.\"BatchId\", d.\"ID\"",
+                new { batchIds = batchIds.ToArray() });
         }
 
     }

@@ -610,6 +610,44 @@ ALTER TABLE "BulkActions" ADD COLUMN IF NOT EXISTS "OnSpot" boolean NOT NULL DEF
 ALTER TABLE "BulkActions" ADD COLUMN IF NOT EXISTS "StatusId" integer NOT NULL DEFAULT 0;
 ALTER TABLE "BulkActions" ADD COLUMN IF NOT EXISTS "UpdatedDate" timestamp;
 
+CREATE TABLE IF NOT EXISTS "BulkApprovalDetails" (
+    "Id" bigserial PRIMARY KEY,
+    "BulkApprovalMasterId" bigint NOT NULL DEFAULT 0,
+    "PipelineId" bigint NOT NULL DEFAULT 0,
+    "ApprovalStatus" integer NOT NULL DEFAULT 0,
+    "Status" integer NOT NULL DEFAULT 0,
+    "Message" text,
+    "CreateDate" timestamp NOT NULL DEFAULT now(),
+    "UpdateDate" timestamp NOT NULL DEFAULT now()
+);
+ALTER TABLE "BulkApprovalDetails" ADD COLUMN IF NOT EXISTS "BulkApprovalMasterId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "BulkApprovalDetails" ADD COLUMN IF NOT EXISTS "PipelineId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "BulkApprovalDetails" ADD COLUMN IF NOT EXISTS "ApprovalStatus" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkApprovalDetails" ADD COLUMN IF NOT EXISTS "Status" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkApprovalDetails" ADD COLUMN IF NOT EXISTS "Message" text;
+ALTER TABLE "BulkApprovalDetails" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "BulkApprovalDetails" ADD COLUMN IF NOT EXISTS "UpdateDate" timestamp NOT NULL DEFAULT now();
+
+CREATE TABLE IF NOT EXISTS "BulkApprovalMaster" (
+    "Id" bigserial PRIMARY KEY,
+    "BankId" bigint NOT NULL DEFAULT 0,
+    "UserId" integer NOT NULL DEFAULT 0,
+    "FileName" text,
+    "FilePath" text,
+    "RecordsCount" integer NOT NULL DEFAULT 0,
+    "Status" integer NOT NULL DEFAULT 0,
+    "CreateDate" timestamp NOT NULL DEFAULT now(),
+    "UpdateDate" timestamp NOT NULL DEFAULT now()
+);
+ALTER TABLE "BulkApprovalMaster" ADD COLUMN IF NOT EXISTS "BankId" bigint NOT NULL DEFAULT 0;
+ALTER TABLE "BulkApprovalMaster" ADD COLUMN IF NOT EXISTS "UserId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkApprovalMaster" ADD COLUMN IF NOT EXISTS "FileName" text;
+ALTER TABLE "BulkApprovalMaster" ADD COLUMN IF NOT EXISTS "FilePath" text;
+ALTER TABLE "BulkApprovalMaster" ADD COLUMN IF NOT EXISTS "RecordsCount" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkApprovalMaster" ADD COLUMN IF NOT EXISTS "Status" integer NOT NULL DEFAULT 0;
+ALTER TABLE "BulkApprovalMaster" ADD COLUMN IF NOT EXISTS "CreateDate" timestamp NOT NULL DEFAULT now();
+ALTER TABLE "BulkApprovalMaster" ADD COLUMN IF NOT EXISTS "UpdateDate" timestamp NOT NULL DEFAULT now();
+
 CREATE TABLE IF NOT EXISTS "BulkDisputeDetails" (
     "Id" bigserial PRIMARY KEY,
     "Amount" text,

@@ -1,0 +1,9 @@
+using Framework.Definitions.Transform;
+
+namespace Common.Message.ApprovalPipelineMessages
+{
+    public class SaveApprovalBatchRes : TransformResponseBase
+    {
+        public long Id { get; set; }
+    }
+}

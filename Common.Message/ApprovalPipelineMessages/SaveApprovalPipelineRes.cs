@@ -1,0 +1,8 @@
+using Framework.Definitions.Transform;
+
+namespace Common.Message.ApprovalPipelineMessages
+{
+    public class SaveApprovalPipelineRes : TransformResponseBase
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using Framework.Definitions.Transform;
+
+namespace Common.Message.ApprovalPipelineMessages
+{
+    public class SearchApprovalBatchDetailReq : TransformRequestBase
+    {
+        public long BatchId { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using Framework.Definitions.Transform;
+
+namespace Common.Message.ApprovalPipelineMessages
+{
+    public class SearchBulkApprovalMasterReq : TransformRequestBase
+    {
+        public int? Status { get; set; }
+    }
+}
