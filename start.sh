@@ -20,6 +20,8 @@ python3 stubs/visa.py 8091 8090 &
 python3 stubs/cybersource.py 8100 &
 python3 stubs/epg.py 8101 &
 python3 stubs/upg.py 8093 &
+python3 stubs/paymob.py 8102 &
+python3 stubs/bee.py 8103 &
 
 export PGPASSWORD=solranex
 ADMIN_PASSWORD="Admin-$(head -c 6 /dev/urandom | od -An -tx1 | tr -d ' \n')"

@@ -19,6 +19,10 @@ namespace Common.Constants
         public const string DefaultCurrency = "DefaultCurrency";
         public const string PWMSServiceUrl = "PWMSServiceUrl";
         public const string InvoiceCloudServiceUrl = "InvoiceCloudServiceUrl";
+        public const string PayMobServiceUrl = "PayMobServiceUrl";
+        public const string PayMobApiKey = "PayMobApiKey";
+        public const string PayMobIntegrationId = "PayMobIntegrationId";
+        public const string BEEServiceUrl = "BEEServiceUrl";
         public const string IdentityServiceUrl = "IdentityServiceUrl";
         public const string ThreeDSServerUrl = "ThreeDSServerUrl";
         public const string AcquirerFeesPercentage = "AcquirerFeesPercentage";

@@ -41,5 +41,10 @@ namespace Common.Constants
         ERR_UNABLE_TO_REVERSE,
         MerchantInactive,
         OrderNotAllowed,
+        MOMOPAY_INTERNAL_PROCESSING_ERROR,
+        MOMOPAY_COULD_NOT_PERFORM_TRANSACTION,
+        MOMOPAY_PAYER_NOT_FOUND,
+        MOMOPAY_PAYER_LIMIT_REACHED,
+        MOMOPAY_CALLBACK_ERROR,
     }
 }

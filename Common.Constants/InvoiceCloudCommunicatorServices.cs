@@ -15,6 +15,7 @@ namespace Common.Constants
         CancelPaymentOrderEx,
         GetOrderDetailsExternal,
         OrderDetailsInq,
+        OrderDetailInq,
         ConfirmPaymentOrderEx,
         FetchPaymentOrderDetails,
         Initiate_Order,

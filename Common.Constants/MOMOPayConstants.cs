@@ -64,6 +64,7 @@ namespace Common.Constants
             CheckTransferStatusAutoSettlement = TransferCallBack,
             RequestRefund = Refund,
             CheckTransferLogisticStatus = TransferLogisticFees,
+            CheckStatus = R2P, // a request to pay whose status is checked (CheckTxnStatusService)
         }
 
         /// <summary>

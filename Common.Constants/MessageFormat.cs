@@ -110,6 +110,7 @@ namespace Common.Constants
         MOMODirect = TXN_MOMOPayAPI,
         UPSM = TXN_MOMOPayAPI,
         WeChat = TXN_MOMOPayAPI,
+        CubeUPGCheckTxnStatus = TXN_UPG_API, // a transaction status check at the UPG host (CheckTxnStatusService)
         Undefined = 0,
     }
 }

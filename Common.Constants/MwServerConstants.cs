@@ -86,6 +86,7 @@ namespace Common.Constants
         public const string MerchantId = "MerchantId";
         public const string MerchantNotExistsError = "MerchantNotExistsError";
         public const string MerchantNotWallet = "MerchantNotWallet";
+        public const string MerchantNotPayMob = "MerchantNotPayMob";
         public const string MID = "MID";
         public const string Mobile = "Mobile";
         public const string PWMSSecretKey = "PWMSSecretKey";
@@ -149,6 +150,8 @@ namespace Common.Constants
         public const string RepeatedMerchants = "RepeatedMerchants";
         public const string SecureHashEmpty = "SecureHashEmpty";
         public const string SessionTokenExpired = "SessionTokenExpired";
+        public const string SessionToken = "SessionToken";
+        public const string SystemReference = "SystemReference";
         public const string SetOnlyOneTipOrConvenienceFeeFixedOrConvenienceFeePercentage = "SetOnlyOneTipOrConvenienceFeeFixedOrConvenienceFeePercentage";
         public const string ThreeDSSecretKey = "ThreeDSSecretKey";
         public const string Unauthorized = "Unauthorized";

@@ -6,6 +6,7 @@ namespace Common.Constants
     public enum PWMSCommunicatorActions
     {
         AccountInquiry,
+        ConfirmOTPTransfer,
         ConfirmRefundTransfer,
         DeleteMerchant,
         Deposit_EX,
@@ -18,6 +19,7 @@ namespace Common.Constants
         RegisterMerchant,
         SendRequestToPay,
         StartMerchantTransfer,
+        StartOTPTransfer,
         UnRegisterMerchant,
         UnRegisterMobile,
         UpdateMerchant

@@ -3,5 +3,8 @@ namespace Common.Constants
     public enum SupportChannel
     {
         PayLink,
+        mVisa,
+        Tahweel,
+        CubeCard,
     }
 }

@@ -10,6 +10,7 @@ namespace Common.Constants
         public const string ValueAddedActionName = "ValueAddedActionName";
         public const string ValueAddedMenuTitle = "ValueAddedMenuTitle";
         public const string TerminalNotFound = "TerminalNotFound";
+        public const string TerminalConfigurationNotFound = "TerminalConfigurationNotFound";
         public const double TerminalIdsFrom = 10000000;
         public const double TerminalIdsTo = 99999999;
     }

@@ -68,3 +68,4 @@ namespace SOLRANEX.HostsCommunicatorEngine.MOMOPay.Tahweel { }
 namespace Common.Message.MoMoPayManagement.MoMoPayMWMessages { }
 namespace Common.Message.Jobs { }
 namespace CIMClasses { }
+namespace Common.Message.MWMessages.CommonObjects { }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Common.DbPropertyLayer;
 
 namespace SOLRANEX.DBHelper
@@ -28,6 +29,23 @@ namespace SOLRANEX.DBHelper
         public static QROrder GetQROrderBymVisaOrderId(long mVisaOrderId)
         {
             return DataAccess.QueryFirst<QROrder>("SELECT * FROM \"QROrder\" WHERE \"mVisaOrderId\" = @mVisaOrderId ORDER BY \"Id\" DESC LIMIT 1", new { mVisaOrderId });
+        }
+
+        /// <summary>
+        /// The merchant's newest QR order with the merchant's reference, of the terminal where it names one
+        /// </summary>
+        public static QROrder GetQROrderByMerchantReference(string merchantReference, int merchantRefId, int terminalNodeId)
+        {
+            return DataAccess.QueryFirst<QROrder>("SELECT * FROM \"QROrder\" WHERE \"MerchantReference\" = @merchantReference AND \"MerchantRefId\" = @merchantRefId " +
+                "AND (\"TerminalNodeId\" IS NULL OR \"TerminalNodeId\" = @terminalNodeId) ORDER BY \"Id\" DESC LIMIT 1", new { merchantReference, merchantRefId, terminalNodeId });
+        }
+
+        /// <summary>
+        /// The QR orders of the invoice cloud's order with the given id
+        /// </summary>
+        public static List<QROrder> GetQROrderByOrderId(string orderId)
+        {
+            return DataAccess.Query<QROrder>("SELECT * FROM \"QROrder\" WHERE \"OrderId\" = @orderId ORDER BY \"Id\"", new { orderId });
         }
 
         /// <summary>

@@ -3645,6 +3645,8 @@ ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TransactionMethodId" integer
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "SettlementId" bigint;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "IsCaptured" boolean NOT NULL DEFAULT false;
 ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "TerminalTypeId" text;
+-- the card holder's signature that the terminal sends (the Cube service's UpdateSignature), shown on the receipt
+ALTER TABLE "Transaction" ADD COLUMN IF NOT EXISTS "Signature" bytea;
 
 CREATE TABLE IF NOT EXISTS "TransactionDetails" (
     "Id" bigserial PRIMARY KEY,
@@ -4487,3 +4489,11 @@ SELECT 'LightboxURL', 'http://127.0.0.1:8080/PayLink' WHERE NOT EXISTS (SELECT 1
 INSERT INTO "TransactionTypes" ("TransactionTypeId", "DisplayName", "IsRefund", "TransactionChannel")
 SELECT v.id, v.name, v.refund, 7 FROM (VALUES (37, 'Sale MPGS', false), (38, 'Refund MPGS', true)) AS v(id, name, refund)
 WHERE NOT EXISTS (SELECT 1 FROM "TransactionTypes" t WHERE t."TransactionTypeId" = v.id);
+
+-- The terminals' Cube service: PayMob's Accept API (ExecutePM; stand-in stubs/paymob.py on 127.0.0.1:8102, the API key and
+-- wallet integration it is given) and the BEE biller's services list (FetchBillerServices, UpdateServicesList; stand-in
+-- stubs/bee.py on 127.0.0.1:8103). Set them to the real services and the merchant's PayMob account.
+INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
+SELECT v.name, v.value FROM (VALUES ('PayMobServiceUrl', 'http://127.0.0.1:8102'), ('PayMobApiKey', 'solranex-paymob'), ('PayMobIntegrationId', '1'),
+    ('BEEServiceUrl', 'http://127.0.0.1:8103')) AS v(name, value)
+WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = v.name AND c."BankId" IS NULL);

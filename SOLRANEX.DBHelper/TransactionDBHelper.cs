@@ -151,13 +151,13 @@ namespace SOLRANEX.DBHelper
         /// The receipt of the transaction with the receipt token
         /// </summary>
         /// <summary>
-        /// A receipt is a transaction with its merchant's, terminal's, currency's and card reading's names
+        /// A receipt is a transaction with its merchant's, terminal's, currency's and card reading's names, and the card holder's signature
         /// </summary>
         private const string ReceiptSql = "SELECT t.\"ID\" AS \"Id\", COALESCE(t.\"Amount\", 0) AS \"Amount\", t.\"AuthCode\", m.\"BankId\", t.\"BatchNo\"::text AS \"BatchNo\", t.\"CardHolderName\", t.\"CardNo\", " +
             "c.\"Describtion\" AS \"Currency\", t.\"CurrencyId\", t.\"Date\", t.\"ExtraInformation\", t.\"FeeAmount\", t.\"HostRefId\" AS \"HostRefID\", t.\"InstallCampaign\", t.\"IsOfflinePinValid\", " +
             "t.\"IsOnlinePinValid\", m.\"Address1\" AS \"MerchantAddress\", t.\"MerchantId\"::text AS \"MerchantId\", m.\"MerchantName\", t.\"MerchantRefId\"::text AS \"MerchantRefId\", t.\"OrderId\" AS \"MerchRefTxn\", " +
             "t.\"ExternalReceiptNo\" AS \"ReceiptNo\", t.\"ReceiptToken\", COALESCE(t.\"ResponseCode\", -1) AS \"ResponseCode\", t.\"RRN\"::text AS \"RRN\", t.\"STAN\", t.\"TerminalId\", tm.\"Name\" AS \"TerminalName\", " +
-            "t.\"TerminalNodeId\"::text AS \"TerminalNodeId\", t.\"TipAmount\"::int AS \"TipAmount\", tx.\"Describtion\" AS \"TransactionMethod\", t.\"TxnTypeId\", t.\"AggregatorId\"::text AS \"AggregatorId\" " +
+            "t.\"TerminalNodeId\"::text AS \"TerminalNodeId\", t.\"TipAmount\"::int AS \"TipAmount\", tx.\"Describtion\" AS \"TransactionMethod\", t.\"TxnTypeId\", t.\"AggregatorId\"::text AS \"AggregatorId\", t.\"Signature\" " +
             "FROM \"Transaction\" t JOIN \"Merchant\" m ON m.\"MerchantRefId\" = t.\"MerchantRefId\" LEFT JOIN \"Currency\" c ON c.\"Id\" = t.\"CurrencyId\" " +
             "LEFT JOIN \"Terminal\" tm ON tm.\"NodeId\" = t.\"TerminalNodeId\" LEFT JOIN \"TransactionMethod\" tx ON tx.\"Id\" = t.\"TransactionMethodId\" ";
 
@@ -194,6 +194,57 @@ namespace SOLRANEX.DBHelper
         /// <summary>
         /// The transaction that carries the payment's extra information (Benefit's payment id)
         /// </summary>
+        /// <summary>
+        /// The latest transaction of the terminal (node) stored under the external receipt number
+        /// </summary>
+        public static Transaction GetTransactionByExternalReceiptNumberAndTerminalNode(string externalReceiptNo, long terminalNodeId)
+        {
+            return DataAccess.QueryFirst<Transaction>("SELECT * FROM \"Transaction\" WHERE \"ExternalReceiptNo\" = @externalReceiptNo AND \"TerminalNodeId\" = @terminalNodeId ORDER BY \"ID\" DESC LIMIT 1",
+                new { externalReceiptNo, terminalNodeId });
+        }
+
+        /// <summary>
+        /// The merchant's newest approved card transaction (a card number) with the unique reference number, of the terminal (node) where one is given
+        /// </summary>
+        public static Transaction GetApprovalCardTransactionSelectByURN(string urn, int merchantRefId, int terminalNodeId)
+        {
+            return DataAccess.QueryFirst<Transaction>("SELECT * FROM \"Transaction\" WHERE \"URN\" = @urn AND \"MerchantRefId\" = @merchantRefId AND (@terminalNodeId = 0 OR \"TerminalNodeId\" = @terminalNodeId) " +
+                "AND \"ResponseCode\" = 0 AND \"CardNo\" IS NOT NULL ORDER BY \"ID\" DESC LIMIT 1", new { urn, merchantRefId, terminalNodeId });
+        }
+
+        /// <summary>
+        /// The merchant's approved card transaction (a card number) with the id, of the terminal (node) where one is given
+        /// </summary>
+        public static Transaction GetApprovalCardTransactionSelectByTxnId(long txnId, int merchantRefId, int terminalNodeId)
+        {
+            return DataAccess.QueryFirst<Transaction>("SELECT * FROM \"Transaction\" WHERE \"ID\" = @txnId AND \"MerchantRefId\" = @merchantRefId AND (@terminalNodeId = 0 OR \"TerminalNodeId\" = @terminalNodeId) " +
+                "AND \"ResponseCode\" = 0 AND \"CardNo\" IS NOT NULL", new { txnId, merchantRefId, terminalNodeId });
+        }
+
+        /// <summary>
+        /// Keeps the card holder's signature of the transaction, which its receipt shows
+        /// </summary>
+        public static void UpdateTransactionSignature(long txnId, byte[] signature)
+        {
+            DataAccess.Execute("UPDATE \"Transaction\" SET \"Signature\" = @signature WHERE \"ID\" = @txnId", new { txnId, signature });
+        }
+
+        /// <summary>
+        /// One page (10 rows where no size is given) of the terminal's transactions with the merchant, the newest first: of the batch,
+        /// between the dates, only those that paid an invoice, of the invoice number, each where given; with how many there are
+        /// </summary>
+        public static List<Transaction> SearchTerminalTransactions(int nodeId, int merchantRefId, int? batchNo, DateTime? dateFrom, DateTime? dateTo,
+            bool invoicesOnly, string invoiceNumber, int pageSize, int currentPage, out int totalCount)
+        {
+            const string where = "WHERE \"TerminalNodeId\" = @nodeId AND \"MerchantRefId\" = @merchantRefId AND (@batchNo::int IS NULL OR \"BatchNo\" = @batchNo::int) " +
+                "AND (@dateFrom::timestamp IS NULL OR \"Date\" >= @dateFrom::timestamp) AND (@dateTo::timestamp IS NULL OR \"Date\" <= @dateTo::timestamp) " +
+                "AND (NOT @invoicesOnly OR \"InvoiceNumber\" IS NOT NULL) AND (@invoiceNumber::text IS NULL OR \"InvoiceNumber\" = @invoiceNumber::text)";
+            pageSize = pageSize > 0 ? pageSize : 10;
+            var parameters = new { nodeId, merchantRefId, batchNo, dateFrom, dateTo, invoicesOnly, invoiceNumber, limit = pageSize, offset = (currentPage > 1 ? currentPage - 1 : 0) * pageSize };
+            totalCount = DataAccess.QueryFirst<int>("SELECT COUNT(*)::int FROM \"Transaction\" " + where, parameters);
+            return DataAccess.Query<Transaction>("SELECT * FROM \"Transaction\" " + where + " ORDER BY \"ID\" DESC LIMIT @limit OFFSET @offset", parameters);
+        }
+
         public static Transaction GetTransactionByExtraInformation(string extraInfo)
         {
             return DataAccess.QueryFirst<Transaction>("SELECT * FROM \"Transaction\" WHERE \"ExtraInformation\" = @extraInfo ORDER BY \"ID\" DESC LIMIT 1", new { extraInfo });

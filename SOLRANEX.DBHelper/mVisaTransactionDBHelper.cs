@@ -12,6 +12,11 @@ namespace SOLRANEX.DBHelper
             return DataAccess.QueryFirst<mVisaTransaction>("SELECT * FROM \"mVisaTransaction\" WHERE \"ReferenceNumber\" = @referenceNumber ORDER BY \"Id\" DESC LIMIT 1", new { referenceNumber });
         }
 
+        public static mVisaTransaction GetmVisaTransaction(long id)
+        {
+            return DataAccess.QueryFirst<mVisaTransaction>("SELECT * FROM \"mVisaTransaction\" WHERE \"Id\" = @id", new { id });
+        }
+
         /// <summary>
         /// The mVisa details of the platform transaction with the given id
         /// </summary>

@@ -6,13 +6,19 @@ A POST to /<service> is a request to that service (InvoiceCloudCommunicatorServi
 the field names of the C# Ex/External responses:
   InitiateOrderExternal   makes an order from the request (id, order key, URL /pay/<key>, status "Not Paid")
   OrdersSearchEx          the merchant's orders, filtered where a filter is given, one page of them
-  FetchOrderDetails       one order, by OrderId or POID or OrderKey (also as GetOrderDetailsExternal, OrderDetailsInq)
+  FetchOrderDetails       one order, by OrderId or POID or OrderKey (also as GetOrderDetailsExternal, OrderDetailsInq,
+                          OrderDetailInq)
   OrderPaymentsSearchEx   the order's payments (those ConfirmPaymentOrderEx recorded)
   CancelPaymentOrder      marks the order cancelled (a paid one can't be)
   CancelPaymentOrderEx    gives the order the request's Status (1 not paid, 2 paid, 3 cancelled)
   ConfirmPaymentOrderEx   records a payment of the order (PaymentRefNumber) and marks it paid
   SendReminder            answers that the reminder was sent (nothing is sent)
   FetchMerchantDashboard  counts and totals of the merchant's orders
+  OrderStatusInqEx        an order's status (its code and name), key, currency and merchant reference (BillerRefNumber)
+  FetchInvoiceEx          an invoice: the merchant's order not paid whose BillerRefNumber is the invoice number (its amount,
+                          where one is asked, must be the order's); its references are the order's id, key and payer
+  NotifyInvoice           records the payment of such an invoice (TransactionRefNo; a StatusCode other than 0 records
+                          nothing) and marks its order paid; answers what to display and the order's key as extra information
 GET /pay/<key> answers the order as its payer opens it (the first opening is kept as OpenedOn).
 """
 import datetime
@@ -177,6 +183,46 @@ def confirm_payment(request):
     return {"Success": True, "Message": None}
 
 
+def order_status_inquiry(request):
+    order = find({"OrderId": request.get("OrderId")})
+    if order is None:
+        return failure("Order not found")
+    return {"Success": True, "Message": None, "OrderStatusCode": order["OrderStatusId"], "OrderStatus": order["OrderStatus"],
+            "OrderKey": order["OrderKey"], "OrderCurrency": int(float(order["Currency"] or 0)), "MerchantReference": order["BillerRefNumber"]}
+
+
+def find_invoice(request):
+    number = request.get("InvoiceNumber")
+    for order in orders:
+        if number and order["BillerRefNumber"] == number and same(order["MerchantId"], request.get("MerchantId")):
+            return order
+    return None
+
+
+def fetch_invoice(request):
+    order = find_invoice(request)
+    if order is None:
+        return failure("Invoice not found")
+    if order["OrderStatusId"] != NOT_PAID:
+        return failure("The invoice is " + order["OrderStatus"])
+    if request.get("Amount") and not same(request["Amount"], order["Amount"]):
+        return failure("The invoice's amount is %s" % order["Amount"])
+    return {"Success": True, "Message": None, "Reference1": str(order["Id"]), "Reference2": order["OrderKey"], "Reference3": order["PayerName"]}
+
+
+def notify_invoice(request):
+    order = find_invoice(request)
+    if order is None:
+        return failure("Invoice not found")
+    if request.get("StatusCode") not in (0, None):
+        return {"Success": True, "Message": None, "InvoiceNumber": order["BillerRefNumber"], "ExtraInformation": None, "DisplayData": "Not paid"}
+    if order["OrderStatusId"] != NOT_PAID:
+        return failure("The invoice is " + order["OrderStatus"])
+    confirm_payment({"OrderId": order["Id"], "PaymentRefNumber": request.get("TransactionRefNo")})
+    return {"Success": True, "Message": None, "InvoiceNumber": order["BillerRefNumber"], "ExtraInformation": order["OrderKey"],
+            "DisplayData": "Invoice %s paid: %s" % (order["BillerRefNumber"], order["Amount"])}
+
+
 def send_reminder(request):
     order = find({"OrderKey": request.get("OrderKey")}, request.get("MerchantId"))
     if order is None:
@@ -202,6 +248,10 @@ services = {
     "FetchOrderDetails": fetch_order_details,
     "GetOrderDetailsExternal": fetch_order_details,
     "OrderDetailsInq": fetch_order_details,
+    "OrderDetailInq": fetch_order_details,
+    "OrderStatusInqEx": order_status_inquiry,
+    "FetchInvoiceEx": fetch_invoice,
+    "NotifyInvoice": notify_invoice,
     "CancelPaymentOrderEx": change_order_status,
     "ConfirmPaymentOrderEx": confirm_payment,
     "OrderPaymentsSearchEx": order_payments_search,

@@ -9,8 +9,12 @@ the request's own fields echoed back, and with empty lists for the log searches 
 A merchant transfer that it starts (StartMerchantTransfer) is a wallet transaction whose QR code it composes from the
 request (EMVCo merchant-presented: the merchant's ids, category, amount, name and city, the reference); the requests to
 pay that it sends (SendRequestToPay) it keeps: GET /requests?to=<mobile> lists those sent to a mobile.
+A transfer from a customer's wallet that it starts (StartOTPTransfer: the mobile, the merchant, an amount above zero) is the
+next wallet transaction, waiting for the six-digit OTP that it sends the customer (GET /otps?to=<mobile> lists the texts
+sent to a mobile); ConfirmOTPTransfer with that OTP does the transfer (once) and answers its reference, a wrong OTP is refused.
 """
 import json
+import random
 import sys
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import parse_qs, urlparse
@@ -46,11 +50,39 @@ def merchant_qr(request):
 class Handler(BaseHTTPRequestHandler):
     transactions = 0
     requests_to_pay = []
+    otp_transfers = {}
+    otp_texts = []
 
     def do_GET(self):
         url = urlparse(self.path)
         to = parse_qs(url.query).get("to", [None])[0]
+        if url.path.rstrip("/") == "/otps":
+            self.answer([t["Text"] for t in Handler.otp_texts if to is None or t["To"] == to])
+            return
         self.answer([r for r in Handler.requests_to_pay if to is None or r.get("To") == to])
+
+    @staticmethod
+    def start_otp_transfer(request, answer):
+        if not request.get("CustomerMobile") or not request.get("MID") or not float(request.get("Amount") or 0) > 0:
+            answer.update({"Success": False, "Message": "A customer mobile, a merchant and an amount are required"})
+            return
+        Handler.transactions += 1
+        otp = "%06d" % random.randint(0, 999999)
+        Handler.otp_transfers[Handler.transactions] = {"OTP": otp, "Request": request, "Done": False}
+        Handler.otp_texts.append({"To": request["CustomerMobile"], "Text": "Your OTP for paying %.2f to merchant %s is %s"
+                                  % (float(request["Amount"]), request["MID"], otp)})
+        answer["TxnId"] = Handler.transactions
+
+    @staticmethod
+    def confirm_otp_transfer(request, answer):
+        transfer = Handler.otp_transfers.get(int(request.get("TxnId") or 0))
+        if transfer is None or transfer["Done"]:
+            answer.update({"Success": False, "Message": "No transfer waits under this transaction"})
+        elif transfer["OTP"] != request.get("OTP"):
+            answer.update({"Success": False, "Message": "Wrong OTP"})
+        else:
+            transfer["Done"] = True
+            answer["ExternalTxnId"] = "OTP" + str(request["TxnId"])
 
     def do_POST(self):
         action = self.path.rstrip("/").split("/")[-1]
@@ -67,6 +99,10 @@ class Handler(BaseHTTPRequestHandler):
             answer["TxnId" if action == "Deposit_EX" else "ExternalTxnId"] = str(Handler.transactions)
         if action == "StartMerchantTransfer":
             answer.update({"TxnId": Handler.transactions, "ISOQR": merchant_qr(request)})
+        if action == "StartOTPTransfer":
+            Handler.start_otp_transfer(request, answer)
+        if action == "ConfirmOTPTransfer":
+            Handler.confirm_otp_transfer(request, answer)
         if action == "SendRequestToPay":
             Handler.requests_to_pay.append(request)
         if action in ("GetCommunicationLogs", "GetExceptionLogs"):

@@ -2,11 +2,23 @@ using Common.Constants;
 using Framework.Definitions.Cube;
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
+using Framework.Definitions;
 
 namespace Common.Message.CubeMessages
 {
+    /// <summary>
+    /// A transaction's answer. The operations set Success as a yes or no (no until they approve): it stands for the
+    /// response's SuccessEnum, which the JSON carries (the yes or no is not serialized: a service's JSON serializer refuses
+    /// two members named Success)
+    /// </summary>
     public class ExecuteTransactionRes : CubeResponseBase
     {
+        public ExecuteTransactionRes()
+        {
+            base.Success = SuccessEnum.Fail;
+        }
+
         public long? RedeemedTouchPoints { get; set; }
         public string AccountIdentification1 { get; set; }
         public string AcquirerCode { get; set; }
@@ -45,7 +57,12 @@ namespace Common.Message.CubeMessages
         public string RetrievalRefNr { get; set; }
         public RoutingResult RoutingResult { get; set; }
         public string SignatureRequired { get; set; }
-        public bool Success { get; set; }
+        [IgnoreDataMember]
+        public new bool Success
+        {
+            get { return base.Success == SuccessEnum.Success; }
+            set { base.Success = value ? SuccessEnum.Success : SuccessEnum.Fail; }
+        }
         public long SystemReference { get; set; }
         public string SystemTraceNr { get; set; }
         public string TokenCard { get; set; }

@@ -26,5 +26,22 @@ namespace Common.Message.IntegrationMessages
         public bool IsSubmittedForApproval { get; set; }
         public string NetworkReference { get; set; }
         public long PipelineId { get; set; }
+        // UPG's answer to a transaction status check (paylink.svc/api/CheckTxnStatus), as CheckTxnStatusService reads it
+        public int AmountTrxn { get; set; }
+        public long CubeTxnId { get; set; }
+        public DateTime? Date { get; set; }
+        public string ExternalTxnId { get; set; }
+        public bool IsAlreadyPaid { get; set; }
+        public bool IsCancelled { get; set; }
+        public bool IsMVisaPaid { get; set; }
+        public bool IsPaid { get; set; }
+        public bool IsReachedMaxNumOfPayment { get; set; }
+        public bool IsTahweelPaid { get; set; }
+        public string PaidThrough { get; set; }
+        public string Payer { get; set; }
+        public string PayerName { get; set; }
+        public string Reference { get; set; }
+        public string Scheme { get; set; }
+        public string SystemTxnId { get; set; }
     }
 }

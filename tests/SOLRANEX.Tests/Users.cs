@@ -45,6 +45,8 @@ namespace SOLRANEX.Tests
             StartUnlessListening(8091, "exec python3 stubs/visa.py 8091 8090", root);
             StartUnlessListening(8100, "exec python3 stubs/cybersource.py 8100", root);
             StartUnlessListening(8101, "exec python3 stubs/epg.py 8101", root);
+            StartUnlessListening(8102, "exec python3 stubs/paymob.py 8102", root);
+            StartUnlessListening(8103, "exec python3 stubs/bee.py 8103", root);
             // the mVisa host, the Visa stand-in, which the host connects to when it starts, and a bank of mVisa merchants,
             // whose configuration the host caches when it starts
             SchemaManager.EnsureSchema();

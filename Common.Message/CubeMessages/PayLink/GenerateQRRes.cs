@@ -10,7 +10,6 @@ namespace Common.Message.CubeMessages.PayLink
         public string ISOQR { get; set; }
         public bool IsTahweelQR { get; set; }
         public string MerchantReference { get; set; }
-        public string Message { get; set; }
         public string MName { get; set; }
         public int ReceiverCountryId { get; set; }
         public string ResCode { get; set; }

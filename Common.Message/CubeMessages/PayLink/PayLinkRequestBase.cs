@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
-using Framework.Definitions;
+using Framework.Definitions.Cube;
 
 namespace Common.Message.CubeMessages.PayLink
 {
-    public class PayLinkRequestBase : RequestBase
+    /// <summary>
+    /// A pay-link request is a Cube request: the Cube service runs GenerateQR and CheckTxnStatus on it
+    /// </summary>
+    public class PayLinkRequestBase : CubeRequestBase
     {
         public int ClientId { get; set; }
         public string DateTimeLocalTrxn { get; set; }

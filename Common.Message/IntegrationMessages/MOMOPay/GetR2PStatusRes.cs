@@ -6,5 +6,6 @@ namespace Common.Message.IntegrationMessages.MOMOPay
         public string currency { get; set; }
         public string financialTransactionId { get; set; }
         public string status { get; set; }
+        public string reason { get; set; }
     }
 }

@@ -42,7 +42,8 @@ namespace Common.Message.IntegrationMessages.UPG
         public string RequestIp { get; set; }
         public string SessionId { get; set; }
         public long TransactionId { get; set; }
-        public int TxnId { get; set; }
+        public long TxnId { get; set; }
+        public long SystemReference { get; set; }
         public string UserName { get; set; }
         public string UserPassword { get; set; }
     }

@@ -3,6 +3,7 @@ using Common.Message;
 using Common.Message.BEEMessages;
 using Common.Message.CubeMessages;
 using Common.Message.CubeMessages.InvoiceCloudMessages;
+using Common.Message.CubeMessages.PayLink;
 using Common.Message.CubeMessages.PWMS;
 using Framework.Manager;
 using SOLRANEX.CubeManagement;
@@ -12,6 +13,8 @@ using SOLRANEX.PWMSManagement;
 using SOLRANEX.Services.Interfaces;
 using SOLRANEX.Utilities;
 using System;
+using CheckTxnStatus = Framework.Core.CheckTxnStatusService;
+using GenerateQR = Framework.Core.GenerateQRService;
 
 namespace SOLRANEX.Services.Cube
 {

@@ -20,6 +20,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using CallBackStatusEnum = Common.Constants.MOMOPayConstants.MOMOPayCallBackStatus;
+using CallBackTypeEnum = Common.Constants.MOMOPayConstants.MOMOPayCallBackType;
 namespace Framework.Core
 {
     public class CheckTxnStatusService<T, R> : PayLinkOperationBase<T, R>
@@ -94,7 +96,7 @@ namespace Framework.Core
                     {
                         responseParameter.IsReachedMaxNumOfPayment = invoiceRes.IsPaid && invoiceRes.MaxNumberOfPayment > 1;
                         responseParameter.IsAlreadyPaid = invoiceRes.IsPaid && invoiceRes.MaxNumberOfPayment == 1;
-                        responseParameter.IsCancelled = invoiceRes.OrderStatus == (byte)Framework.Core.InvoiceStatusEnum.Cancelled;
+                        responseParameter.IsCancelled = invoiceRes.OrderStatusId == (byte)Framework.Core.InvoiceStatusEnum.Cancelled;
                     }
                 }
             }
@@ -142,7 +144,7 @@ namespace Framework.Core
             req.SecureHash = merchantChannel.UPGSecretKey;
             req.DateTimeLocalTrxn = requestParameter.DateTimeLocalTrxn;
             req.MerchantId = merchantChannel.UPGMerchantId.ToString();
-            req.TerminalId = merchantChannel.WebTerminalId;
+            req.TerminalId = merchantChannel.WebTerminalId?.ToString();
         }
 
         protected override void CallPWMSHost(T requestParameter, R responseParameter)
@@ -324,7 +326,7 @@ namespace Framework.Core
             {
                 responseParameter.IsReachedMaxNumOfPayment = InvoiceResponse.IsPaid && InvoiceResponse.MaxNumberOfPayment > 1;
                 responseParameter.IsAlreadyPaid = InvoiceResponse.IsPaid && InvoiceResponse.MaxNumberOfPayment == 1;
-                responseParameter.IsCancelled = InvoiceResponse.OrderStatus == (byte)Framework.Core.InvoiceStatusEnum.Cancelled;
+                responseParameter.IsCancelled = InvoiceResponse.OrderStatusId == (byte)Framework.Core.InvoiceStatusEnum.Cancelled;
             }
 
             if (isPaid)
@@ -359,7 +361,7 @@ namespace Framework.Core
 
             if (cb == null || cb.CallBackType != (int)CallBackTypeEnum.CheckStatus)
             {
-                if (cb == null || cb.CallBackStatus != (int)SOLRANEX.Common.CallBackStatusEnum.Success)
+                if (cb == null || cb.CallBackStatus != (int)CallBackStatusEnum.Success)
                 {
                     throw new SOLRANEXSystemException(MwServerConstants.InvalidTxnId);
                 }
@@ -378,7 +380,7 @@ namespace Framework.Core
                 response = JsonConvert.DeserializeObject<GetR2PStatusRes>(cb.ResponseStr);
             }
 
-            if (response != null && response.status != "SUCCESSFUL" && cb.CallBackStatus != (int)SOLRANEX.Common.CallBackStatusEnum.InProgress)
+            if (response != null && response.status != "SUCCESSFUL" && cb.CallBackStatus != (int)CallBackStatusEnum.InProgress)
             {
                 switch (response.reason)
                 {

@@ -1,0 +1,10 @@
+namespace Common.Message.BEEMessages
+{
+    /// <summary>
+    /// Asks BEE (BillerServices) for a biller's services
+    /// </summary>
+    public class BEEBillerServicesExReq
+    {
+        public long BillerId { get; set; }
+    }
+}

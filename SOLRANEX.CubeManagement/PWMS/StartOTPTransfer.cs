@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using Common.Constants;
+using Common.Exceptions;
+using Common.Message.CubeMessages.PWMS;
+using Common.Message.Framework.core;
+using Common.Message.IntegrationMessages.PWMS;
+using Framework.Core;
+using SOLRANEX.HostsCommunicatorEngine;
+using SOLRANEX.Security;
+using SOLRANEX.Utilities;
+
+namespace SOLRANEX.CubeManagement.PWMS
+{
+    public class StartOTPTransfer : StartOTPTransfer<StartOTPTransferReq, StartOTPTransferRes>
+    {
+    }
+
+    /// <summary>
+    /// Starts at the wallet system a transfer from a customer's wallet (its mobile) to the wallet of the terminal's
+    /// merchant (a wallet merchant: its WalletAccountId), which sends the customer an OTP; ConfirmOTPTransfer ends it. The
+    /// request to the wallet system is signed as a merchant transfer's (amount, merchant, channel). The secure hash also
+    /// covers the amount and the mobile
+    /// </summary>
+    public class StartOTPTransfer<T, R> : CubeTerminalOperationBase<T, R>
+        where T : StartOTPTransferReq, new()
+        where R : StartOTPTransferRes, new()
+    {
+        protected override Dictionary<string, string> SecuredFields(T requestParameter)
+        {
+            return new Dictionary<string, string>
+            {
+                { MwServerConstants.AmountTrxn, requestParameter.AmountTrxn.ToString() },
+                { MwServerConstants.MobileNumber, requestParameter.CustomerMobile }
+            };
+        }
+
+        protected override void ExecuteTerminalOperation(T requestParameter, R responseParameter)
+        {
+            if (requestParameter.AmountTrxn <= 0 || string.IsNullOrWhiteSpace(requestParameter.CustomerMobile))
+                throw new SOLRANEXSystemException(string.Format(MwServerConstants.RequestFieldsRequiredError, MwServerConstants.AmountTrxn + "," + MwServerConstants.MobileNumber));
+            var channel = new FetchMerchantChannel().ExecuteOperation(new FetchMerchantChannelReq { Merchant = RequestMerchant });
+            if (channel == null || !channel.WalletAccountId.HasValue)
+                throw new SOLRANEXBusinessException(MwServerConstants.MerchantNotWallet);
+
+            var transfer = new StartOTPTransferExReq
+            {
+                MID = channel.MerchantIdForSupportServices.ToString("0"),
+                TID = RequestTerminal.TerminalId.ToString("0"),
+                CustomerMobile = requestParameter.CustomerMobile,
+                Amount = AmountConverter.ConvertFromPiaster(requestParameter.AmountTrxn, CurrencyManagement.GetDecimalFraction(null)),
+                ChannelId = CubePwmsChannelId
+            };
+            transfer.SecureHash = SecureHash.GenerateSecureHash(SecureHashGenerator.ComposeData(new Dictionary<string, string>
+            {
+                { SecureHashKeys.Amount.ToString(), transfer.Amount.ToString("N2") },
+                { SecureHashKeys.MID.ToString(), transfer.MID },
+                { SecureHashKeys.CI.ToString(), transfer.ChannelId.ToString() }
+            }), CubePwmsSecretKey);
+
+            var started = PWMSCommunicator.Instance.SendRequest<StartOTPTransferExRes>(transfer, PWMSCommunicatorActions.StartOTPTransfer, RequestLanguage);
+            if (started == null)
+                throw new SOLRANEXSystemException(MwServerConstants.ServerConnectionError);
+            if (!started.Success)
+                throw new SOLRANEXBusinessException(started.Message);
+            responseParameter.TxnId = started.TxnId;
+        }
+    }
+}
