@@ -61,6 +61,12 @@ namespace SOLRANEX.Tests
                 DataAccess.Insert(new BankConfiguration { BankId = MVisaBankId, IsDigQR = true, DigQR_IsmVisa = true, mVisaAcquirerCode = "412345" }, "Id");
             }
             StartUnlessListening(8080, "exec mono SOLRANEX.Host/bin/Debug/net48/SOLRANEX.Host.exe", root);
+            // the Visa network sends its messages to a back end that has logged in (the host logs in 30 seconds after it starts)
+            var visaLog = Path.Combine(root, "tests/SOLRANEX.Tests/bin/8091.log");
+            for (int i = 0; i < 90 && File.Exists(visaLog) && !File.ReadAllText(visaLog).Contains("0800"); i++)
+            {
+                Thread.Sleep(500);
+            }
         }
 
         /// <summary>
