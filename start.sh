@@ -22,6 +22,11 @@ python3 stubs/epg.py 8101 &
 python3 stubs/upg.py 8093 &
 python3 stubs/paymob.py 8102 &
 python3 stubs/bee.py 8103 &
+python3 stubs/identity.py 8104 &
+python3 stubs/threeds.py 8105 &
+python3 stubs/wallets.py 8106 &
+python3 stubs/tokenization.py 8107 &
+python3 stubs/benefit.py 8108 &
 
 export PGPASSWORD=solranex
 ADMIN_PASSWORD="Admin-$(head -c 6 /dev/urandom | od -An -tx1 | tr -d ' \n')"

@@ -5,6 +5,7 @@ namespace Common.Constants
         public enum TrasnactionType
         {
             AccountSetup = 1,
+            StartSession,
         }
     }
 }

@@ -5,5 +5,8 @@ namespace Common.Constants
         CreateMerchant,
         CreateCardToken,
         RegisterCustomerWithCardToken,
+        GetSessionForCustomer,
+        GetAllCardsForCustomer,
+        UpdateCardToken,
     }
 }

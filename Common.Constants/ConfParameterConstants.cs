@@ -25,6 +25,7 @@ namespace Common.Constants
         public const string BEEServiceUrl = "BEEServiceUrl";
         public const string IdentityServiceUrl = "IdentityServiceUrl";
         public const string ThreeDSServerUrl = "ThreeDSServerUrl";
+        public const string PayLinkOTPValidityMinutes = "PayLinkOTPValidityMinutes";
         public const string AcquirerFeesPercentage = "AcquirerFeesPercentage";
         public const string MailFrom = "MailFrom";
         public const string NotAllowedForPts = "NotAllowedForPts";

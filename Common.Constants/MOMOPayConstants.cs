@@ -58,6 +58,10 @@ namespace Common.Constants
             Gurantee,
             SuspectGurantee,
             GenerateAuthenticationForCallBackRequest,
+            // the merchant's authorization (bc-authorize) that MoMoPayRegister asks for: its callback reads the merchant's information
+            // (GetMoMoPayMerchantInfo), and that which MoMoPayAuthorizeForResetPassword asks for: its callback lets the password be reset
+            AuthorizeMerchantInfo,
+            AuthorizeResetPassword,
             MerchantToOVAPayment = 17,
             RequestToPay = R2P,
             CheckTransferStatusAfterDelivery = TransferAfterDelivery,

@@ -136,7 +136,7 @@ namespace Common.Constants
         public const string WebAcquirerIdAlreadyExist = "WebAcquirerIdAlreadyExist";
         public const string WebAcquirerIdAlreadyExistOnFile = "WebAcquirerIdAlreadyExistOnFile";
         public const string AnotherSessionLogin = "AnotherSessionLogin";
-        public const string AuthorizationHeader = "AuthorizationHeader";
+        public const string AuthorizationHeader = "Authorization";
         public const string ClientId = "ClientId";
         public const string InActiveMerchantOrTerminal = "InActiveMerchantOrTerminal";
         public const string InvalidAmount = "InvalidAmount";
@@ -192,8 +192,8 @@ namespace Common.Constants
         public const string PAN = "PAN";
         public const string POSEntryMode = "POSEntryMode";
         public const string ProcessingCode = "ProcessingCode";
-        public const string ReceiptLongURLFormat = "ReceiptLongURLFormat";
-        public const string ReceiptShortURLFormat = "ReceiptShortURLFormat";
+        public const string ReceiptLongURLFormat = "{0}/Receipt?token={1}";
+        public const string ReceiptShortURLFormat = "{1}";
         public const string RefusedFromDecisionManager = "RefusedFromDecisionManager";
         public const string RequestAlreadyExecuted = "RequestAlreadyExecuted";
         public const string RequestError = "RequestError";
@@ -226,5 +226,13 @@ namespace Common.Constants
         public const string WalletSettlementError = "WalletSettlementError";
         public const string WalletSettlementNoData = "WalletSettlementNoData";
         public const string TransactionIsNotValidToRefund = "TransactionIsNotValidToRefund";
+        public const string ThreeDSecureRequired = "ThreeDSecureRequired";
+        public const string ThreeDSNotAuthenticated = "ThreeDSNotAuthenticated";
+        public const string ThreeDSTransactionAlreadyPaid = "ThreeDSTransactionAlreadyPaid";
+        public const string InvalidOTP = "InvalidOTP";
+        public const string ApplePayNotEnabled = "ApplePayNotEnabled";
+        public const string SamsungPayNotEnabled = "SamsungPayNotEnabled";
+        public const string BenefitNotEnabled = "BenefitNotEnabled";
+        public const string TokenizationNotEnabled = "TokenizationNotEnabled";
     }
 }

@@ -5,7 +5,8 @@ namespace Common.Constants
         public enum PushOrderStatus
         {
             NEW,
-            Paid
+            Paid,
+            Cancelled
         }
     }
 }

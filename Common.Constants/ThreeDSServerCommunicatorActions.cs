@@ -3,5 +3,7 @@ namespace Common.Constants
     public enum ThreeDSServerCommunicatorActions
     {
         Create3DSTransaction,
+        Fetch3DSTransaction,
+        Update3DSTransaction,
     }
 }

@@ -2,7 +2,7 @@ namespace Common.Constants
 {
     public enum TransactionResponseStatus
     {
-        Pending,
         Success,
+        Pending,
     }
 }

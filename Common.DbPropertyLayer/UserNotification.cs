@@ -18,5 +18,9 @@ namespace Common.DbPropertyLayer
         public string To { get; set; }
         public string ToName { get; set; }
         public long? TransId { get; set; }
+        /// <summary>
+        /// The merchant app marked the notification seen (ChangeNotificationSeen)
+        /// </summary>
+        public bool IsSeen { get; set; }
     }
 }

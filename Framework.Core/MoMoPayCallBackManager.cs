@@ -11,7 +11,8 @@ namespace Framework.Core
     /// <summary>
     /// The MoMo Pay requests that wait for their callback, by their external reference. The host runs CheckPendingRequests
     /// every minute: a request whose time has come is checked at MoMo Pay by the operation of its callback type, which
-    /// takes it out when it is done with it or sets its next run (ToReRunAgain)
+    /// takes it out when it is done with it or sets its next run (ToReRunAgain); a merchant's authorization (bc-authorize) waits
+    /// for MoMo Pay's callback (SetIsReturnCallBack)
     /// </summary>
     public static class MoMoPayCallBackManager
     {
@@ -48,20 +49,58 @@ namespace Framework.Core
         {
             foreach (var pending in PendingRequests.Where(p => !p.Value.IsProcessing && p.Value.RunTime <= DateTime.Now).ToList())
             {
-                pending.Value.IsProcessing = true;
-                try
-                {
-                    Check(pending.Key, pending.Value);
-                }
-                catch (Exception ex)
-                {
-                    LogManager.LogException(ex);
-                }
+                CheckPendingRequest(pending.Key, pending.Value);
+            }
+        }
 
-                if (pending.Value.IsProcessing)
+        /// <summary>
+        /// The request is checked at once (a transfer whose status the merchant asks for, a request that MoMo Pay called back)
+        /// </summary>
+        public static void CheckNow(Guid referenceId)
+        {
+            if (PendingRequests.TryGetValue(referenceId, out PendingRequest pendingRequest))
+            {
+                pendingRequest.RunTime = DateTime.Now;
+                CheckPendingRequest(referenceId, pendingRequest);
+            }
+        }
+
+        /// <summary>
+        /// MoMo Pay's callback (the pay-link service's MoMoPayCallBackURL): the merchant authorized the request (bc-authorize) that it
+        /// names, which is checked at once by the operation that waited for it
+        /// </summary>
+        public static void SetIsReturnCallBack(MoMoPayCallBackReq request)
+        {
+            var pending = PendingRequests.FirstOrDefault(p => !string.IsNullOrWhiteSpace(request?.auth_req_id) && p.Value.AuthReqId == request.auth_req_id);
+            if (pending.Value != null)
+            {
+                pending.Value.IsGetReturnCallURL = true;
+                CheckNow(pending.Key);
+            }
+        }
+
+        private static void CheckPendingRequest(Guid id, PendingRequest request)
+        {
+            lock (request)
+            {
+                if (request.IsProcessing)
                 {
-                    PendingRequests.TryRemove(pending.Key, out _);
+                    return;
                 }
+                request.IsProcessing = true;
+            }
+            try
+            {
+                Check(id, request);
+            }
+            catch (Exception ex)
+            {
+                LogManager.LogException(ex);
+            }
+
+            if (request.IsProcessing)
+            {
+                PendingRequests.TryRemove(id, out _);
             }
         }
 
@@ -111,6 +150,32 @@ namespace Framework.Core
                     new MTNR2PMerchantToOVAStatusService<MTNR2PMerchantToOVAStatusReq, MTNR2PMerchantToOVAStatusRes>().ExecuteOperation(new MTNR2PMerchantToOVAStatusReq { Id = id,
                         HostId = request.HostId, MerchantRefId = merchantRefId, TerminalNodeId = (int)request.TerminalNodeId.GetValueOrDefault(), TransactionId = transactionId,
                         MerchantDebt = request.MerchantDebt.GetValueOrDefault(), MomoPayApiUser = request.MomoPayApiUser, MomoPayApiPassword = request.MomoPayApiPassword });
+                    break;
+                case MoMoPayCallBackType.GenerateAuthenticationForCallBackRequest:
+                case MoMoPayCallBackType.AuthorizeMerchantInfo:
+                case MoMoPayCallBackType.AuthorizeResetPassword:
+                    // the merchant's authorization: its operation runs once MoMo Pay called back (SetIsReturnCallBack)
+                    if (!request.IsGetReturnCallURL)
+                    {
+                        ToReRunAgain(id, 5);
+                    }
+                    else if (request.CallBackType == (int)MoMoPayCallBackType.AuthorizeMerchantInfo)
+                    {
+                        new GetMoMoPayMerchantInfo().ExecuteOperation(new GetMoMoPayMerchantInfoReq { Id = id, HostId = request.HostId, MobileNumber = request.MobileNumber,
+                            auth_req_id = request.AuthReqId, CallBackURL = request.CallBackURL, FBToken = request.FBToken });
+                    }
+                    else if (request.CallBackType == (int)MoMoPayCallBackType.AuthorizeResetPassword)
+                    {
+                        new MoMoPayAuthorizeForResetPassword().ExecuteOperation(new GetMoMoPayResetPasswordReq { Id = id, HostId = request.HostId, MobileNumber = request.MobileNumber,
+                            auth_req_id = request.AuthReqId, CallBackURL = request.CallBackURL, FBToken = request.FBToken });
+                    }
+                    else
+                    {
+                        new MomoPayGetTokenAndRefundService().ExecuteOperation(new MomoPayGetTokenAndRefundReq { Id = id, HostId = request.HostId, MobileNumber = request.MobileNumber,
+                            AuthReqId = request.AuthReqId, BaseURL = request.BaseURL, MasterTransactionId = request.MasterTransactionId, MerchantRefId = request.MerchantRefId,
+                            TerminalNodeId = (int)request.TerminalNodeId.GetValueOrDefault(), TransactionId = transactionId, TransactionAmount = request.TransactionAmount,
+                            TransactionDeliveryAmount = request.TransactionDeliveryAmount, TransactionLogisticFees = request.TransactionLogisticFees });
+                    }
                     break;
                 case MoMoPayCallBackType.Refund:
                     new MomoPayCheckRefundStatusService().ExecuteOperation(new MomoPayCheckRefundStatusReq { ReferenceId = id, BaseURL = request.BaseURL, IsMaster = request.IsMaster,

@@ -13,5 +13,8 @@ namespace Framework.Definitions
         UserRole,
         Aggregator,
         MerchantSVA,
+        // the support tickets' request types and severities (MerchantRequestsDBHelper names them), which the merchant app's ticket lookups read
+        SupportTicketRequestType,
+        SupportTicketSeverityType,
     }
 }

@@ -142,6 +142,16 @@ namespace SOLRANEX.Adapters
         public void ConvertFromExternalResponse(ExternalResponseBase messageFormat, ExecuteTransactionRes txResponse)
         {
             var momoPayResponse = messageFormat as MOMOPayExternalRes;
+            if (momoPayResponse != null && momoPayResponse.MoMoPayTxnTypeId == MOMOPayConstants.MOMOPayTransactionType.CreateBCAuth)
+            {
+                // a merchant's authorization asked for (bc-authorize): the id that MoMo Pay's callback names
+                var authorization = momoPayResponse.ResponseCode == System.Net.HttpStatusCode.OK && !string.IsNullOrWhiteSpace(momoPayResponse.ResponseStr)
+                    ? Newtonsoft.Json.Linq.JObject.Parse(momoPayResponse.ResponseStr) : null;
+                txResponse.UniqueReferenceNumber = (string)authorization?["auth_req_id"];
+                txResponse.ActionCode = txResponse.TxnResponseCode = txResponse.UniqueReferenceNumber != null ? MiGSConstants.SuccessActionCode : ((int)momoPayResponse.ResponseCode).ToString();
+                txResponse.Message = txResponse.UniqueReferenceNumber != null ? null : momoPayResponse.ResponseStr;
+                return;
+            }
             if (momoPayResponse != null)
             {
                 // a MoMo Pay payment's status: its amount in the currency's smallest unit, the currency's id (the default currency's

@@ -22,6 +22,14 @@ namespace SOLRANEX.DBHelper
         /// <summary>
         /// Whether a request of the terminal with the same request date and time was logged before
         /// </summary>
+        /// <summary>
+        /// The communication logs of the transaction, oldest first
+        /// </summary>
+        public static List<CommunicationLog> GetTransactionCommunicationLogs(long transactionId)
+        {
+            return DataAccess.Query<CommunicationLog>("SELECT * FROM \"CommunicationLog\" WHERE \"TransactionLogId\" = @transactionId ORDER BY \"Id\"", new { transactionId });
+        }
+
         public static bool CheckRequestReplay(decimal terminalId, string requestDateTime)
         {
             return DataAccess.QueryFirst<bool>("SELECT EXISTS (SELECT 1 FROM \"CommunicationLog\" l JOIN \"Terminal\" t ON t.\"NodeId\" = l.\"TerminalNodeId\" " +

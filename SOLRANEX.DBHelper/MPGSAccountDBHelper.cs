@@ -22,5 +22,14 @@ namespace SOLRANEX.DBHelper
                 "WHERE a.\"MerchantRefId\" = @merchantRefId AND a.\"BankId\" = @bankId AND b.\"HostRefId\" = @hostRefId AND NOT a.\"IsDeleted\" ORDER BY a.\"Id\" LIMIT 1",
                 new { merchantRefId, bankId, hostRefId });
         }
+
+        /// <summary>
+        /// The host (its HostRefId) of the merchant's MPGS account at its bank, where it has one
+        /// </summary>
+        public static int? GetMPGSAccountHostRefId(int merchantRefId, long bankId)
+        {
+            return DataAccess.QueryFirst<int?>("SELECT b.\"HostRefId\" FROM \"MPGSAccount\" a JOIN \"BankHost\" b ON b.\"Id\" = a.\"BankHostId\" " +
+                "WHERE a.\"MerchantRefId\" = @merchantRefId AND a.\"BankId\" = @bankId AND NOT a.\"IsDeleted\" ORDER BY a.\"Id\" LIMIT 1", new { merchantRefId, bankId });
+        }
     }
 }

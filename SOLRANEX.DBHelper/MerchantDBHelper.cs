@@ -38,6 +38,15 @@ namespace SOLRANEX.DBHelper
             return DataAccess.QueryFirst<Merchant>("SELECT * FROM \"Merchant\" WHERE \"MomoPayAccountId\" = @momoPayAccountId AND NOT \"IsDeleted\" ORDER BY \"MerchantRefId\" LIMIT 1", new { momoPayAccountId });
         }
 
+        /// <summary>
+        /// The (not deleted) MoMo Pay merchant whose MoMo Pay account is the mobile number
+        /// </summary>
+        public static Merchant GetMerchantByMoMoPayMobileNumber(string mobileNumber)
+        {
+            return DataAccess.QueryFirst<Merchant>("SELECT m.* FROM \"Merchant\" m JOIN \"MomoPayAccount\" a ON a.\"Id\" = m.\"MomoPayAccountId\" " +
+                "WHERE a.\"MomoPayMobileNumber\" = @mobileNumber AND m.\"IsMoMoPay\" AND NOT m.\"IsDeleted\" ORDER BY m.\"MerchantRefId\" LIMIT 1", new { mobileNumber });
+        }
+
         public static Merchant GetMerchantByMerchantId(decimal merchantId, bool isActiveOnly = false)
         {
             return DataAccess.QueryFirst<Merchant>("SELECT * FROM \"Merchant\" WHERE \"MerchantId\" = @merchantId", new { merchantId });

@@ -2917,6 +2917,19 @@ ALTER TABLE "PushPaymentOrder" ADD COLUMN IF NOT EXISTS "Status" integer NOT NUL
 ALTER TABLE "PushPaymentOrder" ADD COLUMN IF NOT EXISTS "ExpiryDateTime" timestamp NOT NULL DEFAULT now();
 ALTER TABLE "PushPaymentOrder" ADD COLUMN IF NOT EXISTS "UpdateTime" timestamp;
 ALTER TABLE "PushPaymentOrder" ADD COLUMN IF NOT EXISTS "TxnId" bigint;
+ALTER TABLE "PushPaymentOrder" ADD COLUMN IF NOT EXISTS "Amount" numeric NOT NULL DEFAULT 0;
+ALTER TABLE "PushPaymentOrder" ADD COLUMN IF NOT EXISTS "CurrencyId" integer NOT NULL DEFAULT 0;
+ALTER TABLE "PushPaymentOrder" ADD COLUMN IF NOT EXISTS "MerchantReference" text;
+ALTER TABLE "PushPaymentOrder" ADD COLUMN IF NOT EXISTS "CreationTime" timestamp;
+
+CREATE TABLE IF NOT EXISTS "OrderYallaCode" (
+    "Id" bigserial PRIMARY KEY,
+    "YallaCode" text NOT NULL UNIQUE,
+    "OrderId" bigint NOT NULL UNIQUE,
+    "MerchantRefId" integer NOT NULL DEFAULT 0,
+    "TerminalNodeId" integer NOT NULL DEFAULT 0,
+    "CreationTime" timestamp NOT NULL DEFAULT now()
+);
 
 CREATE TABLE IF NOT EXISTS "QROrder" (
     "AdditionalDataField" text,
@@ -3993,6 +4006,8 @@ ALTER TABLE "UserNotification" ADD COLUMN IF NOT EXISTS "PWMSTransId" bigint NOT
 ALTER TABLE "UserNotification" ADD COLUMN IF NOT EXISTS "To" text;
 ALTER TABLE "UserNotification" ADD COLUMN IF NOT EXISTS "ToName" text;
 ALTER TABLE "UserNotification" ADD COLUMN IF NOT EXISTS "TransId" bigint;
+-- the merchant app marked the notification seen (the pay-link service's ChangeNotificationSeen)
+ALTER TABLE "UserNotification" ADD COLUMN IF NOT EXISTS "IsSeen" boolean NOT NULL DEFAULT false;
 
 CREATE TABLE IF NOT EXISTS "UserPasswordHistory" (
     "Id" bigserial PRIMARY KEY,
@@ -4496,4 +4511,35 @@ WHERE NOT EXISTS (SELECT 1 FROM "TransactionTypes" t WHERE t."TransactionTypeId"
 INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
 SELECT v.name, v.value FROM (VALUES ('PayMobServiceUrl', 'http://127.0.0.1:8102'), ('PayMobApiKey', 'solranex-paymob'), ('PayMobIntegrationId', '1'),
     ('BEEServiceUrl', 'http://127.0.0.1:8103')) AS v(name, value)
+WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = v.name AND c."BankId" IS NULL);
+
+-- The portal's root, under which a payment's customer receipt opens by its token (the pay-link service's GetReceiptLink, the
+-- receipt link of a sale's SMS); set it to the portal's address
+INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
+SELECT 'BraroNiaRoot', 'http://127.0.0.1:8080' WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = 'BraroNiaRoot' AND c."BankId" IS NULL);
+-- The pay-link service's payments: an MPGS merchant's authorization (200/200100) and its capture (200/200200), channel Card;
+-- a wallet merchant's transfer to another (M2M send and receive), channel Wallet
+INSERT INTO "TransactionTypes" ("TransactionTypeId", "DisplayName", "IsRefund", "MessageTypeID", "ProcessingCode", "TransactionChannel")
+SELECT v.id, v.name, v.refund, v.mti, v.code, v.channel FROM (VALUES (23, 'Authorize', false, '200', '200100', 7), (24, 'Capture', false, '200', '200200', 7),
+    (7, 'M2M Send', true, NULL, NULL, 17), (8, 'M2M Receive', false, NULL, NULL, 17)) AS v(id, name, refund, mti, code, channel)
+WHERE NOT EXISTS (SELECT 1 FROM "TransactionTypes" t WHERE t."TransactionTypeId" = v.id);
+-- The OTPs that the pay-link service sends (a merchant's cash payment, a card's points payment), kept as their SHA-256
+CREATE TABLE IF NOT EXISTS "PayLinkOTP" (
+    "Id" bigserial PRIMARY KEY,
+    "Purpose" integer NOT NULL DEFAULT 0,
+    "MerchantRefId" integer NOT NULL DEFAULT 0,
+    "TerminalNodeId" integer NOT NULL DEFAULT 0,
+    "Mobile" text,
+    "OTPHash" text,
+    "Amount" bigint NOT NULL DEFAULT 0,
+    "ExpiryDate" timestamp NOT NULL DEFAULT now(),
+    "IsUsed" boolean NOT NULL DEFAULT false,
+    "CreationDate" timestamp NOT NULL DEFAULT now()
+);
+-- The outside services of the pay-link service: the identity service that checks API tokens (stubs/identity.py), the 3-D Secure
+-- server (stubs/threeds.py) and the card tokenization service (stubs/tokenization.py); an OTP's validity in minutes. Set them
+-- to the real services.
+INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
+SELECT v.name, v.value FROM (VALUES ('IdentityServiceUrl', 'http://127.0.0.1:8104'), ('ThreeDSServerUrl', 'http://127.0.0.1:8105'),
+    ('BraroniaTokenizationServiceUrl', 'http://127.0.0.1:8107'), ('PayLinkOTPValidityMinutes', '5')) AS v(name, value)
 WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = v.name AND c."BankId" IS NULL);

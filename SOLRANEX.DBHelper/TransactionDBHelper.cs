@@ -15,11 +15,13 @@ namespace SOLRANEX.DBHelper
         }
 
         /// <summary>
-        /// The amount already refunded of a transaction: the sum of the refunds that name it as their original
+        /// The amount already refunded of a transaction: the sum of the refunds that name it as their original (by their flag, or
+        /// approved and of a refund type: ExecuteTransaction stores a refund with its type only)
         /// </summary>
         public static decimal GetTotalAmountRefundForTransaction(long originalTxnId)
         {
-            return DataAccess.QueryFirst<decimal>("SELECT COALESCE(SUM(\"Amount\"), 0) FROM \"Transaction\" WHERE \"OriginalTxnId\" = @originalTxnId AND \"IsRefund\"", new { originalTxnId });
+            return DataAccess.QueryFirst<decimal>("SELECT COALESCE(SUM(\"Amount\"), 0) FROM \"Transaction\" WHERE \"OriginalTxnId\" = @originalTxnId " +
+                "AND (\"IsRefund\" OR \"ResponseCode\" = 0 AND \"TxnTypeId\" IN (SELECT \"TransactionTypeId\" FROM \"TransactionTypes\" WHERE \"IsRefund\"))", new { originalTxnId });
         }
 
         public static TransactionMDRInformation GetTransactionMDRInformation(long txnId, long? aggregatorId = null)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Common.DbPropertyLayer;
 
 namespace SOLRANEX.DBHelper
@@ -24,6 +25,32 @@ namespace SOLRANEX.DBHelper
                 return -30;
             }
             return DataAccess.Save(userNotification, "Id");
+        }
+
+        /// <summary>
+        /// A page (from 1) of the merchant's notifications, newest first; all of them where no page size is given
+        /// </summary>
+        public static List<UserNotification> GetMerchantNotifications(int merchantRefId, int pageNumber, int pageSize)
+        {
+            return DataAccess.Query<UserNotification>("SELECT * FROM \"UserNotification\" WHERE \"MerchantRefId\" = @merchantRefId ORDER BY \"Date\" DESC, \"Id\" DESC " +
+                "LIMIT @limit OFFSET @offset", new { merchantRefId, limit = pageSize > 0 ? pageSize : (int?)null, offset = pageSize > 0 ? (System.Math.Max(pageNumber, 1) - 1) * pageSize : 0 });
+        }
+
+        /// <summary>
+        /// How many notifications the merchant has (only those not seen yet where asked)
+        /// </summary>
+        public static int CountMerchantNotifications(int merchantRefId, bool unseenOnly)
+        {
+            return DataAccess.QueryFirst<int>("SELECT COUNT(*)::int FROM \"UserNotification\" WHERE \"MerchantRefId\" = @merchantRefId AND (NOT @unseenOnly OR NOT \"IsSeen\")",
+                new { merchantRefId, unseenOnly });
+        }
+
+        /// <summary>
+        /// Marks the merchant's notification seen; false where the merchant has no such notification
+        /// </summary>
+        public static bool SetNotificationSeen(long id, int merchantRefId)
+        {
+            return DataAccess.Execute("UPDATE \"UserNotification\" SET \"IsSeen\" = true WHERE \"Id\" = @id AND \"MerchantRefId\" = @merchantRefId", new { id, merchantRefId }) > 0;
         }
     }
 }

@@ -17,6 +17,7 @@ namespace SOLRANEX.Host
         {
             // Mono reads the serializers' configuration section on first use, not safely from two requests at once: read it first
             ConfigurationManager.GetSection("system.runtime.serialization/dataContractSerializer");
+            HttpContextBehavior.KeepHostConfiguration();
             SOLRANEX.DBHelper.SchemaManager.EnsureSchema();
 
             GlobalConfiguration.Configuration.UseMemoryStorage();
@@ -52,9 +53,17 @@ namespace SOLRANEX.Host
                 {
                     var host = new WebServiceHost(s.Type, new Uri(baseUrl + name + ".svc"));
                     host.Description.Behaviors.Add(new WebFaultBehavior());
+                    host.Description.Behaviors.Find<System.ServiceModel.Description.ServiceDebugBehavior>().IncludeExceptionDetailInFaults = true;//TMP
+                    // the pay-link operations read the request's headers and write the answer's through HttpContext.Current, which IIS gave
+                    // them; the other services are left without one (their operations, once there is a context, ask for other headers)
+                    if (s.Contracts.Any(c => c.Namespace == "SOLRANEX.Services.Interfaces.PayLink"))
+                        host.Description.Behaviors.Add(new HttpContextBehavior());
                     var binding = new WebHttpBinding { MaxReceivedMessageSize = 64 * 1024 * 1024 };
                     foreach (var contract in s.Contracts)
                         host.AddServiceEndpoint(contract, binding, "");
+                    if (s.Contracts.Any(c => c.Namespace == "SOLRANEX.Services.Interfaces.PayLink"))
+                        foreach (var operation in host.Description.Endpoints.SelectMany(e => e.Contract.Operations))
+                            operation.Behaviors.Add(new HttpContextBehavior());
                     host.Open();
                     hosts.Add(host);
                     Console.WriteLine(host.BaseAddresses[0] + " " + string.Join(", ", s.Contracts.Select(c => c.FullName)));

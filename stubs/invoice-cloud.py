@@ -13,6 +13,8 @@ the field names of the C# Ex/External responses:
   CancelPaymentOrderEx    gives the order the request's Status (1 not paid, 2 paid, 3 cancelled)
   ConfirmPaymentOrderEx   records a payment of the order (PaymentRefNumber) and marks it paid
   SendReminder            answers that the reminder was sent (nothing is sent)
+  ResendNotification      the same for the order's key, to the notification value given (else the order's); answered as the
+                          merchant's ResendOrderNotification reads it (Success 0 sent, 2 refused, with its Errors)
   FetchMerchantDashboard  counts and totals of the merchant's orders
   OrderStatusInqEx        an order's status (its code and name), key, currency and merchant reference (BillerRefNumber)
   FetchInvoiceEx          an invoice: the merchant's order not paid whose BillerRefNumber is the invoice number (its amount,
@@ -232,6 +234,13 @@ def send_reminder(request):
     return {"Success": True, "Message": "Reminder sent to %s" % order["NotificationValue"]}
 
 
+def resend_notification(request):
+    answer = send_reminder(request)
+    if answer["Success"] and request.get("NotificationValue"):
+        answer["Message"] = "Reminder sent to %s" % request["NotificationValue"]
+    return {"Success": 0 if answer["Success"] else 2, "Errors": None if answer["Success"] else [answer["Message"]], "Message": answer["Message"]}
+
+
 def fetch_merchant_dashboard(request):
     mine = [o for o in orders if same(o["MerchantId"], request.get("MerchantId"))
             and (not request.get("TerminalId") or same(o["TerminalId"], request["TerminalId"]))]
@@ -262,7 +271,7 @@ services = {
     "OrdersSearch": orders_search,
     "OrderPaymentsSearch": order_payments_search,
     "FetchPaymentOrderDetails": fetch_order_details,
-    "ResendNotification": send_reminder,
+    "ResendNotification": resend_notification,
 }
 
 

@@ -5,7 +5,9 @@ It listens on 127.0.0.1 (port from the first argument, 8096 by default) and keep
 - POST /v1_0/apiuser (X-Reference-Id) makes an API user (201); POST /v1_0/apiuser/<user>/apikey gives it a key (201);
 - POST /<product>/token/ with that user and key (Basic) answers an access token;
 - POST /collection/v1_0/bc-authorize (login_hint) answers an auth_req_id, POST /collection/oauth2/token/ turns it
-  into a merchant's token, and GET /collection/oauth2/v1_0/userinfo answers who that token belongs to;
+  into a merchant's token, and GET /collection/oauth2/v1_0/userinfo answers who that token belongs to; as MoMo does once the
+  merchant authorized the request, it then posts {"auth_req_id": ...} (JSON) to the request's X-Callback-Url (where that is an
+  http address);
 - POST /collection/v1_0/requesttopay, /disbursement/v1_0/transfer and /disbursement/v1_0/refund with a token it
   gave and an X-Reference-Id are accepted (202); a GET of the same path with the reference id answers it with its
   status: SUCCESSFUL where the amount is above zero, else FAILED. Without a known token it answers 401.
@@ -13,11 +15,26 @@ It listens on 127.0.0.1 (port from the first argument, 8096 by default) and keep
 import base64
 import json
 import sys
+import threading
+import time
 import uuid
+import urllib.request
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import parse_qs
 
 USERS, TOKENS, AUTH_REQUESTS, PAYMENTS = {}, {}, {}, {}
+
+
+def call_back(url, auth_req_id):
+    """The merchant authorized the request (a few seconds later, as a person does on a phone): MoMo calls the client's
+    callback address with the request's id"""
+    time.sleep(3)
+    try:
+        request = urllib.request.Request(url, data=json.dumps({"auth_req_id": auth_req_id}).encode(),
+                                         headers={"Content-Type": "application/json"}, method="POST")
+        urllib.request.urlopen(request, timeout=30).read()
+    except Exception as error:  # the client's answer does not change the authorization
+        print("callback to %s failed: %s" % (url, error), flush=True)
 PAYMENT_PATHS = ("/collection/v1_0/requesttopay", "/disbursement/v1_0/transfer", "/disbursement/v1_0/refund")
 
 
@@ -80,6 +97,9 @@ class Handler(BaseHTTPRequestHandler):
             hint = (parse_qs(text).get("login_hint") or [""])[0]
             auth_req_id = uuid.uuid4().hex
             AUTH_REQUESTS[auth_req_id] = hint.replace("ID:", "").replace("/MSISDN", "")
+            callback = self.headers.get("X-Callback-Url") or ""
+            if callback.startswith("http://") or callback.startswith("https://"):
+                threading.Thread(target=call_back, args=(callback, auth_req_id), daemon=True).start()
             return self.answer(200, {"auth_req_id": auth_req_id, "interval": 5, "expires_in": 3600})
         if path in PAYMENT_PATHS:
             reference = self.headers.get("X-Reference-Id")

@@ -7,7 +7,8 @@ API over plain HTTP (a gateway host whose SSL is off), keeping what it is sent i
 - PUT  .../merchant/<merchant>/order/<order>/transaction/<transaction> runs the request's apiOperation on the order:
   PAY, AUTHORIZE, CAPTURE, REFUND and VOID are approved (result SUCCESS, gateway code APPROVED, an authorization
   code) where the transaction's or order's amount is above zero, else declined (result FAILURE, DECLINED); the
-  order's status follows (CAPTURED, AUTHORIZED, REFUNDED, CANCELLED);
+  order's status follows (CAPTURED, AUTHORIZED, REFUNDED, CANCELLED); a CAPTURE is of an authorized order, a REFUND of a
+  paid (captured) one and a VOID of either: another is refused (400, INVALID_REQUEST);
 - GET  the same path answers the transaction as stored, or an error where there is none.
 """
 import json
@@ -17,6 +18,8 @@ from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 
 ORDERS = {}
 STATUS = {"PAY": "CAPTURED", "CAPTURE": "CAPTURED", "AUTHORIZE": "AUTHORIZED", "REFUND": "REFUNDED", "VOID": "CANCELLED"}
+# the order statuses that a capture, refund or void needs
+FOLLOW_UPS = {"CAPTURE": ("AUTHORIZED",), "REFUND": ("CAPTURED", "REFUNDED"), "VOID": ("AUTHORIZED", "CAPTURED")}
 
 
 def amount_of(request):
@@ -54,6 +57,10 @@ class Handler(BaseHTTPRequestHandler):
         order_id, transaction_id = self.ids()
         request = self.request_json()
         operation = request.get("apiOperation", "")
+        if operation in FOLLOW_UPS and not ORDERS.get(order_id, {}).get("status") in FOLLOW_UPS[operation]:
+            # a capture, refund or void is of an order that the gateway authorized or paid
+            return self.answer(400, {"result": "ERROR", "error": {"cause": "INVALID_REQUEST",
+                                                                  "explanation": "No order %s to %s" % (order_id, operation.lower())}})
         order = ORDERS.setdefault(order_id, {"id": order_id, "currency": (request.get("order") or {}).get("currency"), "transactions": {}})
         amount = amount_of(request) or (order.get("amount", 0.0) if operation == "VOID" else 0.0)
         approved = amount > 0

@@ -47,6 +47,11 @@ namespace SOLRANEX.Tests
             StartUnlessListening(8101, "exec python3 stubs/epg.py 8101", root);
             StartUnlessListening(8102, "exec python3 stubs/paymob.py 8102", root);
             StartUnlessListening(8103, "exec python3 stubs/bee.py 8103", root);
+            StartUnlessListening(8104, "exec python3 stubs/identity.py 8104", root);
+            StartUnlessListening(8105, "exec python3 stubs/threeds.py 8105", root);
+            StartUnlessListening(8106, "exec python3 stubs/wallets.py 8106", root);
+            StartUnlessListening(8107, "exec python3 stubs/tokenization.py 8107", root);
+            StartUnlessListening(8108, "exec python3 stubs/benefit.py 8108", root);
             // the mVisa host, the Visa stand-in, which the host connects to when it starts, and a bank of mVisa merchants,
             // whose configuration the host caches when it starts
             SchemaManager.EnsureSchema();
@@ -122,14 +127,19 @@ namespace SOLRANEX.Tests
         }
 
         /// <summary>
-        /// A JSON POST to a method of a service that the host opened
+        /// A JSON POST to a method of a service that the host opened; a signed-in pay-link user's request carries its API token
+        /// (the header AuthorizationHeader)
         /// </summary>
-        public static R Post<R>(string service, string method, object request)
+        public static R Post<R>(string service, string method, object request, string authorization = null)
         {
             var settings = new JsonSerializerSettings { DateFormatHandling = DateFormatHandling.MicrosoftDateFormat };
             using (var client = new WebClient())
             {
                 client.Headers[HttpRequestHeader.ContentType] = "application/json";
+                if (authorization != null)
+                {
+                    client.Headers[MwServerConstants.AuthorizationHeader] = authorization;
+                }
                 var answer = client.UploadString(BaseUrl + service + ".svc/" + method, JsonConvert.SerializeObject(request, settings));
                 return JsonConvert.DeserializeObject<R>(answer, settings);
             }

@@ -177,7 +177,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
                     return MPGS_Response;
                 }
                 else if (mPgsConfigurations.TrxnType == MPGSConstants.TransactionType.PAY || mPgsConfigurations.TrxnType == MPGSConstants.TransactionType.AUTHORIZE
-                    || mPgsConfigurations.TrxnType == MPGSConstants.TransactionType.Verify || mPgsConfigurations.TrxnType == MPGSConstants.TransactionType.Auth
+                    || mPgsConfigurations.TrxnType == MPGSConstants.TransactionType.Verify || mPgsConfigurations.TrxnType == MPGSConstants.TransactionType.Auth || mPgsConfigurations.TrxnType == MPGSConstants.TransactionType.AuthCapture
                     || mPgsConfigurations.TrxnType == MPGSConstants.TransactionType.NormalRefund || mPgsConfigurations.TrxnType == MPGSConstants.TransactionType.PartialRefund)
                 {
                     MPGS_Response = SendRequest(Message, mPgsConfigurations);

@@ -69,7 +69,7 @@ namespace Framework.Core
 				{
 					mPGSConfigurations.OrderId = transaction.MPGSOrderId;
 				}
-				if (TxnTypeId == 2 || TxnTypeId == 3 || TxnTypeId == 25)
+				if (TxnTypeId == 2 || TxnTypeId == 3 || TxnTypeId == 25 || TxnTypeId == 38)
 				{
 					mPGSConfigurations.TrxnType = ((TxnTypeId == 2) ? MPGSConstants.TransactionType.PartialRefund : MPGSConstants.TransactionType.NormalRefund);
 					MPGSTransaction mPGSTransactionByOriginalTrxn = MPGSTransactionDBHelper.GetMPGSTransactionByOriginalTrxn(originalTrxn?.ID ?? transaction.OriginalTransactionId);

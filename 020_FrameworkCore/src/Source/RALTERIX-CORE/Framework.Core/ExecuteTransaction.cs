@@ -287,7 +287,7 @@ namespace Framework.Core
                             (int)txnNotificationStatus, out transactionDateTime, out toAddAmount, out invoiceORexternalRefNumber);
 
                         // AMEX online call to bank
-                        if (getHost != null && getHost.MessageFormat == MessageFormat.AmexVposGateway)
+                        if (getHost != null && (getHost.MessageFormat == MessageFormat.AmexVposGateway || getHost.MessageFormat == MessageFormat.MPGS))
                         {
                             StoreMPGSTransaction(requestParameter);
                         }

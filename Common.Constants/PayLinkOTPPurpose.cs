@@ -1,0 +1,11 @@
+namespace Common.Constants
+{
+    /// <summary>
+    /// What a pay-link OTP (PayLinkOTP) confirms
+    /// </summary>
+    public enum PayLinkOTPPurpose
+    {
+        MerchantCash = 1,
+        Point = 2,
+    }
+}

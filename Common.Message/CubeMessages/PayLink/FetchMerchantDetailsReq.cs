@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.CubeMessages.PayLink
+{
+    public class FetchMerchantDetailsReq : PayLinkRequestBase
+    {
+    }
+}

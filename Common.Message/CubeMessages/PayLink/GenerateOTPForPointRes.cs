@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.CubeMessages.PayLink
+{
+    /// <summary>
+    /// Where the OTP went (masked) and until when it holds (yyMMddHHmmss)
+    /// </summary>
+    public class GenerateOTPForPointRes : PayLinkResponseBase
+    {
+        public string Mobile { get; set; }
+        public string ValidUntil { get; set; }
+    }
+}

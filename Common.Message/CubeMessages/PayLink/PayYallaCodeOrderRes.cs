@@ -1,0 +1,12 @@
+namespace Common.Message.CubeMessages.PayLink
+{
+    /// <summary>
+    /// The paid order as the invoice cloud now holds it
+    /// </summary>
+    public class PayYallaCodeOrderRes : PayLinkResponseBase
+    {
+        public long OrderId { get; set; }
+        public int OrderStatusId { get; set; }
+        public string OrderStatus { get; set; }
+    }
+}

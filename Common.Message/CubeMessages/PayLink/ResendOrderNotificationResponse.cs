@@ -1,0 +1,9 @@
+namespace Common.Message.CubeMessages.PayLink
+{
+    /// <summary>
+    /// Whether the notification went
+    /// </summary>
+    public class ResendOrderNotificationResponse : PayLinkResponseBase
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+
+namespace Common.Message.FinancialTransactions.Merchant
+{
+    public class CSVFileReq : FinancialTransactionsFilter
+    {
+    }
+}

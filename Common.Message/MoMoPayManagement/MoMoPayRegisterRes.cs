@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+using Common.Message.CubeMessages.PayLink;
+
+namespace Common.Message.MoMoPayManagement
+{
+    public class MoMoPayRegisterRes : PayLinkResponseBase
+    {
+        public string ReferenceId { get; set; }
+    }
+}
