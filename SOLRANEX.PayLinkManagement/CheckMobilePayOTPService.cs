@@ -1,12 +1,8 @@
 using System.Collections.Generic;
 using Common.Constants;
-using Common.Exceptions;
 using Common.Message.CubeMessages.PayLink;
-using Common.Message.IntegrationMessages.PWMS;
 using Framework.Core;
-using SOLRANEX.HostsCommunicatorEngine;
-using SOLRANEX.Security;
-using SOLRANEX.Utilities;
+using SOLRANEX.CubeManagement.PWMS;
 
 namespace SOLRANEX.PayLinkManagement
 {
@@ -31,22 +27,7 @@ namespace SOLRANEX.PayLinkManagement
 
         protected override void ExecuteInternal(CheckMobilePayOTPReq requestParameter, CheckMobilePayOTPRes responseParameter)
         {
-            var confirmation = new ConfirmOTPTransferExReq { TxnId = requestParameter.TxnId, OTP = requestParameter.OTP, ChannelId = CubePwmsChannelId };
-            confirmation.SecureHash = SecureHash.GenerateSecureHash(SecureHashGenerator.ComposeData(new Dictionary<string, string>
-            {
-                { SecureHashKeys.TxnId.ToString(), confirmation.TxnId.ToString() },
-                { SecureHashKeys.ChannelId.ToString(), confirmation.ChannelId.ToString() }
-            }), CubePwmsSecretKey);
-            var confirmed = PWMSCommunicator.Instance.SendRequest<ConfirmOTPTransferExRes>(confirmation, PWMSCommunicatorActions.ConfirmOTPTransfer, RequestLanguage);
-            if (confirmed == null)
-            {
-                throw new SOLRANEXSystemException(MwServerConstants.ServerConnectionError);
-            }
-            if (!confirmed.Success)
-            {
-                throw new SOLRANEXBusinessException(confirmed.Message);
-            }
-            responseParameter.ExternalTxnId = confirmed.ExternalTxnId;
+            responseParameter.ExternalTxnId = ConfirmOTPTransfer.Confirm(requestParameter.TxnId, requestParameter.OTP, CubePwmsChannelId, CubePwmsSecretKey, RequestLanguage).ExternalTxnId;
             responseParameter.Success = true;
         }
     }

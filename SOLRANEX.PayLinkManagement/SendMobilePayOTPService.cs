@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using Common.Constants;
 using Common.Exceptions;
 using Common.Message.CubeMessages.PayLink;
-using Common.Message.IntegrationMessages.PWMS;
 using Framework.Core;
-using SOLRANEX.HostsCommunicatorEngine;
-using SOLRANEX.Security;
-using SOLRANEX.Utilities;
+using SOLRANEX.CubeManagement.PWMS;
 
 namespace SOLRANEX.PayLinkManagement
 {
@@ -39,30 +36,7 @@ namespace SOLRANEX.PayLinkManagement
             {
                 throw new SOLRANEXBusinessException(MwServerConstants.MerchantNotWallet);
             }
-            var transfer = new StartOTPTransferExReq
-            {
-                MID = merchantChannel.MerchantIdForSupportServices.ToString("0"),
-                TID = requestTerminal.TerminalId.ToString("0"),
-                CustomerMobile = requestParameter.CustomerMobile,
-                Amount = AmountConverter.ConvertFromPiaster(requestParameter.AmountTrxn, CurrencyManagement.GetDecimalFraction(null)),
-                ChannelId = CubePwmsChannelId
-            };
-            transfer.SecureHash = SecureHash.GenerateSecureHash(SecureHashGenerator.ComposeData(new Dictionary<string, string>
-            {
-                { SecureHashKeys.Amount.ToString(), transfer.Amount.ToString("N2") },
-                { SecureHashKeys.MID.ToString(), transfer.MID },
-                { SecureHashKeys.CI.ToString(), transfer.ChannelId.ToString() }
-            }), CubePwmsSecretKey);
-            var started = PWMSCommunicator.Instance.SendRequest<StartOTPTransferExRes>(transfer, PWMSCommunicatorActions.StartOTPTransfer, RequestLanguage);
-            if (started == null)
-            {
-                throw new SOLRANEXSystemException(MwServerConstants.ServerConnectionError);
-            }
-            if (!started.Success)
-            {
-                throw new SOLRANEXBusinessException(started.Message);
-            }
-            responseParameter.TxnId = started.TxnId;
+            responseParameter.TxnId = StartOTPTransfer.Start(merchantChannel, requestTerminal, requestParameter.CustomerMobile, requestParameter.AmountTrxn, CubePwmsChannelId, CubePwmsSecretKey, RequestLanguage).TxnId;
             responseParameter.Success = true;
         }
     }

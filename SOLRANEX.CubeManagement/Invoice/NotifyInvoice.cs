@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Common.Constants;
+using Common.DbPropertyLayer;
 using Common.Exceptions;
 using Common.Message.CubeMessages.InvoiceCloudMessages;
 using Common.Message.IntegrationMessages.Invoice;
@@ -14,6 +15,42 @@ namespace SOLRANEX.CubeManagement.Invoice
 {
     public class NotifyInvoice : NotifyInvoice<NotifyInvoiceReq, NotifyInvoiceRes>
     {
+        /// <summary>
+        /// Tells the invoice cloud that the approved sale paid the invoice, and stores the invoice's number and extra information on the sale
+        /// </summary>
+        public static NotifyInvoiceExRes Notify(Transaction transaction, Merchant merchant, string terminalId, string invoiceNumber, string billerId, string serviceId,
+            bool isLocalInvoice, string transactionRefNoFallback, string failureMessage, CUBELang language)
+        {
+            int decimalFraction = CurrencyManagement.GetDecimalFraction(transaction.CurrencyId);
+            var notified = InvoiceCloudCommunicator.Instance.SendRequest<NotifyInvoiceExRes>(new NotifyInvoiceExReq
+            {
+                MerchantId = merchant.MerchantId.ToString("0"),
+                TerminalId = terminalId,
+                Amount = AmountConverter.ConvertFromPiaster(transaction.Amount, decimalFraction),
+                Currency = Convert.ToString(transaction.CurrencyId),
+                InvoiceNumber = invoiceNumber,
+                BillerId = billerId,
+                ServiceId = serviceId,
+                IsLocalInvoice = isLocalInvoice,
+                StatusCode = transaction.ResponseCode.GetValueOrDefault(),
+                TransactionRefNo = transaction.ExternalReceiptNo ?? transactionRefNoFallback,
+                ReceiptNo = transaction.RRN?.ToString() ?? transaction.STAN,
+                SystemTraceNum = transaction.STAN,
+                PaymentMethod = InvoicePaymentMethod.Card,
+                BraroNiaRefNo = transaction.ID,
+                ReceiptToken = transaction.ReceiptToken
+            }, InvoiceCloudCommunicatorServices.NotifyInvoice, language);
+            if (notified == null)
+                throw new SOLRANEXSystemException(MwServerConstants.ServerConnectionError);
+            if (!notified.Success)
+                throw new SOLRANEXBusinessException(failureMessage);
+
+            transaction.InvoiceNumber = notified.InvoiceNumber;
+            transaction.ExtraInformation = notified.ExtraInformation;
+            transaction.Reported = (int)Reported.Success;
+            TransactionDBHelper.SaveTransaction(transaction);
+            return notified;
+        }
     }
 
     /// <summary>
@@ -36,34 +73,8 @@ namespace SOLRANEX.CubeManagement.Invoice
             if (transaction.ResponseCode != 0 || transaction.IsRefund)
                 throw new SOLRANEXBusinessException(MwServerConstants.InvalidTransaction);
 
-            int decimalFraction = CurrencyManagement.GetDecimalFraction(transaction.CurrencyId);
-            var notified = InvoiceCloudCommunicator.Instance.SendRequest<NotifyInvoiceExRes>(new NotifyInvoiceExReq
-            {
-                MerchantId = RequestMerchant.MerchantId.ToString("0"),
-                TerminalId = requestParameter.CardAcceptorTerminalID,
-                Amount = AmountConverter.ConvertFromPiaster(transaction.Amount, decimalFraction),
-                Currency = Convert.ToString(transaction.CurrencyId),
-                InvoiceNumber = requestParameter.InvoiceNumber,
-                BillerId = requestParameter.BillerId,
-                ServiceId = requestParameter.ServiceId,
-                IsLocalInvoice = requestParameter.IsLocalInvoice,
-                StatusCode = transaction.ResponseCode.GetValueOrDefault(),
-                TransactionRefNo = transaction.ExternalReceiptNo,
-                ReceiptNo = transaction.RRN?.ToString() ?? transaction.STAN,
-                SystemTraceNum = transaction.STAN,
-                PaymentMethod = InvoicePaymentMethod.Card,
-                BraroNiaRefNo = transaction.ID,
-                ReceiptToken = transaction.ReceiptToken
-            }, InvoiceCloudCommunicatorServices.NotifyInvoice, RequestLanguage);
-            if (notified == null)
-                throw new SOLRANEXSystemException(MwServerConstants.ServerConnectionError);
-            if (!notified.Success)
-                throw new SOLRANEXBusinessException(MwServerConstants.InvalidTransaction);
-
-            transaction.InvoiceNumber = notified.InvoiceNumber;
-            transaction.ExtraInformation = notified.ExtraInformation;
-            transaction.Reported = (int)Reported.Success;
-            TransactionDBHelper.SaveTransaction(transaction);
+            var notified = NotifyInvoice.Notify(transaction, RequestMerchant, requestParameter.CardAcceptorTerminalID, requestParameter.InvoiceNumber, requestParameter.BillerId,
+                requestParameter.ServiceId, requestParameter.IsLocalInvoice, null, MwServerConstants.InvalidTransaction, RequestLanguage);
 
             responseParameter.DisplayData = notified.DisplayData ?? string.Empty;
             responseParameter.InvoiceNumber = notified.InvoiceNumber;

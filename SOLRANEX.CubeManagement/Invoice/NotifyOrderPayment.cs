@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using Common.Constants;
+using Common.DbPropertyLayer;
 using Common.Exceptions;
 using Common.Message.CubeMessages.InvoiceCloudMessages;
 using Common.Message.CubeMessages.PayLink;
+using Common.Message.IntegrationMessages.Invoice;
 using Framework.Definitions;
 using SOLRANEX.DBHelper;
 using SOLRANEX.PayLinkManagement;
@@ -11,6 +13,32 @@ namespace SOLRANEX.CubeManagement.Invoice
 {
     public class NotifyOrderPayment : NotifyOrderPayment<NotifyOrderPaymentReq, NotifyOrderPaymentRes>
     {
+        /// <summary>
+        /// Confirms at the invoice cloud that the approved sale paid the terminal's order, which must then be paid, and names the order on the sale
+        /// </summary>
+        public static OrderDetailsInqExternalRes ConfirmPayment(Transaction transaction, long orderId, Merchant merchant, Terminal terminal, string txnSource,
+            string merchantId, string terminalId, string dateTimeLocalTrxn, CUBELang language)
+        {
+            var order = InvoiceCloudOrders.GetTerminalOrder(orderId, merchant, terminal, language);
+
+            var confirmed = new ConfirmPaymentOrderService().ExecuteOperation(new ConfirmPaymentOrderReq
+            {
+                OrderId = order.Id.ToString(),
+                BraroNiaTxnSource = txnSource,
+                PaymentRefNumber = transaction.ExternalReceiptNo ?? transaction.ID.ToString(),
+                MerchantId = merchantId,
+                TerminalId = terminalId,
+                DateTimeLocalTrxn = dateTimeLocalTrxn
+            });
+            order = InvoiceCloudOrders.GetTerminalOrder(order.Id, merchant, terminal, language);
+            if (confirmed.Success != SuccessEnum.Success || !order.IsPaid)
+                throw new SOLRANEXBusinessException(InvoiceCloudCommunicatorErrorsConstants.InvalidConfirmPaymentOrderId);
+
+            transaction.OrderId = order.Id.ToString();
+            transaction.Reported = (int)Reported.Success;
+            TransactionDBHelper.SaveTransaction(transaction);
+            return order;
+        }
     }
 
     /// <summary>
@@ -40,24 +68,8 @@ namespace SOLRANEX.CubeManagement.Invoice
             {
                 throw new SOLRANEXBusinessException(MwServerConstants.InvalidTransaction);
             }
-            var order = InvoiceCloudOrders.GetTerminalOrder(requestParameter.OrderId, RequestMerchant, RequestTerminal, RequestLanguage);
-
-            var confirmed = new ConfirmPaymentOrderService().ExecuteOperation(new ConfirmPaymentOrderReq
-            {
-                OrderId = order.Id.ToString(),
-                BraroNiaTxnSource = "Cube",
-                PaymentRefNumber = transaction.ExternalReceiptNo ?? transaction.ID.ToString(),
-                MerchantId = requestParameter.CardAcceptorIDcode,
-                TerminalId = requestParameter.CardAcceptorTerminalID,
-                DateTimeLocalTrxn = requestParameter.DateTimeLocalTrxn
-            });
-            order = InvoiceCloudOrders.GetTerminalOrder(order.Id, RequestMerchant, RequestTerminal, RequestLanguage);
-            if (confirmed.Success != SuccessEnum.Success || !order.IsPaid)
-                throw new SOLRANEXBusinessException(InvoiceCloudCommunicatorErrorsConstants.InvalidConfirmPaymentOrderId);
-
-            transaction.OrderId = order.Id.ToString();
-            transaction.Reported = (int)Reported.Success;
-            TransactionDBHelper.SaveTransaction(transaction);
+            var order = NotifyOrderPayment.ConfirmPayment(transaction, requestParameter.OrderId, RequestMerchant, RequestTerminal, "Cube", requestParameter.CardAcceptorIDcode,
+                requestParameter.CardAcceptorTerminalID, requestParameter.DateTimeLocalTrxn, RequestLanguage);
             responseParameter.OrderId = order.Id;
         }
     }

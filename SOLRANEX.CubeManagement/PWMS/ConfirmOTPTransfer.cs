@@ -11,6 +11,25 @@ namespace SOLRANEX.CubeManagement.PWMS
 {
     public class ConfirmOTPTransfer : ConfirmOTPTransfer<ConfirmOTPTransferReq, ConfirmOTPTransferRes>
     {
+        /// <summary>
+        /// Ends at the wallet system, with the customer's OTP, the wallet transfer that StartOTPTransfer began
+        /// </summary>
+        public static ConfirmOTPTransferExRes Confirm(long txnId, string otp, int channelId, string secretKey, CUBELang language)
+        {
+            var confirmation = new ConfirmOTPTransferExReq { TxnId = txnId, OTP = otp, ChannelId = channelId };
+            confirmation.SecureHash = SecureHash.GenerateSecureHash(SecureHashGenerator.ComposeData(new Dictionary<string, string>
+            {
+                { SecureHashKeys.TxnId.ToString(), confirmation.TxnId.ToString() },
+                { SecureHashKeys.ChannelId.ToString(), confirmation.ChannelId.ToString() }
+            }), secretKey);
+
+            var confirmed = PWMSCommunicator.Instance.SendRequest<ConfirmOTPTransferExRes>(confirmation, PWMSCommunicatorActions.ConfirmOTPTransfer, language);
+            if (confirmed == null)
+                throw new SOLRANEXSystemException(MwServerConstants.ServerConnectionError);
+            if (!confirmed.Success)
+                throw new SOLRANEXBusinessException(confirmed.Message);
+            return confirmed;
+        }
     }
 
     /// <summary>
@@ -32,19 +51,7 @@ namespace SOLRANEX.CubeManagement.PWMS
             if (requestParameter.TxnId <= 0 || string.IsNullOrWhiteSpace(requestParameter.OTP))
                 throw new SOLRANEXSystemException(string.Format(MwServerConstants.RequestFieldsRequiredError, MwServerConstants.TransactionId + ",OTP"));
 
-            var confirmation = new ConfirmOTPTransferExReq { TxnId = requestParameter.TxnId, OTP = requestParameter.OTP, ChannelId = CubePwmsChannelId };
-            confirmation.SecureHash = SecureHash.GenerateSecureHash(SecureHashGenerator.ComposeData(new Dictionary<string, string>
-            {
-                { SecureHashKeys.TxnId.ToString(), confirmation.TxnId.ToString() },
-                { SecureHashKeys.ChannelId.ToString(), confirmation.ChannelId.ToString() }
-            }), CubePwmsSecretKey);
-
-            var confirmed = PWMSCommunicator.Instance.SendRequest<ConfirmOTPTransferExRes>(confirmation, PWMSCommunicatorActions.ConfirmOTPTransfer, RequestLanguage);
-            if (confirmed == null)
-                throw new SOLRANEXSystemException(MwServerConstants.ServerConnectionError);
-            if (!confirmed.Success)
-                throw new SOLRANEXBusinessException(confirmed.Message);
-            responseParameter.ExternalTxnId = confirmed.ExternalTxnId;
+            responseParameter.ExternalTxnId = ConfirmOTPTransfer.Confirm(requestParameter.TxnId, requestParameter.OTP, CubePwmsChannelId, CubePwmsSecretKey, RequestLanguage).ExternalTxnId;
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Common.Constants;
+using Common.DbPropertyLayer;
 using Common.Exceptions;
 using Common.Message.CubeMessages.PWMS;
 using Common.Message.Framework.core;
@@ -14,6 +15,33 @@ namespace SOLRANEX.CubeManagement.PWMS
 {
     public class StartOTPTransfer : StartOTPTransfer<StartOTPTransferReq, StartOTPTransferRes>
     {
+        /// <summary>
+        /// Starts at the wallet system the transfer of the amount from the customer's wallet (its mobile) to the merchant's
+        /// </summary>
+        public static StartOTPTransferExRes Start(FetchMerchantChannelRes channel, Terminal terminal, string customerMobile, long amountTrxn, int channelId, string secretKey, CUBELang language)
+        {
+            var transfer = new StartOTPTransferExReq
+            {
+                MID = channel.MerchantIdForSupportServices.ToString("0"),
+                TID = terminal.TerminalId.ToString("0"),
+                CustomerMobile = customerMobile,
+                Amount = AmountConverter.ConvertFromPiaster(amountTrxn, CurrencyManagement.GetDecimalFraction(null)),
+                ChannelId = channelId
+            };
+            transfer.SecureHash = SecureHash.GenerateSecureHash(SecureHashGenerator.ComposeData(new Dictionary<string, string>
+            {
+                { SecureHashKeys.Amount.ToString(), transfer.Amount.ToString("N2") },
+                { SecureHashKeys.MID.ToString(), transfer.MID },
+                { SecureHashKeys.CI.ToString(), transfer.ChannelId.ToString() }
+            }), secretKey);
+
+            var started = PWMSCommunicator.Instance.SendRequest<StartOTPTransferExRes>(transfer, PWMSCommunicatorActions.StartOTPTransfer, language);
+            if (started == null)
+                throw new SOLRANEXSystemException(MwServerConstants.ServerConnectionError);
+            if (!started.Success)
+                throw new SOLRANEXBusinessException(started.Message);
+            return started;
+        }
     }
 
     /// <summary>
@@ -43,27 +71,7 @@ namespace SOLRANEX.CubeManagement.PWMS
             if (channel == null || !channel.WalletAccountId.HasValue)
                 throw new SOLRANEXBusinessException(MwServerConstants.MerchantNotWallet);
 
-            var transfer = new StartOTPTransferExReq
-            {
-                MID = channel.MerchantIdForSupportServices.ToString("0"),
-                TID = RequestTerminal.TerminalId.ToString("0"),
-                CustomerMobile = requestParameter.CustomerMobile,
-                Amount = AmountConverter.ConvertFromPiaster(requestParameter.AmountTrxn, CurrencyManagement.GetDecimalFraction(null)),
-                ChannelId = CubePwmsChannelId
-            };
-            transfer.SecureHash = SecureHash.GenerateSecureHash(SecureHashGenerator.ComposeData(new Dictionary<string, string>
-            {
-                { SecureHashKeys.Amount.ToString(), transfer.Amount.ToString("N2") },
-                { SecureHashKeys.MID.ToString(), transfer.MID },
-                { SecureHashKeys.CI.ToString(), transfer.ChannelId.ToString() }
-            }), CubePwmsSecretKey);
-
-            var started = PWMSCommunicator.Instance.SendRequest<StartOTPTransferExRes>(transfer, PWMSCommunicatorActions.StartOTPTransfer, RequestLanguage);
-            if (started == null)
-                throw new SOLRANEXSystemException(MwServerConstants.ServerConnectionError);
-            if (!started.Success)
-                throw new SOLRANEXBusinessException(started.Message);
-            responseParameter.TxnId = started.TxnId;
+            responseParameter.TxnId = StartOTPTransfer.Start(channel, RequestTerminal, requestParameter.CustomerMobile, requestParameter.AmountTrxn, CubePwmsChannelId, CubePwmsSecretKey, RequestLanguage).TxnId;
         }
     }
 }

@@ -1,12 +1,7 @@
-using System;
 using Common.Constants;
-using Common.Exceptions;
 using Common.Message.CubeMessages.PayLink;
-using Common.Message.IntegrationMessages.Invoice;
 using Framework.Core;
-using SOLRANEX.DBHelper;
-using SOLRANEX.HostsCommunicatorEngine;
-using SOLRANEX.Utilities;
+using SOLRANEX.CubeManagement.Invoice;
 
 namespace SOLRANEX.PayLinkManagement
 {
@@ -34,38 +29,8 @@ namespace SOLRANEX.PayLinkManagement
         protected override void ExecuteInternal(T requestParameter, R responseParameter)
         {
             var transaction = PayLinkPayments.GetApprovedSale(requestParameter.SystemReference, requestMerchant, requestTerminal);
-            int decimalFraction = CurrencyManagement.GetDecimalFraction(transaction.CurrencyId);
-            var notified = InvoiceCloudCommunicator.Instance.SendRequest<NotifyInvoiceExRes>(new NotifyInvoiceExReq
-            {
-                MerchantId = requestMerchant.MerchantId.ToString("0"),
-                TerminalId = requestTerminal.TerminalId.ToString("0"),
-                Amount = AmountConverter.ConvertFromPiaster(transaction.Amount, decimalFraction),
-                Currency = Convert.ToString(transaction.CurrencyId),
-                InvoiceNumber = requestParameter.InvoiceNumber,
-                BillerId = requestParameter.BillerId,
-                ServiceId = requestParameter.ServiceId,
-                IsLocalInvoice = requestParameter.IsLocalInvoice,
-                StatusCode = transaction.ResponseCode.GetValueOrDefault(),
-                TransactionRefNo = transaction.ExternalReceiptNo ?? transaction.ID.ToString(),
-                ReceiptNo = transaction.RRN?.ToString() ?? transaction.STAN,
-                SystemTraceNum = transaction.STAN,
-                PaymentMethod = InvoicePaymentMethod.Card,
-                BraroNiaRefNo = transaction.ID,
-                ReceiptToken = transaction.ReceiptToken
-            }, InvoiceCloudCommunicatorServices.NotifyInvoice, RequestLanguage);
-            if (notified == null)
-            {
-                throw new SOLRANEXSystemException(MwServerConstants.ServerConnectionError);
-            }
-            if (!notified.Success)
-            {
-                throw new SOLRANEXBusinessException(PayLinkOrderConstants.InvoiceNotFound);
-            }
-
-            transaction.InvoiceNumber = notified.InvoiceNumber;
-            transaction.ExtraInformation = notified.ExtraInformation;
-            transaction.Reported = (int)Reported.Success;
-            TransactionDBHelper.SaveTransaction(transaction);
+            var notified = NotifyInvoice.Notify(transaction, requestMerchant, requestTerminal.TerminalId.ToString("0"), requestParameter.InvoiceNumber, requestParameter.BillerId,
+                requestParameter.ServiceId, requestParameter.IsLocalInvoice, transaction.ID.ToString(), PayLinkOrderConstants.InvoiceNotFound, RequestLanguage);
 
             responseParameter.InvoiceNumber = notified.InvoiceNumber;
             responseParameter.ExtraInformation = notified.ExtraInformation;

@@ -2,7 +2,6 @@ using Common.Constants;
 using Common.Exceptions;
 using Common.Message.CubeMessages.PayLink;
 using Framework.Core;
-using Framework.Definitions;
 using SOLRANEX.CubeManagement.Invoice;
 using SOLRANEX.DBHelper;
 
@@ -31,26 +30,8 @@ namespace SOLRANEX.PayLinkManagement
                 throw new SOLRANEXBusinessException(PayLinkOrderConstants.InvalidYallaCode);
             }
             var transaction = PayLinkPayments.GetApprovedSale(requestParameter.SystemReference, requestMerchant, requestTerminal, code.OrderId.ToString());
-            var order = InvoiceCloudOrders.GetTerminalOrder(code.OrderId, requestMerchant, orderTerminal, RequestLanguage);
-
-            var confirmed = new ConfirmPaymentOrderService().ExecuteOperation(new ConfirmPaymentOrderReq
-            {
-                OrderId = order.Id.ToString(),
-                BraroNiaTxnSource = "YallaCode",
-                PaymentRefNumber = transaction.ExternalReceiptNo ?? transaction.ID.ToString(),
-                MerchantId = requestParameter.MerchantId,
-                TerminalId = requestParameter.TerminalId,
-                DateTimeLocalTrxn = requestParameter.DateTimeLocalTrxn
-            });
-            order = InvoiceCloudOrders.GetTerminalOrder(order.Id, requestMerchant, orderTerminal, RequestLanguage);
-            if (confirmed.Success != SuccessEnum.Success || !order.IsPaid)
-            {
-                throw new SOLRANEXBusinessException(InvoiceCloudCommunicatorErrorsConstants.InvalidConfirmPaymentOrderId);
-            }
-
-            transaction.OrderId = order.Id.ToString();
-            transaction.Reported = (int)Reported.Success;
-            TransactionDBHelper.SaveTransaction(transaction);
+            var order = NotifyOrderPayment.ConfirmPayment(transaction, code.OrderId, requestMerchant, orderTerminal, "YallaCode", requestParameter.MerchantId,
+                requestParameter.TerminalId, requestParameter.DateTimeLocalTrxn, RequestLanguage);
             responseParameter.OrderId = order.Id;
             responseParameter.OrderStatusId = order.OrderStatusId;
             responseParameter.OrderStatus = order.OrderStatus;

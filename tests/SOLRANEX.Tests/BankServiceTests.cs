@@ -34,7 +34,7 @@ namespace SOLRANEX.Tests
 
         private long NewBank(string name = null)
         {
-            var saved = service.Save(Signed(new SaveBankReq { Bank = new Bank { Code = Numbers.Next(1000, 9999).ToString(), Name = name ?? "Bank " + Guid.NewGuid().ToString("N"), IsActive = true },
+            var saved = service.Save(Signed(new SaveBankReq { Bank = new Bank { Code = Numbers.Next(100000000, 999999999).ToString(), Name = name ?? "Bank " + Guid.NewGuid().ToString("N"), IsActive = true },
                 BankConfiguration = new BankConfiguration { IsPos = true, IsEcommerce = true }, DataTransferFile = new DataTransferFile { SftpHost = "127.0.0.1", SftpUserName = "dtf", SftpPassword = "secret" } }));
             Succeeded(saved);
             return saved.Id;
