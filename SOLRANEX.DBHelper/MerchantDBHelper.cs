@@ -202,7 +202,7 @@ namespace SOLRANEX.DBHelper
                 "JOIN \"Merchant\" m ON m.\"SettlementId\" = t.\"MerchantSettlementId\" WHERE NOT e.\"IsDeleted\" AND NOT m.\"IsDeleted\"";
             if (withMDR)
             {
-                sql += " UNION ALL SELECT m.\"MerchantId\", 'MDR', 1, r.\"TerminalTypeId\"::text, r.\"ChannelId\"::text, NULL, NULL, NULL, r.\"MDRFixedAmount\", r.\"MDRPercentage\", NULL, NULL " +
+                sql += " UNION ALL SELECT m.\"MerchantId\", 'MDR', 1, r.\"TerminalTypeId\"::text, r.\"MDRType\"::text, NULL, NULL, NULL, r.\"MDRFlat\", r.\"MDRValue\", r.\"MinMDRLimits\", r.\"MaxMDRLimits\" " +
                     "FROM \"MerchantMDR\" r JOIN \"Merchant\" m ON m.\"SettlementId\" = r.\"MerchantSettlementId\" WHERE NOT m.\"IsDeleted\"";
             }
             return DataAccess.Query<MerchantExceptional>(sql);

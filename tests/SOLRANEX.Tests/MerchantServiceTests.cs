@@ -158,6 +158,10 @@ namespace SOLRANEX.Tests
             Assert.Equal(101, template.MerchantMDRExpTemplate.Single().TerminalTypeId);
             // the exceptional rate's channel is its template's
             Assert.Equal("1", service.GetMerchantExceptional(Signed(new GetMerchantExceptionalReq(), user)).MerchantExceptionals.Single(e => e.MerchantId == saved.MerchantId).Channel);
+            // the merchant's MDR as the saves write it (its channel the MDR type)
+            DataAccess.Insert(new MerchantMDR { MerchantSettlementId = MerchantDBHelper.GetMerchant(saved.MerchantRefId).SettlementId.Value, TerminalTypeId = 103, MDRType = 9, MDRValue = 2.5m, MDRFlat = 1, MaxMDRLimits = 20 }, "Id");
+            var mdr = service.GetMerchantMDRData(Signed(new GetMerchantExceptionalReq(), user)).MerchantExceptionals.Single(e => e.MerchantId == saved.MerchantId && e.TerminalType == "103" && e.Percentage == 2.5m);
+            Assert.Equal(new object[] { "9", 1m, 20m }, new object[] { mdr.Channel, mdr.Flat, mdr.MaxLimits });
             // of the save's two balance jobs (the host's workers run them side by side) only the AMS one makes the AMS balance
             Func<string, Hangfire.Common.Job> balanceJob = name => Hangfire.JobStorage.Current.GetMonitoringApi().EnqueuedJobs("default", 0, int.MaxValue).Select(j => j.Value.Job)
                 .Last(j => j.Method.Name == name && ((SaveMerchantReq)j.Args[0]).Merchant.MerchantId == saved.MerchantId);
