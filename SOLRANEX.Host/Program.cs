@@ -18,6 +18,9 @@ namespace SOLRANEX.Host
             // Mono reads the serializers' configuration section on first use, not safely from two requests at once: read it first
             ConfigurationManager.GetSection("system.runtime.serialization/dataContractSerializer");
             HttpContextBehavior.KeepHostConfiguration();
+            // the operations wait on the hosts they call (sockets, HTTP) from pool threads: as IIS does, the pool starts with
+            // threads enough that a burst of requests does not starve the host connections' own reads and connects
+            ThreadPool.SetMinThreads(200, 200);
             SOLRANEX.DBHelper.SchemaManager.EnsureSchema();
 
             GlobalConfiguration.Configuration.UseMemoryStorage();
