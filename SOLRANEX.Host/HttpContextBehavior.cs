@@ -36,7 +36,6 @@ namespace SOLRANEX.Host
                 foreach (EndpointDispatcher endpointDispatcher in channelDispatcher.Endpoints)
                 {
                     endpointDispatcher.DispatchRuntime.MessageInspectors.Add(this);
-
                 }
             }
         }

@@ -56,15 +56,15 @@ namespace SOLRANEX.Host
                 {
                     var host = new WebServiceHost(s.Type, new Uri(baseUrl + name + ".svc"));
                     host.Description.Behaviors.Add(new WebFaultBehavior());
-                    host.Description.Behaviors.Find<System.ServiceModel.Description.ServiceDebugBehavior>().IncludeExceptionDetailInFaults = true;//TMP
                     // the pay-link operations read the request's headers and write the answer's through HttpContext.Current, which IIS gave
                     // them; the other services are left without one (their operations, once there is a context, ask for other headers)
-                    if (s.Contracts.Any(c => c.Namespace == "SOLRANEX.Services.Interfaces.PayLink"))
+                    var payLink = s.Contracts.Any(c => c.Namespace == "SOLRANEX.Services.Interfaces.PayLink");
+                    if (payLink)
                         host.Description.Behaviors.Add(new HttpContextBehavior());
                     var binding = new WebHttpBinding { MaxReceivedMessageSize = 64 * 1024 * 1024 };
                     foreach (var contract in s.Contracts)
                         host.AddServiceEndpoint(contract, binding, "");
-                    if (s.Contracts.Any(c => c.Namespace == "SOLRANEX.Services.Interfaces.PayLink"))
+                    if (payLink)
                         foreach (var operation in host.Description.Endpoints.SelectMany(e => e.Contract.Operations))
                             operation.Behaviors.Add(new HttpContextBehavior());
                     host.Open();
