@@ -120,7 +120,6 @@ namespace SOLRANEX.Tests
         public void A_bank_group_keeps_its_category_codes_and_accounts_and_the_bank_s_email_template_is_fetched()
         {
             var bankId = NewBank();
-            DataAccess.Execute("INSERT INTO \"MerchantCategoryCode\" (\"Id\", \"CatName\") SELECT 5942, 'Book Stores' WHERE NOT EXISTS (SELECT 1 FROM \"MerchantCategoryCode\" WHERE \"Id\" = 5942)");
             var group = service.SaveBankGroup(Signed(new SaveGroupReq { Group = new BankGroup { BankId = bankId, Name = "Books", AutoSettlementDays = 2 } }));
             Succeeded(group);
             Succeeded(service.SaveGroupCodes(Signed(new SaveGroupCodesReq { GroupId = group.Id, CategoryCodeIds = new List<long> { 5942 } })));

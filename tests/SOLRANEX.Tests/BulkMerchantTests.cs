@@ -58,7 +58,6 @@ namespace SOLRANEX.Tests
         {
             var user = Database.SignedInUser();
             DataAccess.Execute("INSERT INTO \"Country\" (\"Id\", \"Name\", \"PhoneCode\") SELECT 818, 'Egypt', '20' WHERE NOT EXISTS (SELECT 1 FROM \"Country\" WHERE \"Id\" = 818)");
-            DataAccess.Execute("INSERT INTO \"MerchantCategoryCode\" (\"Id\", \"CatName\") SELECT 5812, 'Restaurants' WHERE NOT EXISTS (SELECT 1 FROM \"MerchantCategoryCode\" WHERE \"Id\" = 5812)");
             var stateId = DataAccess.Insert(new State { Name = "Giza", CountryId = 818 }, "Id");
             CacheManager.Instance.Init();
             var bankId = DataAccess.Insert(new Bank { Name = "Bulk " + Guid.NewGuid().ToString("N"), IsActive = true }, "Id");

@@ -89,7 +89,8 @@ namespace SOLRANEX.Tests
 
             Assert.False(new SysPrefrenceService().GetSystemMode(request).IsRunningTransaction);
 
-            DataAccess.Insert(new ShadowBalance { BankId = bankId, MerchantRefId = 1, RunningCR = 15, RunningCRCount = 1 }, "Id");
+            var merchantRefId = (int)DataAccess.Insert(new Merchant { BankId = bankId, MerchantName = "Running shop" }, "MerchantRefId");
+            DataAccess.Insert(new ShadowBalance { BankId = bankId, MerchantRefId = merchantRefId, RunningCR = 15, RunningCRCount = 1 }, "Id");
 
             Assert.True(new SysPrefrenceService().GetSystemMode(request).IsRunningTransaction);
         }

@@ -63,7 +63,6 @@ namespace SOLRANEX.Tests
             DataAccess.Insert(new BankConfiguration { BankId = shop.BankId }, "Id");
             InBank(user, shop.BankId);
             var settlementId = (int)DataAccess.Insert(new MerchantSettlement { SettCurrency = "818" }, "Id");
-            DataAccess.Execute("INSERT INTO \"MerchantCategoryCode\" (\"Id\", \"CatName\") SELECT 5942, 'Book Stores' WHERE NOT EXISTS (SELECT 1 FROM \"MerchantCategoryCode\" WHERE \"Id\" = 5942)");
             var categories = Framework.Manager.CacheManager.Instance.MerchantCategoryCodeList; // loaded from the table when first asked
             lock (typeof(TransactionServiceTests))
             {

@@ -54,7 +54,6 @@ namespace SOLRANEX.Tests
             StartUnlessListening(8108, "exec python3 stubs/benefit.py 8108", root);
             // the mVisa host, the Visa stand-in, which the host connects to when it starts, and a bank of mVisa merchants,
             // whose configuration the host caches when it starts
-            SchemaManager.EnsureSchema();
             if (!DataAccess.Query<Host>("SELECT * FROM \"Host\" WHERE \"HostName\" = @mVisa", new { mVisaConstants.mVisa }).Any())
             {
                 DataAccess.Insert(new Host { HostId = 8091, HostName = mVisaConstants.mVisa, ServerIp1 = "127.0.0.1", ServerPort1 = 8091 }, "HostRefId");

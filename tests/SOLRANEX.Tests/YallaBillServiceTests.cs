@@ -126,7 +126,6 @@ namespace SOLRANEX.Tests
             var aggregator = MerchantWithTerminal().Item1;
             DataAccess.Execute("UPDATE \"Merchant\" SET \"IsAggregator\" = true WHERE \"MerchantRefId\" = @id", new { id = aggregator.MerchantRefId });
             DataAccess.Insert(new UserProfile { UserName = "agg-" + Guid.NewGuid().ToString("N").Substring(0, 8), MerchantRefId = aggregator.MerchantRefId, BankId = aggregator.BankId }, "UserId");
-            DataAccess.Execute("INSERT INTO \"MerchantCategoryCode\" (\"Id\", \"CatName\") SELECT 5812, 'Restaurants' WHERE NOT EXISTS (SELECT 1 FROM \"MerchantCategoryCode\" WHERE \"Id\" = 5812)");
             Func<int, RegisterMerchantReq> registration = category => new RegisterMerchantReq { MakerUserName = user.UserName, FullName = "Mona Adel", MerchantName = "Mona Sweets", CategoryCodeId = category, StateId = aggregator.StateId.Value, Address1 = "1 Nile St", ContactPersonPhone = "201000000333", BankAccName = "Mona Adel", UserName = "mona" + Numbers.Next(), Email = "mona@example.com" };
 
             var registered = Users.Post<RegisterAnswer>("YallaBill.MerchantRegisterService", "RegisterMerchant", registration(5812));
