@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using Common.Constants;
 using Common.DbPropertyLayer;
 using Common.Message.CubeMessages;
 using Common.Message.HostMessages;
+using Common.Message.TransactionMessages;
+using Framework.Definitions;
+using Newtonsoft.Json.Linq;
 using SOLRANEX.DBHelper;
 using SOLRANEX.Security;
 using SOLRANEX.Utilities;
@@ -78,16 +82,51 @@ namespace SOLRANEX.Tests
             return DataAccess.Query<Transaction>("SELECT * FROM \"Transaction\" WHERE \"MerchantRefId\" = @id ORDER BY \"ID\"", new { id = merchant.MerchantRefId });
         }
 
-        [Fact]
-        public void A_CyberSource_sale_passes_Decision_Manager_and_is_approved_and_one_of_zero_is_declined()
+        /// <summary>
+        /// A merchant of the CyberSource host (stubs/cybersource.py) with its CyberSource account at its bank's host
+        /// </summary>
+        private static Merchant CyberSourceMerchant(out Host host, out decimal terminalId)
         {
-            var host = SaveHost("CyberSource " + Guid.NewGuid().ToString("N"), MessageFormat.CyberSource, 8100);
-            decimal terminalId;
+            host = SaveHost("CyberSource " + Guid.NewGuid().ToString("N"), MessageFormat.CyberSource, 8100);
             var merchant = NewMerchant(out terminalId, m => m.IsCyberSource = true);
             var bankHostId = DataAccess.Insert(new BankHost { BankId = merchant.BankId.Value, HostRefId = host.HostRefId }, "Id");
             DataAccess.Insert(new CyberSourceAccount { MerchantRefId = merchant.MerchantRefId, BankId = merchant.BankId.Value, BankHostId = (int)bankHostId,
                 MerchantId = RC4DataEncryption.EncryptData("solranex_test"), KeyId = RC4DataEncryption.EncryptData("key-1"),
                 SecretKey = RC4DataEncryption.EncryptData(Convert.ToBase64String(Guid.NewGuid().ToByteArray())) }, "Id");
+            return merchant;
+        }
+
+        /// <summary>
+        /// A signed-in user of the merchant's bank, who refunds and voids its transactions through the TransactionService
+        /// </summary>
+        private static UserProfile BankUser(Merchant merchant)
+        {
+            var user = Users.WithAccount(Password);
+            user.CurrentSessionId = Guid.NewGuid().ToString();
+            DataAccess.Execute("UPDATE \"UserProfile\" SET \"BankId\" = @bankId, \"CurrentSessionId\" = @session, \"LastActivityDate\" = now() WHERE \"UserId\" = @userId",
+                new { bankId = merchant.BankId, session = user.CurrentSessionId, userId = user.UserId });
+            return user;
+        }
+
+        private const string Password = "Refund-1234";
+
+        /// <summary>
+        /// The CyberSource stand-in's payment of the id
+        /// </summary>
+        private static JObject CyberSourcePayment(string id)
+        {
+            using (var client = new WebClient())
+            {
+                return JObject.Parse(client.DownloadString("http://127.0.0.1:8100/pts/v2/payments/" + id));
+            }
+        }
+
+        [Fact]
+        public void A_CyberSource_sale_passes_Decision_Manager_and_is_approved_and_one_of_zero_is_declined()
+        {
+            Host host;
+            decimal terminalId;
+            var merchant = CyberSourceMerchant(out host, out terminalId);
 
             var approved = Send(merchant, terminalId, host, "15000");
             var declined = Send(merchant, terminalId, host, "0");
@@ -99,6 +138,27 @@ namespace SOLRANEX.Tests
             var stored = Stored(merchant);
             Assert.Equal(new int?[] { 0, 13 }, stored.Select(t => t.ResponseCode));
             Assert.Equal(approved.RetrievalRefNr, stored[0].ExternalReceiptNo); // CyberSource's id of the payment, which its follow-ups name
+        }
+
+        [Fact]
+        public void A_CyberSource_sale_voided_from_the_host_is_the_reversal_of_its_payment()
+        {
+            Host host;
+            decimal terminalId;
+            var merchant = CyberSourceMerchant(out host, out terminalId);
+            var sale = Send(merchant, terminalId, host, "6000");
+            var user = BankUser(merchant);
+
+            var voided = Users.Post<VoidAuthTransactionRes>("TransactionService", "VoidAuthTransaction", new VoidAuthTransactionReq
+            {
+                CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, UserName = user.UserName, UserPassword = Password, TransactionId = (int)sale.SystemReference
+            });
+
+            Assert.True(voided.Success == SuccessEnum.Success, Newtonsoft.Json.JsonConvert.SerializeObject(voided));
+            Assert.Equal("REVERSED", (string)CyberSourcePayment(sale.RetrievalRefNr)["status"]);
+            var stored = Stored(merchant);
+            Assert.Equal(new[] { (int)TransactionTypeLookup.Sale, (int)TransactionTypeLookup.VoidSale }, stored.Select(t => t.TxnTypeId));
+            Assert.Equal(new int?[] { 0, 0 }, stored.Select(t => t.ResponseCode));
         }
 
         [Fact]

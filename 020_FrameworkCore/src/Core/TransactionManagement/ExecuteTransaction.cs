@@ -380,6 +380,10 @@ where R : ExecuteTransactionRes, new()
             HostsCommunicatorWithVariables dstHost, MessagesAdapter adapt, CybersourceConfigurations cybersourceConfigurations)
         {
             CyberSourceConstants.TrasnactionType? CyberSourceTxnId = null;
+            if (originalTrxn == null && transaction.OriginalTransactionId > 0)
+            {
+                originalTrxn = TransactionDBHelper.GetTransaction(transaction.OriginalTransactionId);
+            }
             if (TxnTypeId != null)
             {
                 CyberSourceTxnId = FillCyberSourceTxnId(transaction, CyberSourceTxnId);
