@@ -122,21 +122,30 @@ namespace SOLRANEX.Tests
         }
 
         [Fact]
-        public void A_CyberSource_sale_passes_Decision_Manager_and_is_approved_and_one_of_zero_is_declined()
+        public void A_CyberSource_sale_passes_Decision_Manager_and_is_approved_and_refunded_from_the_host_and_one_of_zero_is_declined()
         {
             Host host;
             decimal terminalId;
             var merchant = CyberSourceMerchant(out host, out terminalId);
+            var user = BankUser(merchant);
 
             var approved = Send(merchant, terminalId, host, "15000");
             var declined = Send(merchant, terminalId, host, "0");
+            var refund = Users.Post<RefundTransactionRes>("TransactionService", "RefundTransaction", new RefundTransactionReq
+            {
+                CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, UserName = user.UserName, UserPassword = Password,
+                TransactionId = approved.SystemReference, Amount = 40, PAN = "4111111111111111", ExpiryDate = "2812", RefundReason = "returned"
+            });
 
             Assert.True(approved.Success, Newtonsoft.Json.JsonConvert.SerializeObject(approved));
             Assert.Equal("00", approved.ActionCode);
             Assert.NotNull(approved.ApprovalCode);
             Assert.Equal("13", declined.ActionCode);
+            Assert.True(refund.Success == SuccessEnum.Success, Newtonsoft.Json.JsonConvert.SerializeObject(refund));
+            Assert.Equal("40.00", (string)CyberSourcePayment(approved.RetrievalRefNr)["refundAmountDetails"]["refundAmount"]); // the payment's refund
             var stored = Stored(merchant);
-            Assert.Equal(new int?[] { 0, 13 }, stored.Select(t => t.ResponseCode));
+            Assert.Equal(new int?[] { 0, 13, 0 }, stored.Select(t => t.ResponseCode));
+            Assert.Equal(new[] { (int)TransactionTypeLookup.Sale, (int)TransactionTypeLookup.Sale, (int)TransactionTypeLookup.Refund }, stored.Select(t => t.TxnTypeId));
             Assert.Equal(approved.RetrievalRefNr, stored[0].ExternalReceiptNo); // CyberSource's id of the payment, which its follow-ups name
         }
 

@@ -326,7 +326,7 @@ where R : ExecuteTransactionRes, new()
         {
 
             if (TxnTypeId == (int)TransactionType.Purchase ||
-                TxnTypeId == (int)TransactionType.Refund)
+                TxnTypeId == (int)TransactionType.Refund && originalTrxn == null)
 
                 CyberSourceTxnId = CyberSourceConstants.TrasnactionType.Auth;
 
