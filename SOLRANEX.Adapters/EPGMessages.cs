@@ -15,7 +15,8 @@ namespace SOLRANEX.Adapters
     public static class EPGMessages
     {
         /// <summary>
-        /// The request of the operation ExecuteTransaction chose (the adapter's EPGTxnTypeId); the communicator adds the merchant's account
+        /// The request of the operation ExecuteTransaction chose (the adapter's EPGTxnTypeId); the communicator adds the merchant's account.
+        /// A follow-up names its sale (TransactionNo: the sale's RRN, EPG's transaction id)
         /// </summary>
         public static EPGReq ComposeRequest(MessagesAdapter adapter, ExecuteTransactionReq request)
         {
@@ -23,10 +24,9 @@ namespace SOLRANEX.Adapters
             var order = request.OrderId ?? request.FingerPrintReference ?? (request.CardAcceptorTerminalID + request.SystemTraceNr);
             switch (adapter.EPGTxnTypeId)
             {
-                case EPGConstants.TrasnactionType.Enrollment:
-                    return new EPGReq { Operation = "Registration", Properties = { { "Channel", "Web" }, { "Amount", amount.Key }, { "Currency", amount.Value }, { "OrderID", order }, { "OrderName", "Payment" }, { "TransactionHint", "CPT:Y;VCC:Y;" } } };
                 case EPGConstants.TrasnactionType.Payment:
                     return new EPGReq { Operation = "Finalization", Properties = { { "TransactionID", request.vpc_3DSXID } } };
+                case EPGConstants.TrasnactionType.Enrollment: // a refund's first request: ExecuteTransaction reads its answer as the sale's status
                 case EPGConstants.TrasnactionType.Inquiry:
                     return new EPGReq { Operation = "Reporting", Properties = { { "TransactionID", request.TransactionNo } } };
                 case EPGConstants.TrasnactionType.Void:
@@ -50,7 +50,8 @@ namespace SOLRANEX.Adapters
 
         /// <summary>
         /// An EPG answer: ResponseCode 0 is approved (00), another code is written in two digits (05 where it does not read,
-        /// 96 where the body does not); the approval code and the EPG's transaction id (the retrieval reference, which the follow-ups name)
+        /// 96 where the body does not); the approval code and the EPG's transaction id (the retrieval reference, and the transaction
+        /// number, stored as the RRN, which the follow-ups name)
         /// </summary>
         public static void ReadResponse(EPGRes response, ExecuteTransactionRes txResponse)
         {
@@ -66,7 +67,7 @@ namespace SOLRANEX.Adapters
             txResponse.ActionCode = txResponse.TxnResponseCode = body?.ResponseCode == "0" ? MiGSConstants.SuccessActionCode
                 : int.TryParse(body?.ResponseCode, out code) && code > 0 && code < 100 ? code.ToString("00") : body == null ? "96" : "05";
             txResponse.ApprovalCode = body?.ApprovalCode;
-            txResponse.RetrievalRefNr = body?.TransactionID;
+            txResponse.RetrievalRefNr = txResponse.TransactionNo = body?.TransactionID;
             txResponse.Message = body?.ResponseDescription;
         }
     }

@@ -188,6 +188,40 @@ namespace SOLRANEX.Tests
         }
 
         [Fact]
+        public void An_EPG_sale_voided_and_one_refunded_from_the_host_are_the_reversal_and_the_refund_of_their_sales()
+        {
+            var host = SaveHost("EPG " + Guid.NewGuid().ToString("N"), MessageFormat.EPG, 8101);
+            var account = DataAccess.Insert(new EPGAccount { Customer = "Cairo Books", UserName = "cairo_books", Password = RC4DataEncryption.EncryptData("Secret-123") }, "Id");
+            decimal terminalId;
+            var merchant = NewMerchant(out terminalId, m => { m.IsEPG = true; m.EPGAccountId = account; });
+            var user = BankUser(merchant);
+            var toVoid = Send(merchant, terminalId, host, "6000");
+            var toRefund = Send(merchant, terminalId, host, "15000");
+
+            var voided = Users.Post<VoidAuthTransactionRes>("TransactionService", "VoidAuthTransaction", new VoidAuthTransactionReq
+            {
+                CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, UserName = user.UserName, UserPassword = Password, TransactionId = (int)toVoid.SystemReference
+            });
+            var refund = Users.Post<RefundTransactionRes>("TransactionService", "RefundTransaction", new RefundTransactionReq
+            {
+                CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, UserName = user.UserName, UserPassword = Password,
+                TransactionId = toRefund.SystemReference, Amount = 40, PAN = "4111111111111111", ExpiryDate = "2812", RefundReason = "returned"
+            });
+
+            Assert.True(voided.Success == SuccessEnum.Success, Newtonsoft.Json.JsonConvert.SerializeObject(voided));
+            Assert.True(refund.Success == SuccessEnum.Success, Newtonsoft.Json.JsonConvert.SerializeObject(refund));
+            using (var client = new WebClient())
+            {
+                Assert.True((bool)JObject.Parse(client.DownloadString("http://127.0.0.1:8101/transactions/" + toVoid.RetrievalRefNr))["Reversed"]);
+                Assert.Equal(40, (double)JObject.Parse(client.DownloadString("http://127.0.0.1:8101/transactions/" + toRefund.RetrievalRefNr))["Refunded"]);
+            }
+            var stored = Stored(merchant);
+            Assert.Equal(new[] { (int)TransactionTypeLookup.Sale, (int)TransactionTypeLookup.Sale, (int)TransactionTypeLookup.VoidSale, (int)TransactionTypeLookup.Refund },
+                stored.Select(t => t.TxnTypeId));
+            Assert.Equal(new int?[] { 0, 0, 0, 0 }, stored.Select(t => t.ResponseCode));
+        }
+
+        [Fact]
         public void A_terminal_s_batch_upload_is_taken_by_the_ISO_host_and_not_stored_as_a_transaction()
         {
             var host = SaveHost("ISO " + Guid.NewGuid().ToString("N"), MessageFormat.ISO_87, 8097);

@@ -220,7 +220,7 @@ namespace Framework.Core
                         {
                             epgConf.EPGTransactionType = EPGConstants.TrasnactionType.Payment;
                         }
-                        else if(transaction.ProcessingCode == ProcessingCodeConstants.PC200200)
+                        else if(transaction.ProcessingCode == ProcessingCodeConstants.PC200200 || transaction.ProcessingCode == ProcessingCodeConstants.PC020000)
                         {
                             epgConf.EPGTransactionType = EPGConstants.TrasnactionType.Void;
                         }
