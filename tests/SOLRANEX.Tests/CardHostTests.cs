@@ -222,7 +222,7 @@ namespace SOLRANEX.Tests
         }
 
         [Fact]
-        public void A_terminal_s_batch_upload_is_taken_by_the_ISO_host_and_not_stored_as_a_transaction()
+        public void A_terminal_s_batch_upload_taken_by_the_ISO_host_is_answered_success_and_not_stored_as_a_transaction()
         {
             var host = SaveHost("ISO " + Guid.NewGuid().ToString("N"), MessageFormat.ISO_87, 8097);
             decimal terminalId;
@@ -231,6 +231,7 @@ namespace SOLRANEX.Tests
             var uploaded = Send(merchant, terminalId, host, "15000", MessageTypeConstants.MT0320,
                 r => { r.ApprovalCode = "A1B2C3"; r.ActionCode = "00"; r.RetrievalRefNr = "412345000123"; r.BatchID = "1"; });
 
+            Assert.True(uploaded.Success, Newtonsoft.Json.JsonConvert.SerializeObject(uploaded));
             Assert.Equal("00", uploaded.ActionCode);
             Assert.Equal("412345000123", uploaded.RetrievalRefNr);
             Assert.Empty(Stored(merchant));

@@ -476,6 +476,8 @@ namespace Framework.Core
         {
             var response = ((ISOMessagesAdapter)adapt).SendBatch(transaction, dstHost.MessageFormat);
             adapt.ConvertFromExternalResponse(response, txResponse);
+            if (txResponse.TxnResponseCode == "00")
+                txResponse.Success = true;
             return response;
         }
 
