@@ -326,7 +326,7 @@ where R : ExecuteTransactionRes, new()
         {
 
             if (TxnTypeId == (int)TransactionType.Purchase ||
-                TxnTypeId == (int)TransactionType.Refund)
+                TxnTypeId == (int)TransactionType.Refund && originalTrxn == null)
 
                 CyberSourceTxnId = CyberSourceConstants.TrasnactionType.Auth;
 
@@ -380,6 +380,10 @@ where R : ExecuteTransactionRes, new()
             HostsCommunicatorWithVariables dstHost, MessagesAdapter adapt, CybersourceConfigurations cybersourceConfigurations)
         {
             CyberSourceConstants.TrasnactionType? CyberSourceTxnId = null;
+            if (originalTrxn == null && transaction.OriginalTransactionId > 0)
+            {
+                originalTrxn = TransactionDBHelper.GetTransaction(transaction.OriginalTransactionId);
+            }
             if (TxnTypeId != null)
             {
                 CyberSourceTxnId = FillCyberSourceTxnId(transaction, CyberSourceTxnId);
