@@ -4,9 +4,24 @@ using Common.DbPropertyLayer;
 using Hangfire;
 using Hangfire.MemoryStorage;
 using SOLRANEX.DBHelper;
+using Xunit.Abstractions;
+using Xunit.Sdk;
+
+[assembly: Xunit.TestFramework("SOLRANEX.Tests.SchemaFirst", "SOLRANEX.Tests")]
 
 namespace SOLRANEX.Tests
 {
+    /// <summary>
+    /// xunit's framework, which applies the schema before any test runs: the test classes run side by side from the start
+    /// </summary>
+    public class SchemaFirst : XunitTestFramework
+    {
+        public SchemaFirst(IMessageSink messageSink) : base(messageSink)
+        {
+            RuntimeHelpers.RunClassConstructor(typeof(Database).TypeHandle);
+        }
+    }
+
     /// <summary>
     /// The schema applied as the host applies it, Hangfire storage for the jobs the operations enqueue, and signed-in users
     /// </summary>
@@ -20,15 +35,6 @@ namespace SOLRANEX.Tests
                 "INSERT INTO \"MerchantCategoryCode\" (\"Id\", \"CatName\") SELECT v.id, v.name FROM (VALUES (5812, 'Restaurants'), (5942, 'Book Stores')) AS v(id, name) " +
                 "WHERE NOT EXISTS (SELECT 1 FROM \"MerchantCategoryCode\" c WHERE c.\"Id\" = v.id)");
             GlobalConfiguration.Configuration.UseMemoryStorage();
-        }
-
-        /// <summary>
-        /// The test classes run side by side from the start: the schema is applied once, before any of them touches the database
-        /// </summary>
-        [ModuleInitializer]
-        internal static void BeforeAnyTest()
-        {
-            RuntimeHelpers.RunClassConstructor(typeof(Database).TypeHandle);
         }
 
         public static UserProfile SignedInUser(DateTime? lastActivity = null)
@@ -46,13 +52,3 @@ namespace SOLRANEX.Tests
     }
 }
 
-namespace System.Runtime.CompilerServices
-{
-    /// <summary>
-    /// The compiler's module initializer attribute, which .NET Framework 4.8 does not declare
-    /// </summary>
-    [AttributeUsage(AttributeTargets.Method, Inherited = false)]
-    internal sealed class ModuleInitializerAttribute : Attribute
-    {
-    }
-}
