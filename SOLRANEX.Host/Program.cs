@@ -56,17 +56,21 @@ namespace SOLRANEX.Host
                 {
                     var host = new WebServiceHost(s.Type, new Uri(baseUrl + name + ".svc"));
                     host.Description.Behaviors.Add(new WebFaultBehavior());
-                    // the pay-link operations read the request's headers and write the answer's through HttpContext.Current, which IIS gave
-                    // them; the other services are left without one (their operations, once there is a context, ask for other headers)
-                    var payLink = s.Contracts.Any(c => c.Namespace == "SOLRANEX.Services.Interfaces.PayLink");
-                    if (payLink)
-                        host.Description.Behaviors.Add(new HttpContextBehavior());
                     var binding = new WebHttpBinding { MaxReceivedMessageSize = 64 * 1024 * 1024 };
                     foreach (var contract in s.Contracts)
                         host.AddServiceEndpoint(contract, binding, "");
-                    if (payLink)
-                        foreach (var operation in host.Description.Endpoints.SelectMany(e => e.Contract.Operations))
-                            operation.Behaviors.Add(new HttpContextBehavior());
+                    // the pay-link operations read the request's headers and write the answer's through HttpContext.Current, which IIS gave
+                    // them: those of the pay-link contracts and, in another service, those that run on the pay-link base (a pay-link request:
+                    // Cube's CheckTxnStatus and GenerateQR); the other operations are left without one (once there is a context, they ask
+                    // for other headers)
+                    var payLink = s.Contracts.Any(c => c.Namespace == "SOLRANEX.Services.Interfaces.PayLink");
+                    var withContext = host.Description.Endpoints.SelectMany(e => e.Contract.Operations)
+                        .Where(o => payLink || o.SyncMethod.GetParameters().Any(p => typeof(Common.Message.CubeMessages.PayLink.PayLinkRequestBase).IsAssignableFrom(p.ParameterType)))
+                        .ToList();
+                    if (withContext.Any())
+                        host.Description.Behaviors.Add(new HttpContextBehavior());
+                    foreach (var operation in withContext)
+                        operation.Behaviors.Add(new HttpContextBehavior());
                     host.Open();
                     hosts.Add(host);
                     Console.WriteLine(host.BaseAddresses[0] + " " + string.Join(", ", s.Contracts.Select(c => c.FullName)));

@@ -74,7 +74,7 @@ namespace SOLRANEX.Tests
             var bankId = DataAccess.Insert(new Bank { Name = "Cube " + Guid.NewGuid().ToString("N"), IsActive = true }, "Id");
             DataAccess.Insert(new BankConfiguration { BankId = bankId, IsPos = true, IsEcommerce = true, IsEcommerce_NPS = true, IsEcommerce_ICS = true }, "Id");
             var merchant = new Merchant { MerchantName = "Cairo Books", BankId = bankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true, IsTerminalsActive = true,
-                IsSingleMessageForMeeza = true, IsMeeza = true, CategoryCodeId = 5661, IsInvoiceCloud = true };
+                IsSingleMessageForMeeza = true, IsMeeza = true, CategoryCodeId = 5661, IsInvoiceCloud = true, MerchantSecureKey = RC4DataEncryption.EncryptData(PosPassword) };
             merchant.MerchantRefId = (int)DataAccess.Insert(merchant, "MerchantRefId");
 
             var service = new TerminalService();
@@ -208,6 +208,26 @@ namespace SOLRANEX.Tests
             Assert.Equal(SuccessEnum.Success, cancelled.Success);
             Assert.Equal((int)ExternalOrderOrderStatus.Cancelled, details(toCancel).OrderStatusId);
             Assert.NotEqual(SuccessEnum.Success, paidNotCancelled.Success);
+        }
+
+        [Fact]
+        public void A_sale_s_status_is_answered_by_the_pay_link_status_check_of_the_Cube_service()
+        {
+            var pos = DeployedPos();
+            var sale = Sale(pos, "6500");
+            var request = new Common.Message.CubeMessages.PayLink.CheckTxnStatusReq { MerchantId = pos.Merchant.MerchantId.ToString("0"), TerminalId = pos.TerminalId.ToString("0"),
+                DateTimeLocalTrxn = DateTime.Now.ToString("yyMMddHHmmssfff"), SystemReference = sale.SystemReference };
+            request.SecureHash = SecureHash.GenerateSecureHash(SecureHashGenerator.ComposeData(new Dictionary<string, string>
+            {
+                { MwServerConstants.MerchantId, request.MerchantId }, { MwServerConstants.TerminalId, request.TerminalId }, { MwServerConstants.DateTimeLocalTrxn, request.DateTimeLocalTrxn }
+            }), PosPassword);
+
+            var status = Users.Post<Common.Message.CubeMessages.PayLink.CheckTxnStatusRes>(Cube, "CheckTxnStatus", request);
+
+            Assert.True(status.Success, Newtonsoft.Json.JsonConvert.SerializeObject(status));
+            Assert.True(status.IsPaid);
+            Assert.Equal(6500, status.AmountTrxn);
+            Assert.Equal(sale.SystemReference, status.SystemReference);
         }
 
         [Fact]
