@@ -206,12 +206,13 @@ namespace SOLRANEX.DBHelper
         }
 
         /// <summary>
-        /// The merchant's newest approved card transaction (a card number) with the unique reference number, of the terminal (node) where one is given
+        /// The merchant's newest approved card payment (a card number, no original transaction: not its refund, void or capture) with the unique
+        /// reference number, of the terminal (node) where one is given
         /// </summary>
         public static Transaction GetApprovalCardTransactionSelectByURN(string urn, int merchantRefId, int terminalNodeId)
         {
             return DataAccess.QueryFirst<Transaction>("SELECT * FROM \"Transaction\" WHERE \"URN\" = @urn AND \"MerchantRefId\" = @merchantRefId AND (@terminalNodeId = 0 OR \"TerminalNodeId\" = @terminalNodeId) " +
-                "AND \"ResponseCode\" = 0 AND \"CardNo\" IS NOT NULL ORDER BY \"ID\" DESC LIMIT 1", new { urn, merchantRefId, terminalNodeId });
+                "AND \"ResponseCode\" = 0 AND \"CardNo\" IS NOT NULL AND \"OriginalTxnId\" IS NULL ORDER BY \"ID\" DESC LIMIT 1", new { urn, merchantRefId, terminalNodeId });
         }
 
         /// <summary>

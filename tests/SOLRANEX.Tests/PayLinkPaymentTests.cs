@@ -201,6 +201,25 @@ namespace SOLRANEX.Tests
         }
 
         [Fact]
+        public void A_payment_refunded_in_part_is_answered_by_its_merchant_reference()
+        {
+            var shop = NewShop(authCapture: false);
+            var paid = Users.Post<PayByCardRes>(PayLink, "PayByCard", Signed(new PayByCardReq { AmountTrxn = "12000", CurrencyCodeTrxn = "818", PAN = Card, DateExpiration = "3012",
+                MerchantReference = "REF-" + Guid.NewGuid().ToString("N").Substring(0, 8) }, shop, MwServerConstants.AmountTrxn, "12000"));
+            var refunded = Users.Post<ConfirmRefundTransferPayLinkRes>(PayLink, "RefundTransaction", Signed(new ConfirmRefundTransferPayLinkReq
+            {
+                SystemReference = paid.SystemReference, AmountTrxn = "5000"
+            }, shop, "SystemReference", paid.SystemReference.ToString(), MwServerConstants.AmountTrxn, "5000"));
+
+            var status = Users.Post<CheckTxnStatusRes>(PayLink, "CheckTxnStatus", Signed(new CheckTxnStatusReq { MerchantReference = paid.MerchantReference }, shop));
+
+            Assert.True(refunded.Success, JsonConvert.SerializeObject(refunded));
+            Assert.True(status.IsPaid, JsonConvert.SerializeObject(status));
+            Assert.Equal(12000, status.AmountTrxn);
+            Assert.Equal(paid.SystemReference, status.SystemReference);
+        }
+
+        [Fact]
         public void A_cash_payment_is_recorded_with_the_OTP_sent_to_the_merchant_and_a_wrong_OTP_is_refused()
         {
             var shop = NewShop();
