@@ -114,6 +114,7 @@ namespace SOLRANEX.PayLinkManagement
                 CardAcceptorIDcode = requestMerchant.MerchantId.ToString("0"),
                 CardAcceptorTerminalID = requestTerminal.TerminalId.ToString("0"),
                 HostID = BenefitConstants.BenefitHostId,
+                HostName = host.Name,
                 DateTimeLocalTrxn = DateTime.Now.ToString("yyMMddHHmmss"),
                 ActionCode = MiGSConstants.SuccessActionCode,
                 ApprovalCode = result.AuthCode,

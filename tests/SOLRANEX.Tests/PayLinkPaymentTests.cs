@@ -50,14 +50,14 @@ namespace SOLRANEX.Tests
         /// A card merchant with its pay-link terminal and secret key, whose MPGS account is at its bank's MPGS host; it authorizes
         /// and captures where asked (IsAuthCaptureMPGS), else pays at once
         /// </summary>
-        private static Shop NewShop(bool authCapture = true, bool moMoPay = false)
+        private static Shop NewShop(bool authCapture = true, bool moMoPay = false, bool benefit = false)
         {
             var bankId = DataAccess.Insert(new Bank { Name = "Pay link cards " + Guid.NewGuid().ToString("N"), IsActive = true }, "Id");
-            DataAccess.Insert(new BankConfiguration { BankId = bankId, IsEcommerce = true }, "Id");
+            DataAccess.Insert(new BankConfiguration { BankId = bankId, IsEcommerce = true, IsBenefit = benefit }, "Id");
             var shop = new Shop { SecretKey = "key-" + Guid.NewGuid().ToString("N") };
             shop.Merchant = new Merchant { MerchantName = "Nile Shoes", BankId = bankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true, IsTerminalsActive = true,
                 IsMPGS = true, IsAuthCaptureMPGS = authCapture, CategoryCodeId = 5661, ContactPersonPhone = "2010" + Numbers.Next(10000000, 99999999),
-                MerchantSecureKey = RC4DataEncryption.EncryptData(shop.SecretKey), IsMoMoPay = moMoPay,
+                MerchantSecureKey = RC4DataEncryption.EncryptData(shop.SecretKey), IsMoMoPay = moMoPay, IsBenefit = benefit,
                 MomoPayAccountId = moMoPay ? DataAccess.Insert(new MomoPayAccount(), "Id") : (long?)null };
             shop.Merchant.MerchantRefId = (int)DataAccess.Insert(shop.Merchant, "MerchantRefId");
             var bankHostId = (int)DataAccess.Insert(new BankHost { BankId = bankId, HostRefId = HostsDBHelper.GetHostByHostId(MPGSHostId).HostRefId }, "Id");
@@ -216,6 +216,27 @@ namespace SOLRANEX.Tests
             Assert.True(refunded.Success, JsonConvert.SerializeObject(refunded));
             Assert.True(status.IsPaid, JsonConvert.SerializeObject(status));
             Assert.Equal(12000, status.AmountTrxn);
+            Assert.Equal(paid.SystemReference, status.SystemReference);
+        }
+
+        [Fact]
+        public void A_Benefit_payment_paid_on_Benefit_s_page_is_stored_and_its_status_is_paid()
+        {
+            var user = Database.SignedInUser();
+            var host = HostsDBHelper.GetHostByHostId(BenefitConstants.BenefitHostId) ?? new Host { HostId = BenefitConstants.BenefitHostId, HostName = "Benefit", ServerIp1 = "127.0.0.1",
+                ServerPort1 = 8108, CommunicationMessageFormatId = (int)MessageFormat.TXN_Benefit_API };
+            Users.Post<SaveHostRes>("HostService", "Save", new SaveHostReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, Host = host });
+            var shop = NewShop(benefit: true);
+            var started = Users.Post<PayByBenefitRes>(PayLink, "PayByBenefit", Signed(new PayByBenefitReq { AmountTrxn = "3500", CurrencyCodeTrxn = "818", ResponseURL = "http://127.0.0.1/back" },
+                shop, MwServerConstants.AmountTrxn, "3500"));
+            new WebClient().DownloadString(started.PaymentPageUrl + "&card=" + Card); // the payer pays on Benefit's page
+
+            var paid = Users.Post<PayByBenefitRes>(PayLink, "PayByBenefit", Signed(new PayByBenefitReq { PaymentId = started.PaymentId, TrackId = started.TrackId }, shop, MwServerConstants.AmountTrxn, null));
+            var status = Users.Post<CheckBenefitTxnStatusRes>(PayLink, "CheckBenefitTxnStatus", Signed(new CheckBenefitTxnStatusReq { ExtraInfo = started.TrackId }, shop));
+
+            Assert.True(paid.Success, JsonConvert.SerializeObject(paid));
+            Assert.True(status.IsPaid, JsonConvert.SerializeObject(status));
+            Assert.Equal(3500, status.AmountTrxn);
             Assert.Equal(paid.SystemReference, status.SystemReference);
         }
 
