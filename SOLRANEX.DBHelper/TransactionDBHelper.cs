@@ -32,11 +32,17 @@ namespace SOLRANEX.DBHelper
         }
 
         /// <summary>
-        /// Inserts a new transaction, or updates the one with the given id; returns its id
+        /// Inserts a new transaction, or updates the one with the given id; returns its id. The transaction and the one it names as
+        /// its original keep the sum of their refunds (as GetTotalAmountRefundForTransaction counts them) as their TotalAmountRefunded,
+        /// which the refund checks read: a refund adds to its sale's total, and a sale saved again keeps it
         /// </summary>
         public static long SaveTransaction(Transaction transaction)
         {
-            return DataAccess.Save(transaction, "ID");
+            var id = DataAccess.Save(transaction, "ID");
+            DataAccess.Execute("UPDATE \"Transaction\" t SET \"TotalAmountRefunded\" = (SELECT COALESCE(SUM(r.\"Amount\"), 0) FROM \"Transaction\" r WHERE r.\"OriginalTxnId\" = t.\"ID\" " +
+                "AND (r.\"IsRefund\" OR r.\"ResponseCode\" = 0 AND r.\"TxnTypeId\" IN (SELECT \"TransactionTypeId\" FROM \"TransactionTypes\" WHERE \"IsRefund\"))) " +
+                "WHERE t.\"ID\" IN (@id, @originalTxnId)", new { id, originalTxnId = transaction.OriginalTxnId });
+            return id;
         }
 
         /// <summary>

@@ -205,5 +205,31 @@ namespace SOLRANEX.Tests
             Assert.Equal((int)TransactionTypeLookup.OfflineRefundMeeza, stored[1].TxnTypeId);
             Assert.Equal(sale.SystemReference, stored[1].OriginalTxnId);
         }
+
+        [Fact]
+        public void A_sale_is_refunded_twice_in_part_where_its_bank_allows_more_refunds_and_no_more_than_is_left()
+        {
+            var shop = NewShop();
+            var sale = Sale(shop, "15000");
+            var user = Users.WithAccount("Refund-1234");
+            user.CurrentSessionId = Guid.NewGuid().ToString();
+            DataAccess.Execute("UPDATE \"UserProfile\" SET \"BankId\" = @bankId, \"CurrentSessionId\" = @session, \"LastActivityDate\" = now() WHERE \"UserId\" = @userId",
+                new { bankId = shop.BankId, session = user.CurrentSessionId, userId = user.UserId });
+            ConfParameterDBHelper.SaveConfParameter(new ConfParameter { BankId = shop.BankId, ParamName = ConfParameterConstants.EnableMultiRefundTransactionPerBank, ParamValue = "true" });
+            Func<decimal, Common.Message.TransactionMessages.RefundTransactionRes> refund = amount => Users.Post<Common.Message.TransactionMessages.RefundTransactionRes>("TransactionService",
+                "RefundTransaction", new Common.Message.TransactionMessages.RefundTransactionReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, UserName = user.UserName,
+                    UserPassword = "Refund-1234", TransactionId = sale.SystemReference, Amount = amount, PAN = "5078031234567890", ExpiryDate = "2812", RefundReason = "returned" });
+
+            var first = refund(40);
+            var second = refund(50);
+            var third = refund(70); // 60.00 is left
+
+            Assert.True(first.Success == SuccessEnum.Success, Newtonsoft.Json.JsonConvert.SerializeObject(first));
+            Assert.True(second.Success == SuccessEnum.Success, Newtonsoft.Json.JsonConvert.SerializeObject(second));
+            Assert.Equal(MwServerConstants.InvalidTransactionMultiRefundAmount, third.Errors.Single());
+            var stored = DataAccess.Query<Transaction>("SELECT * FROM \"Transaction\" WHERE \"MerchantRefId\" = @id ORDER BY \"ID\"", new { id = shop.Merchant.MerchantRefId });
+            Assert.Equal(new decimal?[] { 15000, 4000, 5000 }, stored.Select(t => t.Amount));
+            Assert.Equal(9000, stored[0].TotalAmountRefunded);
+        }
     }
 }
