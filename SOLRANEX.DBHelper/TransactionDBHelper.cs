@@ -32,11 +32,17 @@ namespace SOLRANEX.DBHelper
         }
 
         /// <summary>
-        /// Inserts a new transaction, or updates the one with the given id; returns its id
+        /// Inserts a new transaction, or updates the one with the given id; returns its id. The transaction and the one it names as
+        /// its original keep the sum of their refunds (as GetTotalAmountRefundForTransaction counts them) as their TotalAmountRefunded,
+        /// which the refund checks read: a refund adds to its sale's total, and a sale saved again keeps it
         /// </summary>
         public static long SaveTransaction(Transaction transaction)
         {
-            return DataAccess.Save(transaction, "ID");
+            var id = DataAccess.Save(transaction, "ID");
+            DataAccess.Execute("UPDATE \"Transaction\" t SET \"TotalAmountRefunded\" = (SELECT COALESCE(SUM(r.\"Amount\"), 0) FROM \"Transaction\" r WHERE r.\"OriginalTxnId\" = t.\"ID\" " +
+                "AND (r.\"IsRefund\" OR r.\"ResponseCode\" = 0 AND r.\"TxnTypeId\" IN (SELECT \"TransactionTypeId\" FROM \"TransactionTypes\" WHERE \"IsRefund\"))) " +
+                "WHERE t.\"ID\" IN (@id, @originalTxnId)", new { id, originalTxnId = transaction.OriginalTxnId });
+            return id;
         }
 
         /// <summary>
@@ -206,12 +212,13 @@ namespace SOLRANEX.DBHelper
         }
 
         /// <summary>
-        /// The merchant's newest approved card transaction (a card number) with the unique reference number, of the terminal (node) where one is given
+        /// The merchant's newest approved card payment (a card number, no original transaction: not its refund, void or capture) with the unique
+        /// reference number, of the terminal (node) where one is given
         /// </summary>
         public static Transaction GetApprovalCardTransactionSelectByURN(string urn, int merchantRefId, int terminalNodeId)
         {
             return DataAccess.QueryFirst<Transaction>("SELECT * FROM \"Transaction\" WHERE \"URN\" = @urn AND \"MerchantRefId\" = @merchantRefId AND (@terminalNodeId = 0 OR \"TerminalNodeId\" = @terminalNodeId) " +
-                "AND \"ResponseCode\" = 0 AND \"CardNo\" IS NOT NULL ORDER BY \"ID\" DESC LIMIT 1", new { urn, merchantRefId, terminalNodeId });
+                "AND \"ResponseCode\" = 0 AND \"CardNo\" IS NOT NULL AND \"OriginalTxnId\" IS NULL ORDER BY \"ID\" DESC LIMIT 1", new { urn, merchantRefId, terminalNodeId });
         }
 
         /// <summary>
