@@ -9,8 +9,6 @@ namespace Common.DbPropertyLayer
         public long MerchantSettlementId { get; set; }
         public int? ChannelId { get; set; }
         public int? TerminalTypeId { get; set; }
-        public decimal? MDRPercentage { get; set; }
-        public decimal? MDRFixedAmount { get; set; }
         public int VersionStatus { get; set; }
         public int MDRType { get; set; }
         public decimal MaxMDRLimits { get; set; }

@@ -2158,8 +2158,6 @@ CREATE TABLE IF NOT EXISTS "MerchantMDR" (
     "MerchantSettlementId" bigint NOT NULL DEFAULT 0,
     "ChannelId" integer,
     "TerminalTypeId" integer,
-    "MDRPercentage" numeric,
-    "MDRFixedAmount" numeric,
     "VersionStatus" integer NOT NULL DEFAULT 0,
     "MDRType" integer NOT NULL DEFAULT 0,
     "MaxMDRLimits" numeric NOT NULL DEFAULT 0,
@@ -2170,8 +2168,6 @@ CREATE TABLE IF NOT EXISTS "MerchantMDR" (
 ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "MerchantSettlementId" bigint NOT NULL DEFAULT 0;
 ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "ChannelId" integer;
 ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "TerminalTypeId" integer;
-ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "MDRPercentage" numeric;
-ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "MDRFixedAmount" numeric;
 ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "VersionStatus" integer NOT NULL DEFAULT 0;
 ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "MDRType" integer NOT NULL DEFAULT 0;
 ALTER TABLE "MerchantMDR" ADD COLUMN IF NOT EXISTS "MaxMDRLimits" numeric NOT NULL DEFAULT 0;
@@ -3775,44 +3771,6 @@ ALTER TABLE "TransactionMDR" ADD COLUMN IF NOT EXISTS "MDRValue" numeric;
 ALTER TABLE "TransactionMDR" ADD COLUMN IF NOT EXISTS "MinMDRLimits" numeric;
 ALTER TABLE "TransactionMDR" ADD COLUMN IF NOT EXISTS "TahweelScheme" integer;
 ALTER TABLE "TransactionMDR" ADD COLUMN IF NOT EXISTS "TransactionId" bigint NOT NULL DEFAULT 0;
-
-CREATE TABLE IF NOT EXISTS "TransactionMDRInformation" (
-    "Id" bigserial PRIMARY KEY,
-    "AggregatorId" integer,
-    "TxnId" bigint NOT NULL DEFAULT 0,
-    "MDRCalculateValue" numeric,
-    "MDRValue" numeric,
-    "MerchantMDRExpTemplateId" bigint,
-    "AcqFees" numeric,
-    "AmountFrom" numeric,
-    "AmountTo" numeric,
-    "BinFrom" text,
-    "BinTo" text,
-    "DateFrom" timestamp,
-    "DateTo" timestamp,
-    "MaxMDRLimits" numeric,
-    "MDRCalculationMethod" text,
-    "MDRFlat" numeric,
-    "MinMDRLimits" numeric,
-    "TahweelScheme" integer
-);
-ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "AggregatorId" integer;
-ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "TxnId" bigint NOT NULL DEFAULT 0;
-ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MDRCalculateValue" numeric;
-ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MDRValue" numeric;
-ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MerchantMDRExpTemplateId" bigint;
-ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "AcqFees" numeric;
-ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "AmountFrom" numeric;
-ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "AmountTo" numeric;
-ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "BinFrom" text;
-ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "BinTo" text;
-ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "DateFrom" timestamp;
-ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "DateTo" timestamp;
-ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MaxMDRLimits" numeric;
-ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MDRCalculationMethod" text;
-ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MDRFlat" numeric;
-ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "MinMDRLimits" numeric;
-ALTER TABLE "TransactionMDRInformation" ADD COLUMN IF NOT EXISTS "TahweelScheme" integer;
 
 CREATE TABLE IF NOT EXISTS "TransactionMethod" (
     "Id" bigserial PRIMARY KEY,

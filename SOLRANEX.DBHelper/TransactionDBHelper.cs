@@ -24,11 +24,45 @@ namespace SOLRANEX.DBHelper
                 "AND (\"IsRefund\" OR \"ResponseCode\" = 0 AND \"TxnTypeId\" IN (SELECT \"TransactionTypeId\" FROM \"TransactionTypes\" WHERE \"IsRefund\"))", new { originalTxnId });
         }
 
+        /// <summary>
+        /// The MDR of a transaction by the rates of its merchant's settlement, or of the merchant given (an aggregator that settles it)
+        /// </summary>
         public static TransactionMDRInformation GetTransactionMDRInformation(long txnId, long? aggregatorId = null)
         {
-            return DataAccess.QueryFirst<TransactionMDRInformation>(
-                "SELECT * FROM \"TransactionMDRInformation\" WHERE \"TxnId\" = @txnId AND (\"AggregatorId\" = @aggregatorId::bigint OR (@aggregatorId::bigint IS NULL AND \"AggregatorId\" IS NULL))",
-                new { txnId, aggregatorId });
+            return DataAccess.QueryFirst<TransactionMDRInformation>("SELECT i.* FROM \"Transaction\" t JOIN LATERAL " + MDRInformation("COALESCE(@aggregatorId::int, t.\"MerchantRefId\")") +
+                " i ON TRUE WHERE t.\"ID\" = @txnId", new { txnId, aggregatorId });
+        }
+
+        /// <summary>
+        /// The MDR information of the transaction t (a subquery to join laterally) by the current rates of the settlement of the merchant given (an SQL expression):
+        /// the first exceptional rate of its templates of t's terminal type (0: all) in their rule order whose bounds hold (amount in major units,
+        /// the card's BIN, the date; an empty bound holds), else its MDR row of that terminal type for t's channel (4 Tahweel, 3 on-us, 1 cards) or its first,
+        /// else zeros. The value, in t's minor units: amount x rate / 100 plus the flat, within the limits above 0 (flat and limits in major units)
+        /// </summary>
+        private static string MDRInformation(string ratesMerchantRefId)
+        {
+            return "(SELECT t.\"ID\" AS \"TxnId\", r.\"MerchantMDRExpTemplateId\", r.\"AmountFrom\", r.\"AmountTo\", r.\"BinFrom\", r.\"BinTo\", " +
+                "r.\"DateFrom\", r.\"DateTo\", r.\"MDRValue\", r.\"MDRFlat\", r.\"MinMDRLimits\", r.\"MaxMDRLimits\", r.\"TahweelScheme\", " +
+                "CASE WHEN r.\"MDRValue\" <> 0 AND r.\"MDRFlat\" <> 0 THEN 'PF' WHEN r.\"MDRFlat\" <> 0 THEN 'F' ELSE 'P' END AS \"MDRCalculationMethod\", " +
+                "round(LEAST(GREATEST(COALESCE(t.\"Amount\", 0) * r.\"MDRValue\" / 100 + r.\"MDRFlat\" * k.unit, CASE WHEN r.\"MinMDRLimits\" > 0 THEN r.\"MinMDRLimits\" * k.unit END), " +
+                "CASE WHEN r.\"MaxMDRLimits\" > 0 THEN r.\"MaxMDRLimits\" * k.unit END)) AS \"MDRCalculateValue\" " +
+                "FROM (SELECT m.\"SettlementId\" AS settlement, CASE WHEN COALESCE(t.\"TahweelSchemeName\", '') <> '' THEN 4 " +
+                "WHEN EXISTS (SELECT 1 FROM \"BankBinOnus\" o WHERE o.\"BankId\" = m.\"BankId\" AND o.\"Bin\" <> '' AND t.\"CardNo\" LIKE o.\"Bin\" || '%') THEN 3 ELSE 1 END AS channel, " +
+                "COALESCE(CASE WHEN t.\"TerminalTypeId\" ~ '^[0-9]+$' THEN t.\"TerminalTypeId\"::int END, (SELECT tm.\"TerminalTypeId\"::int FROM \"Terminal\" tm WHERE tm.\"NodeId\" = t.\"TerminalNodeId\")) AS type, " +
+                "10::numeric ^ COALESCE((SELECT c.\"DecimalPlace\" FROM \"Currency\" c WHERE c.\"Id\" = COALESCE(t.\"CurrencyId\", 818)), 2) AS unit " +
+                "FROM (SELECT 1) one LEFT JOIN \"Merchant\" m ON m.\"MerchantRefId\" = (" + ratesMerchantRefId + ")) k " +
+                "CROSS JOIN LATERAL ((SELECT 1 AS rank, p.\"Id\" AS \"MerchantMDRExpTemplateId\", NULLIF(e.\"AmountFrom\", '')::numeric AS \"AmountFrom\", NULLIF(e.\"AmountTo\", '')::numeric AS \"AmountTo\", " +
+                "e.\"BinFrom\", e.\"BinTo\", NULLIF(e.\"DateFrom\", '')::timestamp AS \"DateFrom\", NULLIF(e.\"DateTo\", '')::timestamp AS \"DateTo\", COALESCE(NULLIF(e.\"MDRValue\", '')::numeric, 0) AS \"MDRValue\", " +
+                "COALESCE(NULLIF(e.\"MDRFlat\", '')::numeric, 0) AS \"MDRFlat\", COALESCE(NULLIF(e.\"MinMDRLimits\", '')::numeric, 0) AS \"MinMDRLimits\", COALESCE(NULLIF(e.\"MaxMDRLimits\", '')::numeric, 0) AS \"MaxMDRLimits\", " +
+                "NULL::int AS \"TahweelScheme\" FROM \"MerchantMDRExpTemplate\" p JOIN \"MerchantMDRExceptional\" e ON e.\"MerchantMDRExpTemplateId\" = p.\"Id\" AND NOT e.\"IsDeleted\" " +
+                "WHERE p.\"MerchantSettlementId\" = k.settlement AND p.\"VersionStatus\" = 0 AND p.\"TerminalTypeId\" IN (0, k.type) " +
+                "AND (COALESCE(e.\"AmountFrom\", '') = '' OR t.\"Amount\" / k.unit >= e.\"AmountFrom\"::numeric) AND (COALESCE(e.\"AmountTo\", '') = '' OR t.\"Amount\" / k.unit <= e.\"AmountTo\"::numeric) " +
+                "AND (COALESCE(e.\"BinFrom\", '') = '' OR left(t.\"CardNo\", 6) >= e.\"BinFrom\") AND (COALESCE(e.\"BinTo\", '') = '' OR left(t.\"CardNo\", 6) <= e.\"BinTo\") " +
+                "AND (COALESCE(e.\"DateFrom\", '') = '' OR t.\"Date\"::date >= e.\"DateFrom\"::date) AND (COALESCE(e.\"DateTo\", '') = '' OR t.\"Date\"::date <= e.\"DateTo\"::date) " +
+                "ORDER BY CASE WHEN p.\"RuleOrder\" ~ '^[0-9]+$' THEN p.\"RuleOrder\"::int END NULLS LAST, p.\"Id\", e.\"Id\" LIMIT 1) " +
+                "UNION ALL (SELECT 2, NULL, NULL, NULL, NULL, NULL, NULL, NULL, d.\"MDRValue\", d.\"MDRFlat\", d.\"MinMDRLimits\", d.\"MaxMDRLimits\", NULL FROM \"MerchantMDR\" d " +
+                "WHERE d.\"MerchantSettlementId\" = k.settlement AND d.\"VersionStatus\" = 0 AND d.\"TerminalTypeId\" = k.type ORDER BY d.\"MDRType\" = k.channel DESC, d.\"Id\" LIMIT 1) " +
+                "UNION ALL SELECT 3, NULL, NULL, NULL, NULL, NULL, NULL, NULL, 0, 0, 0, 0, NULL ORDER BY rank LIMIT 1) r)";
         }
 
         /// <summary>
@@ -321,13 +355,13 @@ namespace SOLRANEX.DBHelper
         }
         public static List<MerchantSettlementTransaction> GetMerchantSettlementTransactions(long? bankId, int? merchantRefId, DateTime? dateFrom, DateTime dateTo)
         {
-            // the approved transactions of the bank's merchants (or the merchant asked) in the period
+            // the approved transactions of the bank's merchants (or the merchant asked) in the period, each with its MDR by its merchant's rates (its aggregator's where it settles it)
             return DataAccess.Query<MerchantSettlementTransaction>("SELECT t.*, m.\"CategoryCodeId\" AS \"CategoryCodeID\", m.\"IsSVAAccount\", m.\"MerchantName\", t.\"MerchantRefId\" AS \"OriginalMerchantRefId\", t.\"AggregatorId\" IS NOT NULL AS \"IsSettledByAggregator\", " +
                 "COALESCE(tt.\"DTFTxnActionCode\", 0) AS \"DTFTxnActionCode\", tm.\"Name\" AS \"TerminalName\", c.\"Describtion\" AS \"Currency\", COALESCE(a.\"AMSTransactionId\", 0) AS \"AMSTransactionId\", " +
-                "i.\"MDRCalculateValue\" AS \"MDRCalculatedValue\", i.\"MDRValue\" AS \"MDRCalculatedRate\", COALESCE(t.\"MerchantBranchId\", 0)::int AS \"MerchantBranchId\" " +
+                "i.\"MDRCalculateValue\" AS \"MDRCalculatedValue\", i.\"MDRValue\" AS \"MDRCalculatedRate\", i.\"MDRCalculationMethod\", COALESCE(t.\"MerchantBranchId\", 0)::int AS \"MerchantBranchId\" " +
                 "FROM \"Transaction\" t JOIN \"Merchant\" m ON m.\"MerchantRefId\" = t.\"MerchantRefId\" LEFT JOIN \"TransactionTypes\" tt ON tt.\"TransactionTypeId\" = t.\"TxnTypeId\" " +
                 "LEFT JOIN \"Terminal\" tm ON tm.\"NodeId\" = t.\"TerminalNodeId\" LEFT JOIN \"Currency\" c ON c.\"Id\" = t.\"CurrencyId\" LEFT JOIN \"AMSTransactions\" a ON a.\"TxnId\" = t.\"ID\" " +
-                "LEFT JOIN \"TransactionMDRInformation\" i ON i.\"TxnId\" = t.\"ID\" AND i.\"AggregatorId\" IS NULL " +
+                "LEFT JOIN LATERAL " + MDRInformation("COALESCE(t.\"AggregatorId\"::int, t.\"MerchantRefId\")") + " i ON TRUE " +
                 "WHERE t.\"ResponseCode\" = 0 AND m.\"BankId\" = @bankId::bigint AND (@merchantRefId::int IS NULL OR t.\"MerchantRefId\" = @merchantRefId::int) " +
                 "AND t.\"Date\" >= @dateFrom::timestamp AND t.\"Date\" <= @dateTo::timestamp ORDER BY t.\"ID\"", new { bankId, merchantRefId, dateFrom, dateTo });
         }

@@ -72,11 +72,11 @@ namespace SOLRANEX.Tests
             shop.Merchant = new Merchant { MerchantName = "Nile Books " + Guid.NewGuid().ToString("N").Substring(0, 6), BankId = shop.BankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true,
                 IsSVAAccount = isSVA, SettlementId = settlementId, CategoryCodeId = 5942 };
             shop.Merchant.MerchantRefId = (int)DataAccess.Insert(shop.Merchant, "MerchantRefId");
-            shop.NodeId = (int)DataAccess.Insert(new Terminal { TerminalId = Numbers.Next(10000000, 99999999), Name = "Books POS", MerchantRefId = shop.Merchant.MerchantRefId, BankId = shop.BankId, Status = 1 }, "NodeId");
+            shop.NodeId = (int)DataAccess.Insert(new Terminal { TerminalId = Numbers.Next(10000000, 99999999), Name = "Books POS", MerchantRefId = shop.Merchant.MerchantRefId, BankId = shop.BankId, Status = 1, TerminalTypeId = 101 }, "NodeId");
+            // the merchant's rate for cards on its terminal's type: 2% and 1.00
+            DataAccess.Insert(new MerchantMDR { MerchantSettlementId = settlementId, TerminalTypeId = 101, MDRType = 1, MDRValue = 2, MDRFlat = 1 }, "Id");
             shop.SaleId = DataAccess.Insert(new Transaction { MerchantRefId = shop.Merchant.MerchantRefId, MerchantId = shop.Merchant.MerchantId, TerminalNodeId = shop.NodeId, TxnTypeId = (int)TransactionTypeLookup.Sale,
                 Amount = 5000, ResponseCode = 0, CurrencyId = 818, Date = DateTime.Now, STAN = "000101", Lat = 30.04, Lng = 31.23 }, "ID");
-            // the MDR that the sale was charged when it was stored: 2% of it
-            DataAccess.Insert(new TransactionMDRInformation { TxnId = shop.SaleId, MDRCalculateValue = 100, MDRValue = 2, MDRCalculationMethod = "P" }, "Id");
             shop.DeclinedId = DataAccess.Insert(new Transaction { MerchantRefId = shop.Merchant.MerchantRefId, MerchantId = shop.Merchant.MerchantId, TerminalNodeId = shop.NodeId, TxnTypeId = (int)TransactionTypeLookup.Sale,
                 Amount = 7000, ResponseCode = 51, CurrencyId = 818, Date = DateTime.Now, STAN = "000102" }, "ID");
             return shop;
@@ -366,6 +366,33 @@ namespace SOLRANEX.Tests
         }
 
         [Fact]
+        public void The_settlement_file_shows_each_sale_s_MDR_by_its_merchant_s_rates_an_exceptional_rate_first()
+        {
+            var shop = NewShop();
+            // an exceptional rate of the terminal's type: 1.5% for amounts of 100.00 to 1000.00
+            var templateId = DataAccess.Insert(new MerchantMDRExpTemplate { MerchantSettlementId = shop.Merchant.SettlementId.Value, ChanelId = 1, TerminalTypeId = 101, RuleOrder = "1", IsAmountRule = true }, "Id");
+            DataAccess.Insert(new MerchantMDRExceptional { MerchantMDRExpTemplateId = templateId, TerminalTypeId = 101, AmountFrom = "100", AmountTo = "1000", MDRValue = "1.5", MDRFlat = "0", CreateDate = DateTime.Now }, "Id");
+            DataAccess.Insert(new Transaction { MerchantRefId = shop.Merchant.MerchantRefId, MerchantId = shop.Merchant.MerchantId, TerminalNodeId = shop.NodeId, TxnTypeId = (int)TransactionTypeLookup.Sale,
+                Amount = 20000, ResponseCode = 0, CurrencyId = 818, Date = DateTime.Now, STAN = "000103" }, "ID");
+
+            var file = Entry(WrittenZip(service.FetchMerchantSettlement(Signed(new FetchMerchantSettlementReq { BankId = shop.BankId, DateFrom = DateTime.Today, DateTo = DateTime.Today,
+                SettlementType = (int)SettlementType.DTF })).GenerateFilePath), "-DTF-");
+            // rate, MDR and method: 2% and 1.00 of the 50.00 sale, 1.5% of the 200.00 one
+            Assert.Contains("02.000000002.00PF", file);
+            Assert.Contains("01.500000003.00 P", file);
+        }
+
+        [Fact]
+        public void The_AMS_job_credits_a_merchant_s_sales_less_their_MDR_to_its_AMS_balance()
+        {
+            var shop = NewShop();
+            DataAccess.Execute("UPDATE \"Bank\" SET \"InsertionDate\" = now() WHERE \"Id\" = @BankId", new { shop.BankId }); // the job's first day is its bank's first
+            Succeeded(service.FetchMerchantSettlement(Signed(new FetchMerchantSettlementReq { BankId = shop.BankId, DateFrom = DateTime.Today, DateTo = DateTime.Today,
+                SettlementType = (int)SettlementType.DTF, IsWindowsServices = true })));
+            Assert.Equal(4800, AMSBalanceDBHelper.GetMerchantAMSBalance(shop.Merchant.MerchantRefId).Balance);
+        }
+
+        [Fact]
         public void Last_month_s_transaction_billing_of_a_bank_is_written_as_text_and_PDF_and_only_a_past_month_s_first_day_is_billed()
         {
             var shop = NewShop();
@@ -444,8 +471,7 @@ namespace SOLRANEX.Tests
                 MerchantParentId = aggregator.Merchant.MerchantRefId, AggregatorId = aggregator.Merchant.MerchantRefId, SettlementId = aggregator.Merchant.SettlementId, CategoryCodeId = 5942 };
             sub.MerchantRefId = (int)DataAccess.Insert(sub, "MerchantRefId");
             var saleId = DataAccess.Insert(new Transaction { MerchantRefId = sub.MerchantRefId, TxnTypeId = (int)TransactionTypeLookup.Sale, Amount = 5000, ResponseCode = 0, CurrencyId = 818,
-                Date = DateTime.Now, AggregatorId = aggregator.Merchant.MerchantRefId }, "ID");
-            DataAccess.Insert(new TransactionMDRInformation { TxnId = saleId, MDRCalculateValue = 200, MDRValue = 4, MDRCalculationMethod = "P" }, "Id");
+                Date = DateTime.Now, AggregatorId = aggregator.Merchant.MerchantRefId, TerminalTypeId = "101" }, "ID");
             DataAccess.Insert(new AggAMSTransaction { TxnId = saleId, MerchantRefID = sub.MerchantRefId, TransactionTypeId = (int)TransactionTypeLookup.Sale, CRDRType = 1, Amount = 5000,
                 MDRCalcValue = 200, NetAmount = 4800, CreateDateTime = DateTime.Now, UpdateDateTime = DateTime.Now }, "AMSTransactionId");
             DataAccess.Insert(new AMSBalance { MerchantRefID = sub.MerchantRefId, Balance = 4800 }, "AMSBalanceId");
