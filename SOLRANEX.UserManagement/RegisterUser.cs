@@ -46,6 +46,7 @@ namespace SOLRANEX.UserManagement
             user.Phone = requestParameter.Phone;
             user.NotificationMethod = requestParameter.NotificationMethod;
             user.TerminalNodeId = (int?)requestParameter.TerminalNodeId;
+            user.MerchantRefId = requestParameter.MerchantRefId == 0 ? (int?)null : requestParameter.MerchantRefId;
             user.Status = (int)UserStatus.Active;
             user.CreationDate = DateTime.Now;
             UserProfileDBHelper.SaveUserProfile(user);

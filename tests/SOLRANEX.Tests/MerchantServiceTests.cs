@@ -84,6 +84,18 @@ namespace SOLRANEX.Tests
         }
 
         [Fact]
+        public void A_saved_merchant_s_portal_user_belongs_to_the_merchant()
+        {
+            var userName = "p" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            var saved = Users.Post<SaveMerchantRes>("MerchantService", "Save", SaveRequest(Database.SignedInUser(), new Merchant { MerchantName = "Port Said Fish", BankId = NewBank(),
+                MerchantId = new Random().Next(100000000, 999999999), IsActive = true }, new MerchantSettlement(), new TransactionLimit(), userName));
+            Saved(saved);
+            UserProfile portalUser = null;
+            for (var i = 0; i < 60 && (portalUser = UserProfileDBHelper.GetUserProfileByUserName(userName)) == null; i++) System.Threading.Thread.Sleep(250);
+            Assert.Equal(saved.MerchantRefId, portalUser.MerchantRefId);
+        }
+
+        [Fact]
         public void A_merchant_without_a_merchant_id_or_with_an_account_its_bank_has_no_host_for_is_refused()
         {
             var user = Database.SignedInUser();
