@@ -15,8 +15,8 @@ namespace Common.Constants
         AcquirerUser,
         AdminAll,
         Administrator,
-        Approver,
-        Auditor,
+        Approver = Approval, // one user type: the checker whose approval rights SaveUser keeps and CheckUserPermisionToApproval reads
+        Auditor = 18,
         DevelopmentVariables,
         DeviceMerchant,
         IssuerBank,

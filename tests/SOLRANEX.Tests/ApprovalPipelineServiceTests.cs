@@ -101,6 +101,20 @@ namespace SOLRANEX.Tests
         }
 
         [Fact]
+        public void A_checker_saved_through_the_user_service_with_its_approval_rights_approves()
+        {
+            var saved = Users.Post<SaveUserRes>("UserService", "Save", Signed(new SaveUserReq { ApprovalModuleAccessList = new List<int> { (int)PipelineOperations.UserProfile },
+                User = new UserProfile { UserName = "hana" + Numbers.Next(100000, 999999), BankId = bankId, UserType = SystemUserType.Approver.ToString(), FullName = "Hana Ali" } }, Database.SignedInUser()));
+            Succeeded(saved);
+            var approver = new UserProfile { UserId = saved.UserId, CurrentSessionId = Guid.NewGuid().ToString() };
+            UserProfileDBHelper.SaveUserProfileLoginData(approver.UserId, approver.CurrentSessionId, true);
+            var userName = "laila" + Numbers.Next(100000, 999999);
+
+            Succeeded(Users.Post<SaveApprovalPipelineRes>("ApprovalPipelineService", "Save", Signed(new SaveApprovalPipelineReq { Id = SubmittedUser(userName), Status = (int)PipelineStatus.Approved }, approver)));
+            Assert.NotNull(UserProfileDBHelper.GetUserProfileByUserName(userName));
+        }
+
+        [Fact]
         public void A_rejected_request_changes_nothing_and_is_not_decided_twice()
         {
             var userName = "omar" + Numbers.Next(100000, 999999);
