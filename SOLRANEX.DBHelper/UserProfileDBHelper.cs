@@ -24,11 +24,11 @@ namespace SOLRANEX.DBHelper
 
         /// <summary>
         /// Inserts a new profile, or updates the one with the given user id; returns the user id.
-        /// The sign-in data (session, online) is saved by SaveUserProfileLoginData alone
+        /// The sign-in data (session, online) is saved by SaveUserProfileLoginData alone, the API token's (token, expiry, key) by UserApiLogin alone
         /// </summary>
         public static int SaveUserProfile(UserProfile profile)
         {
-            return profile.UserId = (int)DataAccess.Save(profile, "UserId", "CurrentSessionId", "IsOnline");
+            return profile.UserId = (int)DataAccess.Save(profile, "UserId", "CurrentSessionId", "IsOnline", "ApiAuthToken", "ApiAuthTokenExpireTime", "SecureHashKey");
         }
 
         /// <summary>

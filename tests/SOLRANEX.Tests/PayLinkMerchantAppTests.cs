@@ -126,6 +126,19 @@ namespace SOLRANEX.Tests
         }
 
         [Fact]
+        public void The_first_request_after_the_sign_in_extends_the_token_s_expiry()
+        {
+            var shop = NewShop();
+            var login = SignIn(shop);
+            var signedIn = UserProfileDBHelper.GetUserProfile(shop.User.UserId).ApiAuthTokenExpireTime;
+
+            var details = Call<FetchMerchantDetailsRes>("FetchMerchantDetails", new FetchMerchantDetailsReq(), login);
+
+            Assert.True(details.Success, details.Message);
+            Assert.True(UserProfileDBHelper.GetUserProfile(shop.User.UserId).ApiAuthTokenExpireTime > signedIn);
+        }
+
+        [Fact]
         public void The_merchant_reads_its_two_notifications_marks_one_seen_and_opens_a_support_ticket()
         {
             var shop = NewShop();
