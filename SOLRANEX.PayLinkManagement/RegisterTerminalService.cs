@@ -44,7 +44,8 @@ namespace SOLRANEX.PayLinkManagement
                 MerchantsBranch = new string[0],
                 FullName = requestParameter.FullName ?? RequestUser.FullName,
                 Phone = requestParameter.Phone ?? RequestUser.Phone,
-                Terminal = new Terminal { TerminalId = terminalId, Name = requestParameter.TerminalName ?? requestParameter.SerialNumber, TerminalTypeId = terminalType, BankId = bankId, TerminalTemplateId = 1 }
+                Terminal = new Terminal { TerminalId = terminalId, Name = requestParameter.TerminalName ?? requestParameter.SerialNumber, TerminalTypeId = terminalType, BankId = bankId, TerminalTemplateId = 1,
+                    IsCard = merchantChannel.IsAllowCard, IsTahweel = merchantChannel.IsAllowTahweel, IsMVisa = merchantChannel.IsAllowmVisa }
             });
             ThrowOnErrors(deployed);
             responseParameter.TerminalId = terminalId.ToString("0");

@@ -139,6 +139,19 @@ namespace SOLRANEX.Tests
         }
 
         [Fact]
+        public void A_device_registers_as_a_terminal_with_its_merchant_s_card_channel()
+        {
+            var shop = NewShop();
+            DataAccess.Execute("UPDATE \"Merchant\" SET \"IsMeeza\" = true WHERE \"MerchantRefId\" = @MerchantRefId", shop.Merchant);
+            DataAccess.Execute("UPDATE \"BankConfiguration\" SET \"IsPos\" = true WHERE \"BankId\" = @BankId", shop.Merchant);
+
+            var registered = Call<RegisterTerminalRes>("RegisterTerminal", new RegisterTerminalReq { SerialNumber = "SN" + Numbers.Next(100000000, 999999999) }, SignIn(shop));
+
+            Assert.True(registered.Success, registered.Message);
+            Assert.True(TerminalDBHelper.GetTerminal(registered.NodeId).IsCard);
+        }
+
+        [Fact]
         public void The_merchant_reads_its_two_notifications_marks_one_seen_and_opens_a_support_ticket()
         {
             var shop = NewShop();
