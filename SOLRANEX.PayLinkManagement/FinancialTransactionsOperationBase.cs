@@ -2,13 +2,12 @@ using Common.Constants;
 using Common.Exceptions;
 using Common.Message.CubeMessages.PayLink;
 using Framework.Core;
-using SOLRANEX.Utilities;
 
 namespace SOLRANEX.PayLinkManagement
 {
     /// <summary>
-    /// The financial transactions operations of the bank's operations staff: a signed-in user of the request merchant's bank who is not
-    /// a merchant's user
+    /// The financial transactions operations of the merchant app: a signed-in user of the request merchant reads its merchant's transactions
+    /// and, an aggregator's user, its sub-merchants'
     /// </summary>
     public abstract class FinancialTransactionsOperationBase<T, R> : MerchantAppOperationBase<T, R>
         where T : PayLinkRequestBase, new()
@@ -19,28 +18,36 @@ namespace SOLRANEX.PayLinkManagement
         protected override void BeforeExecute(T requestParameter, R responseParameter)
         {
             base.BeforeExecute(requestParameter, responseParameter);
-            if (CheckUserLevel.IsMerchantLevel(RequestUser.UserType) || RequestUser.BankId != bankId)
+            if (RequestUser.MerchantRefId != requestMerchant.MerchantRefId)
             {
                 throw new SOLRANEXNotAuthorizedException(MwServerConstants.Unauthorized);
             }
         }
 
         /// <summary>
-        /// The bank's merchant that the filter names (0: all the bank's)
+        /// The user's merchant or sub-merchant that the filter names (none: the user's merchant)
         /// </summary>
         protected int FilterMerchant(string merchantId)
         {
             decimal id;
             if (string.IsNullOrWhiteSpace(merchantId) || !decimal.TryParse(merchantId, out id))
             {
-                return 0;
+                return requestMerchant.MerchantRefId;
             }
             var merchant = SOLRANEX.DBHelper.MerchantDBHelper.GetMerchantByMerchantId(id);
-            if (merchant == null || merchant.BankId != bankId)
+            if (merchant == null || !IsOwn(merchant.MerchantRefId))
             {
                 throw new SOLRANEXBusinessException(MwServerConstants.MerchantNotExistsError);
             }
             return merchant.MerchantRefId;
+        }
+
+        /// <summary>
+        /// The merchant is the user's or one of its sub-merchants
+        /// </summary>
+        protected bool IsOwn(long? merchantRefId)
+        {
+            return merchantRefId == requestMerchant.MerchantRefId || SOLRANEX.DBHelper.MerchantDBHelper.GetMerchant(merchantRefId.GetValueOrDefault())?.AggregatorId == requestMerchant.MerchantRefId;
         }
     }
 }

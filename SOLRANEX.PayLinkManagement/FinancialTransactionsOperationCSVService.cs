@@ -4,7 +4,7 @@ using Common.Message.FinancialTransactions.Operation;
 namespace SOLRANEX.PayLinkManagement
 {
     /// <summary>
-    /// The bank's transactions (a merchant's where one is named) of the filter as CSV
+    /// The user's merchant's transactions (its sub-merchant's where one is named) of the filter as CSV
     /// </summary>
     public class FinancialTransactionsOperationCSVService : FinancialTransactionsOperationBase<CSVFileReq, CSVFileRes>
     {

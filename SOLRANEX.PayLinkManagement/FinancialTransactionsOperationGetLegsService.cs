@@ -13,7 +13,7 @@ namespace SOLRANEX.PayLinkManagement
         protected override void ExecuteInternal(GetLegsReq requestParameter, GetLegsRes responseParameter)
         {
             var master = TransactionDBHelper.GetTransaction(requestParameter.MasterTransactionId);
-            if (master == null || MerchantDBHelper.GetMerchant(master.MerchantRefId.GetValueOrDefault())?.BankId != bankId)
+            if (master == null || !IsOwn(master.MerchantRefId))
             {
                 throw new SOLRANEXBusinessException(MwServerConstants.InvalidTransaction);
             }

@@ -8,14 +8,14 @@ using SOLRANEX.Security;
 namespace SOLRANEX.PayLinkManagement
 {
     /// <summary>
-    /// The messages that a transaction of the bank was requested and answered with (its communication logs, decrypted)
+    /// The messages that a transaction of the user's merchant (or sub-merchant) was requested and answered with (its communication logs, decrypted)
     /// </summary>
     public class FinancialTransactionsOperationGetRequestAndResponceService : FinancialTransactionsOperationBase<RequestAndResponceReq, RequestAndResponceRes>
     {
         protected override void ExecuteInternal(RequestAndResponceReq requestParameter, RequestAndResponceRes responseParameter)
         {
             var transaction = TransactionDBHelper.GetTransaction(requestParameter.TransactionId);
-            if (transaction == null || MerchantDBHelper.GetMerchant(transaction.MerchantRefId.GetValueOrDefault())?.BankId != bankId)
+            if (transaction == null || !IsOwn(transaction.MerchantRefId))
             {
                 throw new SOLRANEXBusinessException(MwServerConstants.InvalidTransaction);
             }

@@ -4,7 +4,7 @@ using Common.Message.FinancialTransactions.Operation;
 namespace SOLRANEX.PayLinkManagement
 {
     /// <summary>
-    /// The totals a type of the bank's transactions (a merchant's where one is named) of the filter
+    /// The totals a type of the user's merchant's transactions (its sub-merchant's where one is named) of the filter
     /// </summary>
     public class FinancialTransactionsOperationService : FinancialTransactionsOperationBase<CalculateTotalsReq, CalculateTotalsRes>
     {

@@ -9,7 +9,7 @@ using SOLRANEX.DBHelper;
 namespace SOLRANEX.PayLinkManagement
 {
     /// <summary>
-    /// A MoMo Pay transaction of the bank whose transfer after delivery is pending is transferred now (MomoPayTransferAfterDeliveryBgJob's
+    /// A MoMo Pay transaction of the user's merchant (or sub-merchant) whose transfer after delivery is pending is transferred now (MomoPayTransferAfterDeliveryBgJob's
     /// Transfer, as its schedule does on the settlement day); its status check settles it
     /// </summary>
     public class FinancialTransactionsOperationSettleNowService : FinancialTransactionsOperationBase<SettleNowReq, SettleNowRes>
@@ -17,7 +17,7 @@ namespace SOLRANEX.PayLinkManagement
         protected override void ExecuteInternal(SettleNowReq requestParameter, SettleNowRes responseParameter)
         {
             var due = MomoPayTransferAfterDeliveryStatusDbHelper.GetByTxnId(requestParameter.TransactionId);
-            if (due == null || due.BankId != bankId || due.Status != MomoPayTransferAfterDeliveryStatusEum.Pending)
+            if (due == null || !IsOwn(due.MerchantRefId) || due.Status != MomoPayTransferAfterDeliveryStatusEum.Pending)
             {
                 throw new SOLRANEXBusinessException(MwServerConstants.InvalidTransaction);
             }

@@ -233,6 +233,34 @@ namespace SOLRANEX.Tests
         }
 
         [Fact]
+        public void The_user_reads_its_merchant_s_and_sub_merchant_s_totals_and_is_refused_another_merchant_s_of_its_bank()
+        {
+            var shop = NewShop();
+            var neighbour = new Merchant { MerchantName = "Giza Books", BankId = shop.Merchant.BankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true };
+            var sub = new Merchant { MerchantName = "Cairo Books kiosk", BankId = shop.Merchant.BankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true, AggregatorId = shop.Merchant.MerchantRefId };
+            foreach (var merchant in new[] { neighbour, sub })
+            {
+                merchant.MerchantRefId = (int)DataAccess.Insert(merchant, "MerchantRefId");
+            }
+            foreach (var sale in new[] { Tuple.Create(shop.Merchant, 2500m), Tuple.Create(neighbour, 9000m), Tuple.Create(sub, 700m) })
+            {
+                TransactionDBHelper.SaveTransaction(new Transaction { Date = DateTime.Now, Amount = sale.Item2, MerchantRefId = sale.Item1.MerchantRefId, TxnTypeId = (int)TransactionTypeLookup.Sale, ResponseCode = 0, CurrencyId = 818 });
+            }
+            var login = SignIn(shop);
+            Func<Merchant, Common.Message.FinancialTransactions.Operation.CalculateTotalsRes> totals = m => Call<Common.Message.FinancialTransactions.Operation.CalculateTotalsRes>(
+                "FinancialTransactionsOperationService", new Common.Message.FinancialTransactions.Operation.CalculateTotalsReq { DateFrom = DateTime.Today, FilterMerchantId = m?.MerchantId.ToString("0") }, login);
+
+            var own = totals(null);
+            var refused = totals(neighbour);
+
+            Assert.True(own.Success, own.Message);
+            Assert.Equal(2500m, own.TotalAmount);
+            Assert.Equal(700m, totals(sub).TotalAmount);
+            Assert.False(refused.Success);
+            Assert.EndsWith(":" + MwServerConstants.MerchantNotExistsError, refused.Message);
+        }
+
+        [Fact]
         public void A_MoMo_Pay_merchant_registers_signs_in_resets_its_password_through_MoMo_s_callback_and_has_a_transfer_after_delivery_made_and_checked()
         {
             var number = "2567" + Numbers.Next(10000000, 99999999);
