@@ -174,7 +174,7 @@ namespace Framework.Core
                         new MomoPayGetTokenAndRefundService().ExecuteOperation(new MomoPayGetTokenAndRefundReq { Id = id, HostId = request.HostId, MobileNumber = request.MobileNumber,
                             AuthReqId = request.AuthReqId, BaseURL = request.BaseURL, MasterTransactionId = request.MasterTransactionId, MerchantRefId = request.MerchantRefId,
                             TerminalNodeId = (int)request.TerminalNodeId.GetValueOrDefault(), TransactionId = transactionId, TransactionAmount = request.TransactionAmount,
-                            TransactionDeliveryAmount = request.TransactionDeliveryAmount, TransactionLogisticFees = request.TransactionLogisticFees });
+                            TransactionDeliveryAmount = request.TransactionDeliveryAmount, TransactionLogisticFees = request.TransactionLogisticFees.GetValueOrDefault() });
                     }
                     break;
                 case MoMoPayCallBackType.Refund:

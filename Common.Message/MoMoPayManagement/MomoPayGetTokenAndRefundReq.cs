@@ -16,6 +16,6 @@ namespace Common.Message.MoMoPayManagement
         public long TransactionAmount { get; set; }
         public long? TransactionDeliveryAmount { get; set; }
         public long TransactionId { get; set; }
-        public long? TransactionLogisticFees { get; set; }
+        public long TransactionLogisticFees { get; set; }
     }
 }

@@ -8,6 +8,7 @@ using Common.DbPropertyLayer;
 using Common.Message.CubeMessages.PayLink;
 using Common.Message.HostMessages;
 using Common.Message.MoMoPayManagement;
+using Common.Message.MTNRefund;
 using Common.Message.SurveyManagement;
 using Common.Message.SurveyMessages;
 using SOLRANEX.DBHelper;
@@ -258,6 +259,33 @@ namespace SOLRANEX.Tests
             Assert.Equal(700m, totals(sub).TotalAmount);
             Assert.False(refused.Success);
             Assert.EndsWith(":" + MwServerConstants.MerchantNotExistsError, refused.Message);
+        }
+
+        [Fact]
+        public void An_MTN_refund_without_logistic_fees_reaches_MoMo_Pay_with_its_amount()
+        {
+            var shop = NewShop("2567" + Numbers.Next(10000000, 99999999));
+            var hostRefId = DataAccess.Insert(new Host { HostId = Numbers.Next(100000, 999999), HostName = "MoMo Pay", ServerIp1 = "http://127.0.0.1:8096", BankId = shop.Merchant.BankId,
+                CommunicationMessageFormatId = (int)MessageFormat.TXN_MOMOPayAPI, CommuncationMessageTypeId = 4 }, "HostRefId");
+            DataAccess.Execute("UPDATE \"Host\" SET \"MomoPayRemittancesPrimaryKey\" = 'http://127.0.0.1:8080/PayLink.PayLinkService.svc/MoMoPayCallBackURL?path=' WHERE \"HostRefId\" = @hostRefId", new { hostRefId });
+            var admin = Database.SignedInUser();
+            Users.Post<SaveHostRes>("HostService", "Save", new SaveHostReq { CurrentUserId = admin.UserId, SessionId = admin.CurrentSessionId, Host = HostsDBHelper.GetHost(hostRefId) });
+            var sale = TransactionDBHelper.SaveTransaction(new Transaction { Date = DateTime.Now, Amount = 2500, MerchantRefId = shop.Merchant.MerchantRefId, CurrencyId = 818, Mobile = "256772123456" });
+            DataAccess.Insert(new AMSTransactions { TxnId = sale, Amount = 2500, NetAmount = 2500, MerchantRefID = shop.Merchant.MerchantRefId, CreateDateTime = DateTime.Now }, "AMSTransactionId");
+
+            var refund = Call<MTNRefundRes>("MTNRefundService", new MTNRefundReq { TransactionId = sale, MasterTransactionId = sale, TransactionAmount = 2500 }, SignIn(shop));
+            MomoPayCallBackRequest sent = null; // the refund sent once MoMo Pay called back with the merchant's authorization
+            for (var i = 0; i < 40 && (sent = DataAccess.Query<MomoPayCallBackRequest>("SELECT * FROM \"MomoPayCallBackRequest\" WHERE \"TransactionId\" = @sale AND \"CallBackType\" = @refund",
+                new { sale, refund = (int)MOMOPayConstants.MOMOPayCallBackType.Refund }).FirstOrDefault()) == null; i++) Thread.Sleep(500);
+
+            Assert.True(refund.Success, refund.Message);
+            using (var momo = new WebClient())
+            {
+                momo.Headers[HttpRequestHeader.Authorization] = "Basic " + Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(sent.MomoPayApiUser + ":" + sent.MomoPayApiPassword));
+                var token = Newtonsoft.Json.Linq.JObject.Parse(momo.UploadString("http://127.0.0.1:8096/disbursement/token/", ""))["access_token"];
+                momo.Headers[HttpRequestHeader.Authorization] = "Bearer " + token;
+                Assert.Equal("25.00", (string)Newtonsoft.Json.Linq.JObject.Parse(momo.DownloadString("http://127.0.0.1:8096/disbursement/v1_0/refund/" + sent.IdGuid))["amount"]);
+            }
         }
 
         [Fact]
