@@ -8,6 +8,7 @@ using Common.DbPropertyLayer;
 using Common.Message.CubeMessages.PayLink;
 using Common.Message.HostMessages;
 using Common.Message.MoMoPayManagement;
+using Common.Message.MTNRefund;
 using Common.Message.SurveyManagement;
 using Common.Message.SurveyMessages;
 using SOLRANEX.DBHelper;
@@ -126,6 +127,32 @@ namespace SOLRANEX.Tests
         }
 
         [Fact]
+        public void The_first_request_after_the_sign_in_extends_the_token_s_expiry()
+        {
+            var shop = NewShop();
+            var login = SignIn(shop);
+            var signedIn = UserProfileDBHelper.GetUserProfile(shop.User.UserId).ApiAuthTokenExpireTime;
+
+            var details = Call<FetchMerchantDetailsRes>("FetchMerchantDetails", new FetchMerchantDetailsReq(), login);
+
+            Assert.True(details.Success, details.Message);
+            Assert.True(UserProfileDBHelper.GetUserProfile(shop.User.UserId).ApiAuthTokenExpireTime > signedIn);
+        }
+
+        [Fact]
+        public void A_device_registers_as_a_terminal_with_its_merchant_s_card_channel()
+        {
+            var shop = NewShop();
+            DataAccess.Execute("UPDATE \"Merchant\" SET \"IsMeeza\" = true WHERE \"MerchantRefId\" = @MerchantRefId", shop.Merchant);
+            DataAccess.Execute("UPDATE \"BankConfiguration\" SET \"IsPos\" = true WHERE \"BankId\" = @BankId", shop.Merchant);
+
+            var registered = Call<RegisterTerminalRes>("RegisterTerminal", new RegisterTerminalReq { SerialNumber = "SN" + Numbers.Next(100000000, 999999999) }, SignIn(shop));
+
+            Assert.True(registered.Success, registered.Message);
+            Assert.True(TerminalDBHelper.GetTerminal(registered.NodeId).IsCard);
+        }
+
+        [Fact]
         public void The_merchant_reads_its_two_notifications_marks_one_seen_and_opens_a_support_ticket()
         {
             var shop = NewShop();
@@ -204,6 +231,61 @@ namespace SOLRANEX.Tests
             Assert.Equal(3500, chart.ChartSeries.Single(s => s.TipTitle == "Amount").ChartDataMobile.Single(p => p.Key == today).Value);
             Assert.Equal(2500m, filtered.Transactions.Single().Amount.Value);
             Assert.Equal(3, csv.FileContent.Trim().Split('\n').Length); // the header and the two sales
+        }
+
+        [Fact]
+        public void The_user_reads_its_merchant_s_and_sub_merchant_s_totals_and_is_refused_another_merchant_s_of_its_bank()
+        {
+            var shop = NewShop();
+            var neighbour = new Merchant { MerchantName = "Giza Books", BankId = shop.Merchant.BankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true };
+            var sub = new Merchant { MerchantName = "Cairo Books kiosk", BankId = shop.Merchant.BankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true, AggregatorId = shop.Merchant.MerchantRefId };
+            foreach (var merchant in new[] { neighbour, sub })
+            {
+                merchant.MerchantRefId = (int)DataAccess.Insert(merchant, "MerchantRefId");
+            }
+            foreach (var sale in new[] { Tuple.Create(shop.Merchant, 2500m), Tuple.Create(neighbour, 9000m), Tuple.Create(sub, 700m) })
+            {
+                TransactionDBHelper.SaveTransaction(new Transaction { Date = DateTime.Now, Amount = sale.Item2, MerchantRefId = sale.Item1.MerchantRefId, TxnTypeId = (int)TransactionTypeLookup.Sale, ResponseCode = 0, CurrencyId = 818 });
+            }
+            var login = SignIn(shop);
+            Func<Merchant, Common.Message.FinancialTransactions.Operation.CalculateTotalsRes> totals = m => Call<Common.Message.FinancialTransactions.Operation.CalculateTotalsRes>(
+                "FinancialTransactionsOperationService", new Common.Message.FinancialTransactions.Operation.CalculateTotalsReq { DateFrom = DateTime.Today, FilterMerchantId = m?.MerchantId.ToString("0") }, login);
+
+            var own = totals(null);
+            var refused = totals(neighbour);
+
+            Assert.True(own.Success, own.Message);
+            Assert.Equal(2500m, own.TotalAmount);
+            Assert.Equal(700m, totals(sub).TotalAmount);
+            Assert.False(refused.Success);
+            Assert.EndsWith(":" + MwServerConstants.MerchantNotExistsError, refused.Message);
+        }
+
+        [Fact]
+        public void An_MTN_refund_without_logistic_fees_reaches_MoMo_Pay_with_its_amount()
+        {
+            var shop = NewShop("2567" + Numbers.Next(10000000, 99999999));
+            var hostRefId = DataAccess.Insert(new Host { HostId = Numbers.Next(100000, 999999), HostName = "MoMo Pay", ServerIp1 = "http://127.0.0.1:8096", BankId = shop.Merchant.BankId,
+                CommunicationMessageFormatId = (int)MessageFormat.TXN_MOMOPayAPI, CommuncationMessageTypeId = 4 }, "HostRefId");
+            DataAccess.Execute("UPDATE \"Host\" SET \"MomoPayRemittancesPrimaryKey\" = 'http://127.0.0.1:8080/PayLink.PayLinkService.svc/MoMoPayCallBackURL?path=' WHERE \"HostRefId\" = @hostRefId", new { hostRefId });
+            var admin = Database.SignedInUser();
+            Users.Post<SaveHostRes>("HostService", "Save", new SaveHostReq { CurrentUserId = admin.UserId, SessionId = admin.CurrentSessionId, Host = HostsDBHelper.GetHost(hostRefId) });
+            var sale = TransactionDBHelper.SaveTransaction(new Transaction { Date = DateTime.Now, Amount = 2500, MerchantRefId = shop.Merchant.MerchantRefId, CurrencyId = 818, Mobile = "256772123456" });
+            DataAccess.Insert(new AMSTransactions { TxnId = sale, Amount = 2500, NetAmount = 2500, MerchantRefID = shop.Merchant.MerchantRefId, CreateDateTime = DateTime.Now }, "AMSTransactionId");
+
+            var refund = Call<MTNRefundRes>("MTNRefundService", new MTNRefundReq { TransactionId = sale, MasterTransactionId = sale, TransactionAmount = 2500 }, SignIn(shop));
+            MomoPayCallBackRequest sent = null; // the refund sent once MoMo Pay called back with the merchant's authorization
+            for (var i = 0; i < 40 && (sent = DataAccess.Query<MomoPayCallBackRequest>("SELECT * FROM \"MomoPayCallBackRequest\" WHERE \"TransactionId\" = @sale AND \"CallBackType\" = @refund",
+                new { sale, refund = (int)MOMOPayConstants.MOMOPayCallBackType.Refund }).FirstOrDefault()) == null; i++) Thread.Sleep(500);
+
+            Assert.True(refund.Success, refund.Message);
+            using (var momo = new WebClient())
+            {
+                momo.Headers[HttpRequestHeader.Authorization] = "Basic " + Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(sent.MomoPayApiUser + ":" + sent.MomoPayApiPassword));
+                var token = Newtonsoft.Json.Linq.JObject.Parse(momo.UploadString("http://127.0.0.1:8096/disbursement/token/", ""))["access_token"];
+                momo.Headers[HttpRequestHeader.Authorization] = "Bearer " + token;
+                Assert.Equal("25.00", (string)Newtonsoft.Json.Linq.JObject.Parse(momo.DownloadString("http://127.0.0.1:8096/disbursement/v1_0/refund/" + sent.IdGuid))["amount"]);
+            }
         }
 
         [Fact]
