@@ -74,6 +74,18 @@ namespace SOLRANEX.Tests
             public long BankId;
         }
 
+        /// <summary>
+        /// A signed-in user of the shop's bank (password Refund-1234), who refunds and voids its transactions through the TransactionService
+        /// </summary>
+        private static UserProfile BankUser(Shop shop)
+        {
+            var user = Users.WithAccount("Refund-1234");
+            user.CurrentSessionId = Guid.NewGuid().ToString();
+            DataAccess.Execute("UPDATE \"UserProfile\" SET \"BankId\" = @bankId, \"CurrentSessionId\" = @session, \"LastActivityDate\" = now() WHERE \"UserId\" = @userId",
+                new { bankId = shop.BankId, session = user.CurrentSessionId, userId = user.UserId });
+            return user;
+        }
+
         private static Shop NewShop(int? transactionLimitId = null, bool mpgs = false)
         {
             var bankId = DataAccess.Insert(new Bank { Name = "Cards " + Guid.NewGuid().ToString("N"), IsActive = true }, "Id");
@@ -140,10 +152,7 @@ namespace SOLRANEX.Tests
         public void A_sale_through_the_MPGS_gateway_is_stored_approved_or_declined_and_refunded_and_voided_from_the_host()
         {
             var shop = NewShop(mpgs: true);
-            var user = Users.WithAccount("Refund-1234");
-            user.CurrentSessionId = Guid.NewGuid().ToString();
-            DataAccess.Execute("UPDATE \"UserProfile\" SET \"BankId\" = @bankId, \"CurrentSessionId\" = @session, \"LastActivityDate\" = now() WHERE \"UserId\" = @userId",
-                new { bankId = shop.BankId, session = user.CurrentSessionId, userId = user.UserId });
+            var user = BankUser(shop);
 
             var approved = Sale(shop, "15000", MPGSHostId, "MPGS");
             var declined = Sale(shop, "0", MPGSHostId, "MPGS"); // the stand-in declines an amount of zero: 05
@@ -187,10 +196,7 @@ namespace SOLRANEX.Tests
         {
             var shop = NewShop();
             var sale = Sale(shop, "15000");
-            var user = Users.WithAccount("Refund-1234");
-            user.CurrentSessionId = Guid.NewGuid().ToString();
-            DataAccess.Execute("UPDATE \"UserProfile\" SET \"BankId\" = @bankId, \"CurrentSessionId\" = @session, \"LastActivityDate\" = now() WHERE \"UserId\" = @userId",
-                new { bankId = shop.BankId, session = user.CurrentSessionId, userId = user.UserId });
+            var user = BankUser(shop);
 
             var refund = Users.Post<Common.Message.TransactionMessages.RefundTransactionRes>("TransactionService", "RefundTransaction", new Common.Message.TransactionMessages.RefundTransactionReq
             {
@@ -211,10 +217,7 @@ namespace SOLRANEX.Tests
         {
             var shop = NewShop();
             var sale = Sale(shop, "15000");
-            var user = Users.WithAccount("Refund-1234");
-            user.CurrentSessionId = Guid.NewGuid().ToString();
-            DataAccess.Execute("UPDATE \"UserProfile\" SET \"BankId\" = @bankId, \"CurrentSessionId\" = @session, \"LastActivityDate\" = now() WHERE \"UserId\" = @userId",
-                new { bankId = shop.BankId, session = user.CurrentSessionId, userId = user.UserId });
+            var user = BankUser(shop);
             ConfParameterDBHelper.SaveConfParameter(new ConfParameter { BankId = shop.BankId, ParamName = ConfParameterConstants.EnableMultiRefundTransactionPerBank, ParamValue = "true" });
             Func<decimal, Common.Message.TransactionMessages.RefundTransactionRes> refund = amount => Users.Post<Common.Message.TransactionMessages.RefundTransactionRes>("TransactionService",
                 "RefundTransaction", new Common.Message.TransactionMessages.RefundTransactionReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, UserName = user.UserName,
