@@ -91,7 +91,8 @@ namespace SOLRANEX.Tests
                 MerchantId = new Random().Next(100000000, 999999999), IsActive = true }, new MerchantSettlement(), new TransactionLimit(), userName));
             Saved(saved);
             UserProfile portalUser = null;
-            for (var i = 0; i < 60 && (portalUser = UserProfileDBHelper.GetUserProfileByUserName(userName)) == null; i++) System.Threading.Thread.Sleep(250);
+            // RegisterUser makes the row, then saves its profile (type, bank, merchant): wait for the second write
+            for (var i = 0; i < 60 && (portalUser = UserProfileDBHelper.GetUserProfileByUserName(userName))?.UserType == null; i++) System.Threading.Thread.Sleep(250);
             Assert.Equal(saved.MerchantRefId, portalUser.MerchantRefId);
         }
 
