@@ -20,9 +20,14 @@ namespace SOLRANEX.DBHelper
         /// </summary>
         public static decimal GetTotalAmountRefundForTransaction(long originalTxnId)
         {
-            return DataAccess.QueryFirst<decimal>("SELECT COALESCE(SUM(\"Amount\"), 0) FROM \"Transaction\" WHERE \"OriginalTxnId\" = @originalTxnId " +
-                "AND (\"IsRefund\" OR \"ResponseCode\" = 0 AND \"TxnTypeId\" IN (SELECT \"TransactionTypeId\" FROM \"TransactionTypes\" WHERE \"IsRefund\"))", new { originalTxnId });
+            return DataAccess.QueryFirst<decimal>("SELECT " + string.Format(RefundedAmount, "@originalTxnId"), new { originalTxnId });
         }
+
+        /// <summary>
+        /// The sum of the refunds of the transaction whose id is the SQL expression {0}
+        /// </summary>
+        private const string RefundedAmount = "(SELECT COALESCE(SUM(r.\"Amount\"), 0) FROM \"Transaction\" r WHERE r.\"OriginalTxnId\" = {0} " +
+            "AND (r.\"IsRefund\" OR r.\"ResponseCode\" = 0 AND r.\"TxnTypeId\" IN (SELECT \"TransactionTypeId\" FROM \"TransactionTypes\" WHERE \"IsRefund\")))";
 
         /// <summary>
         /// The MDR of a transaction by the rates of its merchant's settlement, or of the merchant given (an aggregator that settles it)
@@ -73,9 +78,8 @@ namespace SOLRANEX.DBHelper
         public static long SaveTransaction(Transaction transaction)
         {
             var id = DataAccess.Save(transaction, "ID");
-            DataAccess.Execute("UPDATE \"Transaction\" t SET \"TotalAmountRefunded\" = (SELECT COALESCE(SUM(r.\"Amount\"), 0) FROM \"Transaction\" r WHERE r.\"OriginalTxnId\" = t.\"ID\" " +
-                "AND (r.\"IsRefund\" OR r.\"ResponseCode\" = 0 AND r.\"TxnTypeId\" IN (SELECT \"TransactionTypeId\" FROM \"TransactionTypes\" WHERE \"IsRefund\"))) " +
-                "WHERE t.\"ID\" IN (@id, @originalTxnId)", new { id, originalTxnId = transaction.OriginalTxnId });
+            DataAccess.Execute("UPDATE \"Transaction\" t SET \"TotalAmountRefunded\" = " + string.Format(RefundedAmount, "t.\"ID\"") +
+                " WHERE t.\"ID\" IN (@id, @originalTxnId)", new { id, originalTxnId = transaction.OriginalTxnId });
             return id;
         }
 
