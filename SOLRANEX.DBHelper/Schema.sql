@@ -4265,7 +4265,24 @@ SELECT v.name, v.value FROM (VALUES ('LogOutTimeOut', '30'), ('MaintenanceMode',
 WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = v.name AND c."BankId" IS NULL);
 
 INSERT INTO "Currency" ("Id", "Name", "DecimalPlace")
-SELECT 818, 'EGP', 2 WHERE NOT EXISTS (SELECT 1 FROM "Currency" WHERE "Id" = 818);
+SELECT v.id, v.name, 2 FROM (VALUES (818, 'EGP'), (840, 'USD')) AS v(id, name)
+WHERE NOT EXISTS (SELECT 1 FROM "Currency" c WHERE c."Id" = v.id);
+
+-- Reference rows that the program caches (CacheManager) and checks a merchant's ids against: a country and its states,
+-- category codes, a governorate and an issuance place office of it (a merchant's Tahweel wallet)
+INSERT INTO "Country" ("Id", "Name", "PhoneCode")
+SELECT 818, 'Egypt', '20' WHERE NOT EXISTS (SELECT 1 FROM "Country" WHERE "Id" = 818);
+INSERT INTO "State" ("Name", "CountryId")
+SELECT v.name, 818 FROM (VALUES ('Cairo'), ('Giza')) AS v(name)
+WHERE NOT EXISTS (SELECT 1 FROM "State" s WHERE s."Name" = v.name AND s."CountryId" = 818);
+INSERT INTO "MerchantCategoryCode" ("Id", "CatName")
+SELECT v.id, v.name FROM (VALUES (5411, 'Grocery Stores, Supermarkets'), (5812, 'Eating Places, Restaurants'), (5942, 'Book Stores')) AS v(id, name)
+WHERE NOT EXISTS (SELECT 1 FROM "MerchantCategoryCode" c WHERE c."Id" = v.id);
+INSERT INTO "Governorate" ("Name")
+SELECT 'Cairo' WHERE NOT EXISTS (SELECT 1 FROM "Governorate" WHERE "Name" = 'Cairo');
+INSERT INTO "IssuancePlaceOffice" ("Name", "GovernorateId")
+SELECT 'Cairo Civil Registry', g."Id" FROM "Governorate" g
+WHERE g."Name" = 'Cairo' AND NOT EXISTS (SELECT 1 FROM "IssuancePlaceOffice" o WHERE o."GovernorateId" = g."Id");
 
 INSERT INTO "Lookup" ("Entity", "Value", "DisplayName", "DisplayNameAr")
 SELECT v.entity, v.value, v.name, v.name_ar FROM (VALUES
@@ -4454,6 +4471,7 @@ SELECT v.id, v.name, v.refund FROM (VALUES (31, 'Direct Debit', true), (32, 'Dir
 WHERE NOT EXISTS (SELECT 1 FROM "TransactionTypes" t WHERE t."TransactionTypeId" = v.id);
 -- The currency's description is the name that receipts, orders and notifications write
 UPDATE "Currency" SET "Describtion" = 'EGP', "DescriptionAr" = 'ج.م' WHERE "Id" = 818 AND "Describtion" IS NULL;
+UPDATE "Currency" SET "Describtion" = 'USD' WHERE "Id" = 840 AND "Describtion" IS NULL;
 -- The pay-link page that an order's URL opens (set it to the page's address)
 INSERT INTO "ConfParameter" ("ParamName", "ParamValue")
 SELECT 'LightboxURL', 'http://127.0.0.1:8080/PayLink' WHERE NOT EXISTS (SELECT 1 FROM "ConfParameter" c WHERE c."ParamName" = 'LightboxURL' AND c."BankId" IS NULL);

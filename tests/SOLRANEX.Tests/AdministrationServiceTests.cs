@@ -175,10 +175,7 @@ namespace SOLRANEX.Tests
         public void Two_exchange_rates_are_saved_fetched_searched_and_deleted_and_a_rate_of_nothing_is_refused()
         {
             var service = new ExchangeRateService();
-            foreach (var currency in new[] { new { Id = 840, Name = "USD" }, new { Id = 978, Name = "EUR" } })
-            {
-                DataAccess.Execute("INSERT INTO \"Currency\" (\"Id\", \"Name\", \"DecimalPlace\") SELECT @Id, @Name, 2 WHERE NOT EXISTS (SELECT 1 FROM \"Currency\" WHERE \"Id\" = @Id)", currency);
-            }
+            DataAccess.Execute("INSERT INTO \"Currency\" (\"Id\", \"Name\", \"DecimalPlace\") SELECT 978, 'EUR', 2 WHERE NOT EXISTS (SELECT 1 FROM \"Currency\" WHERE \"Id\" = 978)");
             var dollar = service.Save(Signed(new SaveExchangeRateReq { ExchangeRate = new ExchangeRate { FromCurrencyId = 840, ToCurrencyId = 818, Rate = 48.25m } }));
             var euro = service.Save(Signed(new SaveExchangeRateReq { ExchangeRate = new ExchangeRate { FromCurrencyId = 978, ToCurrencyId = 818, Rate = 52.10m } }));
             Succeeded(dollar);

@@ -71,7 +71,7 @@ namespace SOLRANEX.Tests
             var userName = "nour" + Numbers.Next(100000, 999999);
             var userRow = SubmittedUser(userName);
             Assert.Null(UserProfileDBHelper.GetUserProfileByUserName(userName));
-            var stateId = DataAccess.QueryFirst<long?>("SELECT \"Id\" FROM \"State\" ORDER BY \"Id\" LIMIT 1") ?? DataAccess.Insert(new State { Name = "Cairo" }, "Id");
+            var stateId = Database.SeededState("Cairo");
             var merchantName = "Mona Sweets " + Guid.NewGuid().ToString("N").Substring(0, 8);
             var registered = Users.Post<RegisterAnswer>("YallaBill.MerchantRegisterService", "RegisterMerchant", new Common.Message.YallaBillMessages.RegisterMerchantReq
             {

@@ -57,9 +57,7 @@ namespace SOLRANEX.Tests
         public void A_bulk_merchant_file_is_validated_row_by_row_and_its_valid_rows_are_saved_as_merchants()
         {
             var user = Database.SignedInUser();
-            DataAccess.Execute("INSERT INTO \"Country\" (\"Id\", \"Name\", \"PhoneCode\") SELECT 818, 'Egypt', '20' WHERE NOT EXISTS (SELECT 1 FROM \"Country\" WHERE \"Id\" = 818)");
-            var stateId = DataAccess.Insert(new State { Name = "Giza", CountryId = 818 }, "Id");
-            CacheManager.Instance.Init();
+            var stateId = Database.SeededState("Giza");
             var bankId = DataAccess.Insert(new Bank { Name = "Bulk " + Guid.NewGuid().ToString("N"), IsActive = true }, "Id");
             DataAccess.Insert(new BankConfiguration { BankId = bankId }, "Id");
             var name = "Bulk Bakery " + Guid.NewGuid().ToString("N").Substring(0, 8);

@@ -30,11 +30,13 @@ namespace SOLRANEX.Tests
         static Database()
         {
             SchemaManager.EnsureSchema();
-            // the rows that the program caches on first use (CacheManager: states, category codes) are there before the host or a test reads them
-            DataAccess.Execute("INSERT INTO \"State\" (\"Name\") SELECT 'Cairo' WHERE NOT EXISTS (SELECT 1 FROM \"State\"); " +
-                "INSERT INTO \"MerchantCategoryCode\" (\"Id\", \"CatName\") SELECT v.id, v.name FROM (VALUES (5812, 'Restaurants'), (5942, 'Book Stores')) AS v(id, name) " +
-                "WHERE NOT EXISTS (SELECT 1 FROM \"MerchantCategoryCode\" c WHERE c.\"Id\" = v.id)");
             GlobalConfiguration.Configuration.UseMemoryStorage();
+        }
+
+        /// <summary>A state of Egypt that the schema seeds</summary>
+        public static long SeededState(string name)
+        {
+            return DataAccess.QueryFirst<long>("SELECT \"Id\" FROM \"State\" WHERE \"Name\" = @name AND \"CountryId\" = 818 ORDER BY \"Id\" LIMIT 1", new { name });
         }
 
         public static UserProfile SignedInUser(DateTime? lastActivity = null)

@@ -41,7 +41,7 @@ namespace SOLRANEX.Tests
         {
             var bankId = DataAccess.Insert(new Bank { Name = "Pay-link orders " + Guid.NewGuid().ToString("N"), IsActive = true }, "Id");
             DataAccess.Insert(new BankConfiguration { BankId = bankId, IsEcommerce = true, IsEcommerce_NPS = true, IsDigQR = true, DigQR_IsTahweel = true }, "Id");
-            var stateId = DataAccess.QueryFirst<long?>("SELECT \"Id\" FROM \"State\" ORDER BY \"Id\" LIMIT 1") ?? DataAccess.Insert(new State { Name = "Cairo" }, "Id");
+            var stateId = Database.SeededState("Cairo");
             var walletId = (int)DataAccess.Insert(new WalletAccount { MobileNumber = "2011" + Numbers.Next(10000000, 99999999), MerchantIdTahweel = "TW1" + Numbers.Next(1000, 9999) }, "Id");
             var merchant = new Merchant { MerchantName = "Nile Crafts", BankId = bankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true, IsTerminalsActive = true,
                 IsTahweel = true, WalletAccountId = walletId, CategoryCodeId = 5411, StateId = stateId, Address1 = "3 Nile St", MerchantSecureKey = RC4DataEncryption.EncryptData(Secret) };

@@ -63,11 +63,6 @@ namespace SOLRANEX.Tests
             DataAccess.Insert(new BankConfiguration { BankId = shop.BankId }, "Id");
             InBank(user, shop.BankId);
             var settlementId = (int)DataAccess.Insert(new MerchantSettlement { SettCurrency = "818" }, "Id");
-            var categories = Framework.Manager.CacheManager.Instance.MerchantCategoryCodeList; // loaded from the table when first asked
-            lock (typeof(TransactionServiceTests))
-            {
-                if (categories != null && !categories.Any(c => c.Id == 5942)) categories.Add(new MerchantCategoryCode { Id = 5942, CatName = "Book Stores" });
-            }
             shop.Merchant = new Merchant { MerchantName = "Nile Books " + Guid.NewGuid().ToString("N").Substring(0, 6), BankId = shop.BankId, MerchantId = Numbers.Next(100000000, 999999999), IsActive = true,
                 IsSVAAccount = isSVA, SettlementId = settlementId, CategoryCodeId = 5942 };
             shop.Merchant.MerchantRefId = (int)DataAccess.Insert(shop.Merchant, "MerchantRefId");

@@ -23,7 +23,7 @@ namespace SOLRANEX.Tests
         {
             var bankId = DataAccess.Insert(new Bank { Name = "YallaBill " + Guid.NewGuid().ToString("N"), IsActive = true }, "Id");
             DataAccess.Insert(new BankConfiguration { BankId = bankId, IsEcommerce = ecommerce, IsEcommerce_ICS = ecommerce }, "Id");
-            var stateId = DataAccess.QueryFirst<long?>("SELECT \"Id\" FROM \"State\" ORDER BY \"Id\" LIMIT 1") ?? DataAccess.Insert(new State { Name = "Cairo" }, "Id");
+            var stateId = Database.SeededState("Cairo");
             var merchant = new Merchant { BankId = bankId, MerchantName = "Cairo Coffee", MerchantId = Numbers.Next(100000, 999999), IsTerminalsActive = true, StateId = stateId, Address1 = "1 Nile St" };
             merchant.MerchantRefId = (int)DataAccess.Insert(merchant, "MerchantRefId");
             var terminal = new Terminal { TerminalId = Numbers.Next(10000000, 99999999), Name = "Coffee web", TerminalTypeId = (int)TerminalTypes.Web, BankId = bankId, IsCard = true };
