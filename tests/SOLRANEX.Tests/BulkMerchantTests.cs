@@ -8,7 +8,6 @@ using Common.Constants;
 using Common.DbPropertyLayer;
 using Common.Message.MerchantMessages;
 using Framework.Definitions;
-using Framework.Manager;
 using SOLRANEX.DBHelper;
 using SOLRANEX.Services.Transform;
 using Xunit;
