@@ -85,6 +85,22 @@ namespace SOLRANEX.Tests
             });
         }
 
+        /// <summary>
+        /// Waits while the payment's mVisa data and its balance are kept in the background: the mVisa row, and the amount moved from the
+        /// merchant's running balance to its AMS balance (ShadowBalanceSuccess completes the one and stores the other in two tasks)
+        /// </summary>
+        private static void Kept(string rrn, int merchantRefId, long amount)
+        {
+            for (var i = 0; i < 40; i++, Thread.Sleep(250))
+            {
+                var balance = ShadowBalanceDBHelper.GetMerchantBalance(merchantRefId).Single();
+                if (mVisaTransactionDBHelper.GetmVisaTransactionByReferenceNumber(rrn) != null && balance.shadowBalance == 0 && balance.amsBalance == amount)
+                {
+                    return;
+                }
+            }
+        }
+
         [Fact]
         public void A_P2M_payment_to_an_mVisa_terminal_is_approved_and_stored_for_its_merchant()
         {
@@ -105,13 +121,10 @@ namespace SOLRANEX.Tests
         public void A_P2M_payment_is_reversed_by_the_Visa_network_for_its_whole_amount_only_and_each_reversal_is_acknowledged()
         {
             var accountNumber = "4" + Numbers.Next(100000000, 999999999) + "654321";
-            NewTerminal(accountNumber);
+            var terminal = NewTerminal(accountNumber);
             var rrn = DateTime.Now.ToString("yyMMdd") + Numbers.Next(100000, 999999);
             var payment = long.Parse(P2M("0200", accountNumber, rrn, 7000)["38"]);
-            for (var i = 0; i < 40 && mVisaTransactionDBHelper.GetmVisaTransactionByReferenceNumber(rrn) == null; i++)
-            {
-                Thread.Sleep(250); // the payment's mVisa data is kept in the background
-            }
+            Kept(rrn, terminal.MerchantRefId.Value, 7000);
 
             var partial = P2M("0420", accountNumber, rrn, 3000);
             var whole = P2M("0420", accountNumber, rrn, 7000);
@@ -128,13 +141,10 @@ namespace SOLRANEX.Tests
         public void A_P2M_payment_is_refunded_through_the_Visa_network_from_the_merchant_service_within_its_amount()
         {
             var accountNumber = "4" + Numbers.Next(100000000, 999999999) + "112233";
-            NewTerminal(accountNumber);
+            var terminal = NewTerminal(accountNumber);
             var rrn = DateTime.Now.ToString("yyMMdd") + Numbers.Next(100000, 999999);
             var payment = TransactionDBHelper.GetTransaction(long.Parse(P2M("0200", accountNumber, rrn, 5000)["38"]));
-            for (var i = 0; i < 40 && mVisaTransactionDBHelper.GetmVisaTransactionByReferenceNumber(rrn) == null; i++)
-            {
-                Thread.Sleep(250); // the payment's mVisa data is kept in the background
-            }
+            Kept(rrn, terminal.MerchantRefId.Value, 5000);
             var user = Database.SignedInUser();
             Common.Message.EBCMessages.P2MRefundmVisaRes Refund(decimal amount) => Users.Post<Common.Message.EBCMessages.P2MRefundmVisaRes>("MerchantService", "P2MRefundmVisa",
                 new Common.Message.mVisaMessages.P2MRefundmVisaReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, Transaction = payment, Amount = amount });
