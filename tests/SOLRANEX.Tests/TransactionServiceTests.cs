@@ -492,7 +492,9 @@ namespace SOLRANEX.Tests
         public void A_validated_bulk_dispute_file_is_saved_by_its_uploader_and_sends_each_valid_row_as_a_direct_debit_or_credit()
         {
             var shop = NewShop(isSVA: true);
-            // the merchant as its save keeps it in the host's cache, with its bank account settlement
+            // the merchant with its bank account settlement, stored (as a reload of the cache reads it) and as its save keeps it in the host's cache
+            DataAccess.Execute("UPDATE \"Merchant\" SET \"SettlementAccountType\" = @type WHERE \"MerchantRefId\" = @MerchantRefId",
+                new { type = (int)SettlementAccountTypeEnum.BankAccount, shop.Merchant.MerchantRefId });
             Framework.Manager.CacheManager.Instance.AddNewMerchant(new CachedMerchant { MerchantRefId = shop.Merchant.MerchantRefId, MerchantId = shop.Merchant.MerchantId, BankId = shop.BankId,
                 SettlementAccountType = (int)SettlementAccountTypeEnum.BankAccount });
             var dispute = "[[{\"Key\":\"MerchantId\",\"Value\":\"" + shop.Merchant.MerchantId.ToString("0") + "\"},{\"Key\":\"Amount\",\"Value\":\"12\"},{\"Key\":\"Type\",\"Value\":\"CR\"},{\"Key\":\"Reason\",\"Value\":\"Chargeback won\"}]]";
