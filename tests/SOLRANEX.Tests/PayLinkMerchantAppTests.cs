@@ -27,6 +27,7 @@ namespace SOLRANEX.Tests
     /// reads its notifications, opens a ticket, answers a survey, reads its transactions; a MoMo Pay merchant registers, signs in, resets
     /// its password through MoMo Pay's callback (the MoMo Pay stand-in calls MoMoPayCallBackURL) and has a transfer after delivery made
     /// </summary>
+    [Collection("The last active survey")] // a sign-in and SurveyQuestions ask the newest active survey, which both classes save
     public class PayLinkMerchantAppTests
     {
         private const string PayLink = "PayLink.PayLinkService";

@@ -13,6 +13,7 @@ using Xunit;
 
 namespace SOLRANEX.Tests
 {
+    [Collection("The last active survey")] // a sign-in and SurveyQuestions ask the newest active survey, which both classes save
     public class SurveyServiceTests
     {
         private readonly UserProfile user = Database.SignedInUser();
