@@ -20,6 +20,7 @@ namespace SOLRANEX.Tests
     /// Card sales through the CyberSource (stubs/cybersource.py) and EPG (stubs/epg.py) hosts, and a terminal's batch
     /// upload to an ISO 8583 host (stubs/nps.py), sent by ExecuteTransaction
     /// </summary>
+    [Collection("The last active survey and the host list")] // a host saved through the host makes its host list again, which the MoMo Pay tests' hosts are in
     public class CardHostTests
     {
         private static readonly Random Numbers = new Random();

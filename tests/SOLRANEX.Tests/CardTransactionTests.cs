@@ -5,7 +5,6 @@ using System.Threading;
 using Common.Constants;
 using Common.DbPropertyLayer;
 using Common.Message.CubeMessages;
-using Common.Message.HostMessages;
 using Framework.Definitions;
 using Framework.Manager;
 using SOLRANEX.DBHelper;
@@ -40,17 +39,6 @@ namespace SOLRANEX.Tests
         static CardTransactionTests()
         {
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Users).TypeHandle); // the host and the NPS stand-in
-            var user = Database.SignedInUser();
-            var host = HostsDBHelper.GetHostByHostId(NPSConstants.NPSHostId) ?? new Host { HostId = NPSConstants.NPSHostId, HostName = "NPS" };
-            host.ServerIp1 = "127.0.0.1";
-            host.ServerPort1 = 8097;
-            host.CommunicationMessageFormatId = (int)MessageFormat.POS_NPS;
-            host.CommuncationMessageTypeId = null;
-            Users.Post<SaveHostRes>("HostService", "Save", new SaveHostReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, Host = host });
-            // the MPGS gateway's stand-in, a host of the format MPGS
-            var mpgs = HostsDBHelper.GetHostByHostId(MPGSHostId) ?? new Host { HostId = MPGSHostId, HostName = "MPGS", ServerIp1 = "127.0.0.1", ServerPort1 = 8095,
-                CommunicationMessageFormatId = (int)MessageFormat.MPGS };
-            Users.Post<SaveHostRes>("HostService", "Save", new SaveHostReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, Host = mpgs });
             foreach (var parameter in new[] { ConfParameterConstants.NPSListnerEnabled, ConfParameterConstants.UseNPSLogin })
             {
                 var row = SysConfigurationManager.GetConfParameter(parameter) ?? new ConfParameter { ParamName = parameter };

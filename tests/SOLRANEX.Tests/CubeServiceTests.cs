@@ -6,7 +6,6 @@ using Common.Constants;
 using Common.DbPropertyLayer;
 using Common.Message.CubeMessages;
 using Common.Message.CubeMessages.InvoiceCloudMessages;
-using Common.Message.HostMessages;
 using Common.Message.SysPrefrencesMessages;
 using Common.Message.TerminalMessages;
 using Framework.Definitions;
@@ -37,12 +36,6 @@ namespace SOLRANEX.Tests
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Users).TypeHandle); // the host and the stand-ins
             // the host's connection to the NPS host's stand-in, as its NPSLogin opens it
             var user = Database.SignedInUser();
-            var host = HostsDBHelper.GetHostByHostId(NPSConstants.NPSHostId) ?? new Host { HostId = NPSConstants.NPSHostId, HostName = "NPS" };
-            host.ServerIp1 = "127.0.0.1";
-            host.ServerPort1 = 8097;
-            host.CommunicationMessageFormatId = (int)MessageFormat.POS_NPS;
-            host.CommuncationMessageTypeId = null;
-            Users.Post<SaveHostRes>("HostService", "Save", new SaveHostReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, Host = host });
             foreach (var parameter in new[] { ConfParameterConstants.NPSListnerEnabled, ConfParameterConstants.UseNPSLogin, ConfParameterConstants.NPSIsLogoff })
             {
                 var row = SysConfigurationManager.GetConfParameter(parameter) ?? new ConfParameter { ParamName = parameter };

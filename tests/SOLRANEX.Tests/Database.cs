@@ -19,6 +19,9 @@ namespace SOLRANEX.Tests
         public SchemaFirst(IMessageSink messageSink) : base(messageSink)
         {
             RuntimeHelpers.RunClassConstructor(typeof(Database).TypeHandle);
+            // Mono makes the default encoding (each WebClient asks for it) unguarded on its first use: classes that made their
+            // first WebClients at the same time failed with a NullReferenceException in Encoding.GetEncoding
+            System.Text.Encoding.Default.GetHashCode();
         }
     }
 

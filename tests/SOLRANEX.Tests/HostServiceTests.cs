@@ -14,6 +14,7 @@ using Xunit;
 
 namespace SOLRANEX.Tests
 {
+    [Collection("The last active survey and the host list")] // a host saved through the host makes its host list again, which the MoMo Pay tests' hosts are in
     public class HostServiceTests
     {
         private static readonly Random Numbers = new Random();

@@ -3,7 +3,6 @@ using System.IO;
 using System.Threading;
 using Common.Constants;
 using Common.DbPropertyLayer;
-using Common.Message.HostMessages;
 using Common.Message.SysPrefrencesMessages;
 using Framework.Definitions;
 using Framework.Manager;
@@ -25,12 +24,6 @@ namespace SOLRANEX.Tests
         public void NPSLogin_connects_the_listener_to_the_NPS_host_which_logs_it_on()
         {
             var user = Database.SignedInUser();
-            var host = HostsDBHelper.GetHostByHostId(NPSConstants.NPSHostId) ?? new Host { HostId = NPSConstants.NPSHostId, HostName = "NPS" };
-            host.ServerIp1 = "127.0.0.1";
-            host.ServerPort1 = 8097;
-            host.CommunicationMessageFormatId = (int)MessageFormat.POS_NPS;
-            host.CommuncationMessageTypeId = null;
-            Assert.Equal(SuccessEnum.Success, Users.Post<SaveHostRes>("HostService", "Save", new SaveHostReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, Host = host }).Success);
             SetParameter(ConfParameterConstants.NPSListnerEnabled, "true");
             SetParameter(ConfParameterConstants.UseNPSLogin, "true");
             SetParameter(ConfParameterConstants.NPSIsLogoff, "false");
@@ -52,12 +45,6 @@ namespace SOLRANEX.Tests
         public void NPGLogin_starts_the_NPG_listener_which_logs_on_to_the_NPG_host_with_its_1993_network_message()
         {
             var user = Database.SignedInUser();
-            var host = HostsDBHelper.GetHostByHostId(NPGConstants.NPGHostId) ?? new Host { HostId = NPGConstants.NPGHostId, HostName = "NPG" };
-            host.ServerIp1 = "127.0.0.1";
-            host.ServerPort1 = 8098;
-            host.CommunicationMessageFormatId = (int)MessageFormat.Ascii_High;
-            host.CommuncationMessageTypeId = null;
-            Assert.Equal(SuccessEnum.Success, Users.Post<SaveHostRes>("HostService", "Save", new SaveHostReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, Host = host }).Success);
             SetParameter(ConfParameterConstants.NPGListnerEnabled, "true");
             SetParameter(ConfParameterConstants.UseNPGLogin, "true");
             SetParameter(ConfParameterConstants.NPGIsLogoff, "false");

@@ -27,7 +27,9 @@ namespace SOLRANEX.Tests
     /// reads its notifications, opens a ticket, answers a survey, reads its transactions; a MoMo Pay merchant registers, signs in, resets
     /// its password through MoMo Pay's callback (the MoMo Pay stand-in calls MoMoPayCallBackURL) and has a transfer after delivery made
     /// </summary>
-    [Collection("The last active survey")] // a sign-in and SurveyQuestions ask the newest active survey, which both classes save
+    // a sign-in and SurveyQuestions ask the newest active survey, which the survey tests save; a MoMo Pay host's first request makes its
+    // API user and key on the host list's entry, which a host saved through the HostService in the meantime makes again without them
+    [Collection("The last active survey and the host list")]
     public class PayLinkMerchantAppTests
     {
         private const string PayLink = "PayLink.PayLinkService";

@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using Common.Constants;
 using Common.DbPropertyLayer;
 using Common.Message.CubeMessages.PayLink;
-using Common.Message.HostMessages;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SOLRANEX.DBHelper;
@@ -33,10 +32,6 @@ namespace SOLRANEX.Tests
         static PayLinkPaymentTests()
         {
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Users).TypeHandle); // the host and the stand-ins
-            var user = Database.SignedInUser();
-            var mpgs = HostsDBHelper.GetHostByHostId(MPGSHostId) ?? new Host { HostId = MPGSHostId, HostName = "MPGS", ServerIp1 = "127.0.0.1", ServerPort1 = 8095,
-                CommunicationMessageFormatId = (int)MessageFormat.MPGS };
-            Users.Post<SaveHostRes>("HostService", "Save", new SaveHostReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, Host = mpgs });
         }
 
         private class Shop
@@ -222,10 +217,6 @@ namespace SOLRANEX.Tests
         [Fact]
         public void A_Benefit_payment_paid_on_Benefit_s_page_is_stored_and_its_status_is_paid()
         {
-            var user = Database.SignedInUser();
-            var host = HostsDBHelper.GetHostByHostId(BenefitConstants.BenefitHostId) ?? new Host { HostId = BenefitConstants.BenefitHostId, HostName = "Benefit", ServerIp1 = "127.0.0.1",
-                ServerPort1 = 8108, CommunicationMessageFormatId = (int)MessageFormat.TXN_Benefit_API };
-            Users.Post<SaveHostRes>("HostService", "Save", new SaveHostReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, Host = host });
             var shop = NewShop(benefit: true);
             var started = Users.Post<PayByBenefitRes>(PayLink, "PayByBenefit", Signed(new PayByBenefitReq { AmountTrxn = "3500", CurrencyCodeTrxn = "818", ResponseURL = "http://127.0.0.1/back" },
                 shop, MwServerConstants.AmountTrxn, "3500"));

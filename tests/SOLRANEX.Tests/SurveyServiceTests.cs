@@ -13,7 +13,7 @@ using Xunit;
 
 namespace SOLRANEX.Tests
 {
-    [Collection("The last active survey")] // a sign-in and SurveyQuestions ask the newest active survey, which both classes save
+    [Collection("The last active survey and the host list")] // a sign-in and SurveyQuestions ask the newest active survey, which this class saves
     public class SurveyServiceTests
     {
         private readonly UserProfile user = Database.SignedInUser();

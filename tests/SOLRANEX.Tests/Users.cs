@@ -52,12 +52,22 @@ namespace SOLRANEX.Tests
             StartUnlessListening(8106, "exec python3 stubs/wallets.py 8106", root);
             StartUnlessListening(8107, "exec python3 stubs/tokenization.py 8107", root);
             StartUnlessListening(8108, "exec python3 stubs/benefit.py 8108", root);
-            // the mVisa host, the Visa stand-in, which the host connects to when it starts, and a bank of mVisa merchants,
-            // whose configuration the host caches when it starts
-            if (!DataAccess.Query<Host>("SELECT * FROM \"Host\" WHERE \"HostName\" = @mVisa", new { mVisaConstants.mVisa }).Any())
+            // the hosts of the stand-ins that the tests share, read by the host when it starts, each made once (the host list has
+            // one communicator per HostId): the mVisa host, the Visa stand-in, which the host connects to when it starts, NPS, NPG,
+            // MPGS and Benefit, each with the message type of its format (as the HostService saves a host)
+            foreach (var host in new[]
             {
-                DataAccess.Insert(new Host { HostId = 8091, HostName = mVisaConstants.mVisa, ServerIp1 = "127.0.0.1", ServerPort1 = 8091 }, "HostRefId");
+                new Host { HostId = 8091, HostName = mVisaConstants.mVisa, ServerIp1 = "127.0.0.1", ServerPort1 = 8091 },
+                new Host { HostId = NPSConstants.NPSHostId, HostName = "NPS", ServerIp1 = "127.0.0.1", ServerPort1 = 8097, CommunicationMessageFormatId = (int)MessageFormat.POS_NPS },
+                new Host { HostId = NPGConstants.NPGHostId, HostName = "NPG", ServerIp1 = "127.0.0.1", ServerPort1 = 8098, CommunicationMessageFormatId = (int)MessageFormat.Ascii_High },
+                new Host { HostId = 8095, HostName = "MPGS", ServerIp1 = "127.0.0.1", ServerPort1 = 8095, CommunicationMessageFormatId = (int)MessageFormat.MPGS },
+                new Host { HostId = BenefitConstants.BenefitHostId, HostName = "Benefit", ServerIp1 = "127.0.0.1", ServerPort1 = 8108, CommunicationMessageFormatId = (int)MessageFormat.TXN_Benefit_API }
+            }.Where(h => HostsDBHelper.GetHostByHostId(h.HostId.Value) == null))
+            {
+                host.CommuncationMessageTypeId = host.CommunicationMessageFormatId == null ? (int?)null : CommunicationMessageFormatDBHelper.GetCommunicationMessageFormat(host.CommunicationMessageFormatId.Value).MessageTypeId;
+                DataAccess.Insert(host, "HostRefId");
             }
+            // a bank of mVisa merchants, whose configuration the host caches when it starts
             MVisaBankId = DataAccess.Query<Bank>("SELECT * FROM \"Bank\" WHERE \"Name\" = 'mVisa bank'").Select(b => b.Id).FirstOrDefault();
             if (MVisaBankId == 0)
             {
