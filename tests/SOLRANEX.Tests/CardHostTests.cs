@@ -132,6 +132,7 @@ namespace SOLRANEX.Tests
 
             var approved = Send(merchant, terminalId, host, "15000");
             var declined = Send(merchant, terminalId, host, "0");
+            Database.Kept(merchant.MerchantRefId, 15000);
             var refund = Users.Post<RefundTransactionRes>("TransactionService", "RefundTransaction", new RefundTransactionReq
             {
                 CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, UserName = user.UserName, UserPassword = Password,
@@ -158,6 +159,7 @@ namespace SOLRANEX.Tests
             var merchant = CyberSourceMerchant(out host, out terminalId);
             var sale = Send(merchant, terminalId, host, "6000");
             var user = BankUser(merchant);
+            Database.Kept(merchant.MerchantRefId, 6000);
 
             var voided = Users.Post<VoidAuthTransactionRes>("TransactionService", "VoidAuthTransaction", new VoidAuthTransactionReq
             {
@@ -198,6 +200,7 @@ namespace SOLRANEX.Tests
             var user = BankUser(merchant);
             var toVoid = Send(merchant, terminalId, host, "6000");
             var toRefund = Send(merchant, terminalId, host, "15000");
+            Database.Kept(merchant.MerchantRefId, 21000);
 
             var voided = Users.Post<VoidAuthTransactionRes>("TransactionService", "VoidAuthTransaction", new VoidAuthTransactionReq
             {

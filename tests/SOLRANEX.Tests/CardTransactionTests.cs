@@ -145,6 +145,7 @@ namespace SOLRANEX.Tests
             var approved = Sale(shop, "15000", MPGSHostId, "MPGS");
             var declined = Sale(shop, "0", MPGSHostId, "MPGS"); // the stand-in declines an amount of zero: 05
             var toVoid = Sale(shop, "6000", MPGSHostId, "MPGS");
+            Database.Kept(shop.Merchant.MerchantRefId, 21000);
             var refund = Users.Post<Common.Message.TransactionMessages.RefundTransactionRes>("TransactionService", "RefundTransaction", new Common.Message.TransactionMessages.RefundTransactionReq
             {
                 CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, UserName = user.UserName, UserPassword = "Refund-1234",
@@ -185,6 +186,7 @@ namespace SOLRANEX.Tests
             var shop = NewShop();
             var sale = Sale(shop, "15000");
             var user = BankUser(shop);
+            Database.Kept(shop.Merchant.MerchantRefId, 15000);
 
             var refund = Users.Post<Common.Message.TransactionMessages.RefundTransactionRes>("TransactionService", "RefundTransaction", new Common.Message.TransactionMessages.RefundTransactionReq
             {
@@ -206,6 +208,7 @@ namespace SOLRANEX.Tests
             var shop = NewShop();
             var sale = Sale(shop, "15000");
             var user = BankUser(shop);
+            Database.Kept(shop.Merchant.MerchantRefId, 15000);
             ConfParameterDBHelper.SaveConfParameter(new ConfParameter { BankId = shop.BankId, ParamName = ConfParameterConstants.EnableMultiRefundTransactionPerBank, ParamValue = "true" });
             Func<decimal, Common.Message.TransactionMessages.RefundTransactionRes> refund = amount => Users.Post<Common.Message.TransactionMessages.RefundTransactionRes>("TransactionService",
                 "RefundTransaction", new Common.Message.TransactionMessages.RefundTransactionReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, UserName = user.UserName,

@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using Common.DbPropertyLayer;
 using Hangfire;
 using Hangfire.MemoryStorage;
@@ -26,7 +28,7 @@ namespace SOLRANEX.Tests
     }
 
     /// <summary>
-    /// The schema applied as the host applies it, Hangfire storage for the jobs the operations enqueue, and signed-in users
+    /// The schema applied as the host applies it, Hangfire storage for the jobs the operations enqueue, signed-in users, and the wait for a payment's balance
     /// </summary>
     public static class Database
     {
@@ -40,6 +42,22 @@ namespace SOLRANEX.Tests
         public static long SeededState(string name)
         {
             return DataAccess.QueryFirst<long>("SELECT \"Id\" FROM \"State\" WHERE \"Name\" = @name AND \"CountryId\" = 818 ORDER BY \"Id\" LIMIT 1", new { name });
+        }
+
+        /// <summary>
+        /// Waits until the merchant's approved payments have left its running balance and stand in its AMS balance (amsBalance, with what else is to be
+        /// stored): ShadowBalanceSuccess does the two in separate tasks, and a refund, void or reversal sent between them is refused for insufficient funds
+        /// </summary>
+        public static void Kept(int merchantRefId, decimal amsBalance, Func<bool> stored = null)
+        {
+            for (var i = 0; i < 40; i++, Thread.Sleep(250))
+            {
+                var balance = ShadowBalanceDBHelper.GetMerchantBalance(merchantRefId).Single();
+                if (balance.shadowBalance == 0 && balance.amsBalance == amsBalance && (stored == null || stored()))
+                {
+                    return;
+                }
+            }
         }
 
         public static UserProfile SignedInUser(DateTime? lastActivity = null)

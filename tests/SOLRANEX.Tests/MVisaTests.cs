@@ -86,19 +86,11 @@ namespace SOLRANEX.Tests
         }
 
         /// <summary>
-        /// Waits while the payment's mVisa data and its balance are kept in the background: the mVisa row, and the amount moved from the
-        /// merchant's running balance to its AMS balance (ShadowBalanceSuccess completes the one and stores the other in two tasks)
+        /// Waits while the payment's mVisa row and its balance are kept in the background
         /// </summary>
         private static void Kept(string rrn, int merchantRefId, long amount)
         {
-            for (var i = 0; i < 40; i++, Thread.Sleep(250))
-            {
-                var balance = ShadowBalanceDBHelper.GetMerchantBalance(merchantRefId).Single();
-                if (mVisaTransactionDBHelper.GetmVisaTransactionByReferenceNumber(rrn) != null && balance.shadowBalance == 0 && balance.amsBalance == amount)
-                {
-                    return;
-                }
-            }
+            Database.Kept(merchantRefId, amount, () => mVisaTransactionDBHelper.GetmVisaTransactionByReferenceNumber(rrn) != null);
         }
 
         [Fact]

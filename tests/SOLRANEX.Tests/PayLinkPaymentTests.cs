@@ -146,6 +146,7 @@ namespace SOLRANEX.Tests
         {
             var shop = NewShop();
             var authorized = Authorize(shop, "9000");
+            Database.Kept(shop.Merchant.MerchantRefId, 9000);
 
             var voided = Users.Post<VoidAuthTransactionRes>(PayLink, "VoidAuthTransaction", Signed(new VoidAuthTransactionReq { SystemReference = authorized.SystemReference },
                 shop, "SystemReference", authorized.SystemReference.ToString()));
@@ -162,6 +163,7 @@ namespace SOLRANEX.Tests
             var shop = NewShop(authCapture: false);
             var paid = Users.Post<PayByCardRes>(PayLink, "PayByCard", Signed(new PayByCardReq { AmountTrxn = "12000", CurrencyCodeTrxn = "818", PAN = Card, DateExpiration = "3012" },
                 shop, MwServerConstants.AmountTrxn, "12000"));
+            Database.Kept(shop.Merchant.MerchantRefId, 12000);
 
             var refunded = Users.Post<ConfirmRefundTransferPayLinkRes>(PayLink, "RefundTransaction", Signed(new ConfirmRefundTransferPayLinkReq
             {
@@ -201,6 +203,7 @@ namespace SOLRANEX.Tests
             var shop = NewShop(authCapture: false);
             var paid = Users.Post<PayByCardRes>(PayLink, "PayByCard", Signed(new PayByCardReq { AmountTrxn = "12000", CurrencyCodeTrxn = "818", PAN = Card, DateExpiration = "3012",
                 MerchantReference = "REF-" + Guid.NewGuid().ToString("N").Substring(0, 8) }, shop, MwServerConstants.AmountTrxn, "12000"));
+            Database.Kept(shop.Merchant.MerchantRefId, 12000);
             var refunded = Users.Post<ConfirmRefundTransferPayLinkRes>(PayLink, "RefundTransaction", Signed(new ConfirmRefundTransferPayLinkReq
             {
                 SystemReference = paid.SystemReference, AmountTrxn = "5000"
