@@ -63,7 +63,7 @@ namespace SOLRANEX.Tests
             var request = new ExecuteTransactionReq
             {
                 MessageTypeID = messageType, ProcessingCode = "000000", AmountTrxn = amount, CurrencyCodeTrxn = "818", CardAcceptorIDcode = merchant.MerchantId.ToString(),
-                CardAcceptorTerminalID = terminalId.ToString(), HostID = host.HostId.Value, DateTimeLocalTrxn = DateTime.Now.ToString("yyMMddHHmmss") + Numbers.Next(100, 999),
+                CardAcceptorTerminalID = terminalId.ToString(), HostID = host.HostId.Value, DateTimeLocalTrxn = Database.LocalTime(),
                 SystemTraceNr = Numbers.Next(1, 999999).ToString("D6"), POSEntryMode = "011", PAN = "4111111111111111", DateExpiration = "2812", cvv2 = "123"
             };
             set?.Invoke(request);

@@ -103,7 +103,7 @@ namespace SOLRANEX.Tests
             {
                 MessageTypeID = MessageTypeConstants.MT0200, ProcessingCode = "000000", AmountTrxn = amount, CurrencyCodeTrxn = "818",
                 CardAcceptorIDcode = shop.Merchant.MerchantId.ToString(), CardAcceptorTerminalID = shop.TerminalId.ToString(), HostID = hostId,
-                DateTimeLocalTrxn = DateTime.Now.ToString("yyMMddHHmmss") + Numbers.Next(100, 999), SystemTraceNr = Numbers.Next(1, 999999).ToString("D6"),
+                DateTimeLocalTrxn = Database.LocalTime(), SystemTraceNr = Numbers.Next(1, 999999).ToString("D6"),
                 HostName = hostName, POSEntryMode = "011", PAN = "5078031234567890", DateExpiration = "2812"
             };
             var signed = new SortedDictionary<string, string>

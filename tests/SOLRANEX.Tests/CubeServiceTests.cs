@@ -124,7 +124,7 @@ namespace SOLRANEX.Tests
             {
                 MessageTypeID = MessageTypeConstants.MT0200, ProcessingCode = "000000", AmountTrxn = amount, CurrencyCodeTrxn = "818",
                 CardAcceptorIDcode = pos.Merchant.MerchantId.ToString("0"), CardAcceptorTerminalID = pos.TerminalId.ToString("0"), HostID = NPSConstants.NPSHostId,
-                DateTimeLocalTrxn = DateTime.Now.ToString("yyMMddHHmmss") + Numbers.Next(100, 999), SystemTraceNr = Numbers.Next(1, 999999).ToString("D6"),
+                DateTimeLocalTrxn = Database.LocalTime(), SystemTraceNr = Numbers.Next(1, 999999).ToString("D6"),
                 HostName = "NPS", POSEntryMode = "011", PAN = "5078031234567890", DateExpiration = "2812",
                 OrderId = orderId?.ToString(), NotifyOrderPayment = orderId.HasValue
             };

@@ -60,6 +60,17 @@ namespace SOLRANEX.Tests
             }
         }
 
+        private static int requests;
+
+        /// <summary>
+        /// A terminal's local time for its next request: the time to the second and a count, new for each request (ExecuteTransaction
+        /// refuses a terminal's request whose local time an earlier one had: a random ending made two sales of a second collide)
+        /// </summary>
+        public static string LocalTime()
+        {
+            return DateTime.Now.ToString("yyMMddHHmmss") + (Interlocked.Increment(ref requests) % 1000).ToString("D3");
+        }
+
         public static UserProfile SignedInUser(DateTime? lastActivity = null)
         {
             var user = new UserProfile
