@@ -80,7 +80,7 @@ namespace SOLRANEX.TerminalManagement
 
                     if (correctItems.Count() > 1)
                     {
-                        foreach (var incorrectItem in correctItems)
+                        foreach (var incorrectItem in correctItems.Skip(1))
                         {
                             ConfigurationProfileParamtersDBHelper.DeleteConfigurationProfileParamter(incorrectItem);
                         }
@@ -197,7 +197,21 @@ namespace SOLRANEX.TerminalManagement
                             }
                         }
 
-                        var paramToChange = dbParamters.First(p => p.ParameterId == paramID);
+                        var paramToChange = dbParamters.FirstOrDefault(p => p.ParameterId == paramID);
+
+                        if (paramToChange == null)
+                        {
+                            var newSingleParam = new ConfigurationProfileParamter()
+                            {
+                                ConfigurationProfileId = ConfigId,
+                                ParameterId = paramID,
+                                ParamterValue = ParamterValueString
+                            };
+                            ConfigurationProfileParamtersDBHelper.SaveConfigurationProfileParamter(newSingleParam);
+                            isAnyChange = true;
+                            AddedParamsChangeAction(newSingleParam);
+                            continue;
+                        }
 
                         var oldValue = paramToChange.ParamterValue;
                         paramToChange.ParamterValue = ParamterValueString;
