@@ -139,6 +139,7 @@ namespace SOLRANEX.TerminalManagement
 
                 BulkActions bulkActions = BulkActionsDBHelper.GetBulkActions(null, null, requestParameter.BulkTerminalMasterId);
                 bool isPartialyValid = false;
+                bool hadError = false;
                 int countValid = 0;
                 string countTheardConfigVal = SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.ThreadCountBulkTerminalValidation);
                 int countTheardConfig = 0;
@@ -185,6 +186,8 @@ namespace SOLRANEX.TerminalManagement
                                  catch (Exception ex)
                                  {
                                      bulkTerminalMaster = BulkTerminalMasterDBHelper.GetBulkTerminalMaster(requestParameter.BulkTerminalMasterId.Value);
+                                     isFileValid = false;
+                                     hadError = true;
                                      bulkTerminalMaster.Status = 7;
                                      bulkTerminalMaster.UpdateDate = DateTime.Now;
                                      BulkTerminalMasterDBHelper.SaveBulkTerminalMaster(bulkTerminalMaster);
@@ -193,7 +196,7 @@ namespace SOLRANEX.TerminalManagement
                                      BulkActionsDBHelper.SaveBulkActions(bulkActions);
                                      LogManager.LogException(ex);
                                  }
-                                     if (q.Count == 0)
+                                     if (q.Count == 0 && !hadError)
                                      {
                                          bulkTerminalMaster = BulkTerminalMasterDBHelper.GetBulkTerminalMaster(requestParameter.BulkTerminalMasterId.Value);
                                          if (bulkTerminalMaster == null)
@@ -300,7 +303,7 @@ namespace SOLRANEX.TerminalManagement
                 {
                     rowMessage.Append("Merchant is not allowed IsmVisa.");
                 }
-                if (!(!ismVisa || (bankConfiguration.DigQR_IsmVisa || bankConfiguration.DigQR_IsmVisa)))
+                if (!(!ismVisa || (bankConfiguration.IsDigQR || bankConfiguration.DigQR_IsmVisa)))
                 {
                     rowMessage.Append("Bank Configuration is not allowed mVisa.");
                 }
