@@ -57,6 +57,9 @@ namespace SOLRANEX.TerminalManagement
                         }
                     }
 
+                    if (selectedTab == null)
+                        continue;
+
                     #region Build Single Param Items
 
                     var paramName = ConfigParametersEnum.None;
