@@ -47,14 +47,20 @@ namespace SOLRANEX.TerminalManagement
             {
                 if (requestParameter.AssignedTerminals != null && requestParameter.AssignedTerminals.Any())
                 {
+                    List<Terminal> requestedTerminals = new List<Terminal>();
                     foreach (int terminalId in requestParameter.AssignedTerminals)
                     {
                         Terminal terminal = TerminalDBHelper.GetTerminal(terminalId);
+                        requestedTerminals.Add(terminal);
                         TerminalNodesModel terminalModel = AssignTemplateToTerminal(CurrentTemplate, terminal, requestParameter);
                         if (terminalModel != null)
                         {
                             responseParameter.UpdatedTerminals.Add(terminalModel);
                         }
+                    }
+                    if (TemplateAssignedTerminals != null)
+                    {
+                        TemplateAssignedTerminals.Where(p => !requestedTerminals.Any(n => n != null && n.NodeId == p.TerminalNodeId)).ToList().ForEach(p => TerminalAssignedTemplatesDBHelper.Delete(p));
                     }
                 }
                 else if (TemplateAssignedTerminals != null && TemplateAssignedTerminals.Any())
