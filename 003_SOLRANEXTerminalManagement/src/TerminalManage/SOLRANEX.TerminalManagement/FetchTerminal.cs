@@ -35,9 +35,9 @@ namespace SOLRANEX.TerminalManagement
                     responseParameter.vposTerminalConfig = VposTerminalConfigDBHelper.GetVposTerminalConfig(new System.Nullable<long>((long)responseParameter.Terminal.NodeId), null, null, null);
                 }
 
-                var primaryMerchant = responseParameter.TerminalMerchants.FirstOrDefault(m => m.IsPrimary);
+                var primaryMerchant = responseParameter.TerminalMerchants?.FirstOrDefault(m => m.IsPrimary);
 
-                if ((primaryMerchant.IsPayLink == true) && (responseParameter.Terminal.TerminalTypeId == Convert.ToInt32(TerminalTypes.PayLink)))
+                if ((primaryMerchant?.IsPayLink == true) && (responseParameter.Terminal.TerminalTypeId == Convert.ToInt32(TerminalTypes.PayLink)))
                 {
                     var result = CountDBHelper.GetEntityCount(CountEntities.AllowedMerchantTerminal, 0, 0
                   , 0, Convert.ToInt32(primaryMerchant.MerchantRefId),null, null, null, 103);
