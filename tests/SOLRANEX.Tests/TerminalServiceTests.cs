@@ -208,6 +208,9 @@ namespace SOLRANEX.Tests
 
             Assert.Equal(SuccessEnum.Success, saved.Success);
             Assert.NotEqual(SuccessEnum.Success, twice.Success);
+            // a type that has no default template to clone is not saved, nor answered saved
+            var payLink = service.SaveTerminalTemplate(Signed(new SaveTerminalTemplateReq { Template = new TerminalTemplate { TemplateName = name + " links", TerminalType_Id = (int)TerminalTypes.PayLink, BankId = merchant.BankId } }, user));
+            Assert.NotEqual(SuccessEnum.Success, payLink.Success);
             var template = service.SearchTerminalTemplate(Signed(new SearchTerminalTemplateReq { TemplateName = name, DisplayLength = 10 }, user)).TerminalTemplates.Single();
             Assert.NotEqual(1, template.ConfigurationProfile_Id);
             var form = new Dictionary<string, string> { { "ConfigurationProfileId", template.ConfigurationProfile_Id.ToString() }, { "TerminalId", "0" }, { "TerminalFileList", "[]" }, { "p_ReceiptHeader_1", "Coffee shops header" } };

@@ -70,6 +70,7 @@ namespace SOLRANEX.TerminalManagement
             //Save new template 
             else
             {
+                bool saved = false;
                 if (requestParameter.Template.TerminalType_Id.HasValue)
                 {
                     TerminalType terminalType = null;
@@ -88,13 +89,15 @@ namespace SOLRANEX.TerminalManagement
                                     int profileId = ConfigurationProfilesDBHelper.CloneConfigurationProfile(Defaulttemplate.ConfigurationProfile_Id);
                                     requestParameter.Template.ConfigurationProfile_Id = profileId;
                                     TerminalTemplateDBHelper.SaveTerminalTemplate(requestParameter.Template);
+                                    saved = true;
                                     transaction.Complete();
                                 }
                             }
                         }
                     }
                 }
-
+                if (!saved)
+                    throw new SOLRANEXSystemException(MwServerConstants.InvalidRequest);
             }
 
         }
