@@ -956,7 +956,7 @@ namespace SOLRANEX.TerminalManagement
                 throw new SOLRANEXBusinessException(errorMsg);
             }
             currentWalletAccount.MerchantIdTahweel = registerMerchantRes.MerchantIdTahweel;
-            terminalObj.mVisaAccount = mapper.Map<EntityDBHelper.mVisaAccount>(requestParameter.TerminalmVisaAccount);
+            terminalObj.WalletAccount = mapper.Map<EntityDBHelper.WalletAccount>(currentWalletAccount);
             isRegisterTerminalSucceed = true;
             return isRegisterTerminalSucceed;
         }
