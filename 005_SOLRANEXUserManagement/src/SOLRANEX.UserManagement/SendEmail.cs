@@ -12,6 +12,7 @@ using SOLRANEX.DBHelper;
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Runtime.ExceptionServices;
 
 namespace SOLRANEX.UserManagement
 {
@@ -50,16 +51,29 @@ namespace SOLRANEX.UserManagement
             {
 				var imgSize = new Size(requestParameter.ImageWidth, requestParameter.ImageHeight);
 				Bitmap receiptImage = null;
+				Exception renderError = null;
 				var mre = new ManualResetEvent(false);
 				var thread = new Thread(() =>
 				{
-					receiptImage = GetReceiptImage(requestParameter.EmailAttachment, imgSize);
-					mre.Set();
+					try
+					{
+						receiptImage = GetReceiptImage(requestParameter.EmailAttachment, imgSize);
+					}
+					catch (Exception ex)
+					{
+						renderError = ex;
+					}
+					finally
+					{
+						mre.Set();
+					}
 				});
 				thread.SetApartmentState(ApartmentState.STA);
 				thread.Start();
 				mre.WaitOne();
 				thread.Abort();
+				if (renderError != null)
+					ExceptionDispatchInfo.Capture(renderError).Throw();
 				var memoryStreamImage = new MemoryStream(HtmlToBitmapConverter.ImageToByteArray(receiptImage));
 				attachment.FileName = $"{requestParameter.ReceiptNo}.jpg";
 				attachment.File = memoryStreamImage;
