@@ -108,11 +108,11 @@ namespace SOLRANEX.UserManagement
                         i++;
                         sb.AppendLine(
                         string.Format("{0},{1},{2},{3},{4},{5},{6},{7}",
-                        item.User_Name,
-                        item.Full_Name,
-                        item.Email,
-                        item.Phone,
-                        item.User_Role,
+                        EscapeCsv(item.User_Name),
+                        EscapeCsv(item.Full_Name),
+                        EscapeCsv(item.Email),
+                        EscapeCsv(item.Phone),
+                        EscapeCsv(item.User_Role),
                         item.Online,
                         item.Last_Activity_Date,
                         item.Status
@@ -144,14 +144,14 @@ namespace SOLRANEX.UserManagement
                         i++;
                         sb.AppendLine(
                         string.Format("{0},{1},{2},{3},{4},{5},{6},{7}",
-                        item.User_Name,
-                        item.Full_Name,
-                        item.Email,
-                        item.Phone,
-                        item.User_Type,
+                        EscapeCsv(item.User_Name),
+                        EscapeCsv(item.Full_Name),
+                        EscapeCsv(item.Email),
+                        EscapeCsv(item.Phone),
+                        EscapeCsv(item.User_Type),
                         item.Last_Activity_Date,
                         item.Status,
-                        item.CreatedByUserName
+                        EscapeCsv(item.CreatedByUserName)
                         )
                     );
 
@@ -159,6 +159,19 @@ namespace SOLRANEX.UserManagement
                 }
             }
             return sb.Replace(",=", ",");
+        }
+        private static string EscapeCsv(object value)
+        {
+            var text = Convert.ToString(value) ?? string.Empty;
+            if (text.Length > 0 && "=+-@\t\r".IndexOf(text[0]) >= 0)
+            {
+                text = "'" + text;
+            }
+            if (text.IndexOfAny(new[] { ',', '"', '\r', '\n' }) >= 0)
+            {
+                text = "\"" + text.Replace("\"", "\"\"") + "\"";
+            }
+            return text;
         }
     }
 }
