@@ -55,6 +55,11 @@ namespace SOLRANEX.Tests
             Assert.IsType<MPGSHostsCommunicator>(communicator);
             Assert.Equal("127.0.0.1", communicator.ServerIP);
             Assert.Equal(8095, communicator.ServerPort);
+
+            // the fetched host, edited, is saved again: it has its message type now
+            fetched.Host.HostName = name + " edited";
+            Assert.Equal(SuccessEnum.Success, new HostService().Save(new SaveHostReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, Host = fetched.Host, HostBINs = fetched.HostBINsList }).Success);
+            Assert.Equal(name + " edited", HostsDBHelper.GetHost(hostRefId).HostName);
         }
 
         [Fact]

@@ -39,10 +39,13 @@ namespace HostModule
               }
 
             
-            if (requestParameter.Host != null && requestParameter.Host.CommunicationMessageFormatId != null && requestParameter.Host.CommunicationMessageFormatId > 0 && (requestParameter.Host.CommuncationMessageTypeId == null || requestParameter.Host.CommuncationMessageTypeId == 0))
+            if (requestParameter.Host != null)
             {
-                var msgFormatGet = CommunicationMessageFormatDBHelper.GetCommunicationMessageFormat(Convert.ToInt32(requestParameter.Host.CommunicationMessageFormatId));
-                requestParameter.Host.CommuncationMessageTypeId = msgFormatGet.MessageTypeId;
+                if (requestParameter.Host.CommunicationMessageFormatId != null && requestParameter.Host.CommunicationMessageFormatId > 0 && (requestParameter.Host.CommuncationMessageTypeId == null || requestParameter.Host.CommuncationMessageTypeId == 0))
+                {
+                    var msgFormatGet = CommunicationMessageFormatDBHelper.GetCommunicationMessageFormat(Convert.ToInt32(requestParameter.Host.CommunicationMessageFormatId));
+                    requestParameter.Host.CommuncationMessageTypeId = msgFormatGet.MessageTypeId;
+                }
 
                 responseParameter.HostId = HostsDBHelper.SaveHost(requestParameter.Host);
 
@@ -54,16 +57,28 @@ namespace HostModule
                     var existingHostBins = HostBINsDBHelper.SelectAllHostBIN().Where(x => x.HostRefID == requestParameter.Host.HostRefId);
                     if (existingHostBins.Any())
                     {
+                        bool removedAny = false;
 
                         //delete not exist hostBin from Database
                         foreach (var id in existingHostBins.Select(x => x.Id).Except(requestParameter.HostBINs.Select(s => s.Id)))
                         {
                             HostBINsDBHelper.DeleteHostBINById(id);
+                            removedAny = true;
 
                             //delete transaction route for this host
                             foreach (long i in bankIdsList)
                             {
                                 TransactionRouteDBHelper.DeleteTransactionRoute(i, responseParameter.HostId);
+                            }
+                        }
+
+                        //restore transaction routes for remaining hostBins
+                        if (removedAny)
+                        {
+                            foreach (int item in requestParameter.HostBINs.Select(x => x.BIN)
+                                .Intersect(existingHostBins.Select(x => x.BIN)))
+                            {
+                                AddTransactionRoute(responseParameter, bankIdsList, item);
                             }
                         }
 
