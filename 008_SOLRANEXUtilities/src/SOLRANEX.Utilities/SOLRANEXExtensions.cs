@@ -21,7 +21,7 @@ namespace SOLRANEX.Utilities
         }
         public static T ToEnum<T>(this string value) where T : struct
         {
-            if (string.IsNullOrEmpty(value) || !Enum.IsDefined(typeof(T), value))
+            if (string.IsNullOrEmpty(value) || !Array.Exists(Enum.GetNames(typeof(T)), n => string.Equals(n, value, StringComparison.OrdinalIgnoreCase)))
             {
                 return ((T[])Enum.GetValues(typeof(T)))[0];
             }
