@@ -61,7 +61,7 @@ namespace SOLRANEX.Utilities
                 else if (ProcessingCode == ProcessingCodeConstants.PC7)
                     return "Meeza Digital Refund";
                 else if (ProcessingCode == ProcessingCodeConstants.PC8)
-                    return "Meeza Digital Refund (M)";
+                    return "Meeza Digital Refund(M)";
                 else if (ProcessingCode == ProcessingCodeConstants.PC9)
                     return "M2M Refund Receive";
 
@@ -676,7 +676,7 @@ namespace SOLRANEX.Utilities
         public static bool IsRefundTranaction(int transactionTypeId, int? processingCode)
         {
             bool result = false;
-            if (!processingCode.HasValue)
+            if (!processingCode.HasValue && transactionTypeId != MessageTypeConstants.MT610)
             {
                 return result;
             }
