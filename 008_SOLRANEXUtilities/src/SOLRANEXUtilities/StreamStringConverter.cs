@@ -25,6 +25,7 @@ namespace SOLRANEX.Utilities
                              JsonSerializer serializer)
         {
             var stream = (MemoryStream)value;
+            stream.Position = 0;
             byte[] data = new byte[stream.Length];
             stream.Read(data, 0, (int)stream.Length);
 
