@@ -83,6 +83,12 @@ namespace SOLRANEX.SysPrefrenceManagement
                                 }
                             }
 
+                            var settlementModeRes = new SearchConfParam { AllowAnonymous = true }.ExecuteOperation(new SearchConfParamReq { DisplayLength = 1, BankId = requestParameter.BankId.GetValueOrDefault(), ParamKey = ConfParameterConstants.IsSettlementMode });
+                            if (settlementModeRes != null && settlementModeRes.ConfParams != null && settlementModeRes.ConfParams.Any())
+                            {
+                                settlementModeConf = settlementModeRes.ConfParams.First();
+                            }
+
                             maintenanceModeConf = SysConfigurationManager.GetMaintenanceMode();
                         }
 
