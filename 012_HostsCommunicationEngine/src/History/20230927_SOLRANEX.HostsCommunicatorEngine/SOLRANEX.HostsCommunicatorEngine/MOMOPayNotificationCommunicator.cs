@@ -77,7 +77,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
             }
             return null;
         }
-        private async void SetAccessToken()
+        private void SetAccessToken()
         {
             string url = ServerIP?.Trim('/');
             if (ServerPort > default(int))
@@ -96,7 +96,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
                 throw new SOLRANEXException(MwServerConstants.AuthorizationError);
             }
 
-            var response = await httpResponseMessage.Content.ReadAsStringAsync();
+            var response = httpResponseMessage.Content.ReadAsStringAsync().Result;
             if (response == null)
             {
                 throw new SOLRANEXException(MwServerConstants.AuthorizationError);
