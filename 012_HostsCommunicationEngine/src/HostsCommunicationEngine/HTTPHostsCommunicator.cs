@@ -45,6 +45,10 @@ namespace SOLRANEX.HostsCommunicatorEngine
                     this.LogException(ex);
                     migsRes.RoutingResult = Common.Constants.RoutingResult.InvalidResponse;
                 }
+                finally
+                {
+                    this.hostClient.Dispose();
+                }
             }
             catch (Exception ex)
             {
