@@ -77,10 +77,20 @@ namespace SOLRANEX.MerchantManagement
             {
                 foreach (var MerchantBalance in MerchantBalances)
                 {
-                    str.AppendLine($"{MerchantBalance.MerchantId},{MerchantBalance.MerchantName},{MerchantBalance.AcquirerId},{MerchantBalance.shadowBalance}");
+                    str.AppendLine($"{EscapeCsv(MerchantBalance.MerchantId)},{EscapeCsv(MerchantBalance.MerchantName)},{EscapeCsv(MerchantBalance.AcquirerId)},{EscapeCsv(MerchantBalance.shadowBalance)}");
                 }
             }
             return str;
+        }
+
+        private static string EscapeCsv(object value)
+        {
+            string text = value?.ToString() ?? string.Empty;
+            if (text.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0)
+            {
+                return text;
+            }
+            return "\"" + text.Replace("\"", "\"\"") + "\"";
         }
     }
 
