@@ -230,6 +230,7 @@ namespace SOLRANEX.MerchantManagement
             {
                 serviceLogs.AppendLine($"--- Start ValidateFileContent - BulkMerchantMasterId {bulkMerchantMasterId}- Date {DateTime.Now}");
                 bool isPartialyValid = false;
+                bool hasError = false;
                 int countValid = 0;
                 string currentThreadCount = SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.ThreadCountBulkMerchantValidation);
                 int threadCount = 0;
@@ -277,6 +278,7 @@ namespace SOLRANEX.MerchantManagement
                                 catch (Exception ex)
                                 {
                                     bulkMerchantMaster = BulkMerchantMasterDBHelper.GetBulkMerchantMaster(bulkMerchantMasterId);
+                                    hasError = true;
                                     bulkMerchantMaster.Status = (int)BulkMerchantStatusEnum.ErrorOnValidation;
                                     bulkMerchantMaster.UpdateDate = DateTime.Now;
                                     BulkMerchantMasterDBHelper.SaveBulkMerchantMaster(bulkMerchantMaster);
@@ -289,7 +291,7 @@ namespace SOLRANEX.MerchantManagement
                                     if (bulkMerchantMaster == null)
                                         throw new SOLRANEXBusinessException("Colud Not Find Bulk Merchant Master File");
 
-                                    bulkMerchantMaster.Status = (int)(isFileValid ? BulkMerchantStatusEnum.Validated : (isPartialyValid && countValid != bulkMerchantMaster.MerchantCount ? BulkMerchantStatusEnum.PartialyValidated : BulkMerchantStatusEnum.ValidationFailed));
+                                    bulkMerchantMaster.Status = (int)(hasError ? BulkMerchantStatusEnum.ErrorOnValidation : (isFileValid ? BulkMerchantStatusEnum.Validated : (isPartialyValid && countValid != bulkMerchantMaster.MerchantCount ? BulkMerchantStatusEnum.PartialyValidated : BulkMerchantStatusEnum.ValidationFailed)));
                                     bulkMerchantMaster.UpdateDate = DateTime.Now;
                                     BulkMerchantMasterDBHelper.SaveBulkMerchantMaster(bulkMerchantMaster);
 
