@@ -45,6 +45,11 @@ namespace SOLRANEX.MerchantManagement
                         if (merchant.IsmVisa)
                             throw new SOLRANEXBusinessException(MwServerConstants.InvalidDigiQrTerminal);
                     }
+                    if (uPGAccountData == null)
+                    {
+                        responseParameter.Success = Framework.Definitions.SuccessEnum.Failure;
+                        return;
+                    }
                     QRData data = new QRData(true)
                     {
                         MerchantCategoryCode = (merchant.CategoryCodeId ?? 0).ToString("D4"),
