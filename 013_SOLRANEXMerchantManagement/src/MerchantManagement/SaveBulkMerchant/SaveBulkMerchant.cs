@@ -126,6 +126,25 @@ namespace SOLRANEX.MerchantManagement
                     BulkMerchantDetailsList = BulkMerchantDetailsList.Where(x => x.RecordStatus == 2).Reverse().ToList();
                 }
 
+                if (BulkMerchantDetailsList == null || !BulkMerchantDetailsList.Any())
+                {
+                    BulkMerchantMaster.Status = CountSaved == BulkMerchantMaster.MerchantCount ? (int)Common.Constants.BulkMerchantMasterStatus.Finished : (int)Common.Constants.BulkMerchantMasterStatus.CompletedWithErrors;
+                    BulkMerchantMaster.UpdateDate = DateTime.Now;
+
+                    // Save bulk merchant master
+                    BulkMerchantMasterDBHelper.SaveBulkMerchantMaster(BulkMerchantMaster);
+
+                    //to remove merchant master id from queue
+                    var getBulkMerchantEmpty = CacheManager.Instance.BulkMerchantMasterList.FirstOrDefault(x => x.Id == BulkMerchantMaster.Id);
+                    if (getBulkMerchantEmpty != null)
+                    {
+                        CacheManager.Instance.BulkMerchantMasterList.Remove(getBulkMerchantEmpty);
+                    }
+
+                    LogManager.LogMessage(serviceLogs, "SaveBulkMerchant");
+                    return;
+                }
+
                 maxThreads = maxThreads > 1 ? 1 : maxThreads;
                 ConcurrentQueue<BulkMerchantDetails> q = new ConcurrentQueue<BulkMerchantDetails>(BulkMerchantDetailsList);
 
