@@ -136,6 +136,7 @@ namespace SOLRANEX.MerchantManagement
                     maxThreads = maxThreads > 20 ? 20 : maxThreads; // Task limitation on TPS
 
                     ConcurrentQueue<BulkR2PDetails> q = new ConcurrentQueue<BulkR2PDetails>(lst);
+                    int totalItems = q.Count;
 
                     List<Task> tasks = new List<Task>();
 
@@ -172,7 +173,7 @@ namespace SOLRANEX.MerchantManagement
                                                 };
                                                 ComposeRequest(req, item);
                                                 SendR2P(req, item);
-                                                if (q.Count == 0 && master.Status != (int)BulkMerchantMasterStatus.Stopped)
+                                                if (Interlocked.Increment(ref CountSaved) == totalItems && master.Status != (int)BulkMerchantMasterStatus.Stopped)
                                                 {
                                                     this.BulkR2PDetailsList = BulkR2PDetailsDBHelper.GetBulkR2PDetails(0, this.BulkR2PMaster.Id);
                                                     this.BulkR2PMaster.Status = this.BulkR2PDetailsList.Any(x => x.RecordStatus != (int)BulkMerchantDetailsRecordStatus.Sent && x.RecordStatus != (int)BulkMerchantDetailsRecordStatus.Invalid) 
