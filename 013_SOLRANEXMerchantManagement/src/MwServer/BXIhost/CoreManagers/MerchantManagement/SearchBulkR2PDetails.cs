@@ -45,15 +45,21 @@ namespace SOLRANEX.MerchantManagement
                 if (maxThreads > 0 && count > 1)
                 {
                     var expectedExecTime = Math.Round((count / maxThreads) + 0.4);
-                    responseParameter.ExepectedExecutionTime = DateTime.Today.AddSeconds(expectedExecTime * 4).ToString("mm 'Mins',ss 'Seconds'");
+                    responseParameter.ExepectedExecutionTime = FormatExecutionTime(expectedExecTime * 4);
                 }
                 else
                 {
-                    responseParameter.ExepectedExecutionTime = DateTime.Today.AddSeconds(count * 4).ToString("mm 'Mins',ss 'Seconds'");
+                    responseParameter.ExepectedExecutionTime = FormatExecutionTime(count * 4);
                 }
             }
 
             responseParameter.TotalCount = (int)count;
+        }
+
+        private static string FormatExecutionTime(double seconds)
+        {
+            TimeSpan time = TimeSpan.FromSeconds(seconds);
+            return string.Format("{0:00} Mins,{1:00} Seconds", (int)time.TotalMinutes, time.Seconds);
         }
     }
 }
