@@ -45,9 +45,10 @@ namespace SOLRANEX.MerchantManagement
                     {
                         merchantDoc.FilePath = RC4DataEncryption.DecryptData(merchantDocument.FilePath);
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-
+                        serviceLogs.AppendLine(string.Format("--- SaveMerchantDocs FilePath not encrypted, kept as sent DocumentId:{0} - Error: {1} - Date {2}", merchantDocument.DocumentId, ex.Message, DateTime.Now));
+                        merchantDoc.FilePath = merchantDocument.FilePath;
                     }
 
                     merchantDoc.MerchantRefID = merchantObj.MerchantRefID;
