@@ -116,6 +116,7 @@ namespace SOLRANEX.MerchantManagement
                 serviceLogs.AppendLine($"--- Start ValidateFileContent - BulkMerchantMasterId { bulkR2PMasterId }- Date {DateTime.Now}");
                 var isPartialyValid = false;
                 int countValid = 0;
+                int processedCount = 0;
                 string ThreadCountValidtion = SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.ThreadCountBulkR2PValidation);
                 int threadCount = 0;
                 if (!int.TryParse(ThreadCountValidtion, out threadCount))
@@ -175,7 +176,7 @@ namespace SOLRANEX.MerchantManagement
                                     LogManager.LogException(ex);
                                 }
 
-                                if (q.Count == 0)
+                                if (Interlocked.Increment(ref processedCount) == _R2PList.Count)
                                 {
                                     var bulkR2PMasterModel = BulkR2PMasterDBHelper.GetBulkR2PMaster(bulkR2PMasterId);
                                     if (bulkR2PMasterModel == null) throw new SOLRANEXBusinessException("Colud Not Found Bulk R2P Master File");
@@ -216,11 +217,11 @@ namespace SOLRANEX.MerchantManagement
                     isRowValid = false;
                 }
 
-            if (isRowValid && merchant != null && !string.IsNullOrWhiteSpace(walletAccount.MobileNumber))
+            if (isRowValid && merchant != null && walletAccount != null && !string.IsNullOrWhiteSpace(walletAccount.MobileNumber))
             {
                 if (walletAccount.MobileNumber == item.ReceiverId)
                 {
-                    rowMessage.Append(MwServerConstants.SenderName = "Receiver Id not valid (Same account not allowed).");
+                    rowMessage.Append("Receiver Id not valid (Same account not allowed).");
                     isRowValid = false;
                 }
             }
@@ -301,7 +302,7 @@ namespace SOLRANEX.MerchantManagement
                 isRowValid = false;
             }
 
-            if (string.IsNullOrWhiteSpace(item.TerminalLabel) || item.TerminalLabel.Split(' ').Length > 1 || item.TerminalLabel.Length > 18)
+            if (string.IsNullOrWhiteSpace(item.TerminalLabel) || item.TerminalLabel.Split(' ').Length > 1 || item.TerminalLabel.Length > 18 || !decimal.TryParse(item.TerminalLabel, out decimal terminalIdValue))
             {
                 rowMessage.Append("TerminalLabel not valid.");
                 isRowValid = false;
@@ -310,14 +311,17 @@ namespace SOLRANEX.MerchantManagement
             {
                 TerminalR2P terminal = new TerminalR2P();
 
-                if (terminalList != null && terminalList.Any())
+                lock (_lock)
                 {
-                    terminal = terminalList.FirstOrDefault(s => s.TerminalID == decimal.Parse(item.TerminalLabel));
+                    if (terminalList != null && terminalList.Any())
+                    {
+                        terminal = terminalList.FirstOrDefault(s => s.TerminalID == terminalIdValue);
+                    }
                 }
                 if (terminal == null || !terminal.TerminalID.HasValue)
                 {
-                    terminal = TerminalDBHelper.GetTerminalR2PByTerminalId(decimal.Parse(item.TerminalLabel));
-                    if (terminal != null) terminalList.Add(terminal);
+                    terminal = TerminalDBHelper.GetTerminalR2PByTerminalId(terminalIdValue);
+                    if (terminal != null) lock (_lock) { terminalList.Add(terminal); }
                 }
                 if (terminal == null || terminal.TerminalTypeId != (int)TerminalTypes.R2P || terminal.Status != (int)Terminal_StatusEnum.Active)
                 {
