@@ -21,7 +21,8 @@ namespace SOLRANEX.MerchantManagement
             double.TryParse(SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.MerchantIdsFrom, requestParameter.BankId), out double MinMid);
             double.TryParse(SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.MerchantIdsTo, requestParameter.BankId), out double MaxMid);
             int i = 0;
-            decimal merchantId = (decimal)Math.Floor(getrandom.NextDouble() * (MaxMid - MinMid) + MinMid);
+            decimal merchantId;
+            lock (_look) merchantId = (decimal)Math.Floor(getrandom.NextDouble() * (MaxMid - MinMid) + MinMid);
             var existing = CacheManager.Instance.MerchantList.FirstOrDefault(s => s.MerchantId == merchantId);
             lock (_look)
             {             
