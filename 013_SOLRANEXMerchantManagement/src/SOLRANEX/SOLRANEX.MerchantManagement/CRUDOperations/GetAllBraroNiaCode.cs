@@ -196,7 +196,7 @@ namespace SOLRANEX.MerchantManagement
                 {
                     LogManager.LogException(ex);
                 }
-            });
+            }).Wait();
         }
 
         public override byte[] GetExportPDFFile(T requestParameter, R responseParameter)
