@@ -121,6 +121,7 @@ namespace SOLRANEX.MerchantManagement
                 serviceLogs.AppendLine($"--- Start ValidateFileContent - BulkMerchantMasterId {bulkRefundMasterId}- Date {DateTime.Now}");
                 bool isPartialyValid = false;
                 int countValid = 0;
+                int processedCount = 0;
                 string threadCountBulkRefundValidation = SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.ThreadCountBulkRefundValidation);
                 int threadCount = 0;
                 if (!int.TryParse(threadCountBulkRefundValidation, out threadCount))
@@ -156,7 +157,7 @@ namespace SOLRANEX.MerchantManagement
                                     refunRow.Status = string.IsNullOrWhiteSpace(rowMessage.ToString()) ? (int)BulkRefundDetailsStatusType.Valid : (int)BulkRefundDetailsStatusType.Invalid;
                                     if (string.IsNullOrWhiteSpace(refunRow.Message) && refunRow.Status == (int)BulkRefundDetailsStatusType.Valid)
                                     {
-                                        countValid++;
+                                        Interlocked.Increment(ref countValid);
                                         isPartialyValid = true;
                                         refunRow.Message = "Vaild";
                                     }
@@ -183,7 +184,7 @@ namespace SOLRANEX.MerchantManagement
                                     LogManager.LogException(ex, 0, null);
                                 }
 
-                                if (q.Count == 0)
+                                if (Interlocked.Increment(ref processedCount) == _RefundList.Count)
                                 {
                                     BulkRefundMaster bulkRefundMaster = BulkRefundMasterDBHelper.GetBulkRefundMaster(bulkRefundMasterId);
                                     if (bulkRefundMaster == null)
