@@ -263,7 +263,7 @@ namespace SOLRANEX.MerchantManagement
                     if (requestParameter.MerchantMDRExceptional != null && requestParameter.MerchantMDRExceptional.Any())
                     {
                         foreach (var mdrException in requestParameter.MerchantMDRExceptional
-                            .Where(i => i.TerminalTypeId == terminalType))
+                            .Where(i => i.TerminalTypeId == terminalType && (i.ChanelId == 0 || i.ChanelId == item.ChanelId)))
                         {
                             mdrException.MerchantMDRExpTemplateId = mdrException.ChanelId == (int)MWEnums.TransTypeEnum.QR ?
                                 merchantMDRExpTemplateIdTrx
