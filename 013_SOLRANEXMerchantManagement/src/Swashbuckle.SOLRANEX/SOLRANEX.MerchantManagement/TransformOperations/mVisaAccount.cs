@@ -66,7 +66,10 @@ namespace SOLRANEX.MerchantManagement
                         responseParameter.Success = SuccessEnum.Success;
                         return;
                     }
-                    nextUniqueNumber = long.Parse(random.Next(0, int.MaxValue).ToString("D10"));
+                    lock (random)
+                    {
+                        nextUniqueNumber = long.Parse(random.Next(0, int.MaxValue).ToString("D10"));
+                    }
                     uniqueAccountId = nextUniqueNumber.ToString("D10");
                     accountId = string.Format("{0}{1}", bin, uniqueAccountId);
 
