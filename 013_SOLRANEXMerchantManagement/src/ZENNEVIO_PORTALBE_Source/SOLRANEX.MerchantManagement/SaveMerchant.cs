@@ -317,7 +317,7 @@ namespace SOLRANEX.MerchantManagement
 
                 if (requestParameter.MerchantTransactionLimit.MonthlyLimitAmount > 0)
                 {
-                    if (!subMerchantLimits.Any(x => x.MonthlyLimitAmount > requestParameter.MerchantTransactionLimit.MonthlyLimitAmount))
+                    if (subMerchantLimits.Any(x => x.MonthlyLimitAmount > requestParameter.MerchantTransactionLimit.MonthlyLimitAmount))
                     {
                         throw new SOLRANEXBusinessException(MwServerConstants.AggregatorMerchantLimitBiggerThenSubMerchant);
                     }
