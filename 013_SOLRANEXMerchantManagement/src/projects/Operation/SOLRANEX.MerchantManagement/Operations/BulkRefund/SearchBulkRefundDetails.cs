@@ -37,11 +37,11 @@ namespace SOLRANEX.MerchantManagement
                 if (threadSaveCount > 0 && TotalCount>1)
                 {
                     var estimate = Math.Round((TotalCount/ threadSaveCount)+0.4);
-                    responseParameter.ExepectedExecutionTime =DateTime.Today.AddSeconds(estimate * 4).ToString("mm 'Mins',ss 'Seconds'");
+                    responseParameter.ExepectedExecutionTime = string.Format("{0:00} Mins,{1:00} Seconds", (int)TimeSpan.FromSeconds(estimate * 4).TotalMinutes, TimeSpan.FromSeconds(estimate * 4).Seconds);
                 }
                 else
                 {
-                    responseParameter.ExepectedExecutionTime = DateTime.Today.AddSeconds(TotalCount*4).ToString("mm 'Mins',ss 'Seconds'");
+                    responseParameter.ExepectedExecutionTime = string.Format("{0:00} Mins,{1:00} Seconds", (int)TimeSpan.FromSeconds(TotalCount * 4).TotalMinutes, TimeSpan.FromSeconds(TotalCount * 4).Seconds);
                 }
 
                 
