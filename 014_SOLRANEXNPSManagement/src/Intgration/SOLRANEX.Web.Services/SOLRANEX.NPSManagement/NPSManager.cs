@@ -208,6 +208,7 @@ namespace SOLRANEX.NPSManagement
             }
             catch (Exception ex)
             {
+                _task = null;
                 LogManager.LogException(ex);
                 ((HostsCommunicator)NPSCommunicator.Instance).Disconnect();
 
