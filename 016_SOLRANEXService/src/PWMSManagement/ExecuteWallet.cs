@@ -217,6 +217,8 @@ namespace SOLRANEX.PWMSManagement
 
                    
                        
+                    lock (txnLock)
+                    {
                         if (!string.IsNullOrEmpty(requestParameter.OrderId))
                             qrOrder = QROrderDBHelper.GetQROrder(Convert.ToInt64(requestParameter.OrderId));
 
@@ -377,9 +379,9 @@ namespace SOLRANEX.PWMSManagement
                                     RunningDRCount = 0,
                                 }));
                             }
-                            else if (requestParameter.ServiceCode == "11" ||
+                            else if ((requestParameter.ServiceCode == "11" ||
                                 requestParameter.ServiceCode == "08" ||
-                                requestParameter.ServiceCode == "09")
+                                requestParameter.ServiceCode == "09") && (senderTransaction ?? transaction).OriginalTxnId.HasValue)
                             {
                                 var OriginalTxnId = senderTransaction != null ? senderTransaction.OriginalTxnId.Value : transaction.OriginalTxnId.Value;
                                 var bankId = senderTransaction != null ? senderMerchant.BankId.Value : merchant.BankId.Value;
@@ -421,6 +423,7 @@ namespace SOLRANEX.PWMSManagement
                             }
                         }
                         InternalResponse = JsonConvert.SerializeObject(responseParameter);
+                    }
                        
 
                         bool isUsSignalR = false;
@@ -831,7 +834,7 @@ namespace SOLRANEX.PWMSManagement
                             };
                             confirmPaymentOrderReqPayLink.TerminalId = terminal.TerminalId.ToString();
                             confirmPaymentOrderReqPayLink.MerchantId = merchant.MerchantId.ToString();
-                            confirmPaymentOrderReqPayLink.DateTimeLocalTrxn = DateTime.Now.ToString("yyyyMMddhhmmss");
+                            confirmPaymentOrderReqPayLink.DateTimeLocalTrxn = DateTime.Now.ToString("yyyyMMddHHmmss");
                             new ConfirmPaymentOrderService() { AllowAnonymous = true }.ExecuteOperation(confirmPaymentOrderReqPayLink);
                         }
                     }
