@@ -98,8 +98,15 @@ namespace SOLRANEX.PWMSManagement
                     notification.MerchantRefId = merchant.MerchantRefId;
                 }
                 mut.WaitOne();
-                long userNotificationId = UserNotificationDBHelper.SaveNotification(notification);
-                mut.ReleaseMutex();
+                long userNotificationId;
+                try
+                {
+                    userNotificationId = UserNotificationDBHelper.SaveNotification(notification);
+                }
+                finally
+                {
+                    mut.ReleaseMutex();
+                }
                 if (userNotificationId == -30)
                 {
                     responseParameter.MWMessage = "Success";
