@@ -41,7 +41,7 @@ namespace SOLRANEX.SurveyManagement
             {
                 SurveyID = u.Id,
                 Date = "\"" + u.CreateDate.ToString("dddd, dd MMMM yyyy HH:mm:ss") + "\"",
-                Title = u.Title,
+                Title = EscapeCsv(u.Title),
                 Active = u.IsActive ? "Active" : "Non Active"
             });
             exportCsv.AppendLine("Ticket_No,Date,Title,Active");
@@ -55,6 +55,12 @@ namespace SOLRANEX.SurveyManagement
                 }
             }
             return exportCsv.Replace(",=", ",");
+        }
+        private static string EscapeCsv(string value)
+        {
+            value = value ?? string.Empty;
+            if (value.Length > 0 && "=+-@\t\r".IndexOf(value[0]) >= 0) value = "'" + value;
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
         }
     }
 }
