@@ -142,14 +142,27 @@ namespace SOLRANEX.LogManagement
                 foreach (AuditDetailsLogReportViewModel item in ListOfDict)
                 {
                     i++;
-                    sb.AppendLine(string.Format("{0},{1},{2},{3},{4},{5},{6},{7},{8},{9}",item.AuditLogId,item.ActionDate,item.Maker,item.Checker,item.IPAddress,
-                        item.OperationType,item.ActionType,item.ActionDetails,item.DestinationName,item.Details
+                    sb.AppendLine(string.Format("{0},{1},{2},{3},{4},{5},{6},{7},{8},{9}",CsvField(item.AuditLogId),CsvField(item.ActionDate),CsvField(item.Maker),CsvField(item.Checker),CsvField(item.IPAddress),
+                        CsvField(item.OperationType),CsvField(item.ActionType),CsvField(item.ActionDetails),CsvField(item.DestinationName),CsvField(item.Details)
                 
                 
                     ));
                 }
             }
             return sb;
+        }
+
+        private static string CsvField(string value)
+        {
+            if (string.IsNullOrEmpty(value))
+            {
+                return value;
+            }
+            if (value.IndexOfAny(new[] { ',', '"', '\r', '\n' }) >= 0)
+            {
+                return "\"" + value.Replace("\"", "\"\"") + "\"";
+            }
+            return value;
         }
 
         #endregion
