@@ -157,14 +157,21 @@ namespace SOLRANEX.LogManagement
                     {
                         i++;
                         sb.AppendLine(string.Format("{0},{1},{2},{3}", item.Id,
-                                                    string.IsNullOrWhiteSpace(item.Source) ? string.Empty : item.Source,
-                                                    string.IsNullOrWhiteSpace(item.Message) ? string.Empty : item.Message.Replace(",", ""),
-                                                    string.IsNullOrWhiteSpace(item.StackTrace) ? string.Empty : item.StackTrace)
+                                                    string.IsNullOrWhiteSpace(item.Source) ? string.Empty : EscapeCsv(item.Source),
+                                                    string.IsNullOrWhiteSpace(item.Message) ? string.Empty : EscapeCsv(item.Message.Replace(",", "")),
+                                                    string.IsNullOrWhiteSpace(item.StackTrace) ? string.Empty : EscapeCsv(item.StackTrace))
                         );
                     }
                 }
             }
             return sb;
+        }
+
+        private static string EscapeCsv(string value)
+        {
+            if (value == null) return string.Empty;
+            if (value.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0) return value;
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
         }
 
         #endregion
