@@ -93,14 +93,19 @@ namespace SOLRANEX.LogManagement
                     foreach(var item in responseParameter.Logs){
                         i++;
                         sb.AppendLine(string.Format("{0},{1},{2},{3}",item.Id,
-                                                    string.IsNullOrWhiteSpace(item.Source) ? string.Empty : item.Source,
-                                                    string.IsNullOrWhiteSpace(item.Message) ? string.Empty : item.Message.Replace(",",""),
-                                                    string.IsNullOrWhiteSpace(item.StackTrace) ? string.Empty : item.StackTrace)
+                                                    string.IsNullOrWhiteSpace(item.Source) ? string.Empty : CsvField(item.Source),
+                                                    string.IsNullOrWhiteSpace(item.Message) ? string.Empty : CsvField(item.Message.Replace(",","")),
+                                                    string.IsNullOrWhiteSpace(item.StackTrace) ? string.Empty : CsvField(item.StackTrace))
                         );
                     }
                 }
             }
             return sb;
+        }
+
+        private static string CsvField(string value)
+        {
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
         }
 
         #endregion
