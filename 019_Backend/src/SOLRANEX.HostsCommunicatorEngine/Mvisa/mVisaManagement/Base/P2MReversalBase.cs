@@ -179,6 +179,11 @@ namespace SOLRANEX.mVisaManagement
                     throw new SOLRANEXBusinessException(_transactionReversalInprogress);
                 }
 
+                if (DBHelper.TransactionDBHelper.GetTransaction(mVisaTransaction.TransactionId.GetValueOrDefault())?.IsRefunded == true)
+                {
+                    throw new SOLRANEXBusinessException("Original Transaction already refunded!");
+                }
+
                 #region Shadow Balance
 
                 decimal TxnAmount = Convert.ToDecimal(responseFromExternalResponse.AmountTrxn);
@@ -200,6 +205,7 @@ namespace SOLRANEX.mVisaManagement
                 ShadowBalanceSuccess(responseFromExternalResponse, transaction);
 
                 #endregion
+                UpdateOriginalTxnRefund();
                 TryRemoveAdviceFromQueue(responseFromExternalResponse.RetrievalRefNr);
 
                 IsoMessageReq mVisaResponse = (IsoMessageReq)mvisaIsoAdapter.ConvertToExternalRequest(outboundRequest, MessageFormat.mVISA);
@@ -212,7 +218,6 @@ namespace SOLRANEX.mVisaManagement
                     {
                         RevertPaymentOrderStatus(responseFromExternalResponse.RetrievalRefNr);
                         NotificationHandling(responseFromExternalResponse, transaction.ID, MaskedCardNo, CardHolderName, TransactionTypeLookup.Reversal);
-                        UpdateOriginalTxnRefund();
                     }
                     catch (Exception ex)
                     {
@@ -733,7 +738,10 @@ namespace SOLRANEX.mVisaManagement
         {
             try
             {
-                ActiveAdviceQueue.Add(rrn, null);
+                lock (ActiveAdviceQueue)
+                {
+                    ActiveAdviceQueue.Add(rrn, null);
+                }
                 return true;
             }
             catch
@@ -746,7 +754,10 @@ namespace SOLRANEX.mVisaManagement
         {
             try
             {
-                ActiveAdviceQueue.Remove(rrn);
+                lock (ActiveAdviceQueue)
+                {
+                    ActiveAdviceQueue.Remove(rrn);
+                }
                 return true;
             }
             catch
