@@ -459,7 +459,7 @@ namespace SOLRANEX.mVisaManagement
                         };
                         #endregion Construct Notification Request
 
-                        status2 = SendNotificationToMerchant.Notifiy(req, merchant.NotifyURL, secretKey, merchant.MerchantRefId, terminal.NodeId);
+                        status2 = SendNotificationToMerchant.Notifiy(req, merchantChannel.AggNotifyURL, secretKey, merchant.MerchantRefId, terminal.NodeId);
                     }
 
                     transaction.Reported = status >= status2 ? status : status2;
