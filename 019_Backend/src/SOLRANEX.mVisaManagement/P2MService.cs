@@ -717,7 +717,7 @@ namespace SOLRANEX.mVisaManagement
                             ActionCode = transaction.ResponseCode == 0 ? MiGSConstants.SuccessActionCode : transaction.ResponseCode.ToString(),
                             SID = terminal.SID,
                             Token = terminal.Token
-                        }, merchant.NotifyURL, hashKey, merchant.MerchantRefId, terminal.NodeId);
+                        }, merchantChannel.AggNotifyURL, hashKey, merchant.MerchantRefId, terminal.NodeId);
                     }
                     transaction.Reported = resultMerchant >= resultAgg ? resultMerchant : resultAgg;
                     TransactionDBHelper.SaveTransaction(transaction);
