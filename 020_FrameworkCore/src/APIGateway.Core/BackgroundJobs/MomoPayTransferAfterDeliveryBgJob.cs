@@ -22,10 +22,17 @@ namespace Framework.Core.BackgroundJobs
 {
     public class MomoPayTransferAfterDeliveryBgJob
     {
-        private static string _InternalRequest;
-        private static string _InternalResponse;
-        private static string _ExternalRequest;
-        private static string _ExternalResponse;
+        [ThreadStatic] private static string _InternalRequest;
+        [ThreadStatic] private static string _InternalResponse;
+        [ThreadStatic] private static string _ExternalRequest;
+        [ThreadStatic] private static string _ExternalResponse;
+        [ThreadStatic] private static string _InternalRequestLogDateTime;
+        [ThreadStatic] private static string _InternalResponseLogDateTime;
+        [ThreadStatic] private static string _ExternalRequestLogDateTime;
+        [ThreadStatic] private static string _ExternalResponseLogDateTime;
+        [ThreadStatic] private static int _MessageTypeId;
+        [ThreadStatic] private static int _MessageFormatId;
+        [ThreadStatic] private static List<ExceptionDetails> _ListExceptionDetails;
 
 
         protected static string InternalRequest
@@ -80,12 +87,12 @@ namespace Framework.Core.BackgroundJobs
             }
         }
 
-        private static List<ExceptionDetails> ListExceptionDetails { get; set; } = new List<ExceptionDetails>();
+        private static List<ExceptionDetails> ListExceptionDetails { get { return _ListExceptionDetails ?? (_ListExceptionDetails = new List<ExceptionDetails>()); } set { _ListExceptionDetails = value; } }
 
-        private static string InternalRequestLogDateTime { get; set; }
-        private static string InternalResponseLogDateTime { get; set; }
-        private static string ExternalRequestLogDateTime { get; set; }
-        private static string ExternalResponseLogDateTime { get; set; }
+        private static string InternalRequestLogDateTime { get { return _InternalRequestLogDateTime; } set { _InternalRequestLogDateTime = value; } }
+        private static string InternalResponseLogDateTime { get { return _InternalResponseLogDateTime; } set { _InternalResponseLogDateTime = value; } }
+        private static string ExternalRequestLogDateTime { get { return _ExternalRequestLogDateTime; } set { _ExternalRequestLogDateTime = value; } }
+        private static string ExternalResponseLogDateTime { get { return _ExternalResponseLogDateTime; } set { _ExternalResponseLogDateTime = value; } }
         private static string clientIpAddress
         {
             get
@@ -101,8 +108,8 @@ namespace Framework.Core.BackgroundJobs
             }
         }
 
-        private static int MessageTypeId { get; set; }
-        private static int MessageFormatId { get; set; }
+        private static int MessageTypeId { get { return _MessageTypeId; } set { _MessageTypeId = value; } }
+        private static int MessageFormatId { get { return _MessageFormatId; } set { _MessageFormatId = value; } }
         private static long currCommunicationLog = 0;
         public static void SettleTransaction()
         {
@@ -133,7 +140,7 @@ namespace Framework.Core.BackgroundJobs
 
                     if (item.TransferDateTime != null)
                     {
-                        if ((item.TransferDateTime.Value.Date == DateTime.Now.Date && DateTime.Now.Hour == item.TransferDateTime.Value.Hour && item.TransferDateTime.Value.AddMinutes(10).Minute < DateTime.Now.Minute) || DateTime.Now.Hour > item.TransferDateTime.Value.Hour)
+                        if (DateTime.Now > item.TransferDateTime.Value.AddMinutes(10))
                         {
                             isSchedualed = true;
                         }
@@ -153,10 +160,13 @@ namespace Framework.Core.BackgroundJobs
         {
             item.Status = MomoPayTransferAfterDeliveryStatusEum.Requested;
             MomoPayTransferAfterDeliveryStatusDbHelper.SaveMomoPayTransfetAfterDeliveryStatus(item);
+            bool accepted = false;
 
             try
             {
 
+                ExternalRequest = null;
+                ExternalResponse = null;
                 InternalRequest = JsonConvert.SerializeObject(item);
 
                 MomoPaySettelmentAfterDelivery momoPayAfterDelivery = MomoPaySettelmentAfterDeliveryDbHelper.GetByTxnIdAndMerchantRefId(item.TransactionId, item.MerchantRefId);
@@ -222,6 +232,7 @@ namespace Framework.Core.BackgroundJobs
                 MOMOPayExternalRes responseFields = (MOMOPayExternalRes)result;
                 if (responseFields == null || responseFields.ResponseCode!=System.Net.HttpStatusCode.Accepted)
                     throw new SOLRANEXException(MwServerConstants.ErrorInReadingMessageFromServer);
+                accepted = true;
 
                 MomoPayCallBackRequest callBackRequest = new MomoPayCallBackRequest
                 {
@@ -268,6 +279,18 @@ namespace Framework.Core.BackgroundJobs
             catch (Exception ex)
             {
                 ListExceptionDetails.Add(new ExceptionDetails(ex));
+                if (accepted)
+                {
+                    try
+                    {
+                        SaveCommunicationLogsAndExceptionLogs(FillCommunicationLogObj(item), out currCommunicationLog);
+                    }
+                    catch (Exception logEx)
+                    {
+                        LogManager.LogException(logEx);
+                    }
+                    return;
+                }
                 item.Status = MomoPayTransferAfterDeliveryStatusEum.failed;
 
                 MomoPayTransferAfterDeliveryStatusDbHelper.SaveMomoPayTransfetAfterDeliveryStatus(item);
@@ -306,8 +329,12 @@ namespace Framework.Core.BackgroundJobs
                     !string.IsNullOrWhiteSpace(ExternalResponse) ? ExternalResponseLogDateTime : null);
 
                 communicationLogId = curCommunicationLogId;
+                List<ExceptionDetails> exceptionDetailsToLog = ListExceptionDetails;
+                ListExceptionDetails = new List<ExceptionDetails>();
+                int messageTypeId = MessageTypeId;
+                int messageFormatId = MessageFormatId;
                 System.Threading.Tasks.Task.Run(() => LogException(typeof(MomoPayTransferAfterDeliveryBgJob).Name,
-                    ListExceptionDetails, obj, curCommunicationLogId, clientIpAddress, MessageTypeId, MessageFormatId));
+                    exceptionDetailsToLog, obj, curCommunicationLogId, clientIpAddress, messageTypeId, messageFormatId));
             }
         }
 
