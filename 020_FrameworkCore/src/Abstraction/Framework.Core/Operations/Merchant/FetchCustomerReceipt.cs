@@ -456,8 +456,18 @@ namespace Framework.Core
                 ManualResetEvent mre = new ManualResetEvent(false);
                 Thread bitmapThread = new Thread(() =>
                 {
-                    receiptImage = GetReceiptImage(htmlReceiptView, imgSize);
-                    mre.Set(); //Signal the calling thread that the work is done
+                    try
+                    {
+                        receiptImage = GetReceiptImage(htmlReceiptView, imgSize);
+                    }
+                    catch (Exception ex)
+                    {
+                        LogManager.LogException(ex, 0, null);
+                    }
+                    finally
+                    {
+                        mre.Set(); //Signal the calling thread that the work is done
+                    }
                 });
                 bitmapThread.SetApartmentState(ApartmentState.STA);
                 bitmapThread.Start();
