@@ -56,7 +56,7 @@ namespace Framework.Core
                     {
                         if (originalTrxn.TxnTypeId == (int)TransactionTypeEnums.Purchase || originalTrxn.TxnTypeId == (int)TransactionTypeEnums.PreAuth)
                         {
-                            voidTxn = SOLRANEX.DBHelper.TransactionDBHelper.GetVoidTransactionByStan(Convert.ToInt32(transaction.BatchID), transactionTerminal.NodeId, transactionMerchant.MerchantRefId, transaction.SystemTraceNr);
+                            voidTxn = SOLRANEX.DBHelper.TransactionDBHelper.GetVoidTransactionByStan(Convert.ToInt32(transaction.BatchID), transactionTerminal.NodeId, transactionMerchant.MerchantRefId, stan);
                         }
                     }
 
@@ -518,7 +518,7 @@ namespace Framework.Core
                     txResponse.MWActionCode = Convert.ToString(400);
                 }
             }
-            else
+            else if (txResponse.MWActionCode != Convert.ToString(400))
             {
                 txResponse.Message = "Txn Reversed";
                 txResponse.MWActionCode = Convert.ToString((int)MessageTransactionActionCodeEnum.Approved);
