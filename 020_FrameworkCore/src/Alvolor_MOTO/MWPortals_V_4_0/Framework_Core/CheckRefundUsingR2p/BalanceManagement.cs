@@ -31,12 +31,15 @@ namespace Framework.Core
         {
             R response = new R();
             UpdateShadowBalance _dbResult = ValidateShadowBalance(requestParameter);
-            if (_dbResult != null && _dbResult.TrxnStatus != true)
+            if (_dbResult == null || _dbResult.TrxnStatus != true)
             {
                 response.IsValid = false;
                 response.MWActionCode = Convert.ToString(((int)ResponseActionCode.UnknownError));
-                response.TransactionLimitStatus = _dbResult.TransactionLimitStatus;
-                if (_dbResult.TransactionLimitStatus == (int)TransactionLimitStatusEnum.MerchantLimitExceeded)
+                if (_dbResult != null)
+                {
+                    response.TransactionLimitStatus = _dbResult.TransactionLimitStatus;
+                }
+                if (_dbResult != null && _dbResult.TransactionLimitStatus == (int)TransactionLimitStatusEnum.MerchantLimitExceeded)
                 {
                     response.MWMessage = MwServerConstants.MerchantMaxBalanceLimitExceeded;
                 }
