@@ -82,7 +82,10 @@ namespace Framework.Core
 
             if (!res.IsPaid && !string.IsNullOrEmpty(res.MerchantReference))
             {
-                var invoice = QROrderDBHelper.GetQROrder(long.Parse(res.MerchantReference));
+                long qrOrderId;
+                var invoice = long.TryParse(res.MerchantReference, out qrOrderId) ? QROrderDBHelper.GetQROrder(qrOrderId) : null;
+                if (invoice != null && invoice.MerchantRefId.HasValue && invoice.MerchantRefId.Value != requestMerchant.MerchantRefId)
+                    invoice = null;
                 if (invoice != null && !string.IsNullOrWhiteSpace(invoice.OrderId))
                 {
                     var req_order = new OrderDetailsInqExternalReq
