@@ -75,7 +75,7 @@ namespace Framework.Core
                     PAN = requestParameter.PAN,
                     cvv2 = requestParameter.CVV2,
                     DateExpiration = requestParameter.ExpiryDate,
-                    DateTimeLocalTrxn = DateTime.Now.ToString("yyMMddhhmmss"),
+                    DateTimeLocalTrxn = DateTime.Now.ToString("yyMMddHHmmss"),
                     AmountTrxn = Convert.ToInt64(requestParameter.Amount).ToString(),
                     SystemTraceNr = !string.IsNullOrWhiteSpace(requestParameter.STAN) ? requestParameter.STAN : new Random().Next(0, 9999).ToString("D4"),
                     CardAcceptorTerminalID = Convert.ToString(originalTransaction.TerminalId),
