@@ -17,7 +17,9 @@ namespace Framework.Core
         /// <summary>
         /// Fill bankId when called from bank gateway
         /// </summary>
-        private static long? BankId { get; set; }
+        [ThreadStatic]
+        private static long? _bankId;
+        private static long? BankId { get { return _bankId; } set { _bankId = value; } }
         private static string Email => SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.IvasSMSEmail,
             BankId);
         private static string Password => SysConfigurationManager.GetConfParameterValue(
