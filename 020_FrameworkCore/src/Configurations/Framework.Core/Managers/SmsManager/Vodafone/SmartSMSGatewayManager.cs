@@ -19,7 +19,10 @@ namespace Framework.Core
         /// <summary>
         /// Fill bankId when called from bank gateway
         /// </summary>
-        private static long? BankId { get; set; }
+        [ThreadStatic]
+        private static long? _bankId;
+
+        private static long? BankId { get => _bankId; set => _bankId = value; }
 
         private static string ServiceUrl => SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.SmartSMSGatewayServiceUrl, BankId);
         private static string Username => SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.SmartSMSGatewayUsername, BankId);
@@ -52,8 +55,8 @@ namespace Framework.Core
                 //2. Prepare template
                 string smsTemplate = MwServerConstants.SmartSMSGateWayTemplate;
                 smsTemplate = string.Format(smsTemplate,
-                    Username, Password, SenderId, toMobileNumber,
-                    smsMessage, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+                    Uri.EscapeDataString(Username), Uri.EscapeDataString(Password), Uri.EscapeDataString(SenderId), Uri.EscapeDataString(toMobileNumber),
+                    Uri.EscapeDataString(smsMessage), Uri.EscapeDataString(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")));
 
                 //3.Create The Client
                 var client = new RestClient(urlEndPoint + smsTemplate);
