@@ -42,6 +42,13 @@ namespace Framework.Core
 
             foreach (var _ in requestParameter.MerchantTransferNonSettleRequests)
             {
+                var transaction = TransactionDBHelper.GetTransaction(_.TransactionId);
+                var host = MWServer.Instance?.HostsFactory?.HostsList?.FirstOrDefault(x => x.HostRefId == transaction.HostRefId);
+                if (host == null)
+                {
+                    throw new InvalidOperationException("No host found for transaction " + _.TransactionId);
+                }
+
                 _.HoldReason = (int)MomoPayTransferHoldRason.MerchantIsDisabled;
                 _.IsSettled = true;
                 MomoPayTransferAfterDeliveryStatusDbHelper.SaveMomoPayTransfetAfterDeliveryStatus(_);
@@ -51,9 +58,6 @@ namespace Framework.Core
                 
                 MomoPaySettelmentAfterDeliveryDbHelper.SaveMomoPaySettelmentAfterDelivery(merchantReq);
                 
-                var transaction = TransactionDBHelper.GetTransaction(_.TransactionId);
-                var host = MWServer.Instance?.HostsFactory?.HostsList?.FirstOrDefault(x => x.HostRefId == transaction.HostRefId);
-
                 var amsLog = AMSTransactionsDBHelper.GetAMSTransactionByTxnId(_.TransactionId);
                 amsLog.IsSettled = true;
                 AMSTransactionsDBHelper.SaveAMSTransaction(amsLog);
