@@ -16,7 +16,9 @@ namespace Framework.Core
         /// <summary>
         /// Fill bankId when called from bank gateway
         /// </summary>
-        private static long? BankId { get; set; }
+        [ThreadStatic]
+        private static long? _bankId;
+        private static long? BankId { get { return _bankId; } set { _bankId = value; } }
         private static string TwilioAccountSID => SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.TwilioAccountSID, BankId);
         private static string TwilioAuthToken => SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.TwilioAuthToken, BankId);
         private static string TwilioFromNumber => SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.TwilioFromNumber, BankId);
