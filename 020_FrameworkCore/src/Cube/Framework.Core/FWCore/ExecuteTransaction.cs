@@ -316,7 +316,7 @@ namespace Framework.Core
                         AdditionalExternalResponse = res_3dversion;
                     }
 
-                    if (dmCardResponse.RoutingResult == RoutingResult.HostTimeUnsatisfy)
+                    if (dmCardResponse == null || dmCardResponse.RoutingResult == RoutingResult.HostTimeUnsatisfy)
                         throw new SOLRANEXBusinessException(MwServerConstants.CyberSourceInvalidDecisionManager);
 
                     var cardResponse = new ExecuteTransactionRes();
