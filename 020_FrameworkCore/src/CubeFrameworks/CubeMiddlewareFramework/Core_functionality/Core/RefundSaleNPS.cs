@@ -242,9 +242,10 @@ namespace Framework.Core
                 cubeRequest.MerchantName = merchantName;
                 cubeRequest.AcquiringInstID = merchant.AcquirerId;
                 cubeRequest.MerchantType = merchant.CategoryCodeId.GetValueOrDefault().ToString();
-                executeRes.MessageTypeID = (requestParameter.Transaction.TxnTypeId == (int)TransactionType.Sale ||
+                cubeRequest.MessageTypeID = (requestParameter.Transaction.TxnTypeId == (int)TransactionType.Sale ||
                         requestParameter.Transaction.TxnTypeId == (int)TransactionType.CompletionRequest) ?
                         MessageTypeConstants.MT0100 : MessageTypeConstants.MT0200;
+                executeRes.MessageTypeID = cubeRequest.MessageTypeID;
                 cubeRequest.PAN = requestParameter.PAN;
                 cubeRequest.ProcessingCode = ProcessingCodeConstants.PC200000;
                 cubeRequest.AmountTrxn = SOLRANEX.Utilities.AmountConverter.ConvertToPiaster(requestParameter.Amount, decimalFraction).ToString("0");
@@ -288,9 +289,6 @@ namespace Framework.Core
 
                         adapter.ConvertFromExternalResponse(response, executeRes);
 
-                        string encryptedCardNo = RC5DataEncryption.EncryptData(requestParameter.PAN);
-                        trxnId = StoreTransaction(executeRes, requestParameter.Transaction, requestLogId, encryptedCardNo, requestParameter.RefundTransactionDetails, out currenTransaction);
-
                         if (executeRes.ActionCode != "00")
                         {
                             string errorMessage = "declined by NPS";
@@ -305,6 +303,9 @@ namespace Framework.Core
                             }
                             throw new SOLRANEXBusinessException(errorMessage);
                         }
+
+                        string encryptedCardNo = RC5DataEncryption.EncryptData(requestParameter.PAN);
+                        trxnId = StoreTransaction(executeRes, requestParameter.Transaction, requestLogId, encryptedCardNo, requestParameter.RefundTransactionDetails, out currenTransaction);
                     }
                     else
                     {
