@@ -43,7 +43,7 @@ namespace Framework.Core
 
                 Merchant merchant = MerchantDBHelper.GetMerchant(requestParameter.MerchantRefId);
 
-                MomoPayAccount momoPayAccount = MomoPayAccountDbHelper.GetMomoPayAccount(merchant.MomoPayAccountId.Value);
+                MomoPayAccount momoPayAccount = merchant != null && merchant.MomoPayAccountId.HasValue ? MomoPayAccountDbHelper.GetMomoPayAccount(merchant.MomoPayAccountId.Value) : null;
 
                 if (momoPayAccount != null && !momoPayAccount.IsMaster)
                 {
