@@ -89,6 +89,7 @@ namespace Framework.Core
             if (!res.Success)
             {
                 responseParameter.Success = false;
+                return;
             }
             var qrorder = QROrderDBHelper.GetQROrder(res.TxnId);
             if (qrorder == null || !qrorder.PWMSTxnId.HasValue)
