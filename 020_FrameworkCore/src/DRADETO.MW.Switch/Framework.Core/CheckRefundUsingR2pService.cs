@@ -79,8 +79,9 @@ namespace Framework.Core
                                     StoreRefundTransaction(merchant, terminal, (decimal)momoPayCallBackRequest.TransactionAmount, momoPayCallBackRequest.HostRefId, originalTransaction.CurrencyId.GetValueOrDefault(), originalTransaction.URN);
                                 }
                             }
-                            catch (Exception)
+                            catch (Exception refundEx)
                             {
+                                ListExceptionDetails.Add(new ExceptionDetails(refundEx, null));
                             }
 
                             Guid transferReferenceId = Guid.NewGuid();
@@ -104,7 +105,6 @@ namespace Framework.Core
                             MOMOPayExternalRes transferExternalRes = (MOMOPayExternalRes)transferResponse;
                             if (transferExternalRes == null || transferExternalRes.ResponseCode != System.Net.HttpStatusCode.Accepted)
                             {
-                                transformResponse.Success = Framework.Definitions.SuccessEnum.Success;
                                 throw new SOLRANEXException(MwServerConstants.ErrorInReadingMessageFromServer);
                             }
 
@@ -150,6 +150,7 @@ namespace Framework.Core
                                 BankId = (merchant?.BankId).GetValueOrDefault()
                             };
                             MomoPayTransferAfterDeliveryStatusDbHelper.SaveMomoPayTransfetAfterDeliveryStatus(transferStatus);
+                            transformResponse.Success = Framework.Definitions.SuccessEnum.Success;
                             InternalResponse = JsonConvert.SerializeObject(transformResponse);
                             CommunicationLog transferCommLog = FillCommunicationLogObj(requestParameter);
                             SaveCommunicationLogsAndExceptionLogs(transferCommLog, out currCommunicationLogId);
