@@ -146,6 +146,7 @@ namespace Framework.Core
             catch (Exception e)
             {
                 LogManager.LogException(e, 0);
+                throw;
             }
         }
 
