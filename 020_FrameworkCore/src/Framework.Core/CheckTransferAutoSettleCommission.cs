@@ -68,7 +68,8 @@ namespace Framework.core
                             if (momoPayResponse != null
                                 && ((momoPayResponse.ResponseCode == HttpStatusCode.InternalServerError)
                                         || (momoPayResponse.ResponseCode == HttpStatusCode.BadRequest)
-                                        || (momoPayResponse.ResponseCode == HttpStatusCode.NotFound)))
+                                        || (momoPayResponse.ResponseCode == HttpStatusCode.NotFound)
+                                        || (momoPayResponse.ResponseCode == HttpStatusCode.OK && getTransferStatusRes != null && getTransferStatusRes.status == "FAILED")))
                             {
                                 callBackRequest.CallBackStatus = CallBackStatus.Failed;
                                 MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(callBackRequest);
