@@ -141,7 +141,7 @@ namespace Framework.Core
                             req.ActionCode = item.ResponseCode.GetValueOrDefault().ToString();
                             req.AmountTrxn = item.Amount.GetValueOrDefault().ToString("0");
                             req.RetrievalRefNr = item.ExternalReceiptNo;
-                            req.DateTimeLocalTrxn = item.Date.GetValueOrDefault().ToString("yyMMddhhmmss");
+                            req.DateTimeLocalTrxn = item.Date.GetValueOrDefault().ToString("yyMMddHHmmss");
                             req.CurrencyCodeTrxn = item.CurrencyId.ToString();
                             req.CardAcceptorTerminalID = transactionTerminal.TerminalId.ToString("0");
                             req.SystemTraceNr = item.STAN;
