@@ -217,7 +217,8 @@ namespace Framework.Core
 
                     try
                     {
-                        transaction.RRN = response.TransactionNo != null ? Convert.ToDecimal(response.TransactionNo) : (decimal?)null;
+                        decimal parsedTransactionNo;
+                        transaction.RRN = decimal.TryParse(response.TransactionNo, out parsedTransactionNo) ? parsedTransactionNo : (decimal?)null;
                         rrn = transaction.RRN;
                         transaction.URN = !string.IsNullOrWhiteSpace(response.UniqueReferenceNumber) ? response.UniqueReferenceNumber : posModel.UniqueReferenceNumber;
 
