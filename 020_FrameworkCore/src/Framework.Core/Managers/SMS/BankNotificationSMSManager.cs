@@ -115,7 +115,8 @@ namespace Framework.Core.SMS
                                     };
                                 }
 
-                                strReqData = Newtonsoft.Json.JsonConvert.SerializeObject(mOMOPayExternalReq).Replace(smsMessage, "***");
+                                var serializedSms = Newtonsoft.Json.JsonConvert.SerializeObject(smsMessage);
+                                strReqData = Newtonsoft.Json.JsonConvert.SerializeObject(mOMOPayExternalReq).Replace(serializedSms.Substring(1, serializedSms.Length - 2), "***");
 
                                 var messageAdapter = MessagesAdapter.CreateAdapter(hostsCommunicator.MessageType, hostsCommunicator.MessageFormat);
                                 messageAdapter.AdditionalData = mOMOPayExternalReq;
