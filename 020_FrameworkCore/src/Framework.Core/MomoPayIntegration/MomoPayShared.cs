@@ -363,7 +363,8 @@ namespace Framework.Core
                         
                         if (!MomoPaySettelmentAfterDeliveryDbHelper.GetAllMasterTransactionSubMerchantsData(
                                 momoPaySettelment.MasterTransactionId)
-                                .Where(x => !x.IsRefund).Any(x => x.IsSettled == false))
+                                .Where(x => !x.IsRefund).Any(x => x.IsSettled == false) &&
+                            !AMSTransactionsDBHelper.GetAMSTransactionByTxnId(momoPaySettelment.MasterTransactionId).IsSettled)
                         {
                             var masterTransaction =
                                 AMSTransactionsDBHelper.GetAMSTransactionByTxnId(momoPaySettelment.MasterTransactionId);
@@ -758,10 +759,10 @@ namespace Framework.Core
                 transaction.IsRefund = true;
                 transaction.HostRefId = host.HostRefId;
                 transaction.URN = merchantReference;
-                trnxID = TransactionDBHelper.SaveTransaction(transaction);
-                transaction.ID = trnxID;
                 transaction.CardNo = MomoPayAccountDbHelper.GetMomoPayAccount(merchant.MomoPayAccountId.GetValueOrDefault())
                     ?.MomoPayMobileNumber;
+                trnxID = TransactionDBHelper.SaveTransaction(transaction);
+                transaction.ID = trnxID;
                 var merchants = new FetchMerchantChannel().ExecuteOperation(new FetchMerchantChannelReq()
                 { Merchant = merchant });
                 var hasNotify = (!string.IsNullOrWhiteSpace(merchants.NotifyURL) || !string.IsNullOrWhiteSpace(merchants.AggNotifyURL));
@@ -791,7 +792,7 @@ namespace Framework.Core
                             ActionCode = MiGSConstants.SuccessActionCode,
                         };
 
-                        reportingStatus = SendNotificationToMerchant.Notifiy(notifyPayment, merchant.NotifyURL,
+                        reportingStatus = SendNotificationToMerchant.Notifiy(notifyPayment, merchants.NotifyURL,
                         notifySecretKey, merchant.MerchantRefId, terminal.NodeId, false);
                     }
                     if (!string.IsNullOrWhiteSpace(merchants.AggNotifyURL))
