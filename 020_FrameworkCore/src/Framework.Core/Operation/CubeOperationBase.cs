@@ -59,16 +59,28 @@ namespace Framework.Core
             }
             catch (SOLRANEXBusinessException ex)
             {
-                LogManager.LogException(ex, 0, clientIpAddress);
+                var errorLogId = LogManager.LogException(ex, 0, clientIpAddress);
+                ListExceptionDetails.Add(new ExceptionDetails(ex, ex.Message));
+                response.Success = SuccessEnum.BusinessException;
+                response.Errors = new List<string> { ex.Message };
+                response.ErrorTicket = string.Format(MwServerConstants.ErrorTicketFormat, errorLogId);
             }
             catch (SOLRANEXSystemException exp)
             {
-                LogManager.LogException(exp, 0, clientIpAddress);
+                var errorLogId = LogManager.LogException(exp, 0, clientIpAddress);
+                ListExceptionDetails.Add(new ExceptionDetails(exp, exp.Message));
+                response.Success = SuccessEnum.SystemError;
+                response.Errors = new List<string> { exp.Message };
+                response.ErrorTicket = string.Format(MwServerConstants.ErrorTicketFormat, errorLogId);
             }
             catch (Exception ex)
             {
                 // Log 
-                LogManager.LogException(ex, 0, clientIpAddress);
+                var errorLogId = LogManager.LogException(ex, 0, clientIpAddress);
+                ListExceptionDetails.Add(new ExceptionDetails(ex, ex.Message));
+                response.Success = SuccessEnum.SystemError;
+                response.Errors = new List<string> { ex.Message };
+                response.ErrorTicket = string.Format(MwServerConstants.ErrorTicketFormat, errorLogId);
             }
 
             return response;
