@@ -46,7 +46,7 @@ namespace Framework.Core
                     ReceiptType = "CUST",
                     CardHolderName = existingNvpDetails.CardHolderName,
                     CardType = existingNvpDetails.CardTypeName,
-                    DateTime = existingNvpDetails.ApprovedOn.GetValueOrDefault().ToString("dd/MM/yyyy hh:mm:ss"),
+                    DateTime = existingNvpDetails.ApprovedOn.GetValueOrDefault().ToString("dd/MM/yyyy HH:mm:ss"),
                     Invoice = existingNvpDetails.InvoiceNumber,
                     Rrn = existingNvpDetails.RRN,
                     Stan = existingNvpDetails.STAN,
@@ -66,7 +66,7 @@ namespace Framework.Core
                     {
                         CardHolderName = existingNvpDetails.CardHolderName,
                         CardType = existingNvpDetails.CardTypeName,
-                        DateTime = existingNvpDetails.ApprovedOn.GetValueOrDefault().ToString("dd/MM/yyyy hh:mm:ss"),
+                        DateTime = existingNvpDetails.ApprovedOn.GetValueOrDefault().ToString("dd/MM/yyyy HH:mm:ss"),
                         Invoice = existingNvpDetails.InvoiceNumber,
                         Rrn = existingNvpDetails.RRN,
                         Stan = existingNvpDetails.STAN,
