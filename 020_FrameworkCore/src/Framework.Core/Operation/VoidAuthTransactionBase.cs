@@ -65,7 +65,7 @@ namespace Framework.Core
                 var host = HostsDBHelper.GetHost(txn.HostRefId.GetValueOrDefault());
                 ExecuteTransactionReq voidRequest = new ExecuteTransactionReq
                 {
-                    DateTimeLocalTrxn = DateTime.Now.ToString("yyMMddhhmmss"),
+                    DateTimeLocalTrxn = DateTime.Now.ToString("yyMMddHHmmss"),
                     AmountTrxn = Convert.ToInt64(txn.Amount).ToString(),
                     CardAcceptorTerminalID = Convert.ToString(txn.TerminalId),
                     CardAcceptorIDcode = Convert.ToString(txn.MerchantId),
