@@ -53,7 +53,15 @@ namespace Framework.Core
             var merchantChannel = requestParameter.CurrentMerchant;
             if (merchantChannel != null)
             {
-                CheckShadowBalanceLimit(requestParameter);
+                try
+                {
+                    CheckShadowBalanceLimit(requestParameter);
+                }
+                catch
+                {
+                    RefundShadowBalanceFailTahweel(requestParameter);
+                    throw;
+                }
             }
            
             var pwmsResponse =
