@@ -169,7 +169,7 @@ namespace Framework.Core
                                             Currency = currency.Describtion.ToString(),
 
                                             Status = "Failed",
-                                            ActionCode = status.status,
+                                            ActionCode = status?.status,
                                             ReferenceId = requestParameter.ReferenceId.ToString(),
                                             MomoRefundStatus = MOMOPayConstants.MomoRefundStatus.PendingRefund
                                         };
@@ -212,7 +212,7 @@ namespace Framework.Core
                                             Currency = currency.Describtion.ToString(),
 
                                             Status = "Failed",
-                                            ActionCode = status.status,
+                                            ActionCode = status?.status,
                                             ReferenceId = requestParameter.ReferenceId.ToString(),
                                             MomoRefundStatus = MOMOPayConstants.MomoRefundStatus.Failed
                                         };
@@ -311,7 +311,7 @@ namespace Framework.Core
                 txn.MerchantName = merchant.MerchantName;
                 txn.AggregatorId = merchant.AggregatorId;
                 txn.IsRefund = true;
-                txn.HostRefId = host.HostRefId;
+                txn.HostRefId = host != null ? host.HostRefId : txn.HostRefId;
                 txn.URN = merchantReference;
                 trxnId = TransactionDBHelper.SaveTransaction(txn);
                 txn.ID = trxnId;
