@@ -683,7 +683,7 @@ namespace Framework.Core
                 secretKey = RC4DataEncryption.DecryptData(merchant.MerchantSecureKey);
             }
             bool isSecureHashEnabled = SysConfigurationManager.GetConfParamBool(ConfParameterConstants.SecureHashEnabled);
-            if (isSecureHashEnabled)
+            if (isSecureHashEnabled || RequestAuthType == AuthType.ApiToken)
             {
                 if (string.IsNullOrWhiteSpace(request.SecureHash) && RequestAuthType != AuthType.ApiToken)
                 {
