@@ -114,6 +114,7 @@ namespace Framework.Core
                     TrxnId = requestParameter.OriginalTrxnId,
                 });
                 LogManager.LogException(ex, 0);
+                throw;
             }
         }
 
