@@ -160,7 +160,6 @@ namespace Framework.Core
                 }
             }
             // All other requests are handled here
-            else
                 TxnTypeId = (int)CacheManager.Instance
                     .WrapTransactionLookup(int.Parse(transaction.MessageTypeID), int.Parse(transaction.ProcessingCode), transaction.isOfflinePinValid.GetValueOrDefault(), string.IsNullOrEmpty(dstHost.MessageFormat.ToString()) ? null : dstHost.MessageFormat.ToString());
         }
@@ -187,10 +186,10 @@ namespace Framework.Core
                 }
                 else
                 {
-                    merchantChannel.Enforce3DSecure = false;
+                    adapt.MerchantChannel.Enforce3DSecure = false;
                 }
                 if (transaction.HostID == BenefitConstants.BenefitHostId) {
-                    merchantChannel.Enforce3DSecure = false;
+                    adapt.MerchantChannel.Enforce3DSecure = false;
                 }
             }
             adapt.StoreId = dstHost.StoreId;
