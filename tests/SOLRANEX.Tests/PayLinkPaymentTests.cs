@@ -288,6 +288,11 @@ namespace SOLRANEX.Tests
             Assert.True(methods.Success, JsonConvert.SerializeObject(methods));
             Assert.True(methods.IsCard && methods.IsAuthCapture && methods.IsMoMoPay);
             Assert.Equal(HttpStatusCode.Unauthorized, ((HttpWebResponse)refused.Response).StatusCode);
+
+            // a merchant of an e-commerce bank without a card account takes no cards
+            var cardless = NewShop();
+            DataAccess.Execute("DELETE FROM \"MPGSAccount\" WHERE \"MerchantRefId\" = @MerchantRefId", cardless.Merchant);
+            Assert.False(Users.Post<CheckPaymentMethodRes>(PayLink, "CheckPaymentMethod", Signed(new CheckPaymentMethodReq(), cardless)).IsCard);
         }
     }
 }

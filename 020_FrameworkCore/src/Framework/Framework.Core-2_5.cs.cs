@@ -222,7 +222,7 @@ namespace Framework.Core
                     || response.CyberSourceAccountId != null && response.CyberSourceAccountId.Any()
                     || response.EPGAccountId != null
                     || response.TouchPointAccountId != null;
-                response.IsAllowCard = response.IsAllowCard && bankconfig.IsPos || bankconfig.IsEcommerce;
+                response.IsAllowCard = response.IsAllowCard && (bankconfig.IsPos || bankconfig.IsEcommerce);
                 response.IsAllowPoint = response.IsAllowCard && bankconfig.HostRefIdForPoints != null;
                 response.IsAllowTahweel = response.IsAllowTahweel && bankconfig.IsDigQR && bankconfig.DigQR_IsTahweel;
                 response.IsAllowmVisa = response.IsAllowmVisa && bankconfig.IsDigQR && bankconfig.DigQR_IsmVisa;
