@@ -158,6 +158,8 @@ namespace Framework.Core.BackgroundJobs
                                             long momoPayAccountId = merchant.MomoPayAccountId ?? 0;
                                             MomoPayAccount momoPayAccount =
                                                 MomoPayAccountDbHelper.GetMomoPayAccount(momoPayAccountId);
+                                            if (momoPayAccount == null)
+                                                continue;
                                             if (!string.IsNullOrEmpty(momoPayAccount?.APIUserId) && !string.IsNullOrEmpty(momoPayAccount?.APIUserPassword))
                                             {
                                                 host.APIUserId = momoPayConfigurations.MomoPayApiUser = momoPayAccount.APIUserId;
