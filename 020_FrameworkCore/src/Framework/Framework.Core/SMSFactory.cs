@@ -83,6 +83,7 @@ namespace Framework.Core
     internal class NPGSMSManager : ISms
     {
         #region Private Properties
+        [field: ThreadStatic]
         static long? BankId { get; set; }
 
         static string ServiceUrl => SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.NPGSMSServiceUrl, BankId);
@@ -175,6 +176,7 @@ namespace Framework.Core
     /// </summary>
     internal class VodafoneSmsManager : ISms
     {
+        [field: ThreadStatic]
         static long? BankId { get; set; }
 
         static string AccountId => SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.VodafoneSMSAccountId, BankId);
