@@ -129,7 +129,7 @@ namespace Framework.Core
                             {
                                 try
                                 {
-                                    System.Web.HttpContext.Current.Response.Redirect(requestParameter.CallBackURL);
+                                    System.Web.HttpContext.Current.Response.Redirect(requestParameter.CallBackURL, false);
 
                                 }
                                 catch (Exception ex)
@@ -421,9 +421,9 @@ namespace Framework.Core
                         subMerchantReq.IsSettled = true;
                         MomoPaySettelmentAfterDeliveryDbHelper.SaveMomoPaySettelmentAfterDelivery(subMerchantReq);
                         bool isSettleAll = !MomoPaySettelmentAfterDeliveryDbHelper.GetAllMasterTransactionSubMerchantsData(subMerchantReq.MasterTransactionId).Where(x => !x.IsRefund).Any(x => x.IsSettled == false);
-                        if (isSettleAll)
+                        var amsMaster = AMSTransactionsDBHelper.GetAMSTransactionByTxnId(subMerchantReq.MasterTransactionId);
+                        if (isSettleAll && !amsMaster.IsSettled)
                         {
-                            var amsMaster = AMSTransactionsDBHelper.GetAMSTransactionByTxnId(subMerchantReq.MasterTransactionId);
                             amsMaster.IsSettled = true;
                             amsMaster.UpdateDateTime = DateTime.Now;
                             AMSTransactionsDBHelper.SaveAMSTransaction(amsMaster);
