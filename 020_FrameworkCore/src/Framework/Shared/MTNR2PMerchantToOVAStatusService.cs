@@ -148,7 +148,7 @@ namespace Framework.Core
                             var merchantTransferWithDelivery = MomoPayTransferAfterDeliveryStatusDbHelper.solranex_GetTransferRequests(long.Parse(callBackRequest.MerchantRefId.ToString()), null, requestParameter.Id);
                             foreach (var merchantReq in merchantTransferWithDelivery)
                             {
-                                var amsTransact = AMSTransactionsDBHelper.GetAMSTransactionByTxnId(requestParameter.TransactionId);
+                                var amsTransact = AMSTransactionsDBHelper.GetAMSTransactionByTxnId(merchantReq.TransactionId);
                                 amsTransact.IsSettled = true;
                                 AMSTransactionsDBHelper.SaveAMSTransaction(amsTransact);
                                 AMSTransactions reverseAMSTransactions = new AMSTransactions
