@@ -8,6 +8,7 @@ using Framework.Manager;
 using SOLRANEX.Utilities;
 using System;
 using System.Threading.Tasks;
+using System.Reflection;
 using System.Linq;
 using SOLRANEX.DBHelper;
 using SOLRANEX.EntityDBHelper;
@@ -115,7 +116,10 @@ namespace Framework.Core
                     ValidateShadowBalanceRes aggResponse = this.UpdateShadowBalance(requestParameter, requestParameter.CurrentMerchant.AggregatorId.GetValueOrDefault(), true,withoutBalanceUpdate);
                     if(!aggResponse.Success)
                     {
-                        this.UpdateShadowBalanceFail(requestParameter, requestParameter.CurrentMerchant.MerchantRefId);
+                        if (!withoutBalanceUpdate)
+                        {
+                            this.UpdateShadowBalanceFail(requestParameter, requestParameter.CurrentMerchant.MerchantRefId);
+                        }
                         response.ErrorMessage = aggResponse.ErrorMessage;
                         response.Exception = aggResponse.Exception;
                         response.IsShadowUpdated = aggResponse.IsShadowUpdated;
@@ -456,7 +460,7 @@ namespace Framework.Core
 
         private long StoreTransaction(Common.DbPropertyLayer.Transaction originalTransaction, Common.DbPropertyLayer.Merchant aggregatorMerchant, decimal? amount)
         {
-            Common.DbPropertyLayer.Transaction aggTransaction = originalTransaction;
+            Common.DbPropertyLayer.Transaction aggTransaction = CopyTransaction(originalTransaction);
             aggTransaction.TxnTypeId = 998;// constant
             aggTransaction.Amount = amount; //amount=aggregatorFee
             aggTransaction.OriginalTxnId = originalTransaction.ID;
@@ -480,6 +484,19 @@ namespace Framework.Core
             }
 
             return TransactionDBHelper.SaveTransaction(aggTransaction);
+        }
+
+        private static Common.DbPropertyLayer.Transaction CopyTransaction(Common.DbPropertyLayer.Transaction source)
+        {
+            var copy = (Common.DbPropertyLayer.Transaction)Activator.CreateInstance(typeof(Common.DbPropertyLayer.Transaction));
+            foreach (PropertyInfo property in typeof(Common.DbPropertyLayer.Transaction).GetProperties(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (property.CanRead && property.CanWrite && property.GetIndexParameters().Length == 0)
+                {
+                    property.SetValue(copy, property.GetValue(source, null), null);
+                }
+            }
+            return copy;
         }
     }
 }
