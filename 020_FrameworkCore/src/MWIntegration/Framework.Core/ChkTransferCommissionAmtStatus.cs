@@ -109,11 +109,11 @@ namespace Framework.Core
                         }
 
                         var amsMomoPayPayment = AMSTransactionsDBHelper.GetAMSTransactionByTxnId(momoPaySettelmentAfterDelivery.TransactionId ?? 0);
-                        var amsMomoPayQR = AMSTransactionsDBHelper.GetAMSTransactionByTxnId(subMerchant.TransactionId ?? 0);
+                        var amsMomoPayQR = AMSTransactionsDBHelper.GetAMSTransactionByTxnId(subMerchant?.TransactionId ?? 0);
 
                         if (amsMomoPayPayment.IsSettled)
                         {
-                            return internalRes;
+                            // already settled; continue to finalize the callback request
                         }
                         else
                         {
