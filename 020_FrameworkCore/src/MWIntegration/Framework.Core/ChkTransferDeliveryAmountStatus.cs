@@ -107,11 +107,7 @@ namespace Framework.Core
 
                         var amsMomoPayPayment = AMSTransactionsDBHelper.GetAMSTransactionByTxnId(deliveryRecord.TransactionId ?? 0);
 
-                        if (amsMomoPayPayment.IsSettled)
-                        {
-                            return internalRes;
-                        }
-                        else
+                        if (!amsMomoPayPayment.IsSettled)
                         {
                             amsMomoPayPayment.IsSettled = true;
                             AMSTransactionsDBHelper.SaveAMSTransaction(amsMomoPayPayment);
