@@ -376,7 +376,7 @@ namespace Framework.Core
             {
                 transaction.Date = GetDateTimeZone(null, merchant.BankId);
                 transaction.Amount = decimal.Parse(requestParameter.Amount);
-                transaction.TipAmount = decimal.Parse(requestParameter.Tip);
+                transaction.TipAmount = string.IsNullOrWhiteSpace(requestParameter.Tip) ? 0m : decimal.Parse(requestParameter.Tip);
                 transaction.MerchantId = merchant.MerchantId;
                 transaction.MerchantRefId = merchant.MerchantRefId;
                 transaction.TerminalId = terminal.TerminalId;
