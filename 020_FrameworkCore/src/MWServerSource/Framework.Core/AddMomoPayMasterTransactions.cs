@@ -49,8 +49,8 @@ namespace Framework.Core
 
 
                 }
-                this.MessageTypeId = Convert.ToInt32(host.MessageType);
-                this.MessageFormatId = Convert.ToInt32(host.MessageFormat);
+                this.MessageTypeId = Convert.ToInt32(host?.MessageType);
+                this.MessageFormatId = Convert.ToInt32(host?.MessageFormat);
 
                 decimalFraction =CurrencyManagement.GetDecimalFraction(((AddMomoPayMasterTransactionsServiceReq)requestParameter).CurrencyCodeId);
                 masterDeliveryCommissionLogisticMomoPayAccounts = MomoPayAccountDbHelper.solranex_GetIsMasterOrIsDeliveryOrIsLogisticFeesMerchantsInBank(((AddMomoPayMasterTransactionsServiceReq)requestParameter).BankId);
@@ -353,7 +353,7 @@ namespace Framework.Core
                         reqObj.Status = "Success";
                         reqObj.ActionCode = Common.Constants.MiGSConstants.SuccessActionCode;
 
-                        reportedMCStatus = SendNotificationToMerchant.Notifiy(reqObj, merchant.NotifyURL, NotifySecretKey, merchant.MerchantRefId, terminal.NodeId, false);
+                        reportedMCStatus = SendNotificationToMerchant.Notifiy(reqObj, fetchMerchantChannelObj.NotifyURL, NotifySecretKey, merchant.MerchantRefId, terminal.NodeId, false);
                     }
                     if (!string.IsNullOrWhiteSpace(fetchMerchantChannelObj.AggNotifyURL))
                     {
@@ -393,7 +393,7 @@ namespace Framework.Core
         {
 
             var oMerchant = MerchantDBHelper.GetMerchantByMoMoPayAccountId(((AddMomoPayMasterTransactionsServiceReq)request).MasterMerchantMomoPayAccountId);
-            var oTerminal = TerminalDBHelper.GetOneDefaultTerminalByMerchantRefId(oMerchant.MerchantRefId);
+            var oTerminal = oMerchant != null ? TerminalDBHelper.GetOneDefaultTerminalByMerchantRefId(oMerchant.MerchantRefId) : null;
 
             return new CommunicationLog
             {
