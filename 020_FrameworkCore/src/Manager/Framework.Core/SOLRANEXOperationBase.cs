@@ -1487,14 +1487,20 @@ namespace Framework.Core
                              || auditName == DataAuditFields.CyberSourceAccount_SecretKey.ToString()
                     )
                     {
+                        var isSecretField = auditName == DataAuditFields.MerchantMiGSAccount_AMAPassword.ToString()
+                             || auditName == DataAuditFields.MerchantMiGSAccount_AMAAccessCode.ToString()
+                             || auditName == DataAuditFields.MerchantMiGSAccount_AMASecretHashKey.ToString()
+                             || auditName == DataAuditFields.MerchantMPGSAccount_Password.ToString()
+                             || auditName == DataAuditFields.Merchant_MerchantSecureKey.ToString()
+                             || auditName == DataAuditFields.CyberSourceAccount_SecretKey.ToString();
                         if (!string.IsNullOrWhiteSpace(item.FieldNewValue))
                         {
-                            item.FieldNewValue = RC4DataEncryption.DecryptData(item.FieldNewValue);
+                            item.FieldNewValue = isSecretField ? "******" : RC4DataEncryption.DecryptData(item.FieldNewValue);
                         }
 
                         if (!string.IsNullOrWhiteSpace(item.FieldOldValue))
                         {
-                            item.FieldOldValue = RC4DataEncryption.DecryptData(item.FieldOldValue);
+                            item.FieldOldValue = isSecretField ? "******" : RC4DataEncryption.DecryptData(item.FieldOldValue);
                         }
                     }
                     else if (auditName == DataAuditFields.Merchant_TermsAndConditions.ToString())
@@ -2148,6 +2154,8 @@ namespace Framework.Core
 
         private static ISms _instance = null;
 
+        private static readonly object _smsLock = new object();
+
         public static void ActivateSmsApi(SMSAPIType apiToActivate)
         {
             switch (apiToActivate)
@@ -2303,10 +2311,13 @@ namespace Framework.Core
         {
             try
             {
-                _instance = null;
-                BankId = bankId;
-                _willSendFromBankApi = WillSendFromBankApi(bankId);
-                return Instance.SendSms(toMobileNumber, smsMessage, logMessage, communicationLogId, bankId, bankNotificationModel);
+                lock (_smsLock)
+                {
+                    _instance = null;
+                    BankId = bankId;
+                    _willSendFromBankApi = WillSendFromBankApi(bankId);
+                    return Instance.SendSms(toMobileNumber, smsMessage, logMessage, communicationLogId, bankId, bankNotificationModel);
+                }
             }
             catch (Exception ex)
             {
