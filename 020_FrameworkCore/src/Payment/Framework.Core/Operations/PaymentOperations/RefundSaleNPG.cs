@@ -255,7 +255,12 @@ namespace Framework.Core
             responseParameter.ExternalTxnId = trxnId.ToString();
             responseParameter.Success = SuccessEnum.Success;
 
-            BackgroundJob.Enqueue(() => NotificationHandling(requestParameter, trxnId, txnTypeId, decimalFraction, merchant, terminal, currenTransaction, null));
+            T notificationRequest = new T
+            {
+                Amount = requestParameter.Amount,
+                Transaction = requestParameter.Transaction
+            };
+            BackgroundJob.Enqueue(() => NotificationHandling(notificationRequest, trxnId, txnTypeId, decimalFraction, merchant, terminal, currenTransaction, null));
 
         }
 
