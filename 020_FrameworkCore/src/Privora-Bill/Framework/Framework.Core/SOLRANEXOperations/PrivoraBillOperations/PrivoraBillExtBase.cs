@@ -118,7 +118,7 @@ namespace Framework.Core
                 {
                     if (profile == null ||
                      (profile.UserType != SystemUserType.SystemUsers.ToString() &&
-                     profile.UserType != SystemUserType.MasterAgent.ToString()))
+                     profile.UserType != SystemUserType.MasterAgent.ToString()) || !isAproved)
                         if (DataAuditChangeList?.Any() == true)
                         {
                             response.PipelineId = SaveApprovalPipeline(request, profile);
@@ -280,11 +280,11 @@ namespace Framework.Core
             }
 
             bool isSendSMS = false;
-            if (NotificationMethod == (int)Common.Constants.NotificationMethods.Email)
+            if (NotificationMethod == (int)Common.Constants.NotificationMethods.SMS)
             {
                 bool.TryParse(SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.SendSMSWithPassword, bankId), out isSendSMS);
             }
-            else if (NotificationMethod == (int)Common.Constants.NotificationMethods.SMS
+            else if (NotificationMethod == (int)Common.Constants.NotificationMethods.Both
                 || NotificationMethod == (int)Common.Constants.NotificationMethods.Alwayse)
             {
                 isSendSMS = true;
@@ -487,7 +487,7 @@ namespace Framework.Core
 
             //إذا كانت العملية حذف لا حاجة لتوطين القيم
             if (this.PipelineAction == PipelineActions.DeleteEntity)
-                return new List<DataAudit>();
+                return model;
 
             //Loading Culture resources
             ResourceManager resourceDataAuditManager = new ResourceManager(typeof(Common.Constants.Resources.DataAuditFields));
@@ -895,11 +895,11 @@ namespace Framework.Core
                     {
                         if (!string.IsNullOrWhiteSpace(item.FieldNewValue))
                         {
-                            item.FieldNewValue = RC4DataEncryption.DecryptData(item.FieldNewValue);
+                            item.FieldNewValue = IsSecretAuditField(fieldName) ? "******" : RC4DataEncryption.DecryptData(item.FieldNewValue);
                         }
                         if (!string.IsNullOrWhiteSpace(item.FieldOldValue))
                         {
-                            item.FieldOldValue = RC4DataEncryption.DecryptData(item.FieldOldValue);
+                            item.FieldOldValue = IsSecretAuditField(fieldName) ? "******" : RC4DataEncryption.DecryptData(item.FieldOldValue);
                         }
                     }
                     // اعادة فك تشفير بيانات التاجر
@@ -1082,6 +1082,14 @@ namespace Framework.Core
             }
 
             return model;
+        }
+        private static bool IsSecretAuditField(string fieldName)
+        {
+            return fieldName == Common.Constants.Resources.DataAuditFields.MerchantMiGSAccount_AMAPassword.ToString()
+                || fieldName == Common.Constants.Resources.DataAuditFields.MerchantMiGSAccount_AMAAccessCode.ToString()
+                || fieldName == Common.Constants.Resources.DataAuditFields.MerchantMiGSAccount_AMASecretHashKey.ToString()
+                || fieldName == Common.Constants.Resources.DataAuditFields.MerchantMPGSAccount_Password.ToString()
+                || fieldName == Common.Constants.Resources.DataAuditFields.Merchant_MerchantSecureKey.ToString();
         }
         public string GetRuleOrderName(string value)
         {
