@@ -95,7 +95,7 @@ namespace Framework.Core
                         {
                             throw new SOLRANEXNotAuthorizedException(UserModuleConstants.SessionTerminated);
                         }
-                        else if (!profile.CurrentSessionId.Equals(request.SessionId) && !IsBackgroundTask)
+                        else if (!IsBackgroundTask && !profile.CurrentSessionId.Equals(request.SessionId))
                         {
                             throw new SOLRANEXNotAuthorizedException(UserModuleConstants.AnotherSessionLogin);
                         }
@@ -921,19 +921,29 @@ namespace Framework.Core
                             }
                         }
                     }
+                    else if (fieldName == Common.Constants.Resources.DataAuditFields.MerchantMiGSAccount_AMAPassword.ToString() ||
+                        fieldName == Common.Constants.Resources.DataAuditFields.MerchantMiGSAccount_AMAAccessCode.ToString() ||
+                        fieldName == Common.Constants.Resources.DataAuditFields.MerchantMiGSAccount_AMASecretHashKey.ToString() ||
+                        fieldName == Common.Constants.Resources.DataAuditFields.MerchantMPGSAccount_Password.ToString() ||
+                        fieldName == Common.Constants.Resources.DataAuditFields.Merchant_MerchantSecureKey.ToString())
+                    {
+                        if (!string.IsNullOrWhiteSpace(item.FieldNewValue))
+                        {
+                            item.FieldNewValue = "******";
+                        }
+                        if (!string.IsNullOrWhiteSpace(item.FieldOldValue))
+                        {
+                            item.FieldOldValue = "******";
+                        }
+                    }
                     else if (fieldName == Common.Constants.Resources.DataAuditFields.MerchantmVisaAccount_AccountId.ToString() ||
                         fieldName == Common.Constants.Resources.DataAuditFields.MerchantmVisaAccount_MerchantAccountId.ToString() ||
                         fieldName == Common.Constants.Resources.DataAuditFields.MerchantSettlementData_SettBankAccNumber.ToString() ||
                         fieldName == Common.Constants.Resources.DataAuditFields.MerchantMiGSAccount_AMAMerchantId.ToString() ||
                         fieldName == Common.Constants.Resources.DataAuditFields.MerchantMiGSAccount_AMAUser.ToString() ||
-                        fieldName == Common.Constants.Resources.DataAuditFields.MerchantMiGSAccount_AMAPassword.ToString() ||
-                        fieldName == Common.Constants.Resources.DataAuditFields.MerchantMiGSAccount_AMAAccessCode.ToString() ||
-                        fieldName == Common.Constants.Resources.DataAuditFields.MerchantMiGSAccount_AMASecretHashKey.ToString() ||
                         fieldName == Common.Constants.Resources.DataAuditFields.MerchantMPGSAccount_UserName.ToString() ||
-                        fieldName == Common.Constants.Resources.DataAuditFields.MerchantMPGSAccount_Password.ToString() ||
                         fieldName == Common.Constants.Resources.DataAuditFields.MerchantMPGSAccount_URL.ToString() ||
-                        fieldName == Common.Constants.Resources.DataAuditFields.MerchantMPGSAccount_MerchantName.ToString() ||
-                        fieldName == Common.Constants.Resources.DataAuditFields.Merchant_MerchantSecureKey.ToString())
+                        fieldName == Common.Constants.Resources.DataAuditFields.MerchantMPGSAccount_MerchantName.ToString())
                     {
                         if (!string.IsNullOrWhiteSpace(item.FieldNewValue))
                         {
