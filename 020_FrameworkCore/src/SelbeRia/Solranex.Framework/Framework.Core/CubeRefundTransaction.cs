@@ -95,7 +95,7 @@ namespace Framework.Core
                 {
                     PAN = masterTransactionData.CardNo,
                     AmountTrxn = (requestParameter.TransactionAmount + requestParameter.TransactionDeliveryAmount.GetValueOrDefault() + requestParameter.TransactionLogisticFees.GetValueOrDefault()).ToString(),
-                    DateTimeLocalTrxn = System.DateTime.Now.ToString("yyMMddhhmmss"),
+                    DateTimeLocalTrxn = System.DateTime.Now.ToString("yyMMddHHmmss"),
                     CardAcceptorTerminalID = masterTransactionData.TerminalId.ToString("0"),
                     CardAcceptorIDcode = masterTransactionData.MerchantId.GetValueOrDefault().ToString("0"),
                     SystemTraceNr = new Random().Next(0, 9999).ToString("D4"),
@@ -191,7 +191,7 @@ namespace Framework.Core
                                     TransactionId = masterTransactionData.ID
                                 });
                                 //Save Transaction
-                                Common.DbPropertyLayer.Transaction transactionDataStored = StoreTransaction(Merchant, Terminal, long.Parse(masterTransactionData.Amount.GetValueOrDefault().ToString()), masterTransactionData.CurrencyId.GetValueOrDefault(), masterTransactionData.URN, currentHost.HostRefId);
+                                Common.DbPropertyLayer.Transaction transactionDataStored = StoreTransaction(Merchant, Terminal, Convert.ToInt64(masterTransactionData.Amount.GetValueOrDefault()), masterTransactionData.CurrencyId.GetValueOrDefault(), masterTransactionData.URN, currentHost.HostRefId);
                                 //Save Shadow balance
                                 StoreAMSTransaction(Merchant, Terminal, transactionDataStored, Convert.ToInt64(transactionDataStored.Amount.GetValueOrDefault()), masterTransactionData.Amount.GetValueOrDefault());
                             }
