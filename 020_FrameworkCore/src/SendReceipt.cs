@@ -23,7 +23,7 @@ namespace Framework.Core
         public override R ExecuteOperation(T requestParameter)
         {
             R response = new R();
-            Regex regex = new Regex("^([\\w\\.\\-]+)@([\\w\\-]+)((\\.(\\w){2,3})+)$");
+            Regex regex = new Regex("^([\\w\\.\\-]+)@([\\w\\-]+)((\\.(\\w){2,})+)$");
             if (!regex.Match(requestParameter.EmailTo).Success)
             {
                 throw new SOLRANEXBusinessException(MwServerConstants.InvalidEmailTo);
