@@ -115,6 +115,20 @@ namespace Framework.Core
 						var amsLogisticTxn = AMSTransactionsDBHelper.GetAMSTransactionByTxnId(momoPaySettelmentAfterDelivery.TransactionId.GetValueOrDefault());
 						if (amsLogisticTxn.IsSettled)
 						{
+							momoPayCallBackRequest.CallBackStatus = (int)MOMOPayCallBackStatus.Succesfull;
+							momoPayCallBackRequest.ResponseStr = momoPayHostResponse.ResponseStr;
+							momoPayCallBackRequest.TransactionId = requestParameter.TransactionId;
+							momoPayCallBackRequest.IsProcessing = false;
+							MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(momoPayCallBackRequest);
+
+							MoMoPayCallBackManager.PendingRequests.TryRemove(requestParameter.ReferenceId, out PendingRequest settledRequest);
+
+							InternalResponse = JsonConvert.SerializeObject(operationResponse);
+
+							var settledCommunicationLog = FillCommunicationLogObj(requestParameter);
+
+							SaveCommunicationLogsAndExceptionLogs(settledCommunicationLog, out currCommunicationLogId);
+
 							return operationResponse;
 						}
 						amsLogisticTxn.IsSettled = true;
