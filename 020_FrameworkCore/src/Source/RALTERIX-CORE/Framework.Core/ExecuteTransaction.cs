@@ -393,7 +393,7 @@ namespace Framework.Core
                         }
                     }
 
-                    if (!string.IsNullOrWhiteSpace(responseParameter.Message))
+                    if (string.IsNullOrWhiteSpace(responseParameter.Message))
                     {
                         responseParameter.Message = "Transaction Declined";
                     }
