@@ -206,6 +206,16 @@ namespace Framework.Core
 
 
                                 }
+                                else
+                                {
+                                    SaveGetTokenDeclined(requestParameter, "Empty access token for get token");
+                                    throw new SOLRANEXSystemException(string.Format(MwServerConstants.MomoPayRefundError));
+                                }
+                            }
+                            else
+                            {
+                                SaveGetTokenDeclined(requestParameter, momoPayExternalRes == null || string.IsNullOrWhiteSpace(momoPayExternalRes.ResponseStr) ? "Empty response for get token" : momoPayExternalRes.ResponseStr);
+                                throw new SOLRANEXSystemException(string.Format(MwServerConstants.MomoPayRefundError));
                             }
 
                         }
@@ -253,6 +263,25 @@ namespace Framework.Core
 
                 throw;
             }
+        }
+
+        private void SaveGetTokenDeclined(T requestParameter, string reason)
+        {
+            MomoPayRefundTxnDetails momoPayRefundTxnDetails = new MomoPayRefundTxnDetails()
+            {
+                MasterTransactionId = requestParameter.MasterTransactionId,
+                TransactionId = requestParameter.TransactionId,
+                MerchantRefId = requestParameter.MerchantRefId.GetValueOrDefault(),
+                TerminalNodeId = requestParameter.TerminalNodeId,
+                Stage = (short?)MoMoPayConstants.MoMoRefundStageType.CallBackVerification,
+                Status = (short?)MoMoPayConstants.MoMoRefundStatusType.Declined,
+                Reason = reason,
+                DateTime = DateTime.Now,
+                TransactionAmount = requestParameter.TransactionAmount,
+                TransactionLogisticFees = requestParameter.TransactionLogisticFees,
+                TransactionDeliveryAmount = requestParameter.TransactionDeliveryAmount,
+            };
+            MomoPayRefundTxnDetailsDbHelper.SaveMomoPayRefundTxnDetails(momoPayRefundTxnDetails);
         }
 
         public override CommunicationLog FillCommunicationLogObj(T request)
