@@ -146,7 +146,7 @@ namespace Framework.Core
                         {
                             //Refund Transaction
                             var refundAmsTransaction =
-                                AMSTransactionsDBHelper.GetAMSTransactionByTxnId(requestParameter.TransactionId);
+                                AMSTransactionsDBHelper.GetAMSTransactionByTxnId(item.TransactionId);
                             refundAmsTransaction.IsSettled = true;
                             AMSTransactionsDBHelper.SaveAMSTransaction(refundAmsTransaction);
                             var refundTransfaction = new AMSTransactions()
