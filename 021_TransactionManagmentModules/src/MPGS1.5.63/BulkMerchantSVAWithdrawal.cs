@@ -70,30 +70,6 @@ namespace SOLRANEX.TransactionManagement
                             });
                             if (lShadowBalaceResponse.IsValid)
                             {
-                                foreach (var at in lMerchantBalance.Transactions)
-                                {
-                                    AMSRes lSettlementItems = lswService.ExecuteOperation(new AMSReq
-                                    {
-                                        IsWithdrawalTransaction = false,
-                                        IsWithdrawal = true,
-                                        IsUpdate = true,
-                                        OriginalTrxnId = at.TxnId,
-                                        Merchant = tMerchant,
-                                        TransactionTypeId = (int)Framework.Core.TransactionType.BulkMerchantWithdrawal,
-                                        CurrencyID = lMerchantBalance.Transactions.FirstOrDefault().CurrencyID
-                                    });
-                                }
-                                AMSRes lSettlementKey = lswService.ExecuteOperation(new AMSReq
-                                {
-                                    IsWithdrawalTransaction = true,
-                                    IsWithdrawal = true,
-                                    Merchant = tMerchant,
-                                    AMSTransactionNetAmount = lMerchantBalance.Transactions.Sum(s => s.NetAmount) * -1,
-                                    TransactionTypeId = (int)Framework.Core.TransactionType.BulkMerchantWithdrawal,
-                                    SettlementDate = DateTime.Today,
-                                    CurrencyID = lMerchantBalance.Transactions.FirstOrDefault().CurrencyID
-                                });
-
                                 if (lBalance > SOLRANEX.Utilities.AmountConverter.ConvertToPiaster(requestParameter.WithdrawalAmount, CurrencyManagement.GetDecimalFraction(lMerchantBalance.Transactions.FirstOrDefault().CurrencyID)))
                                 {
                                     responseParameter.BulkMerchantResponse.Add(new BulkMerchantWithdrawlRes
@@ -103,9 +79,34 @@ namespace SOLRANEX.TransactionManagement
                                         Message = SuccessEnum.Failure.ToString(),
                                         WithdrawalAmount = Convert.ToString(requestParameter.WithdrawalAmount)
                                     });
+                                    lResult = SuccessEnum.Failure;
                                 }
                                 else
                                 {
+                                    foreach (var at in lMerchantBalance.Transactions)
+                                    {
+                                        AMSRes lSettlementItems = lswService.ExecuteOperation(new AMSReq
+                                        {
+                                            IsWithdrawalTransaction = false,
+                                            IsWithdrawal = true,
+                                            IsUpdate = true,
+                                            OriginalTrxnId = at.TxnId,
+                                            Merchant = tMerchant,
+                                            TransactionTypeId = (int)Framework.Core.TransactionType.BulkMerchantWithdrawal,
+                                            CurrencyID = lMerchantBalance.Transactions.FirstOrDefault().CurrencyID
+                                        });
+                                    }
+                                    AMSRes lSettlementKey = lswService.ExecuteOperation(new AMSReq
+                                    {
+                                        IsWithdrawalTransaction = true,
+                                        IsWithdrawal = true,
+                                        Merchant = tMerchant,
+                                        AMSTransactionNetAmount = lMerchantBalance.Transactions.Sum(s => s.NetAmount) * -1,
+                                        TransactionTypeId = (int)Framework.Core.TransactionType.BulkMerchantWithdrawal,
+                                        SettlementDate = DateTime.Today,
+                                        CurrencyID = lMerchantBalance.Transactions.FirstOrDefault().CurrencyID
+                                    });
+
                                     var lShadowBalaceResponse2 = shadowBalanceManagement.ExecuteOperation(new ShadowBalanceReq
                                     {
                                         MethodId = (int)ShadowMethodType.Debit,
@@ -125,6 +126,17 @@ namespace SOLRANEX.TransactionManagement
                                         WithdrawalAmount = Convert.ToString(requestParameter.WithdrawalAmount)
                                     });
                                 }
+                            }
+                            else
+                            {
+                                responseParameter.BulkMerchantResponse.Add(new BulkMerchantWithdrawlRes
+                                {
+                                    MerchantRefId = Convert.ToString(lMerchantBalance.MerchantRefID),
+                                    MerchantName = Convert.ToString(lMerchantBalance.MerchantName),
+                                    Message = SuccessEnum.Failure.ToString(),
+                                    WithdrawalAmount = Convert.ToString(requestParameter.WithdrawalAmount)
+                                });
+                                lResult = SuccessEnum.Failure;
                             }
                         }
                         else
