@@ -411,8 +411,9 @@ namespace SOLRANEX.Tests
             NewAMSTransaction(shop);
 
             Func<List<AMSTransactions>> withdrawals = () => DataAccess.Query<AMSTransactions>("SELECT * FROM \"AMSTransactions\" WHERE \"MerchantRefID\" = @MerchantRefId AND \"IsWithdrawal\"", shop.Merchant);
-            Succeeded(service.MerchantSVAWithdrawal(Signed(new MerchantWithdrawalAMSReq { Merchant = shop.Merchant, AMSTransactionAmount = 100 })));
-            Assert.Empty(withdrawals()); // 100.00 is more than the balance of 48.00
+            // 100.00 is more than the balance of 48.00
+            Assert.Equal(Errors.InvalidRequest, service.MerchantSVAWithdrawal(Signed(new MerchantWithdrawalAMSReq { Merchant = shop.Merchant, AMSTransactionAmount = 100 })).Errors.Single());
+            Assert.Empty(withdrawals());
             Succeeded(service.MerchantSVAWithdrawal(Signed(new MerchantWithdrawalAMSReq { Merchant = shop.Merchant, AMSTransactionAmount = 20 })));
             Assert.Equal(-2000, Assert.Single(withdrawals()).NetAmount); // 20.00 in piasters, as its check reads it
             Assert.Equal(Errors.InvalidRequest, service.MerchantSVAWithdrawal(Signed(new MerchantWithdrawalAMSReq { Merchant = shop.Merchant, AMSTransactionAmount = 0 })).Errors.Single());

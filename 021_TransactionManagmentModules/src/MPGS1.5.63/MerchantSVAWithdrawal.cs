@@ -67,6 +67,8 @@ namespace SOLRANEX.TransactionManagement
                     scope.Complete();
                 }
             }
+            else
+                throw new SOLRANEXBusinessException(Common.Constants.MwServerConstants.InvalidRequest);
 
             responseParameter.Success = SuccessEnum.Success;
         }
