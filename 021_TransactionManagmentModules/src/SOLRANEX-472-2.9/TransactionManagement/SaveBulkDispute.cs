@@ -28,14 +28,14 @@ namespace SOLRANEX.TransactionManagement
         #region Properties
 
         private static int CountSaved = 0;
-        private static StringBuilder serviceLogs = new StringBuilder();
-        private static int userId;
-        private static long bankId;
-        private static int decimalFraction = 2;
+        private StringBuilder serviceLogs = new StringBuilder();
+        private int userId;
+        private long bankId;
+        private int decimalFraction = 2;
 
-        private static BulkDisputeMaster BulkDisputeMaster
+        private BulkDisputeMaster BulkDisputeMaster
         { get; set; }
-        private static List<BulkDisputeDetails> BulkDisputeDetailsList
+        private List<BulkDisputeDetails> BulkDisputeDetailsList
         { get; set; }
 
         #endregion
@@ -127,6 +127,7 @@ namespace SOLRANEX.TransactionManagement
                             var disputeDC = new DebitCreditTransactionReq();
                             disputeDC.SessionId = requestParameter.SessionId;
                             disputeDC.AuditLogSessionId = requestParameter.AuditLogSessionId;
+                            disputeDC.CurrentUserId = Convert.ToInt32(BulkDisputeMaster.UserId);
                             var bankConfig = CacheManager.Instance.GetBankConfiguration(BulkDisputeMaster.BankId);
                             try
                             {                             
@@ -199,7 +200,6 @@ namespace SOLRANEX.TransactionManagement
 
         private static void ComposeRequest(DebitCreditTransactionReq req, BulkDisputeDetails item, long bankId, int decimalFraction)
         {
-            req.CurrentUserId = userId;
             req.BankId = bankId;
             req.MerchantRefId = Convert.ToInt32(item.MerchantRefId);
             req.AmountTxn = AmountConverter.ConvertFromPiaster(Convert.ToInt32(item.Amount), decimalFraction);
