@@ -202,12 +202,12 @@ namespace SOLRANEX.TransactionManagement
                                         if (merchantObj.SubMerchnatSettledTypeId == (int) SubMerchantSettledType.Cash)
                                         {
                                             cashCultureSb.AppendLine(
-                                                $",{merchantObj.MerchantName},{merchantObj.CreditorAccountNumber},{merchantObj.CreditorBank},,{"\"" + string.Format("{0:" + decimalFormat + "}", AmountConverter.ConvertFromPiaster(merchantWithdrawalAmount - (Convert.ToDecimal(transferedFees) * Convert.ToDecimal(Math.Pow(10, decimalFraction))), decimalFraction)) + "\""},{SubMerchantSettledType.Cash},Commercial transactions on POS -zalnovel Application,,");
+                                                $",{CsvField(merchantObj.MerchantName)},{CsvField(merchantObj.CreditorAccountNumber)},{CsvField(merchantObj.CreditorBank)},,{"\"" + string.Format("{0:" + decimalFormat + "}", AmountConverter.ConvertFromPiaster(merchantWithdrawalAmount - (Convert.ToDecimal(transferedFees) * Convert.ToDecimal(Math.Pow(10, decimalFraction))), decimalFraction)) + "\""},{SubMerchantSettledType.Cash},Commercial transactions on POS -zalnovel Application,,");
                                         }
                                         else
                                         {
                                             prePaidCultureSb.AppendLine(
-                                                $",{merchantObj.MerchantName},{merchantObj.CreditorAccountNumber},{merchantObj.CreditorBank},,{"\"" + string.Format("{0:" + decimalFormat + "}", AmountConverter.ConvertFromPiaster(merchantWithdrawalAmount - (Convert.ToDecimal(transferedFees) * Convert.ToDecimal(Math.Pow(10, decimalFraction))), decimalFraction)) + "\""},{SubMerchantSettledType.PrePaid},Commercial transactions on POS -zalnovel Application,,");
+                                                $",{CsvField(merchantObj.MerchantName)},{CsvField(merchantObj.CreditorAccountNumber)},{CsvField(merchantObj.CreditorBank)},,{"\"" + string.Format("{0:" + decimalFormat + "}", AmountConverter.ConvertFromPiaster(merchantWithdrawalAmount - (Convert.ToDecimal(transferedFees) * Convert.ToDecimal(Math.Pow(10, decimalFraction))), decimalFraction)) + "\""},{SubMerchantSettledType.PrePaid},Commercial transactions on POS -zalnovel Application,,");
                                         }
                                     }
                                 }
@@ -254,6 +254,17 @@ namespace SOLRANEX.TransactionManagement
 
             responseParameter.DecimalFraction = decimalFraction; // to determine the format of the amount in the front
             responseParameter.Success = successEnum;
+        }
+
+        private static string CsvField(object value)
+        {
+            var text = Convert.ToString(value) ?? string.Empty;
+            if (text.IndexOfAny(new[] {',', '"', '\r', '\n'}) < 0)
+            {
+                return text;
+            }
+
+            return "\"" + text.Replace("\"", "\"\"") + "\"";
         }
     }
 }
