@@ -300,9 +300,9 @@ namespace SOLRANEX.TransactionManagement
                 }
             }
 
-            catch (AggregateException)
+            catch (AggregateException ex)
             {
-                throw new SOLRANEXBusinessException("No transactions in this month");
+                throw ex.InnerException ?? ex;
             }
             responseParameter.Success = SuccessEnum.True;
         }
