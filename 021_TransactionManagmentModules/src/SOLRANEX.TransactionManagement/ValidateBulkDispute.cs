@@ -31,13 +31,17 @@ namespace SOLRANEX.TransactionManagement
         where T : ValidateBulkDisputeReq, new()
         where R : ValidateBulkDisputeRes, new()
     {
+        [ThreadStatic]
         private static long bankId;
 
+        [field: ThreadStatic]
         private static List<BulkDisputeDetails> _DisputeList { get; set; }
-        private static StringBuilder serviceLogs = new StringBuilder();
+        [ThreadStatic]
+        private static StringBuilder serviceLogs;
 
         protected override void ValidateRequest(T requestParameter)
         {
+            serviceLogs = new StringBuilder();
             serviceLogs.AppendLine(string.Format("--- Start ValidateRequest BulkDispute Count:{0} - Date {1}", requestParameter.Count, DateTime.Now));
 
             if (string.IsNullOrWhiteSpace(requestParameter.FileName) ||
@@ -120,6 +124,7 @@ namespace SOLRANEX.TransactionManagement
         {
             try
             {
+                bankId = Convert.ToInt64(BulkDisputeMasterDBHelper.GetBulkDisputeMaster(bulkDisputeMasterId)?.BankId);
                 serviceLogs.AppendLine(string.Format("--- Start ValidateFileContent - BulkMerchantMasterId {0}- Date {1}", bulkDisputeMasterId, DateTime.Now));
 
                 int successValid = 0;
