@@ -142,7 +142,7 @@ namespace SOLRANEX.TransactionManagement
 
         protected override void BeforeExecute(T requestParameter, R responseParameter)
         {
-            InternalRequest = _InternalRequest = JsonConvert.SerializeObject(requestParameter);
+            InternalRequest = _InternalRequest = SerializeRequestForLog(requestParameter);
 
             if (!requestParameter.IsBulkRefund)
             {
@@ -578,6 +578,15 @@ namespace SOLRANEX.TransactionManagement
             transactionDetails.RefundUserCreatorId = (userProfile == null) ? null : (int?)userProfile.UserId;
         }
 
+        private static string SerializeRequestForLog(T requestParameter)
+        {
+            var logObject = JObject.FromObject(requestParameter);
+            logObject.Remove("UserPassword");
+            logObject.Remove("CVV2");
+            logObject.Remove("PAN");
+            return logObject.ToString(Formatting.None);
+        }
+
         private string ComposeData(Dictionary<string, string> requestParameters)
         {
             if (requestParameters == null)
@@ -596,6 +605,7 @@ namespace SOLRANEX.TransactionManagement
 
         private void CallUPGPWMSRefund(T requestParameter, R responseParameter, Transaction transaction)
         {
+            bool shadowHoldPending = false;
             try
             {
                 UPGMessagesAdapter adp = new UPGMessagesAdapter();
@@ -608,6 +618,7 @@ namespace SOLRANEX.TransactionManagement
                     throw new SOLRANEXBusinessException(MwServerConstants.TransactionNotFound);
 
                 var isShadowUpdated = ShadowBalanceCheckLimit(transaction, currentMerchant, transaction.TerminalId, true, false);
+                shadowHoldPending = isShadowUpdated;
 
                 base.FillAdapterData(requestParameter, adp, host);
 
@@ -630,6 +641,7 @@ namespace SOLRANEX.TransactionManagement
 
                 if (responseParameter.Success == SuccessEnum.Success && isShadowUpdated)
                 {
+                    shadowHoldPending = false;
                     int TxnTypeId = GetTransactionType(transaction.TxnTypeId);
                     var transactionNew = StoreTransaction(requestParameter.Amount, transaction.Mobile, responseResult.NetworkReference, transaction.CardHolderName, currentMerchant, terminal, TxnTypeId, communicationLogId, responseParameter.ReceiverScheme, transaction.ID);
 
@@ -638,12 +650,24 @@ namespace SOLRANEX.TransactionManagement
                 }
                 else
                 {
+                    shadowHoldPending = false;
                     UpdateShadowBalanceFail(transaction, currentMerchant);
                 }
             }
             catch (Exception exc)
             {
                 LogManager.LogException(exc, 0);
+                if (shadowHoldPending)
+                {
+                    try
+                    {
+                        UpdateShadowBalanceFail(transaction, currentMerchant);
+                    }
+                    catch (Exception releaseExc)
+                    {
+                        LogManager.LogException(releaseExc, 0);
+                    }
+                }
                 throw new SOLRANEXException("", exc);
             }
 
