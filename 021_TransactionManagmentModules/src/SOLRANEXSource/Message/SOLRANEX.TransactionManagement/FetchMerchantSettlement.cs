@@ -857,21 +857,21 @@ namespace SOLRANEX.TransactionManagement
                 amsService.ExecuteOperation(amsReq);
                 if (trans.IsSettledByAggregator)
                 {
+                    index = bankMerchants.FindIndex(s => s.MerchantRefId == trans.MerchantRefId);
+                    if (index == -1)
+                    {
+                        merchant = MerchantDBHelper.GetMerchantDataDTF((long)trans.MerchantRefId.GetValueOrDefault(), true);
+                        bankMerchants.Add(merchant);
+                    }
+                    else
+                    {
+                        merchant = bankMerchants[index];
+                    }
                     Task.Factory.StartNew(() =>
                     {
                         AggAMSTransaction aggAMSTransaction = SOLRANEX.DBHelper.AggAMSTransactionsDBHelper.GetAggAMSTransactionByTxnId(trans.ID);
 
                         AggregatorAMSService aggregatorAMSService = new AggregatorAMSService();
-                        index = bankMerchants.FindIndex(s => s.MerchantRefId == trans.MerchantRefId);
-                        if (index == -1)
-                        {
-                            merchant = MerchantDBHelper.GetMerchantDataDTF((long)trans.MerchantRefId.GetValueOrDefault(), true);
-                            bankMerchants.Add(merchant);
-                        }
-                        else
-                        {
-                            merchant = bankMerchants[index];
-                        }
                         AMSReq amsMerchant = new AMSReq()
                         {
                             OriginalTrxnId = trans.ID,
@@ -1635,7 +1635,7 @@ namespace SOLRANEX.TransactionManagement
 
             //activation fees
             ACTIVATION_FEES = (from x in feesSystem where x.TypeValue == 1 select x).Take(1).FirstOrDefault();
-            if (ACTIVATION_FEES.FlatFee > 0)
+            if (ACTIVATION_FEES != null && ACTIVATION_FEES.FlatFee > 0)
             {
                 if (merchant.ActiveTerminalCount.GetValueOrDefault() > 0)
                 {
@@ -1654,7 +1654,7 @@ namespace SOLRANEX.TransactionManagement
 
             //monthly maintenance fees
             MONTHLY_MAINTENANCE_FEES = (from x in feesSystem where x.TypeValue == 2 select x).Take(1).FirstOrDefault();
-            if (MONTHLY_MAINTENANCE_FEES.FlatFee > 0)
+            if (MONTHLY_MAINTENANCE_FEES != null && MONTHLY_MAINTENANCE_FEES.FlatFee > 0)
             {
                 if (merchant.ActiveTerminalCount.GetValueOrDefault() > 0)
                 {
@@ -1673,7 +1673,7 @@ namespace SOLRANEX.TransactionManagement
 
             //qr gen fees  
             DIGQR_FEES = (from x in feesSystem where x.TypeValue == 3 select x).Take(1).FirstOrDefault();
-            if (DIGQR_FEES.FlatFee > 0)
+            if (DIGQR_FEES != null && DIGQR_FEES.FlatFee > 0)
             {
                 if (merchant.ActiveDigQRTerminalCount.GetValueOrDefault() > 0)
                 {
@@ -1692,7 +1692,7 @@ namespace SOLRANEX.TransactionManagement
 
             //POS or miniPos
             POS_Or_MINIPOS_FEES = (from x in feesSystem where x.TypeValue == 4 select x).Take(1).FirstOrDefault();
-            if (POS_Or_MINIPOS_FEES.FlatFee > 0)
+            if (POS_Or_MINIPOS_FEES != null && POS_Or_MINIPOS_FEES.FlatFee > 0)
             {
                 if (merchant.ActiveMiniPOSORPOSTerminalCount.GetValueOrDefault() > 0)
                 {
@@ -1711,7 +1711,7 @@ namespace SOLRANEX.TransactionManagement
 
             //e-commerce fees
             ECOMMERCE_FEES = (from x in feesSystem where x.TypeValue == 5 select x).Take(1).FirstOrDefault();
-            if (ECOMMERCE_FEES.FlatFee > 0)
+            if (ECOMMERCE_FEES != null && ECOMMERCE_FEES.FlatFee > 0)
             {
                 if (merchant.ActiveECommerceTerminalCount.GetValueOrDefault() > 0)
                 {
@@ -1730,7 +1730,7 @@ namespace SOLRANEX.TransactionManagement
 
             //Payment Link fees
             PAYLINK_FEES = (from x in feesSystem where x.TypeValue == 6 select x).Take(1).FirstOrDefault();
-            if (PAYLINK_FEES.FlatFee > 0 && merchant.Paylink > 0)
+            if (PAYLINK_FEES != null && PAYLINK_FEES.FlatFee > 0 && merchant.Paylink > 0)
             {
                 sBuilder.AppendFormat("{0:0000000.00}", PAYLINK_FEES.FlatFee);
                 totalPaylinkFees += PAYLINK_FEES.FlatFee;
@@ -1742,7 +1742,7 @@ namespace SOLRANEX.TransactionManagement
 
             //MerchantApp fees
             MOBILEAPP_FEES = (from x in feesSystem where x.TypeValue == 7 select x).Take(1).FirstOrDefault();
-            if (MOBILEAPP_FEES.FlatFee > 0 && merchant.MerchantApp > 0)
+            if (MOBILEAPP_FEES != null && MOBILEAPP_FEES.FlatFee > 0 && merchant.MerchantApp > 0)
             {
                 sBuilder.AppendFormat("{0:0000000.00}", MOBILEAPP_FEES.FlatFee);
                 totalMerchantAppFees += MOBILEAPP_FEES.FlatFee;
@@ -1754,7 +1754,7 @@ namespace SOLRANEX.TransactionManagement
 
             //Mobile SDK fees
             MOBILESDK_FEES = (from x in feesSystem where x.TypeValue == 8 select x).Take(1).FirstOrDefault();
-            if (MOBILESDK_FEES.FlatFee > 0 && merchant.MobileSDK > 0)
+            if (MOBILESDK_FEES != null && MOBILESDK_FEES.FlatFee > 0 && merchant.MobileSDK > 0)
             {
                 sBuilder.AppendFormat("{0:0000000.00}", MOBILESDK_FEES.FlatFee);
                 totalMobileSDKFees += MOBILESDK_FEES.FlatFee;
@@ -1766,7 +1766,7 @@ namespace SOLRANEX.TransactionManagement
 
             //Aggregator fees
             AGGREGATOR_FEES = (from x in feesSystem where x.TypeValue == 9 select x).Take(1).FirstOrDefault();
-            if (AGGREGATOR_FEES.FlatFee > 0 && merchant.Aggregator > 0)
+            if (AGGREGATOR_FEES != null && AGGREGATOR_FEES.FlatFee > 0 && merchant.Aggregator > 0)
             {
                 sBuilder.AppendFormat("{0:0000000.00}", AGGREGATOR_FEES.FlatFee);
                 totalAggregatorFees += AGGREGATOR_FEES.FlatFee;
@@ -2221,9 +2221,9 @@ namespace SOLRANEX.TransactionManagement
             {
                 var txntype = Framework.Manager.CacheManager.Instance.TransactionTypesList.FirstOrDefault(s => s.TransactionTypeId == txnTypeId);
                 _MDRInfo = TransactionDBHelper.GetTransactionMDRInformation(transId, (isSettledByAggregator == true ? aggregatorId : default(int?)));
-                _MDRInfo.AcqFees = acqFees;
                 if (_MDRInfo != null)
                 {
+                    _MDRInfo.AcqFees = acqFees;
                     if (_MDRInfo.MDRCalculateValue > 0 || txntype.IsRefund)
                     {
                         mDRCalculatedValue = _MDRInfo.MDRCalculateValue;
