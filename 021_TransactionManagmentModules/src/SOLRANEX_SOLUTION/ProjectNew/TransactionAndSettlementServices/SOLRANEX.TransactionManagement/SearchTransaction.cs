@@ -134,7 +134,7 @@ namespace SOLRANEX.TransactionManagement
 
         public override StringBuilder GetExportFile(T requestParameter, R responseParameter)
         {
-            var exponent = CurrencyManagement.GetDecimalFraction(Convert.ToInt32(SysConfigurationManager.GetDefaultCurrency((long)requestParameter.BankId).ParamValue));
+            var exponent = CurrencyManagement.GetDecimalFraction(Convert.ToInt32(SysConfigurationManager.GetDefaultCurrency(requestParameter.BankId.GetValueOrDefault()).ParamValue));
 
             List<ExportTransactionData> listtransaction = new List<ExportTransactionData>();
 
