@@ -110,7 +110,7 @@ namespace SOLRANEX.TransactionManagement
                     ExportedFilesDownloadsDBHelper.SaveExportedFilesDownload(report);
                 }
                 Dictionary<string, string> transactionFiles = new Dictionary<string, string>();
-                while (dayCount != -1)
+                while (dayCount >= 0)
                 {
                     requestParameter.SettlementId = Guid.NewGuid().ToString("N");
                     requestParameter.ByDate = requestParameter.DateFrom.Value.AddDays(dayCount);
@@ -801,7 +801,7 @@ namespace SOLRANEX.TransactionManagement
                             MDRCalcValue = trans.MDRCalculatedValue,
                         };
                         aggamsObj.ExecuteOperation(aggObj);
-                    });
+                    }).Wait();
 
                 }
 
@@ -997,7 +997,10 @@ namespace SOLRANEX.TransactionManagement
                   txnTypeId);
                 _MDRInfo = TransactionDBHelper.GetTransactionMDRInformation(transId, isSettledByAggregator ? aggregatorId
                   : (int?)null);
-                _MDRInfo.AcqFees = acqFees;
+                if (_MDRInfo != null)
+                {
+                    _MDRInfo.AcqFees = acqFees;
+                }
                 if (_MDRInfo != null
                 && (_MDRInfo.MDRCalculateValue > 0
                     || txnType.IsRefund))
