@@ -55,9 +55,16 @@ namespace SOLRANEX.TransactionManagement
                 Merchant merchantsdata = MerchantDBHelper.GetMerchant(Convert.ToInt64(requestParameter.MerchantRefID),false);
                 int? settlementId = merchantsdata.SettlementId;
 
-                MerchantSettlement settlementData = MerchantSettlementDBHelper.GetMerchantSettlement(settlementId.Value);
+                if (settlementId.HasValue)
+                {
+                    MerchantSettlement settlementData = MerchantSettlementDBHelper.GetMerchantSettlement(settlementId.Value);
 
-                currencyId = Convert.ToInt32(settlementData.SettCurrency);
+                    currencyId = Convert.ToInt32(settlementData.SettCurrency);
+                }
+                else
+                {
+                    currencyId = Convert.ToInt32(SysConfigurationManager.GetDefaultCurrency(requestParameter.BankId.Value).ParamValue);
+                }
             }
             else
             {
