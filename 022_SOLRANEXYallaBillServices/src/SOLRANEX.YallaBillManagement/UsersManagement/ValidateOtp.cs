@@ -81,8 +81,11 @@ namespace SOLRANEX.YallaBillManagement
 
             LoginTrial loginTrial = LoginTrialsDBHelper.GetLoginTrialByUserId(UserProfile.UserId);
 
+            string otpVerificationMethod = SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.OTPVerificationMethod, UserProfile.BankId.GetValueOrDefault());
+            bool otpNotEnabled = !string.IsNullOrWhiteSpace(otpVerificationMethod) && otpVerificationMethod.ToLower().Equals("none");
+
             if (LoginVerificationsDBHelper.CheckIfLoginVerfictinCodeExpired(UserProfile.UserId, 
-                requestParameter.VerificationCode, System.DateTime.Now) || !requestParameter.HaveOTP)
+                requestParameter.VerificationCode, System.DateTime.Now) || otpNotEnabled)
             {
                 responseParameter.Profile = UserProfile;
 
