@@ -136,7 +136,7 @@ namespace SOLRANEX.YallaBillManagement
             prequestParameter.Merchant.CategoryCodeId = requestParameter.CategoryCodeId;
             prequestParameter.Merchant.StateId = requestParameter.StateId;
             prequestParameter.Merchant.CountryId = CacheManager.Instance.StateList.FirstOrDefault(x => x.Id == requestParameter.StateId).CountryId;
-            prequestParameter.Merchant.Address1 = "Dubai";
+            prequestParameter.Merchant.Address1 = requestParameter.Address1;
             prequestParameter.Merchant.ContactPersonPhone = requestParameter.ContactPersonPhone;
             prequestParameter.Merchant.NotifySecretKey = string.Empty;
             prequestParameter.MerchantUserName = requestParameter.UserName;
