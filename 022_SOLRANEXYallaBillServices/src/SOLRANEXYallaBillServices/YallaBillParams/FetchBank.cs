@@ -30,7 +30,7 @@ namespace SOLRANEX.YallaBillManagement
                 responseParameter.Bank = BankDBHelper.GetBankByName(requestParameter.BankName);
             }
 
-            var smsTemplate = ConfParamDBHelper.GetConfParameterByParamKey(requestParameter.BankId, requestParameter.TransactionType.ToEnum<TransactionTypeEnum>()== TransactionTypeEnum.SALE ? ConfParameterConstants.TransactionSMSTemplate : ConfParameterConstants.TransactionSMSTemplateVoid);
+            var smsTemplate = ConfParamDBHelper.GetConfParameterByParamKey(responseParameter.Bank != null && responseParameter.Bank.Id > 0 ? responseParameter.Bank.Id : requestParameter.BankId, requestParameter.TransactionType.ToEnum<TransactionTypeEnum>()== TransactionTypeEnum.SALE ? ConfParameterConstants.TransactionSMSTemplate : ConfParameterConstants.TransactionSMSTemplateVoid);
             if (smsTemplate == null)
             {
 
