@@ -100,7 +100,7 @@ namespace SOLRANEX.YallaBillManagement
             saveMerchantReq.Merchant.CategoryCodeId = requestParameter.CategoryCodeId;
             saveMerchantReq.Merchant.StateId = requestParameter.StateId;
             saveMerchantReq.Merchant.CountryId = CacheManager.Instance.StateList.FirstOrDefault(x => x.Id == requestParameter.StateId).CountryId;
-            saveMerchantReq.Merchant.Address1 = "Dubai";
+            saveMerchantReq.Merchant.Address1 = requestParameter.Address1;
             saveMerchantReq.Merchant.ContactPersonPhone = requestParameter.ContactPersonPhone;
             saveMerchantReq.Merchant.NotifySecretKey = string.Empty;
             saveMerchantReq.MerchantUserName = requestParameter.UserName;
