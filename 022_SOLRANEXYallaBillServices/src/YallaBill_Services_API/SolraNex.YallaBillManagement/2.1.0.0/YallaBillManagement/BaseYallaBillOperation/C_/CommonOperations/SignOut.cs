@@ -48,7 +48,7 @@ namespace SOLRANEX.YallaBillManagement
                     UserProfileDBHelper.SaveUserProfileLoginData(requestParameter.UserId, null, false, null, false);
                 }
             }
-            else
+            else if (user != null)
             {
                 UserProfileDBHelper.SaveUserProfileLoginData(user.UserId, null, false, user.FBToken, false);
             }
