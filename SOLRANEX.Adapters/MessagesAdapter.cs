@@ -160,7 +160,7 @@ namespace SOLRANEX.Adapters
                 var currency = CacheManager.Instance.CurrencyList.FirstOrDefault(c => payment.currency == null
                     ? c.Id.ToString() == SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.DefaultCurrency) : c.Describtion == payment.currency);
                 txResponse.ActionCode = txResponse.TxnResponseCode = payment.status == "SUCCESSFUL" ? MiGSConstants.SuccessActionCode : payment.status;
-                txResponse.AmountTrxn = AmountConverter.ConvertToPiaster(decimal.Parse(payment.amount), currency?.DecimalPlace ?? 2).ToString();
+                txResponse.AmountTrxn = AmountConverter.ConvertToPiaster(decimal.Parse(payment.amount, CultureInfo.InvariantCulture), currency?.DecimalPlace ?? 2).ToString(CultureInfo.InvariantCulture);
                 txResponse.CurrencyCode = currency?.Id.ToString();
                 txResponse.RetrievalRefNr = payment.financialTransactionId;
                 return;
