@@ -19,7 +19,7 @@ namespace SOLRANEX.DBHelper
 
         public static Merchant GetMerchant(long merchantRefId, bool isActiveOnly = false)
         {
-            return DataAccess.QueryFirst<Merchant>("SELECT * FROM \"Merchant\" WHERE \"MerchantRefId\" = @merchantRefId", new { merchantRefId });
+            return DataAccess.QueryFirst<Merchant>("SELECT * FROM \"Merchant\" WHERE \"MerchantRefId\" = @merchantRefId AND (NOT @isActiveOnly OR \"IsActive\")", new { merchantRefId, isActiveOnly });
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace SOLRANEX.DBHelper
 
         public static Merchant GetMerchantByMerchantId(decimal merchantId, bool isActiveOnly = false)
         {
-            return DataAccess.QueryFirst<Merchant>("SELECT * FROM \"Merchant\" WHERE \"MerchantId\" = @merchantId", new { merchantId });
+            return DataAccess.QueryFirst<Merchant>("SELECT * FROM \"Merchant\" WHERE \"MerchantId\" = @merchantId AND (NOT @isActiveOnly OR \"IsActive\")", new { merchantId, isActiveOnly });
         }
         /// <summary>
         /// The merchant's own ref id and those of the merchants under it, comma-separated
@@ -229,13 +229,13 @@ namespace SOLRANEX.DBHelper
         {
             var ids = merchantTable.AsEnumerable().Select(r => Convert.ToInt32(r[0])).ToList();
             return DataAccess.Query<MerchantDataDTF>("SELECT m.*, m.\"CategoryCodeId\" AS \"CategoryCodeID\", " +
-                "(SELECT COUNT(*)::int FROM \"Terminal\" t WHERE t.\"MerchantRefId\" = m.\"MerchantRefId\" AND NOT t.\"IsDeleted\" AND t.\"Status\" = 1) AS \"ActiveTerminalCount\" FROM \"Merchant\" m WHERE m.\"MerchantRefId\" = ANY(@ids)", new { ids });
+                "(SELECT COUNT(*)::int FROM \"Terminal\" t WHERE t.\"MerchantRefId\" = m.\"MerchantRefId\" AND NOT t.\"IsDeleted\" AND t.\"Status\" = 1) AS \"ActiveTerminalCount\" FROM \"Merchant\" m WHERE m.\"MerchantRefId\" = ANY(@ids) AND (NOT @isActiveOnly OR m.\"IsActive\")", new { ids, isActiveOnly });
         }
 
         public static MerchantDataDTF GetMerchantDataDTF(long? merchantRefId, bool isActiveOnly)
         {
             return DataAccess.QueryFirst<MerchantDataDTF>("SELECT m.*, m.\"CategoryCodeId\" AS \"CategoryCodeID\", " +
-                "(SELECT COUNT(*)::int FROM \"Terminal\" t WHERE t.\"MerchantRefId\" = m.\"MerchantRefId\" AND NOT t.\"IsDeleted\" AND t.\"Status\" = 1) AS \"ActiveTerminalCount\" FROM \"Merchant\" m WHERE m.\"MerchantRefId\" = @merchantRefId", new { merchantRefId });
+                "(SELECT COUNT(*)::int FROM \"Terminal\" t WHERE t.\"MerchantRefId\" = m.\"MerchantRefId\" AND NOT t.\"IsDeleted\" AND t.\"Status\" = 1) AS \"ActiveTerminalCount\" FROM \"Merchant\" m WHERE m.\"MerchantRefId\" = @merchantRefId AND (NOT @isActiveOnly OR m.\"IsActive\")", new { merchantRefId, isActiveOnly });
         }
 
         public static List<MerchantWithActiveTerminal> GetMerchantWithActiveTerminal(long? bankId)
