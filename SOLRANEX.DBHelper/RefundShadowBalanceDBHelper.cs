@@ -6,6 +6,8 @@ namespace SOLRANEX.DBHelper
 {
     public static class RefundShadowBalanceDBHelper
     {
+        private static readonly object RefundShadowBalanceLock = new object();
+
         public static long RefundShadowBalanceInsert(RefundShadowBalance refundShadowBalance)
         {
             return DataAccess.Insert(refundShadowBalance, "Id");
@@ -22,17 +24,20 @@ namespace SOLRANEX.DBHelper
         /// </summary>
         public static RefundShadowBalanceRes UpdateRefundShadowBalance(RefundShadowBalanceReq request)
         {
-            var transaction = TransactionDBHelper.GetTransaction(request.TxnId);
-            var balance = GetRefundShadowBalance(request.TxnId) ?? new RefundShadowBalance { TxnId = request.TxnId };
-            var refundable = transaction == null ? 0 : transaction.Amount.GetValueOrDefault();
-            if (transaction == null || balance.RunningDR + request.RefundTrxnAmount > refundable)
+            lock (RefundShadowBalanceLock)
             {
-                return new RefundShadowBalanceRes { StatusID = (int)TransactionStatus.Failure };
+                var transaction = TransactionDBHelper.GetTransaction(request.TxnId);
+                var balance = GetRefundShadowBalance(request.TxnId) ?? new RefundShadowBalance { TxnId = request.TxnId };
+                var refundable = transaction == null ? 0 : transaction.Amount.GetValueOrDefault();
+                if (transaction == null || balance.RunningDR + request.RefundTrxnAmount > refundable)
+                {
+                    return new RefundShadowBalanceRes { StatusID = (int)TransactionStatus.Failure };
+                }
+                balance.RunningDR += request.RefundTrxnAmount;
+                balance.RunningDRCount++;
+                DataAccess.Save(balance, "Id");
+                return new RefundShadowBalanceRes { StatusID = (int)TransactionStatus.Success };
             }
-            balance.RunningDR += request.RefundTrxnAmount;
-            balance.RunningDRCount++;
-            DataAccess.Save(balance, "Id");
-            return new RefundShadowBalanceRes { StatusID = (int)TransactionStatus.Success };
         }
     }
 }
