@@ -4,11 +4,13 @@ using Common.Constants;
 using Common.DbPropertyLayer;
 using System;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 
 namespace SOLRANEX.DBHelper
 {
     public static class ShadowBalanceDBHelper
     {
+        private static readonly ConcurrentDictionary<long, object> MerchantLocks = new ConcurrentDictionary<long, object>();
         /// <summary>
         /// Runs a shadow-balance request on the merchant's running amounts (in piasters). The merchant's balance is its AMS
         /// balance with the running debits (payments to it) added and the running credits (refunds) taken off. Update and
@@ -18,6 +20,11 @@ namespace SOLRANEX.DBHelper
         /// </summary>
         public static UpdateShadowBalance UpdateShadowBalance(ShadowBalanceReq requestParameter)
         {
+            // inside a caller's TransactionScope the merchant's row stays locked until the scope commits, so the process lock
+            // is not taken there: a payment waiting for the row while holding it would block the scope's next update for good
+            var merchantLock = System.Transactions.Transaction.Current == null ? MerchantLocks.GetOrAdd(requestParameter.MerchantRefId, _ => new object()) : new object();
+            lock (merchantLock)
+            {
             var shadow = DataAccess.QueryFirst<ShadowBalance>("SELECT * FROM \"ShadowBalance\" WHERE \"MerchantRefId\" = @MerchantRefId", requestParameter)
                 ?? new ShadowBalance { MerchantRefId = requestParameter.MerchantRefId, BankId = requestParameter.BankId };
             var ams = AMSBalanceDBHelper.GetMerchantAMSBalance(requestParameter.MerchantRefId);
@@ -76,6 +83,7 @@ namespace SOLRANEX.DBHelper
             result.NewRunningCRCount = shadow.RunningCRCount.ToString();
             result.CurrentBalance = (ams?.Balance ?? 0) + shadow.RunningDR - shadow.RunningCR;
             return result;
+            }
         }
         /// <summary>
         /// The first of the merchant's transaction limits (in units, the amounts in piasters) that a payment passes: its least
