@@ -122,8 +122,9 @@ namespace SOLRANEX.DBHelper
         /// </summary>
         public static SettlementTotals GetSettlementTotals(int nodeId, int merchantRefId, int batchId, int hostId)
         {
-            return DataAccess.QueryFirst<SettlementTotals>("SELECT COUNT(*) FILTER (WHERE NOT \"IsRefund\")::int AS \"SaleTotalCount\", COALESCE(SUM(\"Amount\") FILTER (WHERE NOT \"IsRefund\"), 0)::bigint AS \"SaleTotalAmount\", " +
-                "COUNT(*) FILTER (WHERE \"IsRefund\")::int AS \"RefundTotalCount\", COALESCE(SUM(\"Amount\") FILTER (WHERE \"IsRefund\"), 0)::bigint AS \"RefundTotalAmount\" FROM \"Transaction\" " +
+            return DataAccess.QueryFirst<SettlementTotals>("SELECT COUNT(*) FILTER (WHERE NOT r)::int AS \"SaleTotalCount\", COALESCE(SUM(\"Amount\") FILTER (WHERE NOT r), 0)::bigint AS \"SaleTotalAmount\", " +
+                "COUNT(*) FILTER (WHERE r)::int AS \"RefundTotalCount\", COALESCE(SUM(\"Amount\") FILTER (WHERE r), 0)::bigint AS \"RefundTotalAmount\" " +
+                "FROM (SELECT *, \"IsRefund\" OR \"TxnTypeId\" IN (SELECT \"TransactionTypeId\" FROM \"TransactionTypes\" WHERE \"IsRefund\") AS r FROM \"Transaction\") t " +
                 "WHERE \"TerminalNodeId\" = @nodeId AND \"MerchantRefId\" = @merchantRefId AND \"BatchNo\" = @batchId AND \"ResponseCode\" = 0 AND \"SettlementId\" IS NULL " +
                 "AND (\"HostRefId\" IS NULL OR \"HostRefId\" IN (SELECT \"HostRefId\" FROM \"Host\" WHERE \"HostId\" = @hostId))", new { nodeId, merchantRefId, batchId, hostId });
         }

@@ -168,6 +168,12 @@ namespace SOLRANEX.Tests
             var fetched = Users.Post<TransactionFilterRes>(Cube, "FetchTransactions", Signed(new TransactionFilterReq { PageSize = 10, CurrentPage = 1 }, pos));
             Assert.Equal(2, fetched.TotalCount);
             Assert.Equal(new[] { second.SystemReference, first.SystemReference }, fetched.Transactions.Select(t => t.ID));
+            // a card refund of the batch, stored by its type as ExecuteTransaction stores it, is counted as a refund
+            var sold = TransactionDBHelper.GetTransaction(second.SystemReference);
+            TransactionDBHelper.SaveTransaction(new Transaction { Date = DateTime.Now, TxnTypeId = (int)TransactionTypeLookup.Refund, ResponseCode = 0, Amount = sold.Amount, BatchNo = sold.BatchNo,
+                TerminalNodeId = sold.TerminalNodeId, MerchantRefId = sold.MerchantRefId, CurrencyId = sold.CurrencyId });
+            var batch = Users.Post<CheckBatchStatusRes>(Cube, "CheckBatchStatus", Signed(new CheckBatchStatusReq { BatchID = sold.BatchNo, HostID = NPSConstants.NPSHostId }, pos));
+            Assert.Equal(new object[] { 2, 1, (long)sold.Amount }, new object[] { batch.SaleTotalCount, batch.RefundTotalCount, batch.RefundTotalAmount });
 
             var configuration = Users.Post<ConfigFileConverterRes>(Cube, "ConvertConfigFileToJson", Signed(new ConfigFileConverterReq(), pos));
             Assert.Equal(SuccessEnum.Success, configuration.Success);
