@@ -70,7 +70,8 @@ namespace SOLRANEX.HostsCommunicatorEngine
                     {
                         digest = "SHA-256=" + Convert.ToBase64String(sha.ComputeHash(Encoding.UTF8.GetBytes(body)));
                     }
-                    var signed = string.Format("host: {0}\ndate: {1}\n(request-target): post {2}\ndigest: {3}\nv-c-merchant-id: {4}", host, date, path, digest, configurations.CyberMerchantId);
+                    // the Host header as it is sent: without the port where it is the scheme's default
+                    var signed = string.Format("host: {0}\ndate: {1}\n(request-target): post {2}\ndigest: {3}\nv-c-merchant-id: {4}", http.RequestUri.Authority, date, path, digest, configurations.CyberMerchantId);
                     using (var hmac = new HMACSHA256(Convert.FromBase64String(configurations.CyberSourceSecretKey)))
                     {
                         signature = Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(signed)));
