@@ -60,7 +60,7 @@ namespace SOLRANEX.ISOEngine
             foreach (var field in Fields)
             {
                 int length;
-                text.Append(FixedLengths.TryGetValue(field.Key, out length) ? field.Value.PadLeft(length, '0').Substring(0, length) : field.Value.Length.ToString("00") + field.Value);
+                text.Append(FixedLengths.TryGetValue(field.Key, out length) ? field.Value.PadLeft(length, '0').Substring(0, length) : Math.Min(field.Value.Length, 99).ToString("00") + field.Value.Substring(0, Math.Min(field.Value.Length, 99)));
             }
             return text.ToString();
         }
