@@ -26,6 +26,14 @@ namespace SOLRANEX.PayLinkManagement
     {
         private static readonly Random Trace = new Random();
 
+        private static string NextTraceNr()
+        {
+            lock (Trace)
+            {
+                return Trace.Next(1, 999999).ToString("D6");
+            }
+        }
+
         /// <summary>
         /// A card payment to send: its amount (smallest unit), currency, card, payer and the 3-D Secure result it carries
         /// </summary>
@@ -106,7 +114,7 @@ namespace SOLRANEX.PayLinkManagement
                 CardAcceptorTerminalID = requestTerminal.TerminalId.ToString("0"),
                 HostID = host?.HostID ?? 0,
                 DateTimeLocalTrxn = DateTime.Now.ToString("yyMMddHHmmss"),
-                SystemTraceNr = Trace.Next(1, 999999).ToString("D6"),
+                SystemTraceNr = NextTraceNr(),
                 POSEntryMode = "012",
                 PAN = payment.PAN,
                 DateExpiration = payment.DateExpiration,
