@@ -1,4 +1,5 @@
 using System;
+using System.Security.Cryptography;
 using Common.Constants;
 using Common.Exceptions;
 using Common.Message.CubeMessages.PayLink;
@@ -16,7 +17,7 @@ namespace SOLRANEX.PayLinkManagement
         where T : PayLinkRequestBase, new()
         where R : PayLinkResponseBase, new()
     {
-        private static readonly Random Codes = new Random();
+        private static readonly RandomNumberGenerator Codes = RandomNumberGenerator.Create();
 
         /// <summary>
         /// Sends a new OTP for the amount to the mobile and answers until when it holds (yyMMddHHmmss)
@@ -39,7 +40,15 @@ namespace SOLRANEX.PayLinkManagement
             string otp;
             lock (Codes)
             {
-                otp = Codes.Next(0, 1000000).ToString("D6");
+                var bytes = new byte[4];
+                uint value;
+                do
+                {
+                    Codes.GetBytes(bytes);
+                    value = BitConverter.ToUInt32(bytes, 0);
+                }
+                while (value >= 4294000000u);
+                otp = (value % 1000000).ToString("D6");
             }
             var row = PayLinkOTPDBHelper.SavePayLinkOTP((int)purpose, requestMerchant.MerchantRefId, requestTerminal.NodeId, mobile, amount, otp, minutes);
             var template = SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.OTPSMSMessageTemplate, requestMerchant.BankId);
