@@ -61,7 +61,7 @@ namespace SOLRANEX.Utilities
                     i++;
                     continue;
                 }
-                bool joinsNext = forms[2] != '\0' && i + 1 < text.Length && Forms.ContainsKey(text[i + 1]);
+                bool joinsNext = forms[2] != '\0' && i + 1 < text.Length && Forms.ContainsKey(text[i + 1]) && text[i + 1] != '\u0621';
                 shaped.Append(joinsPrevious ? (joinsNext ? forms[3] : forms[1]) : (joinsNext ? forms[2] : forms[0]));
             }
             return shaped.ToString();
