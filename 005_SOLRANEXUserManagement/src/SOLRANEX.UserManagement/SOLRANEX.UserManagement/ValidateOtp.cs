@@ -98,8 +98,13 @@ namespace SOLRANEX.UserManagement
 
             var restVal = LoginTrialsDBHelper.GetLoginTrialByUserId(UserProfile.UserId);
 
+            // a user needs no code only where the login asked none (the bank's OTP verification method "none")
+            string configuredVerificationMethod = SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.OTPVerificationMethod, UserProfile.BankId.GetValueOrDefault());
+            bool otpNotEnabled = (UserProfile.NotificationMethod == null || UserProfile.NotificationMethod == (int)Common.Constants.NotificationMethodType.Both)
+                && !string.IsNullOrWhiteSpace(configuredVerificationMethod) && configuredVerificationMethod.ToLower().Equals("none");
+
             if (LoginVerificationsDBHelper.CheckIfLoginVerfictinCodeExpired(UserProfile.UserId, requestParameter.VerificationCode, DateTime.Now)
-                || !requestParameter.HaveOTP)
+                || otpNotEnabled)
             {
                 responseParameter.Profile = UserProfile;
                 responseParameter.UserRole = UserProfileDBHelper.GetUserRole(UserProfile.UserId);
