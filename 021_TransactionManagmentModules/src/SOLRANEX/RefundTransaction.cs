@@ -324,7 +324,7 @@ namespace SOLRANEX.TransactionManagement
                     try
                     {
                         var req = new GetPaymentTokenReq();
-                        var datetimeLocalTrxn = DateTime.Now.ToString("yyMMddhhmmss");
+                        var datetimeLocalTrxn = DateTime.Now.ToString("yyMMddHHmmss");
                         Dictionary<string, string> requestParameters = new Dictionary<string, string>();
                         requestParameters.Add(MwServerConstants.MessageTypeID, MiGSConstants.MTID);
                         requestParameters.Add(MwServerConstants.DateTimeLocalTrxn, datetimeLocalTrxn);
@@ -492,7 +492,7 @@ namespace SOLRANEX.TransactionManagement
                         PAN = requestParameter.PAN,
                         cvv2 = requestParameter.CVV2,
                         DateExpiration = requestParameter.ExpiryDate,
-                        DateTimeLocalTrxn = DateTime.Now.ToString("yyMMddhhmmss"),
+                        DateTimeLocalTrxn = DateTime.Now.ToString("yyMMddHHmmss"),
                         AmountTrxn = Util.AmountConverter.ConvertToPiaster(requestParameter.Amount, decimalFraction).ToString(),
                         CardAcceptorTerminalID = Convert.ToString(txn.TerminalId),
                         CardAcceptorIDcode = Convert.ToString(txn.MerchantId),
@@ -719,7 +719,7 @@ namespace SOLRANEX.TransactionManagement
             }
             req.MerchantId = merchantChannel.UPGMerchantId.ToString();
             req.SecureHash = merchantChannel.UPGSecretKey;
-            req.DateTimeLocalTrxn = DateTime.Now.ToString("yyMMddhhmmss");
+            req.DateTimeLocalTrxn = DateTime.Now.ToString("yyMMddHHmmss");
             req.IsServiceRefund = true;
 
             try
