@@ -134,7 +134,7 @@ namespace Framework.Core
                         try
                         {
                             GetPaymentTokenReq PaymnetTokenRequest = new GetPaymentTokenReq();
-                            string DateTimeLocalTrxn = DateTime.Now.ToString("yyMMddhhmmss");
+                            string DateTimeLocalTrxn = DateTime.Now.ToString("yyMMddHHmmss");
                             Dictionary<string, string> RequestParameters = new Dictionary<string, string>();
                             RequestParameters.Add(MwServerConstants.MessageTypeID, Common.Constants.MiGSConstants.MTID);
                             RequestParameters.Add(MwServerConstants.DateTimeLocalTrxn, DateTimeLocalTrxn);
