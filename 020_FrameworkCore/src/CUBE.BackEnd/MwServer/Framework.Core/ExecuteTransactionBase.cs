@@ -428,7 +428,7 @@ namespace Framework.Core
         {
             var tokenReq = new GetPaymentTokenReq();
 
-            string stime = DateTime.Now.ToString("yyMMddhhmmss");
+            string stime = DateTime.Now.ToString("yyMMddHHmmss");
 
             Dictionary<string, string> keyValuePairs = new Dictionary<string, string>
             {
