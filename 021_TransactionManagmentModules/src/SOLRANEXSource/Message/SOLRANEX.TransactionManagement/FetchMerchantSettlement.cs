@@ -139,7 +139,7 @@ namespace SOLRANEX.TransactionManagement
                 Dictionary<string, string> filesContent = new Dictionary<string, string>();
                 bool isFirstFile = true;
 
-                while (dayCount != -1)
+                while (dayCount >= 0)
                 {
                     ((FetchMerchantSettlementReq)requestParameter).SettlementId = Guid.NewGuid().ToString("N");
                     ((FetchMerchantSettlementReq)requestParameter).ByDate = requestParameter.DateFrom.Value.AddDays(dayCount);
@@ -867,6 +867,8 @@ namespace SOLRANEX.TransactionManagement
                     {
                         merchant = bankMerchants[index];
                     }
+                    long aggAmountTrxn = (trans.TxnTypeId == (int)TransactionTypeLookup.Refund && transactionAction == (int)TransactionAction.Debit)
+                        ? (long)trans.Amount.Value * -1 : (long)trans.Amount.Value;
                     Task.Factory.StartNew(() =>
                     {
                         AggAMSTransaction aggAMSTransaction = SOLRANEX.DBHelper.AggAMSTransactionsDBHelper.GetAggAMSTransactionByTxnId(trans.ID);
@@ -889,8 +891,7 @@ namespace SOLRANEX.TransactionManagement
                                 AggregatorId = merchant.AggregatorId
                             },
                             TerminalID = System.Convert.ToString(trans.TerminalId),
-                            AmountTrxn = (trans.TxnTypeId == (int)TransactionTypeLookup.Refund && transactionAction == (int)TransactionAction.Debit)
-                                ? (long)trans.Amount.Value * -1 : (long)trans.Amount.Value,
+                            AmountTrxn = aggAmountTrxn,
                             TipAmount = System.Convert.ToString(trans.TipAmount),
                             FeeAmount = System.Convert.ToString(trans.FeeAmount),
                             TransactionTypeId = aggAMSTransaction.TransactionTypeId,
@@ -1938,21 +1939,21 @@ namespace SOLRANEX.TransactionManagement
                         amsService.ExecuteOperation(amsReq);
                         if (trn.MerchantRefId != trn.OriginalMerchantRefId)
                         {
+                            index = bankMerchants.FindIndex(s => s.MerchantRefId == trn.MerchantRefId);
+                            if (index == -1)
+                            {
+                                merchant = MerchantDBHelper.GetMerchantDataDTF((long)trn.MerchantRefId.GetValueOrDefault(), true);
+                                bankMerchants.Add(merchant);
+                            }
+                            else
+                            {
+                                merchant = bankMerchants[index];
+                            }
                             Task.Factory.StartNew(() =>
                             {
                                 AggAMSTransaction aggAMSTransaction = SOLRANEX.DBHelper.AggAMSTransactionsDBHelper.GetAggAMSTransactionByTxnId(trn.ID);
 
                                 AggregatorAMSService aggregatorAMSService = new AggregatorAMSService();
-                                index = bankMerchants.FindIndex(s => s.MerchantRefId == trn.MerchantRefId);
-                                if (index == -1)
-                                {
-                                    merchant = MerchantDBHelper.GetMerchantDataDTF((long)trn.MerchantRefId.GetValueOrDefault(), true);
-                                    bankMerchants.Add(merchant);
-                                }
-                                else
-                                {
-                                    merchant = bankMerchants[index];
-                                }
                                 AMSReq amsMerchant = new AMSReq() { OriginalTrxnId = trn.ID, Merchant = new Merchant() { MerchantRefId = merchant.MerchantRefId, MerchantName = merchant.MerchantName, WalletAccountId = merchant.WalletAccountId, AcquirerId = merchant.AcquirerId, MerchantId = merchant.MerchantId, CategoryCodeId = merchant.CategoryCodeId, SettlementId = merchant.SettlementId, IsSVAAccount = merchant.IsSVAAccount, BankId = merchant.BankId, AggregatorId = merchant.AggregatorId }, TerminalID = System.Convert.ToString(trn.TerminalId), AmountTrxn = (long)trn.Amount.Value, TipAmount = System.Convert.ToString(trn.TipAmount), FeeAmount = System.Convert.ToString(trn.FeeAmount), TransactionTypeId = trn.TxnTypeId, IsUpdate = true, AMSTransactionId = trn.AMSTransactionId, AMSTransactionNetAmount = trn.NetAmountAgg };
                                 aggregatorAMSService.ExecuteOperation(amsMerchant);
                             });
