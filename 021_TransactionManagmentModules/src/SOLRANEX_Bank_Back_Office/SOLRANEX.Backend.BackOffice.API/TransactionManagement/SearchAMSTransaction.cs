@@ -44,7 +44,7 @@ namespace SOLRANEX.TransactionManagement
                 }
                 else
                 {
-                    currencyId = Convert.ToInt32(SysConfigurationManager.GetDefaultCurrency(((long)requestParameter.BankId)).ParamValue);
+                    currencyId = Convert.ToInt32(SysConfigurationManager.GetDefaultCurrency(requestParameter.BankId.GetValueOrDefault()).ParamValue);
                 }
                 decimalFraction = CurrencyManagement.GetDecimalFraction(currencyId);
                 if (profile != null)
@@ -499,13 +499,13 @@ namespace SOLRANEX.TransactionManagement
                                                   Merchant = string.Format("{0}-{1}", t.MerchantID, t.MerchantName),
                                                   Type = t.TransactionTypeID == null ? "Withdrawal" : t.TransactionType.UnicodeSpecialCharacters(),
                                                   CR_DR = t.CRDRType == 0 ? "DR" : "CR",
-                                                  Amount = "\"" + string.Format("{0:N" + t.DecimalPlace.Value.ToString() + "}", AmountConverter.ConvertFromPiaster(t.Amount, t.DecimalPlace.Value)) + "\"",
-                                                  Tips = "\"" + string.Format("{0:N" + t.DecimalPlace.Value.ToString() + "}", AmountConverter.ConvertFromPiaster(t.Tips, t.DecimalPlace.Value)) + "\"",
-                                                  Conv_Fees = "\"" + string.Format("{0:N" + t.DecimalPlace.Value.ToString() + "}", AmountConverter.ConvertFromPiaster(t.ConvFees, t.DecimalPlace.Value)) + "\"",
-                                                  Acq_Fees = "\"" + string.Format("{0:N" + t.DecimalPlace.Value.ToString() + "}", AmountConverter.ConvertFromPiaster(t.AcqFees, t.DecimalPlace.Value)) + "\"",
-                                                  MDR = "\"" + string.Format("{0:N" + t.DecimalPlace.Value.ToString() + "}", AmountConverter.ConvertFromPiaster(t.MDRCalcValue, t.DecimalPlace.Value)) + "\"",
-                                                  Net_Amount = "\"" + string.Format("{0:N" + t.DecimalPlace.Value.ToString() + "}", AmountConverter.ConvertFromPiaster(t.NetAmount, t.DecimalPlace.Value)) + "\"",
-                                                  Consumer_Amount = "\"" + string.Format("{0:N" + t.DecimalPlace.Value.ToString() + "}", AmountConverter.ConvertFromPiaster(t.ConsumerAmount, t.DecimalPlace.Value)) + "\"",
+                                                  Amount = "\"" + string.Format("{0:N" + (t.DecimalPlace ?? decimalFraction).ToString() + "}", AmountConverter.ConvertFromPiaster(t.Amount, t.DecimalPlace ?? decimalFraction)) + "\"",
+                                                  Tips = "\"" + string.Format("{0:N" + (t.DecimalPlace ?? decimalFraction).ToString() + "}", AmountConverter.ConvertFromPiaster(t.Tips, t.DecimalPlace ?? decimalFraction)) + "\"",
+                                                  Conv_Fees = "\"" + string.Format("{0:N" + (t.DecimalPlace ?? decimalFraction).ToString() + "}", AmountConverter.ConvertFromPiaster(t.ConvFees, t.DecimalPlace ?? decimalFraction)) + "\"",
+                                                  Acq_Fees = "\"" + string.Format("{0:N" + (t.DecimalPlace ?? decimalFraction).ToString() + "}", AmountConverter.ConvertFromPiaster(t.AcqFees, t.DecimalPlace ?? decimalFraction)) + "\"",
+                                                  MDR = "\"" + string.Format("{0:N" + (t.DecimalPlace ?? decimalFraction).ToString() + "}", AmountConverter.ConvertFromPiaster(t.MDRCalcValue, t.DecimalPlace ?? decimalFraction)) + "\"",
+                                                  Net_Amount = "\"" + string.Format("{0:N" + (t.DecimalPlace ?? decimalFraction).ToString() + "}", AmountConverter.ConvertFromPiaster(t.NetAmount, t.DecimalPlace ?? decimalFraction)) + "\"",
+                                                  Consumer_Amount = "\"" + string.Format("{0:N" + (t.DecimalPlace ?? decimalFraction).ToString() + "}", AmountConverter.ConvertFromPiaster(t.ConsumerAmount, t.DecimalPlace ?? decimalFraction)) + "\"",
                                                   UPG_Original_Trancation = string.Format("{0}", (t.TxnId > 0) ? (t.TxnId).ToString().UnicodeSpecialCharacters() : string.Empty)
                                               });
                 if (ExportContentlistValue.Any() && ExportContentlistValue.ToList().Count > 0)
