@@ -63,12 +63,12 @@ namespace SOLRANEX.TransactionManagement
                 }
                 else
                 {
-                    currencyId = Convert.ToInt32(SysConfigurationManager.GetDefaultCurrency(requestParameter.BankId.Value).ParamValue);
+                    currencyId = Convert.ToInt32(SysConfigurationManager.GetDefaultCurrency(requestParameter.BankId.GetValueOrDefault()).ParamValue);
                 }
             }
             else
             {
-                currencyId = Convert.ToInt32(SysConfigurationManager.GetDefaultCurrency(requestParameter.BankId.Value).ParamValue);
+                currencyId = Convert.ToInt32(SysConfigurationManager.GetDefaultCurrency(requestParameter.BankId.GetValueOrDefault()).ParamValue);
             }
 
             Task taskSearchAggAMSTransaction = Task.Run(() =>
