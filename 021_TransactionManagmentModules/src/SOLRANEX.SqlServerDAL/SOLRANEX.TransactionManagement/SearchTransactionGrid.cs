@@ -26,7 +26,7 @@ namespace SOLRANEX.TransactionManagement
     {
         protected override void Execute(T requestParameter, R responseParameter)
         {
-            int decimalFraction = CurrencyManagement.GetDecimalFraction(Convert.ToInt32(SysConfigurationManager.GetDefaultCurrency(requestParameter.BankId.Value).ParamValue));
+            int decimalFraction = CurrencyManagement.GetDecimalFraction(Convert.ToInt32(SysConfigurationManager.GetDefaultCurrency(requestParameter.BankId.GetValueOrDefault()).ParamValue));
             int count = 0;
             decimal amount = 0;
             responseParameter.TransactionlList = TransactionDBHelper.SearchTransactionsGrid(requestParameter);
