@@ -100,7 +100,7 @@ namespace SOLRANEX.DBHelper
                 return TransactionLimitStatus.MaxTransaction;
             }
             var today = DataAccess.QueryFirst<PaymentsTotal>("SELECT COUNT(*) AS \"Count\", COALESCE(SUM(\"Amount\"), 0) AS \"Amount\" FROM \"Transaction\" " +
-                "WHERE \"MerchantRefId\" = @merchantRefId AND NOT \"IsRefund\" AND \"Date\" >= CURRENT_DATE", new { merchantRefId });
+                "WHERE \"MerchantRefId\" = @merchantRefId AND NOT (\"IsRefund\" OR \"TxnTypeId\" IN (SELECT \"TransactionTypeId\" FROM \"TransactionTypes\" WHERE \"IsRefund\")) AND \"Date\" >= CURRENT_DATE", new { merchantRefId });
             if (limit.MaxTxnCountDay.HasValue && today.Count + 1 > limit.MaxTxnCountDay.Value)
             {
                 return TransactionLimitStatus.MaxCountTransactionDaily;
@@ -110,7 +110,7 @@ namespace SOLRANEX.DBHelper
                 return TransactionLimitStatus.MaxAmountTransactionDaily;
             }
             var month = DataAccess.QueryFirst<decimal>("SELECT COALESCE(SUM(\"Amount\"), 0) FROM \"Transaction\" " +
-                "WHERE \"MerchantRefId\" = @merchantRefId AND NOT \"IsRefund\" AND \"Date\" >= date_trunc('month', now())", new { merchantRefId });
+                "WHERE \"MerchantRefId\" = @merchantRefId AND NOT (\"IsRefund\" OR \"TxnTypeId\" IN (SELECT \"TransactionTypeId\" FROM \"TransactionTypes\" WHERE \"IsRefund\")) AND \"Date\" >= date_trunc('month', now())", new { merchantRefId });
             if (limit.MonthlyLimitAmount.HasValue && month + amount > limit.MonthlyLimitAmount.Value * unit)
             {
                 return TransactionLimitStatus.MaxAmountTransactionMonthly;
