@@ -19,6 +19,14 @@ namespace SOLRANEX.PayLinkManagement
     {
         private static readonly Random Trace = new Random();
 
+        private static string NextTraceNr()
+        {
+            lock (Trace)
+            {
+                return Trace.Next(1, 999999).ToString("D6");
+            }
+        }
+
         protected override void FillIsRefund(ConfirmRefundTransferPayLinkReq requestParameter)
         {
             IsRefund = true;
@@ -58,7 +66,7 @@ namespace SOLRANEX.PayLinkManagement
                 CardAcceptorTerminalID = payment.TerminalId.ToString("0"),
                 HostID = host.HostId.Value,
                 DateTimeLocalTrxn = DateTime.Now.ToString("yyMMddHHmmss"),
-                SystemTraceNr = Trace.Next(1, 999999).ToString("D6"),
+                SystemTraceNr = NextTraceNr(),
                 TransactionNo = Convert.ToString(payment.RRN),
                 OriginalTransactionId = payment.ID,
                 CardHolderName = payment.CardHolderName,
