@@ -159,7 +159,7 @@ namespace Framework.Core
                         {
                             momoPayCallBackRequest.ResponseStr = momoPayExternalRes?.ResponseStr;
                             momoPayCallBackRequest.IsProcessing = false;
-                            if (momoPayExternalRes != null && (momoPayExternalRes.ResponseCode == System.Net.HttpStatusCode.InternalServerError || momoPayExternalRes.ResponseCode == System.Net.HttpStatusCode.BadRequest || momoPayExternalRes.ResponseCode == System.Net.HttpStatusCode.NotFound))
+                            if (momoPayExternalRes != null && (momoPayExternalRes.ResponseCode == System.Net.HttpStatusCode.InternalServerError || momoPayExternalRes.ResponseCode == System.Net.HttpStatusCode.BadRequest || momoPayExternalRes.ResponseCode == System.Net.HttpStatusCode.NotFound || (momoPayExternalRes.ResponseCode == System.Net.HttpStatusCode.OK && res != null && res.status == "FAILED")))
                             {
                                 momoPayCallBackRequest.CallBackStatus = (int)MomoPayCallBackStatus.CallbackReturned;
                                 MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(momoPayCallBackRequest);
