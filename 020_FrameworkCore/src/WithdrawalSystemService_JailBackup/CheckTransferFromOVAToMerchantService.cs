@@ -89,7 +89,9 @@ namespace Framework.Core
                             callBackRequest.IsProcessing = false;
                             if (mRes != null && (mRes.ResponseCode == HttpStatusCode.InternalServerError ||
                                                  mRes.ResponseCode == HttpStatusCode.BadRequest ||
-                                                 mRes.ResponseCode == HttpStatusCode.NotFound))
+                                                 mRes.ResponseCode == HttpStatusCode.NotFound ||
+                                                 (mRes.ResponseCode == HttpStatusCode.OK && getTransferStatusRes != null &&
+                                                  getTransferStatusRes.status == "FAILED")))
                             {
                                 callBackRequest.CallBackStatus = (int) enMomoPayCallBackStatus.Failed;
                                 MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(callBackRequest);
