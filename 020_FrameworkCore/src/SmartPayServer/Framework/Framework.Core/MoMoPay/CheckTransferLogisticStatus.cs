@@ -71,7 +71,7 @@ namespace Framework.Core
 
 							momoPayCallBackRequest.ResponseStr = ((MOMOPayExternalRes)momoPayHostResponse)?.ResponseStr;
 
-							if (((MOMOPayExternalRes)momoPayHostResponse)?.ResponseCode == HttpStatusCode.InternalServerError || ((MOMOPayExternalRes)momoPayHostResponse)?.ResponseCode == HttpStatusCode.BadRequest || ((MOMOPayExternalRes)momoPayHostResponse)?.ResponseCode == HttpStatusCode.NotFound)
+							if (((MOMOPayExternalRes)momoPayHostResponse)?.ResponseCode == HttpStatusCode.InternalServerError || ((MOMOPayExternalRes)momoPayHostResponse)?.ResponseCode == HttpStatusCode.BadRequest || ((MOMOPayExternalRes)momoPayHostResponse)?.ResponseCode == HttpStatusCode.NotFound || (momoPayHostResponse?.ResponseCode == HttpStatusCode.OK && momoPayResponse?.status == "FAILED"))
 							{
 								momoPayCallBackRequest.CallBackStatus = (int)MOMOPayCallBackStatus.RetriesReached;
 
