@@ -139,7 +139,7 @@ namespace Framework.Core
                             callBackRequest.ResponseStr = extRes?.ResponseStr;
                             callBackRequest.IsProcessing = false;
 
-                            if (statusSettlement!=null && extRes!=null &&(extRes.ResponseCode == HttpStatusCode.InternalServerError || extRes.ResponseCode == HttpStatusCode.BadRequest || extRes.ResponseCode == HttpStatusCode.NotFound))
+                            if (statusSettlement!=null && extRes!=null &&(extRes.ResponseCode == HttpStatusCode.InternalServerError || extRes.ResponseCode == HttpStatusCode.BadRequest || extRes.ResponseCode == HttpStatusCode.NotFound || (extRes.ResponseCode == HttpStatusCode.OK && status?.status == "FAILED")))
                             {
                                 callBackRequest.CallBackStatus = (short)MoMoPayCallBackManager.CallBackReqStatus.OperationFail;
                                 MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(callBackRequest);
@@ -313,10 +313,10 @@ namespace Framework.Core
                 txn.IsRefund = true;
                 txn.HostRefId = host != null ? host.HostRefId : txn.HostRefId;
                 txn.URN = merchantReference;
-                trxnId = TransactionDBHelper.SaveTransaction(txn);
-                txn.ID = trxnId;
                 var account= MomoPayAccountDbHelper.GetMomoPayAccount(merchant.MomoPayAccountId.GetValueOrDefault());
                 txn.CardNo = account?.MomoPayMobileNumber;
+                trxnId = TransactionDBHelper.SaveTransaction(txn);
+                txn.ID = trxnId;
 
                 var fetchMerchantResp = new FetchMerchantChannel().ExecuteOperation(new Common.Message.Framework.core.FetchMerchantChannelReq() { Merchant = merchant });
 
@@ -351,7 +351,7 @@ namespace Framework.Core
                             ActionCode = MiGSConstants.SuccessActionCode,
 
                         };
-                        reportedVal = SendNotificationToMerchant.Notifiy(msgToMerchant, merchant.NotifyURL, secretKey, merchant.MerchantRefId, terminal.NodeId, false);
+                        reportedVal = SendNotificationToMerchant.Notifiy(msgToMerchant, fetchMerchantResp.NotifyURL, secretKey, merchant.MerchantRefId, terminal.NodeId, false);
                     }
                     if (!string.IsNullOrWhiteSpace(fetchMerchantResp.AggNotifyURL))
                     {
