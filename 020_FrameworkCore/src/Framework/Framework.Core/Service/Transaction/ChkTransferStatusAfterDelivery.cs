@@ -194,7 +194,7 @@ namespace Framework.Core
                             #region Error Response
                             ///Process if still pending or error
                             callBackRequest.IsProcessing = false;
-                            if (mOMOPayExternalRes != null && (mOMOPayExternalRes.ResponseCode == System.Net.HttpStatusCode.BadRequest || mOMOPayExternalRes.ResponseCode == System.Net.HttpStatusCode.NotFound || mOMOPayExternalRes.ResponseCode == System.Net.HttpStatusCode.InternalServerError))
+                            if (mOMOPayExternalRes != null && (mOMOPayExternalRes.ResponseCode == System.Net.HttpStatusCode.BadRequest || mOMOPayExternalRes.ResponseCode == System.Net.HttpStatusCode.NotFound || mOMOPayExternalRes.ResponseCode == System.Net.HttpStatusCode.InternalServerError || (mOMOPayExternalRes.ResponseCode == System.Net.HttpStatusCode.OK && GetTransferStatusRes?.status == "FAILED")))
                             {
                                 callBackRequest.CallBackStatus = (short)MoMoPayCallBackStatusEnum.Failed;
                                 callBackRequest.ResponseStr = mOMOPayExternalRes?.ResponseStr;
