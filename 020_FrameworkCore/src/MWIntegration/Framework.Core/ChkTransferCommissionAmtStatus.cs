@@ -67,7 +67,8 @@ namespace Framework.Core
 
                             if(MOMOPayExternalRes !=null && (MOMOPayExternalRes.ResponseCode == HttpStatusCode.InternalServerError || 
                                 MOMOPayExternalRes.ResponseCode == HttpStatusCode.BadRequest || 
-                                MOMOPayExternalRes.ResponseCode == HttpStatusCode.NotFound))
+                                MOMOPayExternalRes.ResponseCode == HttpStatusCode.NotFound ||
+                                (MOMOPayExternalRes.ResponseCode == HttpStatusCode.OK && subMerchantTransferStatus?.status == "FAILED")))
                             {
                                 momoPayCallBackRequest.CallBackStatus = MomoPayCallBackRequestDBHelper.CallBackStatus.ERROR; 
                                 MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(momoPayCallBackRequest);
