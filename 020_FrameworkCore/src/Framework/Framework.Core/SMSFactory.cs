@@ -16,6 +16,7 @@ namespace Framework.Core
     /// </summary>
     internal class UpgSmsManager : ISms
     {
+        [field: ThreadStatic]
         static long? BankId { get; set; }
 
         static string UpgServiceUrl => SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.UpgServiceUrl);
