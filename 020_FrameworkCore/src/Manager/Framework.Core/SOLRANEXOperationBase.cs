@@ -1528,14 +1528,15 @@ namespace Framework.Core
 
                         if (new string[] { "AMAMerchantId", "AMAUser", "AMAPassword", "AMAAccessCode", "AMASecretHashKey" }.Contains(nextFieldNo))
                         {
+                            var isSecretField = nextFieldNo == "AMAPassword" || nextFieldNo == "AMAAccessCode" || nextFieldNo == "AMASecretHashKey";
                             if (!string.IsNullOrWhiteSpace(item.FieldNewValue))
                             {
-                                item.FieldNewValue = RC4DataEncryption.DecryptData(item.FieldNewValue);
+                                item.FieldNewValue = isSecretField ? "******" : RC4DataEncryption.DecryptData(item.FieldNewValue);
                             }
 
                             if (!string.IsNullOrWhiteSpace(item.FieldOldValue))
                             {
-                                item.FieldOldValue = RC4DataEncryption.DecryptData(item.FieldOldValue);
+                                item.FieldOldValue = isSecretField ? "******" : RC4DataEncryption.DecryptData(item.FieldOldValue);
                             }
                         }
                     }
@@ -1550,14 +1551,15 @@ namespace Framework.Core
 
                         if (new string[] { "UserName", "Password", "URL", "MerchantName" }.Contains(nextFieldNo))
                         {
+                            var isSecretField = nextFieldNo == "Password";
                             if (!string.IsNullOrWhiteSpace(item.FieldNewValue))
                             {
-                                item.FieldNewValue = RC4DataEncryption.DecryptData(item.FieldNewValue);
+                                item.FieldNewValue = isSecretField ? "******" : RC4DataEncryption.DecryptData(item.FieldNewValue);
                             }
 
                             if (!string.IsNullOrWhiteSpace(item.FieldOldValue))
                             {
-                                item.FieldOldValue = RC4DataEncryption.DecryptData(item.FieldOldValue);
+                                item.FieldOldValue = isSecretField ? "******" : RC4DataEncryption.DecryptData(item.FieldOldValue);
                             }
                         }
                     }
@@ -1825,7 +1827,10 @@ namespace Framework.Core
             transaction.ReceiptToken = receiptToken;
             transaction.ExtraInformation = extraInformation;
             transaction.InvoiceNumber = invoiceNumber;
-            transaction.AuthCode = random.Next(0, 1000000).ToString("D6");
+            lock (random)
+            {
+                transaction.AuthCode = random.Next(0, 1000000).ToString("D6");
+            }
             transaction.URN = merchantReference;
             var terminalMerchant = TerminalMerchantDBHelper.GetTerminalMerchantByNodeId(terminal.NodeId)
                 .FirstOrDefault();
