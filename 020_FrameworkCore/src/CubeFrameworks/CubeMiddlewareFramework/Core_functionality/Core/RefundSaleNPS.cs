@@ -326,7 +326,12 @@ namespace Framework.Core
             responseParameter.ExternalTxnId = trxnId.ToString();
             responseParameter.Success = SuccessEnum.Success;
 
-            BackgroundJob.Enqueue(() => NotificationHandling(requestParameter, trxnId, txnTypeId, decimalFraction, merchant, terminal, currenTransaction, null));
+            T notificationRequest = new T
+            {
+                Amount = requestParameter.Amount,
+                Transaction = requestParameter.Transaction
+            };
+            BackgroundJob.Enqueue(() => NotificationHandling(notificationRequest, trxnId, txnTypeId, decimalFraction, merchant, terminal, currenTransaction, null));
         }
         public void NotificationHandling(T requestParameter, long trxnId, int txnTypeId, int decimalFraction, Merchant merchant, Terminal terminal, Transaction currenTransaction, Hangfire.Server.PerformContext context)
         {
