@@ -203,7 +203,7 @@ namespace Framework.Core
                         int totalDecimalNo =
                             CurrencyManagement.GetDecimalFraction(confirmationTransactionRes.CurrencyId);
 
-                        amount = AmountConverter.ConvertToPiaster(decimal.Parse(momoPayGetR2PStatusRes?.amount),
+                        amount = AmountConverter.ConvertToPiaster(decimal.Parse(momoPayGetR2PStatusRes?.amount, System.Globalization.CultureInfo.InvariantCulture),
                             totalDecimalNo);
                     }
 
