@@ -350,7 +350,10 @@ namespace Framework.Core
             }
             if (string.IsNullOrWhiteSpace(transaction.SystemTraceNr))
             {
-                transaction.SystemTraceNr = (ExecuteTransaction<T, R>.random.Next(0, 1000000)).ToString("D6");
+                lock (ExecuteTransaction<T, R>.random)
+                {
+                    transaction.SystemTraceNr = (ExecuteTransaction<T, R>.random.Next(0, 1000000)).ToString("D6");
+                }
             }
         }
         #endregion
