@@ -143,15 +143,17 @@ namespace SOLRANEX.HostsCommunicatorEngine
                     var _recipient = HttpUtility.UrlEncode(notificationReq.to, Encoding.UTF8);
                     var _data = HttpUtility.UrlEncode(notificationReq.body, Encoding.UTF8);
                     string myUrl = url + "api?action=sendmessage&username=" + APIUserId + "&password=" + APIUserPassword + "&recipient=" + _recipient + "&messagetype=" + _messageType + "&messagedata=" + _data;
-                    var oipClient = new HttpClient(new HttpClientHandler());
-                    try
+                    using (var oipClient = new HttpClient(new HttpClientHandler()))
                     {
-                        var ss = oipClient.GetStringAsync(myUrl).Result;
-                        response = new HttpResponseMessage() { Content = new StringContent(ss) };
-                    }
-                    catch (Exception ex)
-                    {
-                        LogException(ex);
+                        try
+                        {
+                            var ss = oipClient.GetStringAsync(myUrl).Result;
+                            response = new HttpResponseMessage() { Content = new StringContent(ss) };
+                        }
+                        catch (Exception ex)
+                        {
+                            LogException(ex);
+                        }
                     }
                 }
             }
