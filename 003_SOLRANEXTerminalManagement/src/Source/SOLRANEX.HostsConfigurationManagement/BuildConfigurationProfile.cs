@@ -237,7 +237,7 @@ namespace SOLRANEX.TerminalManagement
                     }
                     else
                     {
-                        var itemPrf = allConfigurationProfileParamters.First(p => p.ParameterId == item.RefrenceId);
+                        var itemPrf = allConfigurationProfileParamters.FirstOrDefault(p => p.ParameterId == item.RefrenceId);
 
                         selectedTab.ParamtersValues.Add(new ConfTabItem
                         {
@@ -245,7 +245,7 @@ namespace SOLRANEX.TerminalManagement
                             Item = new SingleParamModel
                             {
                                 Parameter = item,
-                                ParamterValue = itemPrf.ParamterValue
+                                ParamterValue = itemPrf?.ParamterValue
                             }
                         });
                     }
