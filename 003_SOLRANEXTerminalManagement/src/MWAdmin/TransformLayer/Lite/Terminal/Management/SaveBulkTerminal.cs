@@ -95,6 +95,28 @@ namespace SOLRANEX.TerminalManagement
             serviceLogs.AppendLine($"--- Start Task SaveBulkTerminal BulkTerminalMasterId:{requestParameter.BulkTerminalMasterId} - Date {DateTime.Now}");
             if (BulkTerminalDetailsList != null)
                 BulkTerminalDetailsList = BulkTerminalDetailsList.Where(x => x.RecordStatus == (int)BulkTerminalDetailsRecordStatus.Validated).Reverse().ToList();
+
+            if (BulkTerminalDetailsList == null || !BulkTerminalDetailsList.Any())
+            {
+                BulkTerminalMaster.Status = (CountSaved == BulkTerminalMaster.TerminalCount) ? (int)BulkTerminalMasterStatus.SavedSuccessfully : (int)BulkTerminalMasterStatus.SavingFailed;
+                bulkActions.StatusId = (CountSaved == BulkTerminalMaster.TerminalCount) ? (int)BulkTerminalActionStatus.Saving : (int)BulkTerminalActionStatus.Saved;
+
+                BulkTerminalMaster.UpdateDate = DateTime.Now;
+                BulkTerminalMasterDBHelper.SaveBulkTerminalMaster(BulkTerminalMaster);
+
+                if (CacheManager.Instance.BulkTerminalMasterList.Any(x => x.Id == BulkTerminalMaster.Id))
+                {
+                    var oldBulkTerminalMaster = CacheManager.Instance.BulkTerminalMasterList.FirstOrDefault(x => x.Id == BulkTerminalMaster.Id);
+                    CacheManager.Instance.BulkTerminalMasterList.Remove(oldBulkTerminalMaster);
+                }
+
+                bulkActions.UpdatedDate = DateTime.Now;
+                BulkActionsDBHelper.SaveBulkActions(bulkActions);
+
+                LogManager.LogMessage(serviceLogs, "SaveBulkTerminal");
+                return;
+            }
+
             noOfThreads = noOfThreads > 1 ? 1 : noOfThreads;
             ConcurrentQueue<BulkTerminalDetails> q = new ConcurrentQueue<BulkTerminalDetails>(BulkTerminalDetailsList);
             List<Task> tasks = new List<Task>();
