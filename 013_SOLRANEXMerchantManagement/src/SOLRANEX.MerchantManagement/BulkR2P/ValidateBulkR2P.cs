@@ -115,6 +115,7 @@ namespace SOLRANEX.MerchantManagement
             {
                 serviceLogs.AppendLine($"--- Start ValidateFileContent - BulkMerchantMasterId { bulkR2PMasterId }- Date {DateTime.Now}");
                 var isPartialyValid = false;
+                bool hadError = false;
                 int countValid = 0;
                 int processedCount = 0;
                 string ThreadCountValidtion = SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.ThreadCountBulkR2PValidation);
@@ -170,13 +171,15 @@ namespace SOLRANEX.MerchantManagement
                                 catch (Exception ex)
                                 {
                                     var masterItem = BulkR2PMasterDBHelper.GetBulkR2PMaster(bulkR2PMasterId);
+                                    isFileValid = false;
+                                    hadError = true;
                                     masterItem.Status = (int)BulkR2PMasterStatusEnum.Exception;
                                     masterItem.UpdateDate = DateTime.Now;
                                     BulkR2PMasterDBHelper.SaveBulkR2PMaster(masterItem);
                                     LogManager.LogException(ex);
                                 }
 
-                                if (Interlocked.Increment(ref processedCount) == _R2PList.Count)
+                                if (Interlocked.Increment(ref processedCount) == _R2PList.Count && !hadError)
                                 {
                                     var bulkR2PMasterModel = BulkR2PMasterDBHelper.GetBulkR2PMaster(bulkR2PMasterId);
                                     if (bulkR2PMasterModel == null) throw new SOLRANEXBusinessException("Colud Not Found Bulk R2P Master File");
