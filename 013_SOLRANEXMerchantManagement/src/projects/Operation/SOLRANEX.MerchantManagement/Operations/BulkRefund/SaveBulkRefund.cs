@@ -88,6 +88,7 @@ namespace SOLRANEX.MerchantManagement
                     var lst = BulkRefundDetailsList.Where(x => x.Status != (int)BulkRefundStatus.Approved && x.Status != (int)BulkRefundStatus.Invalid).Reverse();
                     maxThreads = maxThreads > 20 ? 20 : maxThreads;
                     ConcurrentQueue<BulkRefundDetails> q = new ConcurrentQueue<BulkRefundDetails>(lst);
+                    int totalItems = q.Count;
                     List<Task> lstTask = new List<Task>();
                     for (int i = 0; i < maxThreads; i++)
                     {
@@ -119,7 +120,7 @@ namespace SOLRANEX.MerchantManagement
                                                 ComposeRequest(req, cr);
                                                 SendRefund(req, cr);
 
-                                                if (q.Count == 0 && currentMerchant.Status != (int)BulkMerchantMasterStatus.Deleting)
+                                                if (Interlocked.Increment(ref CountSaved) == totalItems && currentMerchant.Status != (int)BulkMerchantMasterStatus.Deleting)
                                                 {
                                                     BulkRefundDetailsList = BulkRefundDetailsDBHelper.GetBulkRefundDetails(0, BulkRefundMaster.Id);
                                                     BulkRefundMaster.Status = BulkRefundDetailsList.Any(x => x.Status != (int)BulkRefundStatus.Approved && x.Status != (int)BulkRefundStatus.Invalid) ? (int)BulkMerchantMasterStatus.FinishedError : (int)BulkMerchantMasterStatus.FinishedSuccessfully;
