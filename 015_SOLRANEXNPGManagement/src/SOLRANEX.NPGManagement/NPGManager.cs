@@ -195,6 +195,7 @@ namespace SOLRANEX.NPGManagement
             }
             catch (Exception ex)
             {
+                _task = null;
                 LogManager.LogException(ex);
                 ((HostsCommunicator)NPGCommunicator.Instance).Disconnect();
             }
