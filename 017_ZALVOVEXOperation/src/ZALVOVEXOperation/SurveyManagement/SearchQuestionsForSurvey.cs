@@ -64,11 +64,17 @@ namespace SOLRANEX.SurveyManagement
                 foreach (var record in recordsIndex)
                 {
                     recordNumber = recordNumber + 1;
-                    sb.AppendLine($"{record.Id},{record.QuestionTitle},{record.QuestionTitleAr},{record.QuestionType}");
+                    sb.AppendLine($"{record.Id},{EscapeCsv(record.QuestionTitle)},{EscapeCsv(record.QuestionTitleAr)},{record.QuestionType}");
                 }
             }
 
             return sb.Replace(",=", ",");
+        }
+        private static string EscapeCsv(string value)
+        {
+            value = value ?? string.Empty;
+            if (value.Length > 0 && "=+-@\t\r".IndexOf(value[0]) >= 0) value = "'" + value;
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
         }
     }
 }
