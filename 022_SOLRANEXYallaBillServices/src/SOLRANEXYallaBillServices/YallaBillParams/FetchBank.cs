@@ -30,14 +30,15 @@ namespace SOLRANEX.YallaBillManagement
                 responseParameter.Bank = BankDBHelper.GetBankByName(requestParameter.BankName);
             }
 
-            var smsTemplate = ConfParamDBHelper.GetConfParameterByParamKey(responseParameter.Bank != null && responseParameter.Bank.Id > 0 ? responseParameter.Bank.Id : requestParameter.BankId, requestParameter.TransactionType.ToEnum<TransactionTypeEnum>()== TransactionTypeEnum.SALE ? ConfParameterConstants.TransactionSMSTemplate : ConfParameterConstants.TransactionSMSTemplateVoid);
+            var bankId = responseParameter.Bank != null && responseParameter.Bank.Id > 0 ? responseParameter.Bank.Id : requestParameter.BankId;
+            var smsTemplate = ConfParamDBHelper.GetConfParameterByParamKey(bankId, requestParameter.TransactionType.ToEnum<TransactionTypeEnum>()== TransactionTypeEnum.SALE ? ConfParameterConstants.TransactionSMSTemplate : ConfParameterConstants.TransactionSMSTemplateVoid);
             if (smsTemplate == null)
             {
 
                 smsTemplate = new Common.DbPropertyLayer.ConfParameter();
-                smsTemplate.BankId = requestParameter.BankId;
+                smsTemplate.BankId = bankId;
                 smsTemplate.ParamKey= ConfParameterConstants.TransactionSMSTemplate;
-                smsTemplate.ParamValue =SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.TransactionSMSTemplate, requestParameter.BankId);
+                smsTemplate.ParamValue =SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.TransactionSMSTemplate, bankId);
             }
             responseParameter.SMSTemplate = smsTemplate;
             if (responseParameter.Bank != null && responseParameter.Bank.Id > 0)
