@@ -160,8 +160,8 @@ namespace Framework.Core
                 }
             }
             // All other requests are handled here
-                TxnTypeId = (int)CacheManager.Instance
-                    .WrapTransactionLookup(int.Parse(transaction.MessageTypeID), int.Parse(transaction.ProcessingCode), transaction.isOfflinePinValid.GetValueOrDefault(), string.IsNullOrEmpty(dstHost.MessageFormat.ToString()) ? null : dstHost.MessageFormat.ToString());
+            TxnTypeId = (int)CacheManager.Instance
+                .WrapTransactionLookup(int.Parse(transaction.MessageTypeID), int.Parse(transaction.ProcessingCode), transaction.isOfflinePinValid.GetValueOrDefault(), string.IsNullOrEmpty(dstHost.MessageFormat.ToString()) ? null : dstHost.MessageFormat.ToString());
         }
         private void FillAdapterData(ExecuteTransactionReq transaction, long communicationLogId, MessagesAdapter adapt, HostsCommunicator dstHost)
         {
