@@ -4,7 +4,7 @@ using SOLRANEX.MerchantManagement;
 namespace BalanceManagementModule
 {
     /// <summary>
-    /// The merchant's balances as the shadow balance and AMS parts keep them: SearchMerchantBalance (013) under the name the
+    /// The merchant's balances as the shadow balance and AMS parts keep them: SearchMerchantBalance under the name the
     /// balance management service runs
     /// </summary>
     public class SearchBalanceManagement : SearchMerchantBalance<SearchBalanceManagementReq, SearchBalanceManagementRes>

@@ -34,7 +34,7 @@ namespace Common.Constants
         Verification,
         AddValue,
         Inquiry,
-        // the ids of TransactionTypeLookup (008) that these name
+        // the ids of TransactionTypeLookup that these name
         MoMoPayTransferToOVAMaster,
         PurchaseWithContactlessPaymentDevice,
         Sale = 1,

@@ -24,7 +24,7 @@ namespace Framework.Core
         WithdrawalAtATM,
         AddValue,
         Inquiry,
-        // the ids of TransactionTypeLookup (008) that these name, as in Common.Constants.TransactionType
+        // the ids of TransactionTypeLookup that these name, as in Common.Constants.TransactionType
         Sale = 1,
         Purchase = Sale, // TransactionTypeLookup.Purchase: the sale (ExecuteTransaction's CyberSource Auth)
         Refund = 2,

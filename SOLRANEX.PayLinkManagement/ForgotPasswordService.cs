@@ -10,7 +10,7 @@ using SOLRANEX.UserManagement;
 namespace SOLRANEX.PayLinkManagement
 {
     /// <summary>
-    /// A user who forgot its password: without an OTP it is sent one (005's ForgotPasswordTrialsService, for the user name and its mobile);
+    /// A user who forgot its password: without an OTP it is sent one (ForgotPasswordTrialsService, for the user name and its mobile);
     /// with the OTP its password is reset and the new one sent to it (CheckForgotPasswordOtpService)
     /// </summary>
     public class ForgotPasswordService : MerchantAppOperationBase<ForgotPasswordReq, ForgotPasswordRes>

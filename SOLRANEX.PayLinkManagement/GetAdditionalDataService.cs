@@ -9,7 +9,7 @@ namespace SOLRANEX.PayLinkManagement
 {
     /// <summary>
     /// The additional data (EMVCo tag 62: bill number, mobile, store, loyalty number, reference, customer and terminal labels, purpose) of
-    /// the QR code that paid the request merchant's transaction, read as 021's transaction search reads it
+    /// the QR code that paid the request merchant's transaction, read as the transaction search reads it
     /// </summary>
     public class GetAdditionalDataService : MerchantAppOperationBase<GetAdditionalDataReq, GetAdditionalDataRes>
     {

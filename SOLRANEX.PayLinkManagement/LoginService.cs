@@ -9,8 +9,8 @@ namespace SOLRANEX.PayLinkManagement
 {
     /// <summary>
     /// A merchant user signs in to the merchant app (MerchantAppSession): it is answered its API token and secure-hash key, the merchant
-    /// and terminal its requests name (its own terminal, else the merchant's first), and the newest survey's questions (017's
-    /// SurveyQuestions) while it has not answered that survey
+    /// and terminal its requests name (its own terminal, else the merchant's first), and the newest survey's questions
+    /// (SurveyQuestions) while it has not answered that survey
     /// </summary>
     public class LoginService : MerchantAppOperationBase<LoginReq, LoginRes>
     {

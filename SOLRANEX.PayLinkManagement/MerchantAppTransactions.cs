@@ -13,7 +13,7 @@ using SOLRANEX.TransactionManagement;
 namespace SOLRANEX.PayLinkManagement
 {
     /// <summary>
-    /// The transactions that the merchant app reads, found by 021's transaction search (SearchTransaction), newest first, with their
+    /// The transactions that the merchant app reads, found by the transaction search (SearchTransaction), newest first, with their
     /// totals a type and their CSV
     /// </summary>
     public static class MerchantAppTransactions

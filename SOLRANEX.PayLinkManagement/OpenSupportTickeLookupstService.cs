@@ -9,7 +9,7 @@ using SOLRANEX.LookupManagement;
 namespace SOLRANEX.PayLinkManagement
 {
     /// <summary>
-    /// What a support ticket of the request merchant names, as 001's FetchLookup reads them: the request types and severities of the
+    /// What a support ticket of the request merchant names, as FetchLookup reads them: the request types and severities of the
     /// merchant's bank, and the merchant's terminals
     /// </summary>
     public class OpenSupportTickeLookupstService : MerchantAppOperationBase<OpenSupportTicketLookupsReq, OpenSupportTicketLookupsRes>

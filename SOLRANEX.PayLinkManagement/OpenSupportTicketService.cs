@@ -12,7 +12,7 @@ using SOLRANEX.SupportTicketManagement;
 namespace SOLRANEX.PayLinkManagement
 {
     /// <summary>
-    /// The signed-in user opens a support ticket about one of the merchant's terminals (the request's where it names none), as 007's
+    /// The signed-in user opens a support ticket about one of the merchant's terminals (the request's where it names none), as
     /// SaveSupportTicket saves one: the terminal must be one that the user's lookups list
     /// </summary>
     public class OpenSupportTicketService : MerchantAppOperationBase<OpenSupportTicketReq, OpenSupportTicketRes>

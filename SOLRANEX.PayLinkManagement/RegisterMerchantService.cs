@@ -6,7 +6,7 @@ using YallaBillRegisterMerchantReq = Common.Message.YallaBillMessages.RegisterMe
 namespace SOLRANEX.PayLinkManagement
 {
     /// <summary>
-    /// The signed-in user registers a new merchant: YallaBill's RegisterMerchant (022) stores the merchant's request, the user its maker,
+    /// The signed-in user registers a new merchant: YallaBill's RegisterMerchant stores the merchant's request, the user its maker,
     /// in the approval pipeline for a bank user to approve; NewMerchantInquiry tells where it stands
     /// </summary>
     public class RegisterMerchantService : MerchantAppOperationBase<RegisterMerchantReq, RegisterMerchantRes>

@@ -12,7 +12,7 @@ using SOLRANEX.TerminalManagement;
 namespace SOLRANEX.PayLinkManagement
 {
     /// <summary>
-    /// The signed-in user's device becomes a terminal of the request merchant, as a bank deploys one (003): its serial an inventory
+    /// The signed-in user's device becomes a terminal of the request merchant, as a bank deploys one: its serial an inventory
     /// terminal of the merchant's bank (SaveInventoryTerminal), deployed with the next terminal id on the default template (DeployTerminal),
     /// which makes its terminal user
     /// </summary>

@@ -6,7 +6,7 @@ using SOLRANEX.SurveyManagement;
 namespace SOLRANEX.PayLinkManagement
 {
     /// <summary>
-    /// The signed-in user's answers to the survey's questions (those Login answers), saved by 017's SaveUserSurvey
+    /// The signed-in user's answers to the survey's questions (those Login answers), saved by SaveUserSurvey
     /// </summary>
     public class SaveUserSurveyService : MerchantAppOperationBase<SaveUserSurveyReq, SaveUserSurveyRes>
     {

@@ -3,7 +3,7 @@ using Common.Message.MerchantMessages;
 namespace Common.Message.BalanceManagement
 {
     /// <summary>
-    /// SearchMerchantBalance's request (013) under the balance management service's name
+    /// SearchMerchantBalance's request under the balance management service's name
     /// </summary>
     public class SearchBalanceManagementReq : SearchMerchantBalanceReq
     {

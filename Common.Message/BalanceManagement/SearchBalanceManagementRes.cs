@@ -3,7 +3,7 @@ using Common.Message.MerchantMessages;
 namespace Common.Message.BalanceManagement
 {
     /// <summary>
-    /// SearchMerchantBalance's response (013) under the balance management service's name
+    /// SearchMerchantBalance's response under the balance management service's name
     /// </summary>
     public class SearchBalanceManagementRes : SearchMerchantBalanceRes
     {

@@ -11,7 +11,7 @@ namespace Framework.Core
 {
     /// <summary>
     /// The new password of a MoMo Pay account whose reset MoMo Pay authorized (MoMoPayAuthorizeForResetPassword and its callback, after
-    /// which 020's operation leaves the request Settling); the authorization is used once
+    /// which the operation leaves the request Settling); the authorization is used once
     /// </summary>
     public class MOMOPayResetPasswordService : MerchantAppOperationBase<MoMoPayDoResetPasswordReq, MoMoPayDoResetPasswordRes>
     {

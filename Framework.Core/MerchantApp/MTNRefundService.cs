@@ -4,7 +4,7 @@ using Common.Message.MTNRefund;
 namespace Framework.Core
 {
     /// <summary>
-    /// A refund of the request merchant's MoMo Pay sale from the merchant's MoMo account: 020's MoMoPayAuthorizeMerchantForRefund asks
+    /// A refund of the request merchant's MoMo Pay sale from the merchant's MoMo account: MoMoPayAuthorizeMerchantForRefund asks
     /// MoMo Pay to have the merchant authorize it; on MoMo Pay's callback MomoPayGetTokenAndRefundService refunds the customer
     /// </summary>
     public class MTNRefundService : MerchantAppOperationBase<MTNRefundReq, MTNRefundRes>

@@ -7,7 +7,7 @@ namespace Framework.Core
 {
     /// <summary>
     /// A MoMo Pay account (its number) that forgot its password: MoMo Pay is asked to have the merchant authorize the reset
-    /// (MoMoPayAuthorization); on MoMo Pay's callback 020's MoMoPayAuthorizeForResetPassword keeps who authorized it, and
+    /// (MoMoPayAuthorization); on MoMo Pay's callback MoMoPayAuthorizeForResetPassword keeps who authorized it, and
     /// MoMoPayResetPassword sets the new password
     /// </summary>
     public class MoMoPayAuthorizeForResetPasswordService : MerchantAppOperationBase<MoMoPayResetPasswordReq, MoMoPayResetPasswordRes>

@@ -7,7 +7,7 @@ namespace Framework.Core
 {
     /// <summary>
     /// A MoMo Pay merchant (its MoMo Pay account's number) registers in the merchant app: MoMo Pay is asked to have it authorize the
-    /// request (MoMoPayAuthorization); on MoMo Pay's callback GetMoMoPayMerchantInfo (020) reads who it is, MoMoPayGetMerchantInfo answers
+    /// request (MoMoPayAuthorization); on MoMo Pay's callback GetMoMoPayMerchantInfo reads who it is, MoMoPayGetMerchantInfo answers
     /// it and MoMoPayRegisterAccount makes its account
     /// </summary>
     public class MoMoPayRegisterService : MerchantAppOperationBase<MoMoPayRegisterReq, MoMoPayRegisterRes>

@@ -4,7 +4,7 @@ using Common.Message.MoMoPayManagement;
 namespace Framework.Core
 {
     /// <summary>
-    /// A refund of the request merchant's MoMo Pay master transaction (or of one of its parts), made by 020's CubeRefundTransaction
+    /// A refund of the request merchant's MoMo Pay master transaction (or of one of its parts), made by CubeRefundTransaction
     /// </summary>
     public class MomoPayRefundTransferService : MerchantAppOperationBase<MomoPayRefundTransferReq, MomoPayRefundTransferRes>
     {
