@@ -26,7 +26,7 @@ namespace SOLRANEX.PayLinkManagement
     {
         private static readonly Random Trace = new Random();
 
-        private static string NextTraceNr()
+        protected static string NextTraceNr()
         {
             lock (Trace)
             {

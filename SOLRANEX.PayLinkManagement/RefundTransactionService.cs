@@ -17,16 +17,6 @@ namespace SOLRANEX.PayLinkManagement
     /// </summary>
     public class RefundTransactionService : PayLinkCardOperationBase<ConfirmRefundTransferPayLinkReq, ConfirmRefundTransferPayLinkRes>
     {
-        private static readonly Random Trace = new Random();
-
-        private static string NextTraceNr()
-        {
-            lock (Trace)
-            {
-                return Trace.Next(1, 999999).ToString("D6");
-            }
-        }
-
         protected override void FillIsRefund(ConfirmRefundTransferPayLinkReq requestParameter)
         {
             IsRefund = true;

@@ -38,7 +38,7 @@ namespace SOLRANEX.SysPrefrenceManagement
         protected override void BeforeExecute(T requestParameter, R responseParameter)
         {
             if (string.IsNullOrWhiteSpace(requestParameter.HMac) ||
-                !FixedTimeStringEquals(UpdateSystemModeExternalHMAC(requestParameter), requestParameter.HMac))
+                !SecureHash.FixedTimeEquals(UpdateSystemModeExternalHMAC(requestParameter), requestParameter.HMac))
             {
                 throw new SOLRANEXNotAuthorizedException(MwServerConstants.NotAuthorized);
             }
@@ -55,20 +55,6 @@ namespace SOLRANEX.SysPrefrenceManagement
             string key = SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.UpdateSystemModeExternalSecretKey);
 
             return SecureHash.GenerateSecureHash(data, key);
-        }
-
-        private static bool FixedTimeStringEquals(string a, string b)
-        {
-            if (a == null || b == null)
-            {
-                return false;
-            }
-            int diff = a.Length ^ b.Length;
-            for (int i = 0; i < a.Length && i < b.Length; i++)
-            {
-                diff |= a[i] ^ b[i];
-            }
-            return diff == 0;
         }
 
         private static string ComposeData(Dictionary<string, string> requestParameters)

@@ -43,7 +43,7 @@ namespace SOLRANEX.UserManagement
         /// </summary>
         protected override void BeforeExecute(T requestParameter, R responseParameter)
         {
-            if (requestParameter.HMac == null || !FixedTimeStringEquals(RegisterUserExternalHMAC(requestParameter as T), requestParameter.HMac))
+            if (requestParameter.HMac == null || !Security.SecureHash.FixedTimeEquals(RegisterUserExternalHMAC(requestParameter as T), requestParameter.HMac))
             {
                 throw new SOLRANEXNotAuthorizedException(MwServerConstants.NotAuthorized);
             }
@@ -66,20 +66,6 @@ namespace SOLRANEX.UserManagement
             });
             string secretKey = SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.RegisterUserExternalSecretKey);
             return Security.SecureHash.GenerateSecureHash(data, secretKey);
-        }
-
-        private static bool FixedTimeStringEquals(string a, string b)
-        {
-            if (a == null || b == null)
-            {
-                return false;
-            }
-            int diff = a.Length ^ b.Length;
-            for (int i = 0; i < a.Length && i < b.Length; i++)
-            {
-                diff |= a[i] ^ b[i];
-            }
-            return diff == 0;
         }
 
         private static string ComposeData(Dictionary<string, string> requestParameters)
