@@ -25,7 +25,7 @@ namespace SOLRANEX.YallaBillManagement
         {
             get
             {
-                return true;
+                return false;
             }
         }
 
@@ -36,6 +36,11 @@ namespace SOLRANEX.YallaBillManagement
         protected override void Execute(T requestParameter, R responseParameter)
         {
             var user = UserProfileDBHelper.GetUserProfileByUserName(requestParameter.UserName);
+
+            if ((requestParameter.UserId > 0 ? requestParameter.UserId : user?.UserId) != profile.UserId)
+            {
+                throw new SOLRANEXNotAuthorizedException(UserModuleConstants.UserNotAuthorizes);
+            }
 
             if (requestParameter.UserId > 0)
             {

@@ -109,6 +109,11 @@ namespace SOLRANEX.Tests
             var login = Users.Post<UserLoginRes>("YallaBill.UserService", "UserLogin", new UserLoginReq { UserName = owner.UserName, Password = "Secret-123" });
             var refused = Users.Post<UserLoginRes>("YallaBill.UserService", "UserLogin", new UserLoginReq { UserName = banker.UserName, Password = "Secret-123" });
             var validated = Users.Post<ValidateOtpRes>("YallaBill.UserService", "ValidateOtp", new ValidateOtpReq { UserName = owner.UserName, Password = "Secret-123", HaveOTP = true, VerificationCode = Users.LastOtp(owner.Phone) });
+            // no session, or another user's, signs no one out
+            var other = Database.SignedInUser();
+            Assert.Equal(SuccessEnum.NotAuthorized, Users.Post<SignOutRes>("YallaBill.UserService", "SignOut", new SignOutReq { UserId = owner.UserId }).Success);
+            Assert.Equal(SuccessEnum.NotAuthorized, Users.Post<SignOutRes>("YallaBill.UserService", "SignOut", new SignOutReq { CurrentUserId = other.UserId, SessionId = other.CurrentSessionId, UserName = owner.UserName }).Success);
+            Assert.Equal(validated.SessionId, UserProfileDBHelper.GetUserProfile(owner.UserId).CurrentSessionId);
             var signedOut = Users.Post<SignOutRes>("YallaBill.UserService", "SignOut", new SignOutReq { CurrentUserId = owner.UserId, SessionId = validated.SessionId, UserId = owner.UserId, UserName = owner.UserName });
 
             Assert.Equal(SuccessEnum.Success, login.Success);
