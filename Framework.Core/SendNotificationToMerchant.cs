@@ -19,7 +19,7 @@ namespace Framework.Core
         public static int Notifiy(NotifyPaymentReq notifyPaymentReq, string serviceURI, string secretKey, int merchantRefId,
             int? terminalNodeId = null, bool ignoreUpdateStatus = false)
         {
-            BackgroundJob.Enqueue(() => SendNotifiy(notifyPaymentReq, serviceURI, secretKey, merchantRefId, terminalNodeId, null, ignoreUpdateStatus));
+            BackgroundJob.Enqueue(() => SendNotifiy(notifyPaymentReq, serviceURI, RC4DataEncryption.EncryptData(secretKey), merchantRefId, terminalNodeId, null, ignoreUpdateStatus));
             return 0;
         }
 
@@ -28,11 +28,11 @@ namespace Framework.Core
         {
             try
             {
-                SendNotifiy(notifyPaymentReq, serviceURI, secretKey, merchantRefId, terminalNodeId, null, ignoreUpdateStatus);
+                SendNotifiy(notifyPaymentReq, serviceURI, RC4DataEncryption.EncryptData(secretKey), merchantRefId, terminalNodeId, null, ignoreUpdateStatus);
             }
             catch (Exception)
             {
-                BackgroundJob.Enqueue(() => SendNotifiy(notifyPaymentReq, serviceURI, secretKey, merchantRefId, terminalNodeId, null, ignoreUpdateStatus));
+                BackgroundJob.Enqueue(() => SendNotifiy(notifyPaymentReq, serviceURI, RC4DataEncryption.EncryptData(secretKey), merchantRefId, terminalNodeId, null, ignoreUpdateStatus));
             }
         }
 
@@ -42,7 +42,7 @@ namespace Framework.Core
             long logId = 0;
             try
             {
-                notifyPaymentReq.SecureHash = NotificationHMAC(notifyPaymentReq, secretKey);
+                notifyPaymentReq.SecureHash = NotificationHMAC(notifyPaymentReq, RC4DataEncryption.DecryptData(secretKey));
                 string JSONOBJ = JsonConvert.SerializeObject(notifyPaymentReq);
 
                 string encryptedJsonDataPostedtoRest = RC5DataEncryption.EncryptData(JSONOBJ);

@@ -405,6 +405,23 @@ namespace SOLRANEX.Tests
         }
 
         [Fact]
+        public void A_merchant_s_notification_job_keeps_no_plain_secret_and_is_signed_with_it()
+        {
+            var secret = "notify-" + Guid.NewGuid().ToString("N");
+            var notification = new Common.Message.IntegrationMessages.NotifyPaymentReq { MerchantId = "1", TerminalId = "2", DateTimeLocalTrxn = "251217101010", Amount = "5", Currency = "818",
+                SystemReference = Numbers.Next().ToString() };
+            Framework.Core.SendNotificationToMerchant.Notifiy(notification, "http://127.0.0.1:1/", secret, 1, null, true);
+
+            var job = Hangfire.JobStorage.Current.GetMonitoringApi().EnqueuedJobs("default", 0, int.MaxValue).Select(j => j.Value.Job)
+                .Last(j => j.Method.Name == "SendNotifiy" && ((Common.Message.IntegrationMessages.NotifyPaymentReq)j.Args[0]).SystemReference == notification.SystemReference);
+            Assert.DoesNotContain(secret, Newtonsoft.Json.JsonConvert.SerializeObject(job.Args));
+            var args = job.Args.ToArray();
+            Assert.ThrowsAny<Exception>(() => job.Method.Invoke(null, args)); // no merchant answers at that address
+            Assert.Equal(SOLRANEX.Security.SecureHash.GenerateSecureHash("Amount=5&Currency=818&DateTimeLocalTrxn=251217101010&MerchantId=1&TerminalId=2", secret),
+                ((Common.Message.IntegrationMessages.NotifyPaymentReq)args[0]).SecureHash);
+        }
+
+        [Fact]
         public void An_SVA_merchant_withdraws_within_its_balance_or_in_a_bank_s_bulk_withdrawal_and_its_direct_credit_waits_for_approval()
         {
             var shop = NewShop(isSVA: true);
