@@ -209,11 +209,11 @@ namespace SOLRANEX.DBHelper
         }
 
         /// <summary>
-        /// The terminal of the terminal id with whether it is its merchant's primary one
+        /// The terminal of the terminal id with its merchant (the primary one first) and whether it is its merchant's primary one
         /// </summary>
         public static TerminalR2P GetTerminalR2PByTerminalId(decimal terminalId)
         {
-            return DataAccess.QueryFirst<TerminalR2P>("SELECT t.\"TerminalId\" AS \"TerminalID\", t.\"Status\", t.\"TerminalTypeId\", COALESCE(tm.\"IsPrimary\", false) AS \"IsPrimary\" FROM \"Terminal\" t " +
+            return DataAccess.QueryFirst<TerminalR2P>("SELECT t.\"TerminalId\" AS \"TerminalID\", t.\"Status\", t.\"TerminalTypeId\", COALESCE(tm.\"IsPrimary\", false) AS \"IsPrimary\", COALESCE(tm.\"MerchantRefId\", 0) AS \"MerchantRefId\" FROM \"Terminal\" t " +
                 "LEFT JOIN \"TerminalMerchant\" tm ON tm.\"NodeId\" = t.\"NodeId\" WHERE t.\"TerminalId\" = @terminalId AND NOT t.\"IsDeleted\" ORDER BY tm.\"IsPrimary\" DESC LIMIT 1", new { terminalId });
         }
 

@@ -333,7 +333,7 @@ namespace SOLRANEX.MerchantManagement
                 }
                 if (isRowValid)
                 {
-                    if (terminal == null || !terminal.IsPrimary)
+                    if (terminal == null || !terminal.IsPrimary || terminal.MerchantRefId != item.MerchantRefId)
                     {
                         rowMessage.Append(MwServerConstants.TerminalNotMerchant);
                         isRowValid = false;

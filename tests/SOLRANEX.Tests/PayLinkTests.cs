@@ -69,15 +69,22 @@ namespace SOLRANEX.Tests
             var user = Database.SignedInUser();
             var shop = WalletMerchant(user, TerminalTypes.R2P);
             var mobile = "010" + Numbers.Next(10000000, 99999999);
-            var row = new[] { "ReceiverId", mobile, "TransactionAmount", "12.5", "TipsEnabled", "false", "FixedConvenienceFees", "0", "PercentageConvenienceFees", "0", "BillNumber", "",
-                "MobileNumber", "", "LoyaltyNumber", "", "CustomerLabel", "", "TerminalLabel", shop.Item2.TerminalId.ToString("0"), "PurposeOfTransaction", "", "TransactionReference", "" };
-            var r2p = "[[" + string.Join(",", Enumerable.Range(0, row.Length / 2).Select(i => "{\"Key\":\"" + row[2 * i] + "\",\"Value\":\"" + row[2 * i + 1] + "\"}")) + "]]";
             var service = new MerchantService();
+            Func<Terminal, long> validate = terminal =>
+            {
+                var row = new[] { "ReceiverId", mobile, "TransactionAmount", "12.5", "TipsEnabled", "false", "FixedConvenienceFees", "0", "PercentageConvenienceFees", "0", "BillNumber", "",
+                    "MobileNumber", "", "LoyaltyNumber", "", "CustomerLabel", "", "TerminalLabel", terminal.TerminalId.ToString("0"), "PurposeOfTransaction", "", "TransactionReference", "" };
+                var r2p = "[[" + string.Join(",", Enumerable.Range(0, row.Length / 2).Select(i => "{\"Key\":\"" + row[2 * i] + "\",\"Value\":\"" + row[2 * i + 1] + "\"}")) + "]]";
+                var id = service.ValidateBulkR2P(new ValidateBulkR2PReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, FileName = "r2p.csv", FilePath = "/uploads/r2p.csv",
+                    R2P = r2p, R2PCount = 1, MerchantRefId = shop.Item1.MerchantRefId }).TicketId;
+                for (var i = 0; i < 50 && BulkR2PMasterDBHelper.GetBulkR2PMaster(id).Status == (int)BulkR2PMasterStatusEnum.InValidation; i++) System.Threading.Thread.Sleep(100);
+                return id;
+            };
 
-            var validated = service.ValidateBulkR2P(new ValidateBulkR2PReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, FileName = "r2p.csv", FilePath = "/uploads/r2p.csv",
-                R2P = r2p, R2PCount = 1, MerchantRefId = shop.Item1.MerchantRefId });
-            for (var i = 0; i < 50 && BulkR2PMasterDBHelper.GetBulkR2PMaster(validated.TicketId).Status != (int)BulkR2PMasterStatusEnum.Valid; i++) System.Threading.Thread.Sleep(100);
-            var saved = service.SaveBulkR2P(new SaveBulkR2PReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, BulkR2PMasterId = validated.TicketId });
+            // the R2P terminal of another merchant is not this merchant's
+            Assert.Equal((int)BulkR2PMasterStatusEnum.Invalid, BulkR2PMasterDBHelper.GetBulkR2PMaster(validate(WalletMerchant(user, TerminalTypes.R2P).Item2)).Status);
+            var ticketId = validate(shop.Item2);
+            var saved = service.SaveBulkR2P(new SaveBulkR2PReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, BulkR2PMasterId = ticketId });
             Assert.True(saved.Success == SuccessEnum.Success, string.Join(", ", saved.Errors ?? new System.Collections.Generic.List<string>()));
             for (var i = 0; i < 50 && RequestsToPay(mobile).Length == 0; i++) System.Threading.Thread.Sleep(100);
             Assert.Contains("540512.50", (string)Assert.Single(RequestsToPay(mobile)).ISOQR);
