@@ -431,7 +431,7 @@ namespace SOLRANEX.PWMSManagement
 
                         if (isUsSignalR && qrOrder != null && qrOrder.OrderSource == (int)OrderSource.RetailWebPortal)
                         {
-                            BackgroundJob.Enqueue(() => CheckTxnStatus());
+                            BackgroundJob.Enqueue(() => CheckTxnStatus(qrOrder));
                         }
                     
                     if (!isTransactionSaved)
@@ -478,7 +478,7 @@ namespace SOLRANEX.PWMSManagement
             LogManager.LogMessage(messageToBeLogged, "ExecuteWallet");
         }
 
-        public void CheckTxnStatus()
+        public void CheckTxnStatus(QROrder qrOrder)
         {
             try
             {
