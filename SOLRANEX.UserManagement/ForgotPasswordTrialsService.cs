@@ -207,7 +207,7 @@ namespace SOLRANEX.UserManagement
                         {
                             terminal = TerminalDBHelper.GetTerminal((int)curreUserProfile.TerminalNodeId);
                             if (terminal != null)
-                                merchant = MerchantDBHelper.GetMerchant((long)terminal.NodeId, false);
+                                merchant = MerchantDBHelper.GetTerminalAllowedMerchants(terminal.NodeId).FirstOrDefault();
                         }
                         bankNotificationModel = new Common.Message.BankNotificationManagement.BankNotificationModel()
                         {

@@ -6,6 +6,7 @@ using Framework.Core;
 using Framework.Manager;
 using SOLRANEX.DBHelper;
 using System;
+using System.Linq;
 using System.Web.Security;
 using WebMatrix.WebData;
 
@@ -109,7 +110,7 @@ namespace SOLRANEX.UserManagement
                         terminal = TerminalDBHelper.GetTerminal(user.TerminalNodeId ?? 0);
                         if (terminal != null)
                         {
-                            merchant = MerchantDBHelper.GetMerchant(terminal.NodeId, false);
+                            merchant = MerchantDBHelper.GetTerminalAllowedMerchants(terminal.NodeId).FirstOrDefault();
                         }
                     }
                     bankNotification = new Common.Message.BankNotificationManagement.BankNotificationModel

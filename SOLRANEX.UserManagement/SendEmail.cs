@@ -10,6 +10,7 @@ using Common.DbPropertyLayer;
 using Framework.Manager;
 using SOLRANEX.DBHelper;
 using System;
+using System.Linq;
 using System.IO;
 using System.Collections.Generic;
 using System.Runtime.ExceptionServices;
@@ -104,7 +105,7 @@ namespace SOLRANEX.UserManagement
 					{
 						terminal = TerminalDBHelper.GetTerminal((int)userProfile.TerminalNodeId);
 						if (terminal != null)
-							merchant = MerchantDBHelper.GetMerchant((long)terminal.NodeId, false);
+							merchant = MerchantDBHelper.GetTerminalAllowedMerchants(terminal.NodeId).FirstOrDefault();
 					}
 					bankNotificationModel = new BankNotificationModel()
 					{
