@@ -340,6 +340,10 @@ namespace SOLRANEX.HostsCommunicatorEngine
                                 }
                                 ResultResponse.OrderId = mPgsConfigurations.OrderId;
                                 ResultResponse.TransactionId = mPgsConfigurations.TranactionNo;
+                                if (SECOND_Response == null || SECOND_Response.authorizationResponse == null)
+                                {
+                                    throw new SOLRANEXBusinessException("Transaction Capture Failed" + (SECOND_Response != null && SECOND_Response.error != null ? SECOND_Response.error.explanation : ""));
+                                }
                                 ResultResponse.authorizationResponse.responseCode = SECOND_Response.authorizationResponse.responseCode;
 
                                 return ResultResponse;
@@ -381,6 +385,10 @@ namespace SOLRANEX.HostsCommunicatorEngine
 
                                     ResultResponse.OrderId = mPgsConfigurations.OrderId;
                                     ResultResponse.TransactionId = mPgsConfigurations.TranactionNo;
+                                    if (SECOND_Response == null || SECOND_Response.authorizationResponse == null)
+                                    {
+                                        throw new SOLRANEXBusinessException("Transaction Capture Failed" + (SECOND_Response != null && SECOND_Response.error != null ? SECOND_Response.error.explanation : ""));
+                                    }
                                     ResultResponse.authorizationResponse.responseCode = SECOND_Response.authorizationResponse.responseCode;
 
                                     return ResultResponse;
@@ -419,6 +427,10 @@ namespace SOLRANEX.HostsCommunicatorEngine
                                     }
                                     ResultResponse.OrderId = mPgsConfigurations.OrderId;
                                     ResultResponse.TransactionId = mPgsConfigurations.TranactionNo;
+                                    if (SECOND_Response == null || SECOND_Response.authorizationResponse == null)
+                                    {
+                                        throw new SOLRANEXBusinessException("Transaction Capture Failed" + (SECOND_Response != null && SECOND_Response.error != null ? SECOND_Response.error.explanation : ""));
+                                    }
                                     ResultResponse.authorizationResponse.responseCode = SECOND_Response.authorizationResponse.responseCode;
 
                                     return ResultResponse;
