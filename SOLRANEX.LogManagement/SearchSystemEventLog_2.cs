@@ -97,7 +97,7 @@ namespace SOLRANEX.LogManagement
                                 fileFullPath = files[currentLogFile];
                                 if (File.Exists(fileFullPath))
                                 {
-                                    responseParameter.SystemLogs = new List<SearchSystemLog>();
+                                    responseParameter.SystemLogs = responseParameter.SystemLogs ?? new List<SearchSystemLog>();
 
                                     string fileText = string.Empty; var success = false; var attempts = 0;
                                     while (!success && attempts < 3)

@@ -92,6 +92,27 @@ namespace SOLRANEX.Tests
             Assert.Contains(service.SearchSmsLog(Signed(new SearchSmsLogReq())).SmsLogs, s => s.ToMobileNumber == mobile && s.SMS == "hello");
             var events = service.SearchSystemEventLog(Signed(new SearchSystemLogReq { DisplayLength = 1000 }));
             Assert.Contains(events.SystemLogs, e => e.EventData == eventText);
+
+            // a search of the event files answers the events of its page's file (one file a page), not of the last file
+            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "logs-" + Guid.NewGuid().ToString("N"));
+            var day = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, "SystemEventLOG", DateTime.Today.ToString("yyyyMMdd"))).FullName;
+            foreach (var index in new[] { 1, 2, 3 })
+                System.IO.File.WriteAllText(System.IO.Path.Combine(day, index + "_SystemEventLOG.txt"),
+                    Newtonsoft.Json.JsonConvert.SerializeObject(new SystemLogOuterFileData { ID = index, EventData = "file " + index, EventDateTime = DateTime.Now }));
+            var parameter = SysConfigurationManager.GetConfParameter(ConfParameterConstants.PathToSaveLogs) ?? new ConfParameter { ParamName = ConfParameterConstants.PathToSaveLogs };
+            parameter.ParamValue = folder;
+            parameter.Id = ConfParameterDBHelper.SaveConfParameter(parameter);
+            try
+            {
+                var page = service.SearchSystemEventLog(Signed(new SearchSystemLogReq { EventType = (int)LogEventType.SystemEvent, DateTimeFrom = DateTime.Today, DateTimeTo = DateTime.Now.AddMinutes(1), DisplayStart = 10, DisplayLength = 10 }));
+                var secondFile = System.IO.Directory.GetFiles(day)[1]; // the files in the order that the search reads them
+                Assert.Equal(System.IO.Path.GetFileName(secondFile).Split('_')[0], Assert.Single(page.SystemLogs).EventData.Split(' ')[1]);
+            }
+            finally
+            {
+                parameter.ParamValue = string.Empty;
+                ConfParameterDBHelper.SaveConfParameter(parameter);
+            }
         }
 
         [Fact]
