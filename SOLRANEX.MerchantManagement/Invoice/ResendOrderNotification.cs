@@ -100,6 +100,8 @@ namespace SOLRANEX.MerchantManagement.Invoice
 
             if (ResendOrderNotificationRes == null)
                 throw new SOLRANEXSystemException(MwServerConstants.ServerConnectionError);
+            if (ResendOrderNotificationRes.Success != Framework.Definitions.SuccessEnum.Success)
+                throw new SOLRANEXBusinessException(string.Join(",", ResendOrderNotificationRes.Errors ?? new List<string>()));
         }
 
         #endregion

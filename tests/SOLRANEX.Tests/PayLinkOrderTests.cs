@@ -123,6 +123,11 @@ namespace SOLRANEX.Tests
             Assert.Equal((long)ExternalOrderOrderStatus.Cancelled, Users.Post<GetOrderStatusRes>(PayLink, "GetOrderStatus", Signed(new GetOrderStatusReq { OrderId = second.OrderId }, shop)).OrderStatusCode);
             var open = Users.Post<CheckOpenOrdersRes>(PayLink, "CheckOpenOrders", Signed(new CheckOpenOrdersReq(), shop));
             Assert.Equal(first.OrderId, Assert.Single(open.Orders).Id);
+            // the invoice cloud sends the open order's notification again, and refuses the cancelled one's
+            Succeeded(Users.Post<ResendOrderNotificationResponse>(PayLink, "ResendOrderNotification", Signed(new ResendOrderNotificationRequest { OrderId = first.OrderId }, shop)));
+            var refused = Users.Post<ResendOrderNotificationResponse>(PayLink, "ResendOrderNotification", Signed(new ResendOrderNotificationRequest { OrderId = second.OrderId }, shop));
+            Assert.False(refused.Success);
+            Assert.EndsWith("The order is Cancelled", refused.Message);
         }
 
         [Fact]
