@@ -412,11 +412,9 @@ namespace SOLRANEX.Tests
                 SystemReference = Numbers.Next().ToString() };
             Framework.Core.SendNotificationToMerchant.Notifiy(notification, "http://127.0.0.1:1/", secret, 1, null, true);
 
-            var job = Hangfire.JobStorage.Current.GetMonitoringApi().EnqueuedJobs("default", 0, int.MaxValue).Select(j => j.Value.Job)
-                .Last(j => j.Method.Name == "SendNotifiy" && ((Common.Message.IntegrationMessages.NotifyPaymentReq)j.Args[0]).SystemReference == notification.SystemReference);
-            Assert.DoesNotContain(secret, Newtonsoft.Json.JsonConvert.SerializeObject(job.Args));
-            var args = job.Args.ToArray();
-            Assert.ThrowsAny<Exception>(() => job.Method.Invoke(null, args)); // no merchant answers at that address
+            object[] args = null;
+            Assert.ThrowsAny<Exception>(() => Perform("SendNotifiy", a => a[0] is Common.Message.IntegrationMessages.NotifyPaymentReq n && n.SystemReference == notification.SystemReference && (args = a) != null)); // no merchant answers at that address
+            Assert.DoesNotContain(secret, Newtonsoft.Json.JsonConvert.SerializeObject(args));
             Assert.Equal(SOLRANEX.Security.SecureHash.GenerateSecureHash("Amount=5&Currency=818&DateTimeLocalTrxn=251217101010&MerchantId=1&TerminalId=2", secret),
                 ((Common.Message.IntegrationMessages.NotifyPaymentReq)args[0]).SecureHash);
         }
