@@ -13,7 +13,7 @@ namespace SOLRANEX.ApprovalPipelineManagement
     }
 
     /// <summary>
-    /// An approval batch with the AMS transactions it holds
+    /// An approval batch with the AMS transactions it holds; a bank's user sees its bank's batches alone (those of its bank's makers)
     /// </summary>
     public class SearchApprovalBatchDetail<T, R> : TransformOperationBase<T, R>
         where T : SearchApprovalBatchDetailReq, new()
@@ -22,7 +22,8 @@ namespace SOLRANEX.ApprovalPipelineManagement
         protected override void Execute(T requestParameter, R responseParameter)
         {
             responseParameter.ApprovalBatch = ApprovalBatchDBHelper.GetApprovalBatch(requestParameter.BatchId);
-            if (responseParameter.ApprovalBatch == null)
+            if (responseParameter.ApprovalBatch == null
+                || (profile.BankId.HasValue && UserProfileDBHelper.GetUserProfile(responseParameter.ApprovalBatch.MakerId)?.BankId != profile.BankId))
             {
                 throw new SOLRANEXBusinessException(MwServerConstants.InvalidRequest);
             }

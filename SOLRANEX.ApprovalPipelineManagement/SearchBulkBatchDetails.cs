@@ -13,7 +13,8 @@ namespace SOLRANEX.ApprovalPipelineManagement
     }
 
     /// <summary>
-    /// The AMS transactions of the approval batches listed (their ids separated by commas, as the manual settlement takes them)
+    /// The AMS transactions of the approval batches listed (their ids separated by commas, as the manual settlement takes them); a bank's
+    /// user names its bank's batches alone (those of its bank's makers)
     /// </summary>
     public class SearchBulkBatchDetails<T, R> : TransformOperationBase<T, R>
         where T : SearchBulkBatchDetailsReq, new()
@@ -23,7 +24,8 @@ namespace SOLRANEX.ApprovalPipelineManagement
         {
             long id = 0;
             var ids = (requestParameter.BatchIdsList ?? string.Empty).Split(',').Select(s => s.Trim()).ToList();
-            if (ids.Any(s => !long.TryParse(s, out id) || id <= 0))
+            if (ids.Any(s => !long.TryParse(s, out id) || id <= 0 || (profile.BankId.HasValue && ApprovalBatchDBHelper.GetApprovalBatch(id) is Common.DbPropertyLayer.ApprovalBatch batch
+                && UserProfileDBHelper.GetUserProfile(batch.MakerId)?.BankId != profile.BankId)))
             {
                 throw new SOLRANEXBusinessException(MwServerConstants.InvalidRequest);
             }

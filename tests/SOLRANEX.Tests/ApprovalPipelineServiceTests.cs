@@ -169,6 +169,15 @@ namespace SOLRANEX.Tests
             Assert.Equal(4800, Assert.Single(service.SearchApprovalBatchDetail(Signed(new SearchApprovalBatchDetailReq { BatchId = saved.Id }, checker)).ApprovalBatchDetails).NetAmount);
             Assert.Equal(amsId, Assert.Single(service.SearchBulkBatchDetails(Signed(new SearchBulkBatchDetailsReq { BatchIdsList = saved.Id.ToString() }, checker)).ApprovalBatchDetails).AMSTransactionId);
             Assert.Equal(MwServerConstants.InvalidRequest, service.SaveApprovalBatch(Signed(new SaveApprovalBatchReq { IsSettle = true, AMSTransactionIds = new List<int> { -1 } }, maker)).Errors.Single());
+
+            // a checker of another bank is not shown the batch
+            var stranger = Users.WithAccount("Secret-123", SystemUserType.Approval.ToString());
+            stranger.BankId = DataAccess.Insert(new Bank { Name = "Other approvals " + Guid.NewGuid().ToString("N"), IsActive = true }, "Id");
+            UserProfileDBHelper.SaveUserProfile(stranger);
+            stranger.CurrentSessionId = Guid.NewGuid().ToString();
+            UserProfileDBHelper.SaveUserProfileLoginData(stranger.UserId, stranger.CurrentSessionId, true);
+            Assert.Equal(MwServerConstants.InvalidRequest, service.SearchApprovalBatchDetail(Signed(new SearchApprovalBatchDetailReq { BatchId = saved.Id }, stranger)).Errors.Single());
+            Assert.Equal(MwServerConstants.InvalidRequest, service.SearchBulkBatchDetails(Signed(new SearchBulkBatchDetailsReq { BatchIdsList = saved.Id.ToString() }, stranger)).Errors.Single());
         }
 
         [Fact]
