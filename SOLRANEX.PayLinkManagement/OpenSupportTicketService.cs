@@ -13,7 +13,7 @@ namespace SOLRANEX.PayLinkManagement
 {
     /// <summary>
     /// The signed-in user opens a support ticket about one of the merchant's terminals (the request's where it names none), as
-    /// SaveSupportTicket saves one: the terminal must be one that the user's lookups list
+    /// SaveSupportTicket saves one: the terminal must be one of the merchant's, as the user's lookups list them
     /// </summary>
     public class OpenSupportTicketService : MerchantAppOperationBase<OpenSupportTicketReq, OpenSupportTicketRes>
     {
@@ -26,6 +26,10 @@ namespace SOLRANEX.PayLinkManagement
 
         protected override void ExecuteInternal(OpenSupportTicketReq requestParameter, OpenSupportTicketRes responseParameter)
         {
+            if (requestParameter.TerminalNodeId.HasValue && SOLRANEX.DBHelper.TerminalMerchantDBHelper.GetTerminalMerchantByNodeId(requestParameter.TerminalNodeId.Value, requestMerchant.MerchantRefId) == null)
+            {
+                throw new SOLRANEXBusinessException("This terminal is not related to this merchant");
+            }
             var saved = new SaveSupportTicket { AllowAnonymous = true }.ExecuteOperation(new SaveSupportTicketReq
             {
                 CurrentUserId = RequestUser.UserId,

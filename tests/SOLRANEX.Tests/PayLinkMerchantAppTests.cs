@@ -177,6 +177,12 @@ namespace SOLRANEX.Tests
             Assert.Equal(shop.Terminal.NodeId.ToString(), lookups.Terminals.Single().Value);
             Assert.True(ticket.Success, ticket.Message);
             Assert.Equal("The printer jams", MerchantRequestsDBHelper.GetMerchantRequest(ticket.TicketId).RequestDetails);
+
+            // another merchant's terminal of the bank is not the merchant's to open a ticket about
+            var neighbour = (int)DataAccess.Insert(new Terminal { TerminalId = Numbers.Next(10000000, 99999999), Name = "Neighbour till", BankId = shop.Merchant.BankId, Status = (int)TerminalStatus.Active }, "NodeId");
+            DataAccess.Insert(new TerminalMerchant { NodeId = neighbour, IsPrimary = true, MerchantRefId = (int)DataAccess.Insert(new Merchant { MerchantName = "Giza Books", BankId = shop.Merchant.BankId,
+                MerchantId = Numbers.Next(100000000, 999999999), IsActive = true }, "MerchantRefId") }, "Id");
+            Assert.False(Call<OpenSupportTicketRes>("OpenSupportTicket", new OpenSupportTicketReq { RequestDetails = "The printer jams", TerminalNodeId = neighbour }, login).Success);
         }
 
         [Fact]
