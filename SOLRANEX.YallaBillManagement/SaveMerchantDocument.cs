@@ -39,7 +39,7 @@ namespace SOLRANEX.YallaBillManagement
                     CreationDate = DateTime.Now,
                     IsDeleted = false,
                     DocumentId = merchantDocuments.DocumentId,
-                    MerchantRefID = merchantDocuments.MerchantRefID,
+                    MerchantRefID = requestMerchant.MerchantRefId,
                     LastUpdateDate = DateTime.Now
                 });
             }

@@ -49,7 +49,7 @@ namespace SOLRANEX.Tests
             var bank = new BankService().Fetch(Signed(new FetchBankReq { BankId = merchant.BankId.Value, TransactionType = "SALE" }, user));
             var lookups = new LookupService().Fetch(Signed(new FetchLookupReq { Entity = LookupEntities.UserGroup }, user));
             var service = new MerchantService();
-            service.SaveMerchantDocument(Signed(new SaveMerchantDocumentReq { MerchantId = merchant.MerchantId, Documents = new List<MerchantDocuments> { new MerchantDocuments { FileName = "license.pdf", FilePath = "/tmp/license.pdf", MerchantRefID = merchant.MerchantRefId } } }, user));
+            service.SaveMerchantDocument(Signed(new SaveMerchantDocumentReq { MerchantId = merchant.MerchantId, Documents = new List<MerchantDocuments> { new MerchantDocuments { FileName = "license.pdf", FilePath = "/tmp/license.pdf" } } }, user));
             var fetched = service.Fetch(Signed(new FetchMerchantReq { MerchantId = merchant.MerchantId }, user));
             var terminals = service.FetchAssignedTerminals(Signed(new FetchAssignedMerchantTerminalReq { MerchantRefId = merchant.MerchantRefId }, user));
 
