@@ -228,7 +228,7 @@ namespace Framework.Core
                     SID = txnPushNotificationDto.SID?.ToString(),
                     Token = txnPushNotificationDto.Token,
                     OriginalTxnId = txnPushNotificationDto.OriginalTxnId == null ? string.Empty : txnPushNotificationDto.OriginalTxnId.ToString(),
-                    Status = "Success"
+                    Status = int.TryParse(txnPushNotificationDto.ActionCode, out int actionCode) && actionCode == 0 ? "Success" : "Failed"
                 };
                 SendNotificationToMerchant.Notifiy(request, txnPushNotificationDto.NotifyURL, txnPushNotificationDto.NotifySecretkey, txnPushNotificationDto.MerchantRefId, txnPushNotificationDto.TerminalNodeId, false);
             }
