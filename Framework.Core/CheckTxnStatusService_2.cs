@@ -407,7 +407,7 @@ namespace Framework.Core
 
             responseParameter.NetworkReference = response?.financialTransactionId;
             responseParameter.Success = responseParameter.IsPaid = response?.status == "SUCCESSFUL";
-            responseParameter.IsMoMoPayPaid = true;
+            responseParameter.IsMoMoPayPaid = responseParameter.IsPaid;
             responseParameter.Message = response?.status;
             responseParameter.PaidThrough = SupportChannel.Tahweel.ToString();
             responseParameter.Reason = response?.reason;

@@ -195,6 +195,14 @@ namespace SOLRANEX.Tests
             Assert.True(status.IsPaid);
             Assert.Equal(4000, status.AmountTrxn);
             Assert.Equal(authorized.MerchantReference, status.MerchantReference);
+
+            // a MoMo Pay merchant's request to pay that MoMo Pay answered failed is not paid
+            var moMoPay = NewShop(moMoPay: true);
+            var reference = Guid.NewGuid();
+            DataAccess.Insert(new MomoPayCallBackRequest { IdGuid = reference, CallBackType = (int)MOMOPayConstants.MOMOPayCallBackType.CheckStatus, MerchantRefId = moMoPay.Merchant.MerchantRefId,
+                CallBackStatus = (int)MOMOPayConstants.MOMOPayCallBackStatus.Failed, ResponseStr = "{\"status\":\"FAILED\",\"reason\":\"PAYER_NOT_FOUND\"}" }, "Id");
+            var failed = Users.Post<CheckTxnStatusRes>(PayLink, "CheckTxnStatus", Signed(new CheckTxnStatusReq { MoMoPayR2PRef = reference.ToString() }, moMoPay));
+            Assert.False(failed.IsPaid || failed.IsMoMoPayPaid, JsonConvert.SerializeObject(failed));
         }
 
         [Fact]
