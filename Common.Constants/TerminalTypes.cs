@@ -44,7 +44,7 @@ namespace Common.Constants
         NON_MADA_POS = 118,
         OTHER_POS = 119,
         POSTerminal = 107,
-        R2P,
+        R2P = 120,
         SecondGeneration,
         SoftPOS,
         ThirdGeneration,

@@ -83,6 +83,12 @@ namespace SOLRANEX.Tests
 
             // the R2P terminal of another merchant is not this merchant's
             Assert.Equal((int)BulkR2PMasterStatusEnum.Invalid, BulkR2PMasterDBHelper.GetBulkR2PMaster(validate(WalletMerchant(user, TerminalTypes.R2P).Item2)).Status);
+            // nor is the merchant's terminal of another type (a dynamic IPOS one) an R2P terminal
+            var ipos = new Terminal { TerminalId = Numbers.Next(10000000, 99999999), Name = "IPOS", TerminalTypeId = (int)TerminalTypes.DynamicIPOS, MerchantRefId = shop.Item1.MerchantRefId,
+                BankId = shop.Item1.BankId, Status = (int)TerminalStatus.Active };
+            ipos.NodeId = (int)DataAccess.Insert(ipos, "NodeId");
+            DataAccess.Insert(new TerminalMerchant { NodeId = ipos.NodeId, MerchantRefId = shop.Item1.MerchantRefId, IsPrimary = true }, "Id");
+            Assert.Equal((int)BulkR2PMasterStatusEnum.Invalid, BulkR2PMasterDBHelper.GetBulkR2PMaster(validate(ipos)).Status);
             var ticketId = validate(shop.Item2);
             var saved = service.SaveBulkR2P(new SaveBulkR2PReq { CurrentUserId = user.UserId, SessionId = user.CurrentSessionId, BulkR2PMasterId = ticketId });
             Assert.True(saved.Success == SuccessEnum.Success, string.Join(", ", saved.Errors ?? new System.Collections.Generic.List<string>()));
