@@ -19,5 +19,7 @@ namespace Common.DbPropertyLayer
         public decimal? TransactionAmount { get; set; }
         public decimal? TransactionDeliveryAmount { get; set; }
         public decimal? TransactionLogisticFees { get; set; }
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped]
+        public int TotalCount { get; set; }
     }
 }

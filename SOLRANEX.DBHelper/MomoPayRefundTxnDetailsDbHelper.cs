@@ -8,7 +8,7 @@ namespace SOLRANEX.DBHelper
     {
         public static List<MomoPayRefundTxnDetails> GetAllMomoPayRefundTxnsDetails(GetAllMomoPayRefundTxnsDetailsModel model)
         {
-            return DataAccess.Query<MomoPayRefundTxnDetails>("SELECT * FROM \"MomoPayRefundTxnDetails\" WHERE (@MasterTransactionId::bigint IS NULL OR \"MasterTransactionId\" = @MasterTransactionId::bigint) " +
+            return DataAccess.Query<MomoPayRefundTxnDetails>("SELECT *, count(*) OVER ()::int AS \"TotalCount\" FROM \"MomoPayRefundTxnDetails\" WHERE (@MasterTransactionId::bigint IS NULL OR \"MasterTransactionId\" = @MasterTransactionId::bigint) " +
                 "AND (@TransactionId::bigint IS NULL OR \"TransactionId\" = @TransactionId::bigint) ORDER BY \"Id\" DESC OFFSET @DisplayStart LIMIT CASE WHEN @DisplayLength > 0 THEN @DisplayLength END", model);
         }
 

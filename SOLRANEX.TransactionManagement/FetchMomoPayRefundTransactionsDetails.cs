@@ -49,7 +49,7 @@ namespace SOLRANEX.TransactionManagement
                         TransactionLogisticFees = TxnDetail.TransactionLogisticFees
                     });
                 }
-                response.TotalCount = MomoPayRefundTxnDetails_temp.Count;
+                response.TotalCount = MomoPayRefundTxnDetails_temp.First().TotalCount;
             }
             else
             {

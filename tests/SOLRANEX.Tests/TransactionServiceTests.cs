@@ -259,6 +259,11 @@ namespace SOLRANEX.Tests
             Assert.Equal(9000, Assert.Single(service.WithdrawalHistoryDetailsSearch(Signed(new SearchWithdrawalHistoryDetailsReq { WithdrawalHistoryId = historyId })).WithdrawalHistoryDetails).Amount);
             var refund = Assert.Single(service.FetchMomoPayRefundTransactionsDetails(Signed(new FetchMomoPayRefundTransactionDetailsReq { TransactionId = shop.SaleId })).MomoPayRefundTxnDetails);
             Assert.Equal(shop.Merchant.MerchantId, refund.MerchantId);
+            // a page of one of the transaction's two refund stages counts both
+            DataAccess.Insert(new MomoPayRefundTxnDetails { TransactionId = shop.SaleId, MasterTransactionId = shop.SaleId, MerchantRefId = shop.Merchant.MerchantRefId, TerminalNodeId = shop.NodeId, TransactionAmount = 20, DateTime = DateTime.Now }, "Id");
+            var page = service.FetchMomoPayRefundTransactionsDetails(Signed(new FetchMomoPayRefundTransactionDetailsReq { TransactionId = shop.SaleId, DisplayLength = 1 }));
+            Assert.Single(page.MomoPayRefundTxnDetails);
+            Assert.Equal(2, page.TotalCount);
             Assert.Equal(5000, Assert.Single(service.SearchTransferAfterDeliveryTransaction(Signed(new SearchTransferAfterDeliveryTransactionReq { MerchantRefId = shop.Merchant.MerchantRefId })).Transactions).Amount);
         }
 
