@@ -31,14 +31,15 @@ namespace SOLRANEX.YallaBillManagement
             }
 
             var bankId = responseParameter.Bank != null && responseParameter.Bank.Id > 0 ? responseParameter.Bank.Id : requestParameter.BankId;
-            var smsTemplate = ConfParamDBHelper.GetConfParameterByParamKey(bankId, requestParameter.TransactionType.ToEnum<TransactionTypeEnum>()== TransactionTypeEnum.SALE ? ConfParameterConstants.TransactionSMSTemplate : ConfParameterConstants.TransactionSMSTemplateVoid);
+            var smsTemplateKey = requestParameter.TransactionType.ToEnum<TransactionTypeEnum>()== TransactionTypeEnum.SALE ? ConfParameterConstants.TransactionSMSTemplate : ConfParameterConstants.TransactionSMSTemplateVoid;
+            var smsTemplate = ConfParamDBHelper.GetConfParameterByParamKey(bankId, smsTemplateKey);
             if (smsTemplate == null)
             {
 
                 smsTemplate = new Common.DbPropertyLayer.ConfParameter();
                 smsTemplate.BankId = bankId;
-                smsTemplate.ParamKey= ConfParameterConstants.TransactionSMSTemplate;
-                smsTemplate.ParamValue =SysConfigurationManager.GetConfParameterValue(ConfParameterConstants.TransactionSMSTemplate, bankId);
+                smsTemplate.ParamKey= smsTemplateKey;
+                smsTemplate.ParamValue =SysConfigurationManager.GetConfParameterValue(smsTemplateKey, bankId);
             }
             responseParameter.SMSTemplate = smsTemplate;
             if (responseParameter.Bank != null && responseParameter.Bank.Id > 0)

@@ -54,6 +54,8 @@ namespace SOLRANEX.Tests
             var terminals = service.FetchAssignedTerminals(Signed(new FetchAssignedMerchantTerminalReq { MerchantRefId = merchant.MerchantRefId }, user));
 
             Assert.True(bank.BankConfiguration.IsEcommerce);
+            // a bank without its own void template answers the void's template, not the sale's
+            Assert.Equal(ConfParameterConstants.TransactionSMSTemplateVoid, new BankService().Fetch(Signed(new FetchBankReq { BankId = merchant.BankId.Value, TransactionType = "VOID" }, user)).SMSTemplate.ParamKey);
             Assert.Contains(lookups.Lookup, l => l.DisplayName == "Administrator");
             Assert.Equal(merchant.MerchantRefId, fetched.Merchant.MerchantRefId);
             Assert.Equal("license.pdf", fetched.MerchantDocuments.Single().FileName);
