@@ -171,8 +171,8 @@ namespace SOLRANEX.HostsCommunicatorEngine
                     MPGS_Response = SendRetrieveTransaction(mPgsConfigurations);
                     if (MPGS_Response != null)
                     {
-                        MPGS_Response.OrderId = MPGS_Response.order.id;
-                        MPGS_Response.TransactionId = MPGS_Response.transaction.id;
+                        MPGS_Response.OrderId = MPGS_Response.order?.id;
+                        MPGS_Response.TransactionId = MPGS_Response.transaction?.id;
                     }
                     return MPGS_Response;
                 }
@@ -266,7 +266,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
                                 {
                                     throw new SOLRANEXBusinessException("Cant send Check out Session Request");
                                 }
-                                else if (CheckOutResponse.result.ToUpper() == "SUCCESS")
+                                else if (CheckOutResponse.result?.ToUpper() == "SUCCESS")
                                 {
                                     MPGSManualPayReq.session = new PaySession()
                                     {
@@ -274,7 +274,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
                                         version = CheckOutResponse.session.version
                                     };
                                 }
-                                else if (CheckOutResponse.result.ToUpper() == "ERROR")
+                                else
                                 {
                                     if (CheckOutResponse.error != null)
                                     {
